@@ -1,0 +1,61 @@
+namespace Bravatec.Core.Enums.Sql {
+	/// <summary>
+	/// Values are fixed row keys in the configuration store and are not sequential; several members
+	/// share value 92 (ConsoleGroupFilterName and Console_Course_Group_Filter_Name), so converting
+	/// 92 back to a name yields only one of them. Never renumber or reuse a value, since stored
+	/// settings are looked up by these codes.
+	/// </summary>
+	public enum ConfigurationKey {
+		UserConfig = 532,
+		Favourite = 461,
+		CustomSociallearningIcons = 662,
+		AllocationByUserGroup = 716,
+		UserLink = 827,
+		Tags = 1071,
+		LibraryIconLarge = 1078,
+		LibraryIconPreview = 1079,
+		LibraryFileView = 1080,
+		LibraryFileDownload = 1081,
+		QuizVideoProductMediaLink = 1082,
+		Activation = 1083,
+		Deactivation = 1084,
+		Colour = 1097,
+		Accounts_Module_People_Section_Access = 1128,
+		Coffee_Chat = 1164,
+		Coffee_Chat_Recipient = 1165,
+		Coffee_Chat_Date = 1167,
+		Coffee_Chat_Status = 1168,
+		Coffee_Chat_Location = 1169,
+		Coffee_Chat_Decline_Reason = 1244,
+		RestauranTrak_Weekly_Note = 1334,
+		Allocation_User_To_Object = 1344,
+		Coffee_Chat_Header_Title = 1552,
+		QuizTeamMembers = 1026,
+		ProfilePictureUpload = 167,
+		ExlcudeAuthGroups = 946,
+		ConsoleGroupFilterName = 92,
+		Bio = 221,
+		Badges = 1420,
+		BadgesCompanyOnly = 1422,
+		BadgeName = 1423,
+		BadgeDescription = 1424,
+		CompanyInfoTile = 1425,
+		CompanyInfoTileAlt = 1429,
+		Points_OnTheSpot = 250,
+		Points_OnTheSpotValues = 251,
+		Points_OnTheSpotDescription = 252,
+		ExcludeUnassignedPathwayCourses = 1612,
+		Authorisation_ManagerAuthOnly = 273,
+		Authorisation_ManagerOnlyMultiOverride = 271,
+		Authorisation_EvidenceRequired = 504,
+		Console_Course_Group = 90,
+		Console_Course_Group_Filter_Name = 92,
+		Console_Course_Group_Filter_Background = 93,
+		AlternativeExternalReference = 1576,
+		Contact_Type = 1705,
+		Contact_Sub_Type = 1706,
+		EventNotAttendingReasons = 1747,
+		AppraisalSuperUser = 182,
+		EnableSSOAccessConsole = 1765
+	}
+}

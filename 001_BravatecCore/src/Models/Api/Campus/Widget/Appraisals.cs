@@ -1,0 +1,9 @@
+namespace Bravatec.Core.Models.Api.Campus.Widget
+{
+    /// <summary>
+    /// Adds no members; its shape comes entirely from BaseDataDriven.
+    /// </summary>
+    public class Appraisals : BaseDataDriven
+    {
+    }
+}

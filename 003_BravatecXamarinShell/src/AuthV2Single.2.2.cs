@@ -1,0 +1,64 @@
+using System;
+using System.Threading.Tasks;
+using System.Net.Http;
+using Xamarin.Forms;
+using Xamarin.Forms.Maps;
+using Bravatec.Xamarin.Forms;
+using Bravatec.Xamarin.Forms.Menu;
+using Bravatec.Xamarin.Forms.Controllers;
+using Newtonsoft.Json;
+using Plugin.Calendars;
+using Newtonsoft.Json.Linq;
+using Plugin.Calendars.Abstractions;
+using Plugin.DownloadManager.Abstractions;
+using Plugin.DownloadManager;
+using HtmlAgilityPack;
+using Plugin.DeviceInfo;
+using Plugin.FilePicker;
+using Plugin.SimpleAudioPlayer;
+
+namespace Bravatec.Xamarin.Shell
+{
+    public partial class AuthV2Single: MenuContainerPage
+    {
+        /// <summary>
+        /// A null upload returns before the overlay is shown, so no overlay is left open for a
+        /// missing file.
+        /// </summary>
+        private async Task AttachFile(FileUpload fileUpload)
+        {
+            try
+            {
+                string clickedFile = "";
+
+                if (fileUpload != null)
+                {
+                    _currentFileUpload = fileUpload;
+                    l_BytesToUpload = _currentFileUpload.BytesToUpload;
+                }
+                else
+                {
+                    return;
+                }
+
+                // Shows the overlay only if it is not already visible, so a running overlay keeps
+                // its text.
+                if (OverlayController != null && OverlayController.IsOverlayVisible() == false)
+                {
+                    OverlayController.ChangeOverlayText("Inserting Attachment");
+                    OverlayController.ShowOverlay();
+                }
+
+                clickedFile = $"{fileUpload.FileName.Replace(' ', '_')}.{fileUpload.FileExtention}";
+
+                // Not awaited, so this method returns while the upload continues; its errors are
+                // not caught by the handler below.
+                UploadFileApi(fileUpload);
+
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+#pragma warning disable 1591
+
+namespace ObdeVo.Droid
+{
+	[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120")]
+	public partial class Resource
+	{
+		static Resource()
+		{
+			global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+		}
+	}
+}
