@@ -1,5 +1,4 @@
 using Bravatec.Core.Interfaces.Api;
-using Bravatec.Core.Models.Enums;
 using Newtonsoft.Json;
 
 namespace Bravatec.Core.Models.Api.Admin

@@ -1,8 +1,5 @@
 namespace Bravatec.Core.Models.Api.Admin
 {
-    using Bravatec.Core.Business.Base;
-    using Bravatec.Core.Business.Order;
-    using Bravatec.Core.Business.Product;
     using Newtonsoft.Json;
     using System;
 

@@ -1,6 +1,5 @@
 using Bravatec.Core.Interfaces;
 using Bravatec.Core.Interfaces.Api;
-using Bravatec.Core.Models.Api.User;
 using Newtonsoft.Json;
 using System.Data.SqlTypes;
 
@@ -10,7 +9,7 @@ namespace Bravatec.Core.Models.Api.Admin
 	public class Division : NotifyChangedProperty, IItem
 	{
 		private long? _id;
-		private Company _company;
+		private User.Company _company;
 		private string _description;
 
 
@@ -22,7 +21,7 @@ namespace Bravatec.Core.Models.Api.Admin
 		[JsonProperty("id")]
 		public long? Id { get { return _id; } set { _id = value; OnPropertyChanged(nameof(Id)); } }
         [JsonProperty("company")]
-		public Company Company { get => _company; set { _company = value; OnPropertyChanged(nameof(Company)); } }
+		public User.Company Company { get => _company; set { _company = value; OnPropertyChanged(nameof(Company)); } }
         [JsonProperty("description")]
 		public string Description { get { return _description; } set { _description = value; OnPropertyChanged(nameof(Description)); } }
 

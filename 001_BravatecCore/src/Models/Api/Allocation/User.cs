@@ -1,4 +1,3 @@
-using Bravatec.Core.Instrumentation;
 using Bravatec.Core.Interfaces.Api;
 using Newtonsoft.Json;
 using System.Collections.Generic;

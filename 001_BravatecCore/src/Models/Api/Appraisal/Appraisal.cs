@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Bravatec.Core.Models.Api.Kpi;
 using System;
 using Bravatec.Core.Interfaces.Api;
 

@@ -1,10 +1,5 @@
-using Bravatec.Core.Models.Api.Action_Plan;
-using Bravatec.Core.Models.Api.Appraisal_Planning;
 using Newtonsoft.Json;
-using Bravatec.Core.Models.Api.Kpi;
 using System;
-using Bravatec.Core.Models.Api.Core_Values;
-using Bravatec.Core.Models.Veracity;
 
 namespace Bravatec.Core.Models.Api.Appraisal
 {

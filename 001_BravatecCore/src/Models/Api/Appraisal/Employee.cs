@@ -1,3 +1,4 @@
+using Bravatec.Core.Models.Api.User;
 using Bravatec.Core.Models.Sql.Tables;
 using Newtonsoft.Json;
 

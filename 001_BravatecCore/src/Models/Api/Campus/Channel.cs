@@ -1,5 +1,4 @@
 using Bravatec.Core.Interfaces.Api.Campus;
-using Bravatec.Core.Models.Api.Campus.List;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 
@@ -18,7 +17,7 @@ namespace Bravatec.Core.Models.Api.Campus
         private int _order;
         private long? _total;
         private List<IChannelObject> _children;
-        private List<Media> _media;
+        private List<List.Media> _media;
         #endregion
 
         #region Public Properties
@@ -93,7 +92,7 @@ namespace Bravatec.Core.Models.Api.Campus
             set { _children = value; OnPropertyChanged(nameof(Children)); }
         }
         [JsonProperty("media")]
-        public List<Media> Media
+        public List<List.Media> Media
         {
             get => _media;
             set { _media = value; OnPropertyChanged(nameof(Media)); }

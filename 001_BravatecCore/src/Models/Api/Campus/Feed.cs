@@ -1,4 +1,3 @@
-using Bravatec.Core.Interfaces.Reflection;
 using Bravatec.Core.Models.Sql.Tables;
 using Newtonsoft.Json;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Bravatec.Core.Enums.Api.CampusEnums;
 using Newtonsoft.Json;
 
 namespace Bravatec.Core.Models.Api.Campus

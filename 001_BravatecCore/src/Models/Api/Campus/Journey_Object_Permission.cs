@@ -1,4 +1,3 @@
-using Bravatec.Core.Interfaces.Reflection;
 using Newtonsoft.Json;
 
 namespace Bravatec.Core.Models.Api.Campus{

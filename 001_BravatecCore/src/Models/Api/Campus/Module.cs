@@ -1,4 +1,3 @@
-using Bravatec.Core.Enums.Api.CampusEnums;
 using Bravatec.Core.Interfaces.Api;
 using Newtonsoft.Json;
 

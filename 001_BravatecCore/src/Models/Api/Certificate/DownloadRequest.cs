@@ -1,6 +1,8 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using Bravatec.Core.Interfaces.Api;
+using Bravatec.Core.Models.Api.ActivityCentre;
+using Bravatec.Core.Models.Api.Campus.List;
 
 namespace Bravatec.Core.Models.Api.Certificate
 {

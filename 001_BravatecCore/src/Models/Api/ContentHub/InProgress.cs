@@ -1,5 +1,5 @@
 using Bravatec.Core.Enums.ContentHub;
-using Bravatec.Core.Interfaces.Reflection;
+using Bravatec.Core.Models.Api.Licence;
 using Newtonsoft.Json;
 using System.ComponentModel.DataAnnotations;
 

@@ -1,3 +1,4 @@
+using Bravatec.Core.Models.Api.Admin;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 

@@ -1,4 +1,5 @@
 using Bravatec.Core.Interfaces.Api;
+using Bravatec.Core.Models.Api.User;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

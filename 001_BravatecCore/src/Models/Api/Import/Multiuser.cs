@@ -1,3 +1,4 @@
+using Bravatec.Core.Models.Api.User;
 using Newtonsoft.Json;
 using System;
 

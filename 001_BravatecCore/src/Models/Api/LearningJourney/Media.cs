@@ -1,3 +1,4 @@
+using Bravatec.Core.Models.Api.Campus.List;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 

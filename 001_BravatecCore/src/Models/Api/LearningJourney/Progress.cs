@@ -1,5 +1,4 @@
 using Bravatec.Core.Enums.TableStorage.Journeys;
-using Bravatec.Core.Interfaces.Reflection;
 using Newtonsoft.Json;
 
 namespace Bravatec.Core.Models.Api.LearningJourney{

@@ -1,5 +1,4 @@
 using Bravatec.Core.Enums.Api.Journey;
-using Bravatec.Core.Interfaces.Reflection;
 using Newtonsoft.Json;
 
 namespace Bravatec.Core.Models.Api.LearningJourney{

@@ -1,3 +1,4 @@
+using Bravatec.Core.Models.Api.Campus.Admin;
 using Bravatec.Core.Models;
 
 namespace Bravatec.Core.Models.Api.Admin.Company

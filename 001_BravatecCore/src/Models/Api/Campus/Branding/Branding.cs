@@ -1,9 +1,5 @@
 using Bravatec.Core.Enums.Campus;
 using Bravatec.Core.Enums.Sql;
-using Bravatec.Core.Models.Azure.Tables;
-using Bravatec.Core.Models.Enums;
-using Bravatec.Core.Models.Sql.Tables.Account;
-using Bravatec.Core.Models.Sql.Tables.Sys;
 using Newtonsoft.Json;
 
 namespace Bravatec.Core.Models.Api.Campus.Branding

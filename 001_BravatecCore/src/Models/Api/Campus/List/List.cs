@@ -1,7 +1,6 @@
 using Bravatec.Core.Enums.Campus;
 using Bravatec.Core.Enums.Sql;
 using Bravatec.Core.Interfaces.Api.Campus;
-using Bravatec.Core.Models.Azure.Tables;
 using Bravatec.Core.Models.Sql.Tables;
 using Newtonsoft.Json;
 using System.Collections.Generic;
@@ -435,7 +434,7 @@ namespace Bravatec.Core.Models.Api.Campus.List
 
             switch (Format)
             {
-                case Format.CSS:
+                case Format.InlineCss:
                     result = new System.Text.StringBuilder();
 
                     // Every public property is visited. Null values are skipped, so an unset fill,

@@ -13,7 +13,7 @@ namespace Bravatec.Core.Models.Api.Campus.Widget
         #region Private Properties
 
         private List<Action> _action;
-        private List<List.Content> _content;
+        private List<Campus.List.Content> _content;
 
         #endregion
         #region Public Properties
@@ -28,7 +28,7 @@ namespace Bravatec.Core.Models.Api.Campus.Widget
             }
         }
         [JsonProperty("content")]
-        public List<List.Content> Content
+        public List<Campus.List.Content> Content
         {
             get => _content;
             set

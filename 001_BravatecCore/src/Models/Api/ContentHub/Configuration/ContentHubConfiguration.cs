@@ -1,5 +1,4 @@
 using Bravatec.Core.Enums.ContentHub;
-using Bravatec.Core.Interfaces.Reflection;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 using Bravatec.Core.Enums.ContentHub;
 using Bravatec.Core.Enums.Sql;
 using Bravatec.Core.Interfaces.Api.ContentHub;
-using Bravatec.Core.Interfaces.Reflection;
 using Newtonsoft.Json;
 
 namespace Bravatec.Core.Models.Api.ContentHub.Swimlane{

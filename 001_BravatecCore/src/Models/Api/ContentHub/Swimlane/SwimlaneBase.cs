@@ -1,6 +1,5 @@
 using Bravatec.Core.Enums.Sql;
 using Bravatec.Core.Interfaces.Api.ContentHub;
-using Bravatec.Core.Interfaces.Reflection;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 

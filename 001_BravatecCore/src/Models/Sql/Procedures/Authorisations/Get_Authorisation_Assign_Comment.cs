@@ -1,4 +1,3 @@
-using Bravatec.Core.Helpers;
 using Newtonsoft.Json;
 using System;
 

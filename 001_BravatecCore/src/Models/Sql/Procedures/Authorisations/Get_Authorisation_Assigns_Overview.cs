@@ -1,4 +1,3 @@
-using Bravatec.Core.Helpers;
 using Newtonsoft.Json;
 
 namespace Bravatec.Core.Models.Sql.Procedures.Authorisations

@@ -1,3 +1,4 @@
+using Bravatec.Core.Models.Api.Campus;
 using Newtonsoft.Json;
 
 namespace Bravatec.Core.Models.Sql.Procedures.Campus

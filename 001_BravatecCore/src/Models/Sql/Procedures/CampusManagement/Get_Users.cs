@@ -1,4 +1,3 @@
-using Bravatec.Core.Helpers;
 using Bravatec.Core.Interfaces.Api.CampusManagement;
 using Newtonsoft.Json;
 using System;

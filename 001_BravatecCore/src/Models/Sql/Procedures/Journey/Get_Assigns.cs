@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Bravatec.Core.Utils;
 
 namespace Bravatec.Core.Models.Sql.Procedures.Journey
 {

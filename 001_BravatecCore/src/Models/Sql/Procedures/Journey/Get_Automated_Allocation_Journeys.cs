@@ -1,4 +1,3 @@
-using Bravatec.Core.Utils;
 using Newtonsoft.Json;
 
 namespace Bravatec.Core.Models.Sql.Procedures.Journey

@@ -1,4 +1,3 @@
-using Bravatec.Core.ViewModel;
 using Newtonsoft.Json;
 
 namespace Bravatec.Core.Models.Sql.Procedures.Multiuser

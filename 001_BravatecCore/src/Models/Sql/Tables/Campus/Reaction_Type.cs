@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.DataAnnotations;
-using Bravatec.Core.Utilities;
 using Bravatec.Core.Models.Sql;
 using Newtonsoft.Json;
 

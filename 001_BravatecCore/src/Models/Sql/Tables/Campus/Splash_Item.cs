@@ -1,6 +1,4 @@
 using Bravatec.Core.Models.Sql;
-using Bravatec.Core.Utilities;
-using JetBrains.Annotations;
 using Newtonsoft.Json;
 using System;
 

@@ -1,0 +1,6 @@
+namespace Bravatec.Core.Enums.Api.Campus
+{
+    public enum ReportScope
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Bravatec.Core.Enums.Api.Event
+{
+    public enum Cost
+    {
+    }
+}

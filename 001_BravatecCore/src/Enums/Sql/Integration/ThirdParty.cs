@@ -1,0 +1,6 @@
+namespace Bravatec.Core.Enums.Sql.Integration
+{
+    public enum ThirdParty
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Bravatec.Core.Enums.TableStorage
+{
+    public enum QueueAction
+    {
+    }
+}

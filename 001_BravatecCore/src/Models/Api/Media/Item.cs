@@ -1,0 +1,6 @@
+namespace Bravatec.Core.Models.Api.Media
+{
+    public class Item : NotifyChangedProperty
+    {
+    }
+}

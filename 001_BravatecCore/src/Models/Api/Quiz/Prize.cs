@@ -1,0 +1,6 @@
+namespace Bravatec.Core.Models.Api.Quiz
+{
+    public class Prize : NotifyChangedProperty
+    {
+    }
+}

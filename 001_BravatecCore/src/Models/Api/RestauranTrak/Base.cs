@@ -1,0 +1,9 @@
+namespace Bravatec.Core.Models.Api.RestauranTrak
+{
+    /// <summary>
+    /// Base of the RestauranTrak models.
+    /// </summary>
+    public class Base : NotifyChangedProperty
+    {
+    }
+}

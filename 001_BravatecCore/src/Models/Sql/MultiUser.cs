@@ -1,0 +1,6 @@
+namespace Bravatec.Core.Models.Sql
+{
+    public class MultiUser : NotifyChangedProperty
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Bravatec.Core.Models.Sql.Tables.Sys
+{
+    public class Table : NotifyChangedProperty
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Bravatec.Core.Models.Sql.Tables
+{
+    public class User_Attribute : NotifyChangedProperty
+    {
+    }
+}

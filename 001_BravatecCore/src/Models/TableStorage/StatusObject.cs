@@ -1,0 +1,5 @@
+namespace Bravatec.Core.Models.TableStorage;
+
+public class StatusObject : NotifyChangedProperty
+{
+}
