@@ -1,0 +1,50 @@
+// Stand-in for the Bravatec database: the seed (seed.json) held in memory, with the sign-in tokens
+// and app sessions that the calls since start have made.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+
+namespace Bravatec.Stubs.Server
+{
+    public class Store
+    {
+        /// <summary>Table of the seed's generic configuration rows keyed to an application.</summary>
+        public const int ApplicationsTable = 79, MultiTable = 1, MultiUserTable = 17;
+
+        public readonly JObject Data;
+        /// <summary>Sign-in token -> the user it belongs to and whether "remember me" was ticked.</summary>
+        public readonly Dictionary<string, (int MultiUserId, bool Persistent)> Tokens = new();
+        /// <summary>App session id -> what opened it (SessionActions or the Authenticate web method).</summary>
+        public readonly Dictionary<string, JObject> Sessions = new();
+
+        public Store(string seedPath)
+        {
+            Data = JObject.Parse(File.ReadAllText(seedPath));
+            // Seed dates may be written relative to the day the server starts: "today", "today-3", "today+10".
+            foreach (var v in Data.Descendants().OfType<JValue>().Where(v => v.Type == JTokenType.String).ToList())
+            {
+                var m = Regex.Match((string)v, @"^today([+-]\d+)?$");
+                if (m.Success)
+                    v.Value = DateTime.SpecifyKind(DateTime.Today, DateTimeKind.Unspecified).AddDays(m.Groups[1].Success ? int.Parse(m.Groups[1].Value) : 0);
+            }
+        }
+
+        public JArray Table(string name) => (JArray)(Data[name] ??= new JArray());
+
+        public IEnumerable<JObject> Rows(string table) => Table(table).Children<JObject>();
+
+        public JObject Row(string table, string key, object value) => Rows(table).FirstOrDefault(r => r[key]?.ToString() == value?.ToString());
+
+        public JObject User(int multiUserId) => Row("users", "MultiUserId", multiUserId);
+
+        public IEnumerable<JObject> GenericConfiguration(int table, object parentId, int? key = null) =>
+            Rows("genericConfiguration").Where(r => (int)r["Generic_Configuration_Table_Id"] == table
+                && r["Parent_Id"].ToString() == parentId.ToString()
+                && (key == null || (int)r["Generic_Configuration_Key_Id"] == key));
+
+        public static string NewId() => Guid.NewGuid().ToString("N");
+    }
+}
