@@ -3,12 +3,10 @@ using Android.Util;
 using Firebase.Messaging;
 using Android.App;
 using Android.Content;
-using Android.Media;
 using Android.OS;
 using AndroidX.Core.App;
 using System.CodeDom.Compiler;
 using System.CodeDom;
-using Android.Content.Res;
 
 namespace PrireLin.Droid
 {

@@ -355,6 +355,8 @@ namespace PrireLin.Droid {
 			
 			public const int ic_media_stop_light = 2131165363;
 			
+			public const int ic_message = 2131165582;
+			
 			public const int ic_mr_button_connected_00_dark = 2131165364;
 			
 			public const int ic_mr_button_connected_00_light = 2131165365;
@@ -780,6 +782,8 @@ namespace PrireLin.Droid {
 			public const int signin2 = 2131165575;
 			
 			public const int splash = 2131165576;
+			
+			public const int stat_sys_hotspot_bat_display_overlay = 2131165583;
 			
 			public const int stats1 = 2131165577;
 			

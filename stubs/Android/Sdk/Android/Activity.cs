@@ -1,0 +1,182 @@
+// Stand-in for Android.App.Activity, Service, Application, the manifest attributes, Android.Content.Context and
+// Intent, and Android.OS.Bundle (Mono.Android): no device is rebuilt here.
+// An activity is created and its OnCreate called; StartActivity creates the next one the same way, handing it the intent
+// (and its extras).
+using System;
+using System.Collections.Generic;
+
+namespace Android.OS
+{
+    public class Bundle
+    {
+        readonly Dictionary<string, string> values = new Dictionary<string, string>();
+
+        public void PutString(string key, string value) => values[key] = value;
+
+        public string GetString(string key) => values.TryGetValue(key, out var value) ? value : null;
+    }
+}
+
+namespace Android.App
+{
+    public class Activity : Android.Content.Context
+    {
+        /// <summary>The intent that started this activity.</summary>
+        public Android.Content.Intent Intent { get; set; }
+
+        protected virtual void OnCreate(Android.OS.Bundle savedInstanceState)
+        {
+        }
+
+        /// <summary>Creates the activity of the given type and runs its OnCreate, as the OS does.</summary>
+        public static Activity Start(Type activityType, Android.OS.Bundle bundle = null)
+        {
+            return Start(new Android.Content.Intent(null, activityType), bundle);
+        }
+
+        internal static Activity Start(Android.Content.Intent intent, Android.OS.Bundle bundle = null)
+        {
+            var activity = (Activity)Activator.CreateInstance(intent.ComponentType);
+            activity.Intent = intent;
+            activity.OnCreate(bundle);
+            return activity;
+        }
+
+        public void StartActivityForResult(Android.Content.Intent intent, int requestCode)
+        {
+            StartActivity(intent);
+        }
+    }
+
+    public class Service : Android.Content.Context
+    {
+    }
+
+    public class Application : Android.Content.Context
+    {
+        /// <summary>The application's context.</summary>
+        public static Android.Content.Context Context { get; } = new Application();
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ActivityAttribute : Attribute
+    {
+        public string Label { get; set; }
+        public string Icon { get; set; }
+        public string Theme { get; set; }
+        public bool MainLauncher { get; set; }
+        public bool NoHistory { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ServiceAttribute : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class IntentFilterAttribute : Attribute
+    {
+        public IntentFilterAttribute(string[] actions)
+        {
+            Actions = actions;
+        }
+
+        public string[] Actions { get; }
+    }
+}
+
+namespace Android.Content
+{
+    public class Context
+    {
+        public const string LocationService = "location";
+
+        public void StartActivity(Type type)
+        {
+            StartActivity(new Intent(this, type));
+        }
+
+        /// <summary>An intent naming an activity starts it; one naming only an action (a chooser) has no activity to start
+        /// here, since no other app is installed, and is logged.</summary>
+        public void StartActivity(Intent intent)
+        {
+            if (intent.ComponentType == null)
+                Android.Util.Log.Debug("ActivityManager", "No activity found to handle intent " + intent.Action);
+            else
+                Android.App.Activity.Start(intent);
+        }
+
+        public object GetSystemService(string name)
+        {
+            return name == LocationService ? new Android.Locations.LocationManager() : null;
+        }
+
+        public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode)
+        {
+            return new SharedPreferences(name);
+        }
+    }
+
+    [Flags]
+    public enum ActivityFlags
+    {
+        ClearTop = 0x4000000,
+        NewTask = 0x10000000,
+    }
+
+    public class Intent
+    {
+        public const string ActionGetContent = "android.intent.action.GET_CONTENT";
+        public const string ActionChooser = "android.intent.action.CHOOSER";
+        public const string ActionSend = "android.intent.action.SEND";
+        public const string ActionView = "android.intent.action.VIEW";
+        public const string ExtraText = "android.intent.extra.TEXT";
+
+        public Intent()
+        {
+        }
+
+        public Intent(Context packageContext, Type type)
+        {
+            ComponentType = type;
+        }
+
+        /// <summary>The activity class the intent names, if any.</summary>
+        public Type ComponentType { get; }
+        public string Action { get; private set; }
+        public string Type { get; private set; }
+        public ActivityFlags Flags { get; private set; }
+        public Android.OS.Bundle Extras { get; } = new Android.OS.Bundle();
+
+        public Intent SetAction(string action)
+        {
+            Action = action;
+            return this;
+        }
+
+        public Intent SetType(string type)
+        {
+            Type = type;
+            return this;
+        }
+
+        public Intent AddFlags(ActivityFlags flags)
+        {
+            Flags |= flags;
+            return this;
+        }
+
+        public Intent PutExtra(string name, string value)
+        {
+            Extras.PutString(name, value);
+            return this;
+        }
+
+        public string GetStringExtra(string name) => Extras.GetString(name);
+
+        public static Intent CreateChooser(Intent target, string title)
+        {
+            return new Intent().SetAction(ActionChooser).PutExtra("android.intent.extra.TITLE", title);
+        }
+    }
+}
