@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
+using Bravatec.Core.Models.Sql.Tables;
 
 namespace Bravatec.Xamarin.Forms
 {

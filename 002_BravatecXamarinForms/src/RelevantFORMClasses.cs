@@ -255,7 +255,11 @@ namespace Bravatec.Xamarin.Forms
         public int? MaxAttendees { get; set; }
         public int? TotalBookings { get; set; }
         public int? Cancelled { get; set; }
-        
+        /// <summary>The event course being booked.</summary>
+        public Bravatec.Core.Models.Api.Event.Course bookingType { get; set; }
+        /// <summary>Books even when the user is already on the same course or another event that day.</summary>
+        public bool ByPassDupeMessage { get; set; }
+        public bool ByPassSameDayMessage { get; set; }
     }
 
     /// <summary>
@@ -512,6 +516,7 @@ namespace Bravatec.Xamarin.Forms
         public int? SiteId;
         public int? DivisionId;
         public string SiteName;
+        public string Name;
         public string ExternalReference;
         public string Division;
         public string Region;

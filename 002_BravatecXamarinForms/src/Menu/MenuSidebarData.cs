@@ -1,3 +1,4 @@
+using Bravatec.Core;
 using FFImageLoading.Svg.Forms;
 using System;
 using System.Collections.Generic;

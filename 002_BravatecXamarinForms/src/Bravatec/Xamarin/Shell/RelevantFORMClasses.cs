@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 
+using Bravatec.Core;
+using Bravatec.Core.Models.Sql.Tables;
+using Generic_SurveyAnswer = Bravatec.Xamarin.Forms.Generic_SurveyAnswer;
 using Bravatec.Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Shell

@@ -1,0 +1,24 @@
+namespace Bravatec.Xamarin.Forms
+{
+    public class AuthorisationAssignToolCount
+    {
+        public int Number_of_outstanding_authorisation_assigns { get; set; }
+    }
+
+    /// <summary>An authorisation (checklist item) assignment of the v2 checklists.</summary>
+    public class AuthorisationAssignV2 : AuthorisationsAssign_View
+    {
+        /// <summary>The kind of item: 99 is a folder's final sign-off.</summary>
+        public int? Allowcomments { get; set; }
+        public decimal AuthorisationGroupID { get; set; }
+        public int? AuthorisationDisplayOrder { get; set; }
+        public string Description { get; set; }
+        public string Authoriser_Full_Name { get; set; }
+        public bool Manager_Only { get; set; }
+        public bool SignedOffTickAll { get; set; }
+        public string TopMostRoleId { get; set; }
+        public string TopRoleDescription { get; set; }
+        /// <summary>The user the item is assigned to.</summary>
+        public MultiUserAuthsSummary Assignee { get; set; }
+    }
+}
