@@ -1,0 +1,173 @@
+// Stand-in for Android's WebView behind the Xamarin.Forms WebViewRenderer: a small browser. Each navigation raises
+// Navigating (a handler may cancel), loads the page over HTTP (hosts ending in ".example" go to the site on this
+// machine, see Bravatec.Stubs.Device.ToSite), follows redirects with a Navigating for each, and raises Navigated.
+// The page is shown as its text, form fields and submit buttons; a URL it cannot load raises Navigating only.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using HtmlAgilityPack;
+using Xamarin.Forms;
+
+namespace Bravatec.Stubs
+{
+    static class Browser
+    {
+        class Loaded
+        {
+            public string Url;
+            public int Navigation; // a newer navigation stops the loading of an older one
+            public HtmlDocument Document;
+            public readonly Dictionary<HtmlNode, string> Values = new Dictionary<HtmlNode, string>();
+            public readonly Dictionary<HtmlNode, bool> Checked = new Dictionary<HtmlNode, bool>();
+        }
+
+        internal record Node(WebView View, HtmlNode Html);
+
+        static readonly ConditionalWeakTable<WebView, Loaded> Pages = new ConditionalWeakTable<WebView, Loaded>();
+        static readonly HttpClient Http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, UseCookies = false });
+
+        static Browser() => HtmlNode.ElementsFlags.Remove("form");
+
+        public static string Url(WebView view) => Pages.TryGetValue(view, out var page) && page.Url != null ? page.Url : "(loading)";
+
+        /// <summary>Shows the page under the web view's line; the first time, loads its source and follows changes to it.</summary>
+        public static bool Paint(WebView view, Screen.Painter painter, int depth)
+        {
+            if (!Pages.TryGetValue(view, out var page))
+            {
+                Pages.Add(view, new Loaded());
+                view.PropertyChanged += (s, e) => { if (e.PropertyName == WebView.SourceProperty.PropertyName) Screen.Ui.Post(_ => Load(view), null); };
+                Screen.Ui.Post(_ => Load(view), null);
+                return true;
+            }
+            foreach (var node in page.Document?.DocumentNode.Descendants() ?? Enumerable.Empty<HtmlNode>())
+            {
+                string type = node.GetAttributeValue("type", node.Name == "button" ? "submit" : "text").ToLowerInvariant();
+                if (node.NodeType == HtmlNodeType.Text && !node.Ancestors().Any(a => a.Name is "script" or "style" or "head" or "button" or "textarea" or "select"))
+                {
+                    string text = Regex.Replace(HtmlEntity.DeEntitize(node.InnerText), @"\s+", " ").Trim();
+                    if (text.Length > 0)
+                        painter.Line(depth, "text " + Screen.Q(text), null);
+                }
+                else if (node.Name is "input" or "textarea" or "button" && type != "hidden")
+                {
+                    if (type is "checkbox" or "radio")
+                        painter.Line(depth, $"checkbox {node.GetAttributeValue("name", "")} {(IsChecked(page, node) ? "on" : "off")}", new Node(view, node));
+                    else if (type is "submit" or "image" or "button")
+                        painter.Line(depth, $"submit {Screen.Q(node.Name == "button" ? node.InnerText.Trim() : Value(page, node))} (tap)", new Node(view, node));
+                    else
+                        painter.Line(depth, $"field {node.GetAttributeValue("name", "")} {Screen.Input(Value(page, node), node.GetAttributeValue("placeholder", ""), type == "password")}", new Node(view, node));
+                }
+            }
+            return false;
+        }
+
+        static void Load(WebView view)
+        {
+            if (view.Source is UrlWebViewSource url)
+                Navigate(view, url.Url, null);
+            else if (view.Source is HtmlWebViewSource html)
+            {
+                Pages.GetOrCreateValue(view).Navigation++;
+                Show(view, html.BaseUrl ?? "about:blank", html.Html);
+                ((IWebViewController)view).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, html, html.BaseUrl, WebNavigationResult.Success));
+            }
+        }
+
+        public static void Type(Node field, string text) => Pages.GetOrCreateValue(field.View).Values[field.Html] = text;
+
+        public static void Toggle(Node box)
+        {
+            var page = Pages.GetOrCreateValue(box.View);
+            page.Checked[box.Html] = !IsChecked(page, box.Html);
+        }
+
+        /// <summary>Sends the form of the submit button, its fields url-encoded (POST) or as the query (GET).</summary>
+        public static void Submit(Node button)
+        {
+            var page = Pages.GetOrCreateValue(button.View);
+            var form = button.Html.Ancestors("form").FirstOrDefault();
+            if (form == null)
+                return;
+            var fields = form.Descendants()
+                .Where(n => n.Name is "input" or "textarea" && n.GetAttributeValue("name", "") != "")
+                .Where(n => !(n.GetAttributeValue("type", "text").ToLowerInvariant() is "submit" or "image" or "button") || n == button.Html)
+                .Where(n => !(n.GetAttributeValue("type", "text").ToLowerInvariant() is "checkbox" or "radio") || IsChecked(page, n))
+                .Select(n => new KeyValuePair<string, string>(n.GetAttributeValue("name", ""), Value(page, n)))
+                .ToList();
+            if (button.Html.Name == "button" && button.Html.GetAttributeValue("name", "") != "")
+                fields.Add(new KeyValuePair<string, string>(button.Html.GetAttributeValue("name", ""), button.Html.GetAttributeValue("value", "")));
+            var body = new FormUrlEncodedContent(fields);
+            string action = new Uri(new Uri(page.Url), HtmlEntity.DeEntitize(form.GetAttributeValue("action", ""))).AbsoluteUri;
+            if (form.GetAttributeValue("method", "get").Equals("post", StringComparison.OrdinalIgnoreCase))
+                Navigate(button.View, action, body);
+            else
+                Navigate(button.View, new UriBuilder(action) { Query = body.ReadAsStringAsync().Result }.Uri.AbsoluteUri, null);
+        }
+
+        /// <summary>Loads url into the web view as Android's does: Navigating for it and for each redirect, then Navigated.</summary>
+        public static async void Navigate(WebView view, string url, HttpContent form)
+        {
+            var page = Pages.GetOrCreateValue(view);
+            int navigation = ++page.Navigation;
+            HttpResponseMessage response;
+            while (true)
+            {
+                var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url);
+                ((IWebViewController)view).SendNavigating(navigating);
+                if (navigating.Cancel || !Uri.TryCreate(url, UriKind.Absolute, out var uri) || !(uri.Scheme is "http" or "https") || !uri.Host.Contains('.'))
+                    return;
+                try
+                {
+                    // Cookies live in the device's CookieManager, where IClearCookies reaches them.
+                    var request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, Device.ToSite(url)) { Content = form };
+                    var cookie = Android.Webkit.CookieManager.Instance.GetCookie(url);
+                    if (cookie != null)
+                        request.Headers.Add("Cookie", cookie);
+                    response = await Http.SendAsync(request);
+                    if (response.Headers.TryGetValues("Set-Cookie", out var set))
+                        foreach (var value in set)
+                            Android.Webkit.CookieManager.Instance.SetCookie(url, value);
+                }
+                catch (HttpRequestException e)
+                {
+                    Show(view, url, $"<p>Web page not available: {WebUtility.HtmlEncode(e.Message)}</p>");
+                    ((IWebViewController)view).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url, WebNavigationResult.Failure));
+                    return;
+                }
+                if (navigation != page.Navigation)
+                    return;
+                if ((int)response.StatusCode / 100 != 3 || response.Headers.Location == null)
+                    break;
+                var location = response.Headers.Location;
+                url = location.IsAbsoluteUri ? location.OriginalString : new Uri(new Uri(url), location).AbsoluteUri;
+                form = null;
+            }
+            string html = await response.Content.ReadAsStringAsync();
+            if (navigation != page.Navigation)
+                return;
+            Show(view, url, html);
+            var result = response.IsSuccessStatusCode ? WebNavigationResult.Success : WebNavigationResult.Failure;
+            ((IWebViewController)view).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url, result));
+        }
+
+        static void Show(WebView view, string url, string html)
+        {
+            var page = Pages.GetOrCreateValue(view);
+            page.Url = url;
+            page.Document = new HtmlDocument();
+            page.Document.LoadHtml(html ?? "");
+            page.Values.Clear();
+            page.Checked.Clear();
+        }
+
+        static bool IsChecked(Loaded page, HtmlNode node) => page.Checked.TryGetValue(node, out var on) ? on : node.Attributes.Contains("checked");
+
+        static string Value(Loaded page, HtmlNode node) =>
+            page.Values.TryGetValue(node, out var value) ? value : HtmlEntity.DeEntitize(node.Name == "textarea" ? node.InnerText : node.GetAttributeValue("value", ""));
+    }
+}
