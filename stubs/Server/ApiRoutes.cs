@@ -52,6 +52,7 @@ namespace Bravatec.Stubs.Server
             ("GET", "/v1/applanding/LoginButtons", true, c => new JArray(c.Store.GenericConfiguration(Store.ApplicationsTable, c.Q("ApplicationId"), LoginButtonsKey))),
             ("POST", "/v1/applanding/AppResources", true, Files),
             ("GET", "/v1/applanding/newslettersignup", true, NewsletterSignup),
+            ("POST", "/v1/notifications/register", true, RegisterDevice),
         };
 
         /// <summary>Legacy calls: POST /legacy/{kind}/{name}, params as a JSON object, Session header (Authenticate opens one).</summary>
@@ -105,6 +106,18 @@ namespace Bravatec.Stubs.Server
         }
 
         static IResult Json(JToken value) => Results.Text((value ?? JValue.CreateNull()).ToString(Formatting.None), "application/json");
+
+        /// <summary>The notification hub: a device's push handle is registered with its tags; the same handle keeps its registration id.</summary>
+        static JToken RegisterDevice(Call c)
+        {
+            var handle = (string)c.Body?["Handle"];
+            var row = c.Store.Row("hubRegistrations", "Handle", handle);
+            if (row == null)
+                c.Store.Table("hubRegistrations").Add(row = new JObject { ["Handle"] = handle, ["RegistrationId"] = Store.NewId() });
+            row["HubPath"] = c.Body?["HubPath"];
+            row["Tags"] = c.Body?["Tags"];
+            return new JObject { ["RegistrationId"] = row["RegistrationId"] };
+        }
 
         #region Sign-in and session
         static JObject Association(Call c) => new JObject

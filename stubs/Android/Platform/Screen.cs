@@ -251,6 +251,13 @@ namespace Bravatec.Stubs
             foreach (var item in chain.SelectMany(p => p.ToolbarItems))
                 painter.Line(0, $"toolbar {Q(item.Text)} (tap)", item);
             painter.Walk(leaf, 0);
+            if (leaf is SlideOverKit.MenuContainerPage slide && slide.SlideMenu != null && slide.SlideMenu.IsShown)
+            {
+                // The slide-out menu is drawn over the page while it is open.
+                painter.Text.Append("-- slide menu\n");
+                slide.SlideMenu.Layout(new Rectangle(0, 0, Width, Height));
+                painter.Walk(slide.SlideMenu, 0);
+            }
             foreach (var dialog in Dialogs)
                 painter.Text.Append(dialog switch
                 {
