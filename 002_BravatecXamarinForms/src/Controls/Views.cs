@@ -69,6 +69,11 @@ namespace Bravatec.Xamarin.Forms
     {
     }
 
+    /// <summary>A date picker that the platform shows as spinning wheels rather than a calendar.</summary>
+    public class WheelStyleDatePicker : DatePicker
+    {
+    }
+
     public class TimePickerExtended : TimePicker
     {
         public static readonly BindableProperty PlaceholderTextColorProperty = BindableProperty.Create(nameof(PlaceholderTextColor), typeof(Color), typeof(TimePickerExtended), Color.Default);

@@ -76,8 +76,12 @@ namespace Bravatec.Xamarin.Forms
     {
     }
 
+    /// <summary>A video in a playlist: the resource and the file it is stored as.</summary>
     public class GetPlaylistItemsResult
     {
+        public int ResourceId { get; set; }
+        public string Description { get; set; }
+        public string FileName { get; set; }
     }
 
     /// <summary>A news item as created or edited.</summary>

@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Forms
 {
@@ -32,6 +35,20 @@ namespace Bravatec.Xamarin.Forms
         public string NotificationEmail { get; set; }
         public int EventTrainerId { get; set; }
         public List<Menu.NotificationBubble> NotificationBubbles { get; set; }
+
+        /// <summary>
+        /// Looks up where resource resourceId is stored and hands its address to completed; when
+        /// there is none, page tells the user.
+        /// </summary>
+        public async Task GetAzureStorageUrlAsync(decimal resourceId, Page page, Action<string> completed)
+        {
+            var (found, resource) = await new DataAccess().CallApiAsync<JObject>($"/v1/bookshelf/ResourceId?Id={(int)resourceId}&GetAzureUrl=true", RequestMethod.GET);
+            string url = (string)resource?["AzureUrl"];
+            if (found && !string.IsNullOrEmpty(url))
+                completed(url);
+            else
+                await page.DisplayAlert("Oops", "This file could not be found.", "OK");
+        }
     }
 
     public class MultiUserSummary
