@@ -11,6 +11,23 @@ namespace Bravatec.Xamarin.Forms.Menu
     /// </summary>
     public class MenuContainerPage : SlideOverKit.MenuContainerPage
     {
+        // Codes the pages name without qualification. Activity codes are those RecordActivity
+        // records elsewhere as literals: 34 a tap, selection or button, 37 search text changed.
+        public enum ActivityTypes { Click2 = 34, Section = 34 }
+        public enum TrackingActivities { StatsSites = 34, StatsSitesSearch = 37 }
+        public enum LogActivityType { Search = 37 }
+        public enum ActionType { Other = 34 }
+        public static class RecordType { public const int View = 34; }
+        /// <summary>Generic configuration keys.</summary>
+        public enum PermissionKey { EventsBookingConfirmation = 1 }
+        /// <summary>Generic configuration tables (88: pathway items).</summary>
+        public enum GenericConfigurationTableType { PathwayItem = 88 }
+        public static class Statics
+        {
+            /// <summary>Survey display types (20: once submitted, it can be reviewed or edited).</summary>
+            public enum SurveyDisplayType { Ask_A_Question = 20 }
+        }
+
         readonly Grid baseContent = new Grid { RowSpacing = 0, ColumnSpacing = 0 };
         readonly bool hasSidebar;
         View content;

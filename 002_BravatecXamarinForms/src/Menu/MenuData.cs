@@ -12,6 +12,11 @@ namespace Bravatec.Xamarin.Forms.Menu
     /// </summary>
     public class MenuData : MenuBaseData
     {
+        /// <summary>Generic configuration tables; Menu_Button is the activity code of a menu tile tap (34).</summary>
+        public enum ConfigTable { PathwayFolder = 3, Pathway = 4, Menu_Button = 34 }
+        /// <summary>Generic configuration keys.</summary>
+        public enum ApplicationKeysV2 { BrandHideNotMembers = 2 }
+
         public string Title { get; set; }
         public bool HasNavigationBar { get; set; } = true;
         public Color BackgroundColor { get; set; } = Color.Default;

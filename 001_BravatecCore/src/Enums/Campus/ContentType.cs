@@ -5,6 +5,8 @@ namespace Bravatec.Core.Enums.Campus {
 	public enum ContentType {
 		Url = 0,
 		Content = 1,
-		StringContent = 2
+		StringContent = 2,
+		Json = 3,
+		JSON_String = 4
 	}
 }

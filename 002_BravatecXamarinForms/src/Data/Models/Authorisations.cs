@@ -1,8 +1,17 @@
+using System.Collections.Generic;
+
 namespace Bravatec.Xamarin.Forms
 {
     public class AuthorisationAssignToolCount
     {
         public int Number_of_outstanding_authorisation_assigns { get; set; }
+    }
+
+    /// <summary>A staff member's checklist assignments and the evidence uploaded for them.</summary>
+    public class StaffAssignsEvidence
+    {
+        public List<AuthorisationAssignV2> l_StaffAssigns { get; set; }
+        public List<GenericLink> l_EvidenceUploaded { get; set; }
     }
 
     /// <summary>An authorisation (checklist item) assignment of the v2 checklists.</summary>

@@ -119,4 +119,20 @@ namespace Bravatec.Xamarin.Forms
         /// <summary>Activity code of a button tap, as the pages record "Menu Button - ..." with.</summary>
         public const int ButtonClickId = 34;
     }
+
+    /// <summary>Activity codes of the courses list (34: a course launched, 37: search text changed).</summary>
+    public static class AnalysisSource
+    {
+        public const int LegacyCourses = 34;
+        public const int LegacyCoursesSearch = 37;
+    }
+}
+
+namespace Bravatec.API.Models.User
+{
+    /// <summary>Activity codes as the API names them (34: a button tapped).</summary>
+    public static class Activities
+    {
+        public const int ActiveButtonTaps = 34;
+    }
 }

@@ -141,7 +141,7 @@ namespace Bravatec.Xamarin.Forms
         public int SurveyId { get; set; }
         public int SectionId { get; set; }
         public int QuestionTypeId { get; set; }
-        public int DisplayOrder { get; set; }
+        public int? DisplayOrder { get; set; }
         public int QuestionOrder { get; set; }
         public string QuestionDescription { get; set; }
         public string QuestionParameters { get; set; }

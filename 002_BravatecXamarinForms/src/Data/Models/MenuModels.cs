@@ -91,4 +91,19 @@ namespace Bravatec.Xamarin.Forms.Enums
         Photo,
         Video
     }
+
+    /// <summary>Activity codes RecordActivity records (34: a tap or selection, 37: search text changed).</summary>
+    public enum UserActivity
+    {
+        Bookshelf = 34,
+        Interaction = 37
+    }
+
+    /// <summary>Generic configuration keys.</summary>
+    public enum GenericConfigType
+    {
+        UserProfileSections = 3,
+        TALLAVANHideUniformDiscountWidget = 4,
+        MultiDisableBadges = 5
+    }
 }

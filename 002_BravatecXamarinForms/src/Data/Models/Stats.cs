@@ -85,6 +85,14 @@ namespace Bravatec.Xamarin.Forms
         public int? LeastAccessedProductId { get; set; }
     }
 
+    /// <summary>A user of a hierarchy, as sent to ask for counts per user.</summary>
+    public class Base_MultiUsersHierarchyInfoLite
+    {
+        public int MultiUserId { get; set; }
+        public string ExternalRef { get; set; }
+        public int NodeLevel { get; set; }
+    }
+
     /// <summary>A user directly below another in the hierarchy; HasChildren is 1 when they manage anyone.</summary>
     public class Base_MultiUsersHierarchyInfoLiteExtended
     {

@@ -64,7 +64,7 @@ namespace Bravatec.Xamarin.Forms
         public int SiteId { get; set; }
         public string SiteName { get; set; }
         public string Division { get; set; }
-        public int VirtualUser { get; set; }
+        public int? VirtualUser { get; set; }
     }
 
     /// <summary>A user in the authorisations lists, with their outstanding count.</summary>

@@ -68,5 +68,15 @@ namespace Bravatec.Core.Models.Api.Admin
                 OnPropertyChanged("PostCode");
             }
         }
+
+        // The same lines under the names the app reads them by.
+        [JsonIgnore]
+        public string Address1 { get => Line1; set => Line1 = value; }
+        [JsonIgnore]
+        public string Address2 { get => Line2; set => Line2 = value; }
+        [JsonIgnore]
+        public string Address3 { get => Line3; set => Line3 = value; }
+        [JsonIgnore]
+        public string Postcode { get => PostCode; set => PostCode = value; }
     }
 }

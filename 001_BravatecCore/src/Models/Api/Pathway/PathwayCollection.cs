@@ -11,5 +11,9 @@ namespace Bravatec.Core.Models.Api.Pathway
 
         [Newtonsoft.Json.JsonProperty("pathways")]
         public List<Pathway> Pathways { get { return _pathways; } set { _pathways = value; OnPropertyChanged("Pathways"); } }
+
+        /// <summary>The same list as Pathways, under the name the app reads it by.</summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public List<Pathway> pathways { get { return Pathways; } set { Pathways = value; } }
     }
 }

@@ -39,5 +39,14 @@ namespace Bravatec.Core.Models.Api.Pathway
         /// </summary>
         [Newtonsoft.Json.JsonProperty("group_Id")]
         public Int32 Group_Id { get { return _group_Id; } set { _group_Id = value; OnPropertyChanged("Group_Id"); } }
+
+        private bool _is_Member;
+        private int _pathway_Group_Id;
+
+        [Newtonsoft.Json.JsonProperty("is_Member")]
+        public bool Is_Member { get { return _is_Member; } set { _is_Member = value; OnPropertyChanged("Is_Member"); } }
+
+        [Newtonsoft.Json.JsonProperty("pathway_Group_Id")]
+        public int Pathway_Group_Id { get { return _pathway_Group_Id; } set { _pathway_Group_Id = value; OnPropertyChanged("Pathway_Group_Id"); } }
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Bravatec.Core.Models.Sql.Tables
 {
     /// <summary>
@@ -42,6 +44,8 @@ namespace Bravatec.Core.Models.Sql.Tables
         /// that the linked id exists or differs from AppraisalQuestionId.
         /// </summary>
         private int? _linkedQuestionId;
+
+        private List<AppraisalQuestionRatings> _appraisalQuestionRatings;
 
         #region Properties
         [Newtonsoft.Json.JsonProperty("appraisalquestionid")]
@@ -162,6 +166,20 @@ namespace Bravatec.Core.Models.Sql.Tables
             {
                 _linkedQuestionId = value;
                 OnPropertyChanged(nameof(LinkedQuestionId));
+            }
+        }
+
+        /// <summary>
+        /// The rating scales offered for the question, one entry each.
+        /// </summary>
+        [Newtonsoft.Json.JsonProperty("appraisalquestionratings")]
+        public List<AppraisalQuestionRatings> AppraisalQuestionRatings
+        {
+            get => _appraisalQuestionRatings;
+            set
+            {
+                _appraisalQuestionRatings = value;
+                OnPropertyChanged(nameof(AppraisalQuestionRatings));
             }
         }
         #endregion

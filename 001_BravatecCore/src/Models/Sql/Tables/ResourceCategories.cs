@@ -27,6 +27,7 @@ namespace Bravatec.Core.Models.Sql.Tables
 		private int _totalChildFolders;
 		private int? _displayOrder;
 		private int? _level;
+		private string _disclaimer;
 		#endregion
 
 		#region Properties
@@ -144,6 +145,19 @@ namespace Bravatec.Core.Models.Sql.Tables
 			{
 				_level = value;
 				OnPropertyChanged("Level");
+			}
+		}
+		/// <summary>
+		/// Text the user must accept before the folder opens; null when there is none.
+		/// </summary>
+		[JsonProperty("disclaimer")]
+		public string Disclaimer
+		{
+			get => _disclaimer;
+			set
+			{
+				_disclaimer = value;
+				OnPropertyChanged("Disclaimer");
 			}
 		}
 

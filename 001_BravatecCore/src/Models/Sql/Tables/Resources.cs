@@ -51,6 +51,14 @@ namespace Bravatec.Core.Models.Sql.Tables
 		private DateTime? _live_End_Date;
 		private string _creator;
 		private string _amender;
+		private string _azureUrl;
+		private string _thumbnailUrl;
+		private int? _allTime;
+		private int? _last1Day;
+		private int? _last7Days;
+		private int? _last30Days;
+		private int? _last365Days;
+		private long _term_Match;
 		#endregion
 
 		#region Properties
@@ -357,6 +365,34 @@ namespace Bravatec.Core.Models.Sql.Tables
 				OnPropertyChanged("Amender");
 			}
 		}
+
+		/// <summary>
+		/// Where the file can be fetched from, and the file of its thumbnail.
+		/// </summary>
+		[JsonProperty("azureurl")]
+		public string AzureUrl { get => _azureUrl; set { _azureUrl = value; OnPropertyChanged("AzureUrl"); } }
+		[JsonProperty("thumbnailurl")]
+		public string ThumbnailUrl { get => _thumbnailUrl; set { _thumbnailUrl = value; OnPropertyChanged("ThumbnailUrl"); } }
+
+		/// <summary>
+		/// How often the resource was viewed, in all and over the last day, 7, 30 and 365 days.
+		/// </summary>
+		[JsonProperty("alltime")]
+		public int? AllTime { get => _allTime; set { _allTime = value; OnPropertyChanged("AllTime"); } }
+		[JsonProperty("last1day")]
+		public int? Last1Day { get => _last1Day; set { _last1Day = value; OnPropertyChanged("Last1Day"); } }
+		[JsonProperty("last7days")]
+		public int? Last7Days { get => _last7Days; set { _last7Days = value; OnPropertyChanged("Last7Days"); } }
+		[JsonProperty("last30days")]
+		public int? Last30Days { get => _last30Days; set { _last30Days = value; OnPropertyChanged("Last30Days"); } }
+		[JsonProperty("last365days")]
+		public int? Last365Days { get => _last365Days; set { _last365Days = value; OnPropertyChanged("Last365Days"); } }
+
+		/// <summary>
+		/// How well a search result matches the search terms.
+		/// </summary>
+		[JsonProperty("term_match")]
+		public long Term_Match { get => _term_Match; set { _term_Match = value; OnPropertyChanged("Term_Match"); } }
 		#endregion
 	}
 }
