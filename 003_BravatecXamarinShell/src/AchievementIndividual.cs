@@ -1,6 +1,7 @@
 using Bravatec.Core.Models.Api.Misc;
 using Bravatec.Xamarin.Forms.Menu;
 using Xamarin.Forms;
+using Bravatec.Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Shell
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Bravatec.Core.Models.Api.Misc;
-using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
 using Xamarin.Forms;
 

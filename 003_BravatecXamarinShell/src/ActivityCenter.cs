@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 using Xamarin.Forms;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
+using Resources = Bravatec.Core.Models.Sql.Tables.Resources;
 
 namespace Bravatec.Xamarin.Shell
 {  
@@ -403,7 +404,7 @@ namespace Bravatec.Xamarin.Shell
 
                             break;
                         case 15:// Show Me 1 Of My ELearning Items
-                            Bookshelf bkpt = new Bookshelf(dm);
+                            Bookshelf bkpt = new Bookshelf(dm, 0);
 
 
                             // Resources are loaded and cached on first use. A cached list that
@@ -706,7 +707,7 @@ namespace Bravatec.Xamarin.Shell
                 //We found that compiled list and need to enter product based checks                                
                 pu = dm.l_ProductsUsed.Where(f => f.CustomCourseId == l.Id).FirstOrDefault();
 
-                cs.CheckConnectionBeforeLaunch(0, l.Id, "");
+                cs.CheckConnectionBeforeLaunch(0, l.Id, "", false);
             }
         }
 

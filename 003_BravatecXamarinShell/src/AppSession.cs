@@ -1,4 +1,3 @@
-using System;
 
 namespace Bravatec.Xamarin.Shell
 {

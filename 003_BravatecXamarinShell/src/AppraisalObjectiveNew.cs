@@ -6,6 +6,7 @@ using Xamarin.Forms;
 
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
+using AppraisalQuestions = Bravatec.Core.Models.Sql.Tables.AppraisalQuestions;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -36,7 +37,7 @@ namespace Bravatec.Xamarin.Shell
             BackgroundColor = DataManager.Options.PageBackground;
             if (DataManager.Options.BackgroundImage != null)
             {
-                BackgroundImage = DataManager.Options.BackgroundImage;
+                BackgroundImageSource = DataManager.Options.BackgroundImage;
             }
 
             NavigationPage.SetHasBackButton(this, DataManager.Options.ShowNavbarButtons);
@@ -167,7 +168,7 @@ namespace Bravatec.Xamarin.Shell
                         // page stays open, and the button stays disabled, when the call reports
                         // failure.
                         return await DataManager.api.CallApiAsync<List<IdObj>>("/v1/appraisals/Objective", RequestMethod.POST,
-                            data: dao, addUserCredentials: false);
+                            payload: dao);
                     }).Result;
 
                     if (apiSuccess)

@@ -11,6 +11,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Controls = Bravatec.Xamarin.Forms.Controls;
 using Menu = Bravatec.Xamarin.Forms.Menu;
+using Xamarin.Forms.Xaml;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -19,8 +20,8 @@ namespace Bravatec.Xamarin.Shell
     {
         private DataManager dataManager;
 
-        private Controls.AutoCompletePickerAmended acp_RecipientPicker_ios;
-        private Controls.AutoCompletePicker acp_RecipientPicker_android;
+        private Forms.Controls.AutoCompletePickerAmended acp_RecipientPicker_ios;
+        private Forms.Controls.AutoCompletePicker acp_RecipientPicker_android;
         private List<long> Employee_Ids;
         private long? Manager_Id;
         private long Appraisal_Id;
@@ -100,11 +101,11 @@ namespace Bravatec.Xamarin.Shell
                 VerticalOptions = LayoutOptions.StartAndExpand
             };
 
-            acp_RecipientPicker_ios = new Controls.AutoCompletePickerAmended(dm.Options, true, null, "Start typing a name");
+            acp_RecipientPicker_ios = new Forms.Controls.AutoCompletePickerAmended(dm.Options, true, null, "Start typing a name");
             acp_RecipientPicker_ios.TextChanged += Acp_RecipientPicker_TextChanged;
             acp_RecipientPicker_ios.ItemSelected += Acp_RecipientPicker_ItemSelected;
 
-            acp_RecipientPicker_android = new Controls.AutoCompletePicker
+            acp_RecipientPicker_android = new Forms.Controls.AutoCompletePicker
             {
                 EntryPlaceHolder = "Start typing a name",
                 AutomationId = "acc_AppraisalSelectionName",
@@ -239,7 +240,7 @@ namespace Bravatec.Xamarin.Shell
         private bool SelectedRecipient;
         private ActivityIndicator ai_Recipient;
 
-        private async void Acp_RecipientPicker_ItemSelected(object sender, Controls.AutoCompleteItemSelectedEventArgs e)
+        private async void Acp_RecipientPicker_ItemSelected(object sender, Forms.Controls.AutoCompleteItemSelectedEventArgs e)
         {
             SelectedRecipient = true;
             string recName = e.Text;
@@ -373,7 +374,7 @@ namespace Bravatec.Xamarin.Shell
 
                         // Team mode never calls the service. It pushes the manager page (mode 2)
                         // with the team ids and no manager yet.
-                        await App.Current.MainPage.Navigation.PushAsync(new AppraisalSelection(dataManager, Empids, null, _appr, 2, AppraisalsTerm_Singular, Select_AllTeamMembers, My_Appraisal, Text, AssignId, LineManagerNeeded));
+                        await Application.Current.MainPage.Navigation.PushAsync(new AppraisalSelection(dataManager, Empids, null, _appr, 2, AppraisalsTerm_Singular, Select_AllTeamMembers, My_Appraisal, Text, AssignId, LineManagerNeeded));
                         break;
                     case 2:
                         long SelectedManagerId = 0;
@@ -388,7 +389,7 @@ namespace Bravatec.Xamarin.Shell
 
                             // With a line manager step, the chosen manager is passed forward to
                             // mode 3 and nothing is sent yet.
-                            await App.Current.MainPage.Navigation.PushAsync(new AppraisalSelection(dataManager, Employee_Ids, SelectedManagerId, _appr, 3, AppraisalsTerm_Singular, Select_AllTeamMembers, My_Appraisal, Text, AssignId, LineManagerNeeded));
+                            await Application.Current.MainPage.Navigation.PushAsync(new AppraisalSelection(dataManager, Employee_Ids, SelectedManagerId, _appr, 3, AppraisalsTerm_Singular, Select_AllTeamMembers, My_Appraisal, Text, AssignId, LineManagerNeeded));
                             break;
                         }
 
@@ -638,11 +639,11 @@ namespace Bravatec.Xamarin.Shell
                 // This finds the top-most Menu page and removes every other page, walking from the
                 // top down. Enumerable.Reverse buffers the stack first, so removing pages does not
                 // disturb the loop. AppraisalsPage is then pushed above the Menu.
-                Menu.Menu Page = (Menu.Menu)App.Current.MainPage.Navigation.NavigationStack.LastOrDefault(t => t is Menu.Menu);
+                Forms.Menu.Menu Page = (Forms.Menu.Menu)Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault(t => t is Forms.Menu.Menu);
 
-                App.Current.MainPage.Navigation.NavigationStack.Reverse().ForEach(f =>
+                Application.Current.MainPage.Navigation.NavigationStack.Reverse().ForEach(f =>
                 {
-                    if (f != Page) App.Current.MainPage.Navigation.RemovePage(f);
+                    if (f != Page) Application.Current.MainPage.Navigation.RemovePage(f);
                 });
 
                 await this.Navigation.PushAsync(new AppraisalsPage(dataManager));
@@ -654,7 +655,7 @@ namespace Bravatec.Xamarin.Shell
             }
         }
 
-        private void Acp_RecipientPicker_TextChanged(object sender, Controls.AutoCompleteTextChangedEventArgs e)
+        private void Acp_RecipientPicker_TextChanged(object sender, Forms.Controls.AutoCompleteTextChangedEventArgs e)
         {
             // A search starts only from three characters upwards. Shorter text leaves the previous
             // suggestions as they are.

@@ -2,10 +2,9 @@ namespace Bravatec.Xamarin.Shell
 {
     using System;
     using System.Linq;
-    using Bravatec.Xamarin.Forms;
     using Bravatec.Xamarin.Forms.Menu;
-    using SkiaSharp;
-    using SkiaSharp.Views.Forms;
+    using AppraisalAnswers = Bravatec.Core.Models.Sql.Tables.AppraisalAnswers;
+    using AppraisalQuestions = Bravatec.Core.Models.Sql.Tables.AppraisalQuestions;
     using global::Xamarin.Forms;
 
     public partial class AppraisalsContent : MenuContainerPage

@@ -4,6 +4,9 @@ using System.Linq;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
 using Xamarin.Forms;
+using AppraisalAnswers = Bravatec.Core.Models.Sql.Tables.AppraisalAnswers;
+using AppraisalQuestions = Bravatec.Core.Models.Sql.Tables.AppraisalQuestions;
+using AppraisalSections = Bravatec.Core.Models.Sql.Tables.AppraisalSections;
 
 namespace Bravatec.Xamarin.Shell
 {

@@ -74,7 +74,7 @@ public partial class AppraisalsContent : Bravatec.Xamarin.Forms.Menu.MenuContain
     /// rating questions. It stores each result as an answer when that side may edit, then refreshes
     /// the question's display.
     /// </summary>
-    private void UpdateGenericSumAndAverage(Bravatec.Xamarin.Forms.AppraisalQuestions aq)
+    private void UpdateGenericSumAndAverage(Bravatec.Core.Models.Sql.Tables.AppraisalQuestions aq)
     {
         // QuestionParameters holds the linked question ids, split on commas or semicolons. Empty
         // entries are dropped, so a trailing separator adds no id.
@@ -177,7 +177,7 @@ public partial class AppraisalsContent : Bravatec.Xamarin.Forms.Menu.MenuContain
             // stored as a new answer.
             if (aa_Employee == null)
             {
-                aa_Employee = new Bravatec.Xamarin.Forms.AppraisalAnswers() { AppraisalAnswerId = 0, AppraisalAssignId = aav_Assign.AppraisalAssignId, AppraisalQuestionId = aq.AppraisalQuestionId, MultiUserId = aav_Assign.EmployeeMultiUserId, Comments = "", AnswerOveridden = 0 };
+                aa_Employee = new Bravatec.Core.Models.Sql.Tables.AppraisalAnswers() { AppraisalAnswerId = 0, AppraisalAssignId = aav_Assign.AppraisalAssignId, AppraisalQuestionId = aq.AppraisalQuestionId, MultiUserId = aav_Assign.EmployeeMultiUserId, Comments = "", AnswerOveridden = 0 };
             }
             // Only the side that may edit writes its result back; the other side's value is still
             // worked out for the display.
@@ -261,7 +261,7 @@ public partial class AppraisalsContent : Bravatec.Xamarin.Forms.Menu.MenuContain
         {
             if (aa_Manager == null)
             {
-                aa_Manager = new Bravatec.Xamarin.Forms.AppraisalAnswers() { AppraisalAnswerId = 0, AppraisalAssignId = aav_Assign.AppraisalAssignId, AppraisalQuestionId = aq.AppraisalQuestionId, MultiUserId = aav_Assign.ManagerAnswerMuid, Comments = "", AnswerOveridden = 0 };
+                aa_Manager = new Bravatec.Core.Models.Sql.Tables.AppraisalAnswers() { AppraisalAnswerId = 0, AppraisalAssignId = aav_Assign.AppraisalAssignId, AppraisalQuestionId = aq.AppraisalQuestionId, MultiUserId = aav_Assign.ManagerAnswerMuid, Comments = "", AnswerOveridden = 0 };
             }
             aa_Manager.AnswerValue = d_ManValSlider.ToString();
             AddToUpdateAppraisalAnswersList(aa_Manager);
@@ -274,7 +274,7 @@ public partial class AppraisalsContent : Bravatec.Xamarin.Forms.Menu.MenuContain
     /// Swaps the employee and manager grids of the question for newly built ones. It does nothing
     /// if the question grid or its inner layout is not on the page.
     /// </summary>
-    private void UpdateGenericSumAverageQuestionGrid(Bravatec.Xamarin.Forms.AppraisalQuestions aq)
+    private void UpdateGenericSumAverageQuestionGrid(Bravatec.Core.Models.Sql.Tables.AppraisalQuestions aq)
     {
         var g_Question = sl_AppraisalQuestions.Children.FirstOrDefault(f => f is Grid && f.ClassId == aq.AppraisalQuestionId.ToString()) as Grid;
         if (g_Question == null)

@@ -2,27 +2,21 @@ using System;
 using Xamarin.Forms;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
-using Bravatec.Xamarin.Forms.ViewModel;
 using Xamarin.Essentials;
 using Bravatec.Xamarin.Shell.Controllers;
 using SlideOverKit;
 using Plugin.Media;
 using Plugin.Calendars;
-using Bravatec.Xamarin.Shell.Models;
 using static Plugin.Calendars.CalendarRecurrence;
-using Bravatec.Xamarin.Shell.Controllers.ModelControllers;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
 using Bravatec.Core;
-using Bravatec.Xamarin.Shell.Views;
-using Bravatec.Xamarin.Functions.FunctionContent;
-using Bravatec.Xamarin.Functions.FunctionManager;
 using Newtonsoft.Json;
 
 
 
 namespace Bravatec.Xamarin.Shell {
-	public partial class AppraisalsContent : MenuContainerPage {
+	public partial class AppraisalsContent : Bravatec.Xamarin.Forms.Menu.MenuContainerPage {
 		#region Elements & Variables
 
 		#endregion Elements & Variables

@@ -9,6 +9,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
+using AppraisalAnswers = Bravatec.Core.Models.Sql.Tables.AppraisalAnswers;
+using AppraisalQuestions = Bravatec.Core.Models.Sql.Tables.AppraisalQuestions;
 
 namespace Bravatec.Xamarin.Shell
 {

@@ -20,9 +20,9 @@ namespace Bravatec.Xamarin.Shell
                 {
                     // Count == 1 is required, so when two or more queued answers match, a new
                     // answer is created instead of reusing one of them.
-                    if (dwr.dwh.dvk.dpg.dnp.l_UpdatedAppraisalAnswers.Count((Bravatec.Xamarin.Forms.AppraisalAnswers c) => c.AppraisalQuestionId == dwr.dwh.dvk.aq.AppraisalQuestionId && c.MultiUserId == dwr.dwh.dvk.dpg.dnp.aav_Assign.ManagerAnswerMuid) == 1)
+                    if (dwr.dwh.dvk.dpg.dnp.l_UpdatedAppraisalAnswers.Count((Bravatec.Core.Models.Sql.Tables.AppraisalAnswers c) => c.AppraisalQuestionId == dwr.dwh.dvk.aq.AppraisalQuestionId && c.MultiUserId == dwr.dwh.dvk.dpg.dnp.aav_Assign.ManagerAnswerMuid) == 1)
                     {
-                        dwr.dwh.aa_Manager = dwr.dwh.dvk.dpg.dnp.l_UpdatedAppraisalAnswers.First((Bravatec.Xamarin.Forms.AppraisalAnswers f) => f.AppraisalQuestionId == dwr.dwh.dvk.aq.AppraisalQuestionId && f.MultiUserId == dwr.dwh.dvk.dpg.dnp.aav_Assign.ManagerAnswerMuid);
+                        dwr.dwh.aa_Manager = dwr.dwh.dvk.dpg.dnp.l_UpdatedAppraisalAnswers.First((Bravatec.Core.Models.Sql.Tables.AppraisalAnswers f) => f.AppraisalQuestionId == dwr.dwh.dvk.aq.AppraisalQuestionId && f.MultiUserId == dwr.dwh.dvk.dpg.dnp.aav_Assign.ManagerAnswerMuid);
                         // An answer already queued for this question and manager is reused, and
                         // its Comments are overwritten with only the current dated entry. The
                         // existing-comments prefix is not added on this path.
@@ -30,7 +30,7 @@ namespace Bravatec.Xamarin.Shell
                     }
                     else
                     {
-                        dwr.dwh.aa_Manager = new Bravatec.Xamarin.Forms.AppraisalAnswers
+                        dwr.dwh.aa_Manager = new Bravatec.Core.Models.Sql.Tables.AppraisalAnswers
                         {
                             AppraisalAnswerId = 0,
                             AppraisalAssignId = dwr.dwh.dvk.dpg.dnp.aav_Assign.AppraisalAssignId,
@@ -71,7 +71,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 if (dwt.dwh.aa_LineManager == null)
                 {
-                    dwt.dwh.aa_LineManager = new Bravatec.Xamarin.Forms.AppraisalAnswers
+                    dwt.dwh.aa_LineManager = new Bravatec.Core.Models.Sql.Tables.AppraisalAnswers
                     {
                         AppraisalAnswerId = 0,
                         AppraisalAssignId = dwt.dwh.dvk.dpg.dnp.aav_Assign.AppraisalAssignId,
@@ -117,14 +117,14 @@ namespace Bravatec.Xamarin.Shell
                     // Lookup order: the queued updated answers first, then the loaded answers,
                     // then a new answer. This keeps unsaved edits from being replaced by the
                     // loaded copy.
-                    this.dwv.dwi.aa_Employee = this.dwv.dwi.dvk.dpg.dnp.l_UpdatedAppraisalAnswers.Find((Bravatec.Xamarin.Forms.AppraisalAnswers f) => f.AppraisalQuestionId == this.dwv.dwi.dvk.aq.AppraisalQuestionId && f.MultiUserId == this.dwv.dwi.dvk.dpg.dnp.aav_Assign.EmployeeMultiUserId);
+                    this.dwv.dwi.aa_Employee = this.dwv.dwi.dvk.dpg.dnp.l_UpdatedAppraisalAnswers.Find((Bravatec.Core.Models.Sql.Tables.AppraisalAnswers f) => f.AppraisalQuestionId == this.dwv.dwi.dvk.aq.AppraisalQuestionId && f.MultiUserId == this.dwv.dwi.dvk.dpg.dnp.aav_Assign.EmployeeMultiUserId);
                     if (this.dwv.dwi.aa_Employee == null)
                     {
-                        this.dwv.dwi.aa_Employee = this.dwv.dwi.dvk.dpg.dnp.l_AppraisalAnswers.Find((Bravatec.Xamarin.Forms.AppraisalAnswers f) => f.AppraisalQuestionId == this.dwv.dwi.dvk.aq.AppraisalQuestionId && f.MultiUserId == this.dwv.dwi.dvk.dpg.dnp.aav_Assign.EmployeeMultiUserId);
+                        this.dwv.dwi.aa_Employee = this.dwv.dwi.dvk.dpg.dnp.l_AppraisalAnswers.Find((Bravatec.Core.Models.Sql.Tables.AppraisalAnswers f) => f.AppraisalQuestionId == this.dwv.dwi.dvk.aq.AppraisalQuestionId && f.MultiUserId == this.dwv.dwi.dvk.dpg.dnp.aav_Assign.EmployeeMultiUserId);
                     }
                     if (this.dwv.dwi.aa_Employee == null)
                     {
-                        this.dwv.dwi.aa_Employee = new Bravatec.Xamarin.Forms.AppraisalAnswers
+                        this.dwv.dwi.aa_Employee = new Bravatec.Core.Models.Sql.Tables.AppraisalAnswers
                         {
                             AppraisalAnswerId = 0,
                             AppraisalAssignId = this.dwv.dwi.dvk.dpg.dnp.aav_Assign.AppraisalAssignId,
@@ -140,14 +140,14 @@ namespace Bravatec.Xamarin.Shell
                 // Only dependent questions targeting the employee are recalculated. A dependency
                 // is detected by substring, so question id 12 also matches parameters that contain
                 // 112 or 120.
-                foreach (Bravatec.Xamarin.Forms.AppraisalQuestions appraisalQuestions in this.dwv.dwi.dvk.dpg.dnp.l_AppraisalQuestions.Where((Bravatec.Xamarin.Forms.AppraisalQuestions f) => new string[]
+                foreach (Bravatec.Core.Models.Sql.Tables.AppraisalQuestions appraisalQuestions in this.dwv.dwi.dvk.dpg.dnp.l_AppraisalQuestions.Where((Bravatec.Core.Models.Sql.Tables.AppraisalQuestions f) => new string[]
                 {
                     "SliderRatingAverage",
                     "GenericAverage",
                     "GenericAverageNoComments",
                     "GenericSum",
                     "GenericSumNoComments"
-                }.Contains(f.QuestionType) && f.QuestionParameters.Contains(this.dwv.dwi.dvk.aq.AppraisalQuestionId.ToString()) && f.Target.Contains("Employee")).ToList<Bravatec.Xamarin.Forms.AppraisalQuestions>())
+                }.Contains(f.QuestionType) && f.QuestionParameters.Contains(this.dwv.dwi.dvk.aq.AppraisalQuestionId.ToString()) && f.Target.Contains("Employee")).ToList<Bravatec.Core.Models.Sql.Tables.AppraisalQuestions>())
                 {
                     // The answer is queued above before recalculation, so the sums and averages
                     // read the new value.
@@ -176,27 +176,27 @@ namespace Bravatec.Xamarin.Shell
                 // Here the dependent questions are recalculated before the manager answer gets the
                 // new value and is queued. Whether the totals see the current or the previous
                 // slider value depends on how UpdateGenericSumAndAverage reads answers.
-                foreach (Bravatec.Xamarin.Forms.AppraisalQuestions appraisalQuestions in this.dwx.dwi.dvk.dpg.dnp.l_AppraisalQuestions.Where((Bravatec.Xamarin.Forms.AppraisalQuestions f) => new string[]
+                foreach (Bravatec.Core.Models.Sql.Tables.AppraisalQuestions appraisalQuestions in this.dwx.dwi.dvk.dpg.dnp.l_AppraisalQuestions.Where((Bravatec.Core.Models.Sql.Tables.AppraisalQuestions f) => new string[]
                 {
                     "SliderRatingAverage",
                     "GenericAverage",
                     "GenericAverageNoComments",
                     "GenericSum",
                     "GenericSumNoComments"
-                }.Contains(f.QuestionType) && f.QuestionParameters.Contains(this.dwx.dwi.dvk.aq.AppraisalQuestionId.ToString()) && f.Target.Contains("Manager")).ToList<Bravatec.Xamarin.Forms.AppraisalQuestions>())
+                }.Contains(f.QuestionType) && f.QuestionParameters.Contains(this.dwx.dwi.dvk.aq.AppraisalQuestionId.ToString()) && f.Target.Contains("Manager")).ToList<Bravatec.Core.Models.Sql.Tables.AppraisalQuestions>())
                 {
                     this.dwx.dwi.dvk.dpg.dnp.UpdateGenericSumAndAverage(appraisalQuestions);
                 }
                 if (this.dwx.dwi.aa_Manager == null)
                 {
-                    this.dwx.dwi.aa_Manager = this.dwx.dwi.dvk.dpg.dnp.l_UpdatedAppraisalAnswers.Find((Bravatec.Xamarin.Forms.AppraisalAnswers f) => f.AppraisalQuestionId == this.dwx.dwi.dvk.aq.AppraisalQuestionId && f.MultiUserId == this.dwx.dwi.dvk.dpg.dnp.aav_Assign.ManagerAnswerMuid);
+                    this.dwx.dwi.aa_Manager = this.dwx.dwi.dvk.dpg.dnp.l_UpdatedAppraisalAnswers.Find((Bravatec.Core.Models.Sql.Tables.AppraisalAnswers f) => f.AppraisalQuestionId == this.dwx.dwi.dvk.aq.AppraisalQuestionId && f.MultiUserId == this.dwx.dwi.dvk.dpg.dnp.aav_Assign.ManagerAnswerMuid);
                     if (this.dwx.dwi.aa_Manager == null)
                     {
-                        this.dwx.dwi.aa_Manager = this.dwx.dwi.dvk.dpg.dnp.l_AppraisalAnswers.Find((Bravatec.Xamarin.Forms.AppraisalAnswers f) => f.AppraisalQuestionId == this.dwx.dwi.dvk.aq.AppraisalQuestionId && f.MultiUserId == this.dwx.dwi.dvk.dpg.dnp.aav_Assign.ManagerAnswerMuid);
+                        this.dwx.dwi.aa_Manager = this.dwx.dwi.dvk.dpg.dnp.l_AppraisalAnswers.Find((Bravatec.Core.Models.Sql.Tables.AppraisalAnswers f) => f.AppraisalQuestionId == this.dwx.dwi.dvk.aq.AppraisalQuestionId && f.MultiUserId == this.dwx.dwi.dvk.dpg.dnp.aav_Assign.ManagerAnswerMuid);
                     }
                     if (this.dwx.dwi.aa_Manager == null)
                     {
-                        this.dwx.dwi.aa_Manager = new Bravatec.Xamarin.Forms.AppraisalAnswers
+                        this.dwx.dwi.aa_Manager = new Bravatec.Core.Models.Sql.Tables.AppraisalAnswers
                         {
                             AppraisalAnswerId = 0,
                             AppraisalAssignId = this.dwx.dwi.dvk.dpg.dnp.aav_Assign.AppraisalAssignId,
@@ -256,14 +256,14 @@ namespace Bravatec.Xamarin.Shell
                     (stackLayout.Children.First((global::Xamarin.Forms.View f) => f.GetType().ToString().EndsWith("Label", StringComparison.Ordinal)) as global::Xamarin.Forms.Label).Text = NumberDescription;
                     if (dwz.dwi.aa_Employee == null)
                     {
-                        dwz.dwi.aa_Employee = dwz.dwi.dvk.dpg.dnp.l_UpdatedAppraisalAnswers.Find((Bravatec.Xamarin.Forms.AppraisalAnswers c) => c.AppraisalQuestionId == dwz.dwi.dvk.aq.AppraisalQuestionId && c.MultiUserId == dwz.dwi.dvk.dpg.dnp.aav_Assign.EmployeeMultiUserId);
+                        dwz.dwi.aa_Employee = dwz.dwi.dvk.dpg.dnp.l_UpdatedAppraisalAnswers.Find((Bravatec.Core.Models.Sql.Tables.AppraisalAnswers c) => c.AppraisalQuestionId == dwz.dwi.dvk.aq.AppraisalQuestionId && c.MultiUserId == dwz.dwi.dvk.dpg.dnp.aav_Assign.EmployeeMultiUserId);
                         if (dwz.dwi.aa_Employee == null)
                         {
-                            dwz.dwi.aa_Employee = dwz.dwi.dvk.dpg.dnp.l_AppraisalAnswers.Find((Bravatec.Xamarin.Forms.AppraisalAnswers c) => c.AppraisalQuestionId == dwz.dwi.dvk.aq.AppraisalQuestionId && c.MultiUserId == dwz.dwi.dvk.dpg.dnp.aav_Assign.EmployeeMultiUserId);
+                            dwz.dwi.aa_Employee = dwz.dwi.dvk.dpg.dnp.l_AppraisalAnswers.Find((Bravatec.Core.Models.Sql.Tables.AppraisalAnswers c) => c.AppraisalQuestionId == dwz.dwi.dvk.aq.AppraisalQuestionId && c.MultiUserId == dwz.dwi.dvk.dpg.dnp.aav_Assign.EmployeeMultiUserId);
                         }
                         if (dwz.dwi.aa_Employee == null)
                         {
-                            dwz.dwi.aa_Employee = new Bravatec.Xamarin.Forms.AppraisalAnswers
+                            dwz.dwi.aa_Employee = new Bravatec.Core.Models.Sql.Tables.AppraisalAnswers
                             {
                                 AppraisalAnswerId = 0,
                                 AppraisalAssignId = dwz.dwi.dvk.dpg.dnp.aav_Assign.AppraisalAssignId,
@@ -282,42 +282,42 @@ namespace Bravatec.Xamarin.Shell
                     dwz.dwi.dvk.dpg.dnp.AddToUpdateAppraisalAnswersList(dwz.dwi.aa_Employee);
                     // Number-rating averages are only recalculated within the same section as this
                     // question. The slider-style totals below have no such limit.
-                    using (IEnumerator<Bravatec.Xamarin.Forms.AppraisalQuestions> enumerator = dwz.dwi.dvk.dpg.dnp.l_AppraisalQuestions.Where((Bravatec.Xamarin.Forms.AppraisalQuestions c) => c.QuestionType.Contains("NumberRatingAverage") && c.QuestionParameters.Contains(dwz.dwi.dvk.aq.AppraisalQuestionId.ToString()) && c.Target.Contains("Employee") && c.AppraisalSectionId == dwz.dwi.dvk.aq.AppraisalSectionId).GetEnumerator())
+                    using (IEnumerator<Bravatec.Core.Models.Sql.Tables.AppraisalQuestions> enumerator = dwz.dwi.dvk.dpg.dnp.l_AppraisalQuestions.Where((Bravatec.Core.Models.Sql.Tables.AppraisalQuestions c) => c.QuestionType.Contains("NumberRatingAverage") && c.QuestionParameters.Contains(dwz.dwi.dvk.aq.AppraisalQuestionId.ToString()) && c.Target.Contains("Employee") && c.AppraisalSectionId == dwz.dwi.dvk.aq.AppraisalSectionId).GetEnumerator())
 
                         while (enumerator.MoveNext())
                         {
-                            Bravatec.Xamarin.Forms.AppraisalQuestions aq_Avg = enumerator.Current;
-                            Bravatec.Xamarin.Forms.AppraisalAnswers aa_Employee = null;
-                            Bravatec.Xamarin.Forms.AppraisalAnswers aa_Manager = null;
+                            Bravatec.Core.Models.Sql.Tables.AppraisalQuestions aq_Avg = enumerator.Current;
+                            Bravatec.Core.Models.Sql.Tables.AppraisalAnswers aa_Employee = null;
+                            Bravatec.Core.Models.Sql.Tables.AppraisalAnswers aa_Manager = null;
                             // For each average question, the employee and manager answers are
                             // looked up only when that role is editable. Otherwise null is passed
                             // for that side.
                             if (dwz.dwi.dvk.dpg.dnp.b_EmployeeEdit)
                             {
-                                aa_Employee = dwz.dwi.dvk.dpg.dnp.l_UpdatedAppraisalAnswers.Find((Bravatec.Xamarin.Forms.AppraisalAnswers f) => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == dwz.dwi.dvk.dpg.dnp.aav_Assign.EmployeeMultiUserId);
+                                aa_Employee = dwz.dwi.dvk.dpg.dnp.l_UpdatedAppraisalAnswers.Find((Bravatec.Core.Models.Sql.Tables.AppraisalAnswers f) => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == dwz.dwi.dvk.dpg.dnp.aav_Assign.EmployeeMultiUserId);
                                 if (aa_Employee == null)
                                 {
-                                    aa_Employee = dwz.dwi.dvk.dpg.dnp.l_AppraisalAnswers.Find((Bravatec.Xamarin.Forms.AppraisalAnswers f) => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == dwz.dwi.dvk.dpg.dnp.aav_Assign.EmployeeMultiUserId);
+                                    aa_Employee = dwz.dwi.dvk.dpg.dnp.l_AppraisalAnswers.Find((Bravatec.Core.Models.Sql.Tables.AppraisalAnswers f) => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == dwz.dwi.dvk.dpg.dnp.aav_Assign.EmployeeMultiUserId);
                                 }
                             }
                             if (dwz.dwi.dvk.dpg.dnp.b_ManagerEdit)
                             {
-                                aa_Manager = dwz.dwi.dvk.dpg.dnp.l_UpdatedAppraisalAnswers.Find((Bravatec.Xamarin.Forms.AppraisalAnswers f) => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == dwz.dwi.dvk.dpg.dnp.aav_Assign.ManagerAnswerMuid);
+                                aa_Manager = dwz.dwi.dvk.dpg.dnp.l_UpdatedAppraisalAnswers.Find((Bravatec.Core.Models.Sql.Tables.AppraisalAnswers f) => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == dwz.dwi.dvk.dpg.dnp.aav_Assign.ManagerAnswerMuid);
                                 if (aa_Manager == null)
                                 {
-                                    aa_Manager = dwz.dwi.dvk.dpg.dnp.l_AppraisalAnswers.Find((Bravatec.Xamarin.Forms.AppraisalAnswers f) => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == dwz.dwi.dvk.dpg.dnp.aav_Assign.ManagerAnswerMuid);
+                                    aa_Manager = dwz.dwi.dvk.dpg.dnp.l_AppraisalAnswers.Find((Bravatec.Core.Models.Sql.Tables.AppraisalAnswers f) => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == dwz.dwi.dvk.dpg.dnp.aav_Assign.ManagerAnswerMuid);
                                 }
                             }
                             dwz.dwi.dvk.dpg.dnp.UpdateNumberRatingAverage(aq_Avg, aa_Employee, aa_Manager);
                         }
-                    foreach (Bravatec.Xamarin.Forms.AppraisalQuestions appraisalQuestions in dwz.dwi.dvk.dpg.dnp.l_AppraisalQuestions.Where((Bravatec.Xamarin.Forms.AppraisalQuestions f) => new string[]
+                    foreach (Bravatec.Core.Models.Sql.Tables.AppraisalQuestions appraisalQuestions in dwz.dwi.dvk.dpg.dnp.l_AppraisalQuestions.Where((Bravatec.Core.Models.Sql.Tables.AppraisalQuestions f) => new string[]
                     {
                         "SliderRatingAverage",
                         "GenericAverage",
                         "GenericAverageNoComments",
                         "GenericSum",
                         "GenericSumNoComments"
-                    }.Contains(f.QuestionType) && f.QuestionParameters.Contains(dwz.dwi.dvk.aq.AppraisalQuestionId.ToString()) && f.Target.Contains("Employee")).ToList<Bravatec.Xamarin.Forms.AppraisalQuestions>())
+                    }.Contains(f.QuestionType) && f.QuestionParameters.Contains(dwz.dwi.dvk.aq.AppraisalQuestionId.ToString()) && f.Target.Contains("Employee")).ToList<Bravatec.Core.Models.Sql.Tables.AppraisalQuestions>())
                     {
                         dwz.dwi.dvk.dpg.dnp.UpdateGenericSumAndAverage(appraisalQuestions);
                     }

@@ -11,6 +11,8 @@ using Newtonsoft.Json;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Xamarin.Forms;
+using AppraisalAnswers = Bravatec.Core.Models.Sql.Tables.AppraisalAnswers;
+using AppraisalQuestions = Bravatec.Core.Models.Sql.Tables.AppraisalQuestions;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -89,7 +91,7 @@ namespace Bravatec.Xamarin.Shell
             };           
             btn_ManNum.Clicked += (sender, e) =>
            {
-               if (DataManager.appSpecific.b_ManagerEdit)
+               if (this.b_ManagerEdit)
                {
                    StackLayout sl = (StackLayout)btn_ManNum.Parent;
                    // Each child is cast to Button, so the row must hold only buttons or this cast
@@ -116,19 +118,19 @@ namespace Bravatec.Xamarin.Shell
                    // one.
                    if (aa_Manager == null)
                    {
-                       aa_Manager = DataManager.appSpecific.l_UpdatedAppraisalAnswers.Find(c => c.AppraisalQuestionId == aq.AppraisalQuestionId && c.MultiUserId == DataManager.appSpecific.aav_Assign.ManagerAnswerMuid);
+                       aa_Manager = this.l_UpdatedAppraisalAnswers.Find(c => c.AppraisalQuestionId == aq.AppraisalQuestionId && c.MultiUserId == this.aav_Assign.ManagerAnswerMuid);
                        if (aa_Manager == null)
                        {
-                           aa_Manager = DataManager.appSpecific.l_AppraisalAnswers.Find(c => c.AppraisalQuestionId == aq.AppraisalQuestionId && c.MultiUserId == DataManager.appSpecific.aav_Assign.ManagerAnswerMuid);
+                           aa_Manager = this.l_AppraisalAnswers.Find(c => c.AppraisalQuestionId == aq.AppraisalQuestionId && c.MultiUserId == this.aav_Assign.ManagerAnswerMuid);
                        }
                        if (aa_Manager == null)
                        {
                            aa_Manager = new AppraisalAnswers
                            {
                                AppraisalAnswerId = 0,
-                               AppraisalAssignId = DataManager.appSpecific.aav_Assign.AppraisalAssignId,
+                               AppraisalAssignId = this.aav_Assign.AppraisalAssignId,
                                AppraisalQuestionId = aq.AppraisalQuestionId,
-                               MultiUserId = DataManager.appSpecific.aav_Assign.ManagerAnswerMuid,
+                               MultiUserId = this.aav_Assign.ManagerAnswerMuid,
                                Comments = "",
                                AnswerOveridden = 0
                            };
@@ -137,53 +139,53 @@ namespace Bravatec.Xamarin.Shell
                     // The stored value is the text after the first underscore of ClassId. For
                     // example "57_3" gives "3", the number on the button.
                     aa_Manager.AnswerValue = btn_ManNum.ClassId.Substring(btn_ManNum.ClassId.IndexOf("_",StringComparison.InvariantCulture) + 1);
-                   DataManager.appSpecific.AddToUpdateAppraisalAnswersList(aa_Manager);
+                   this.AddToUpdateAppraisalAnswersList(aa_Manager);
 
                    // Only average questions in the same section that target the Manager are
                    // recalculated. The loop runs after the answer is queued, so the new value is
                    // in the updated list.
-                   foreach (var aq_Avg in DataManager.appSpecific.l_AppraisalQuestions.Where(c => c.QuestionType.Contains("NumberRatingAverage") && c.QuestionParameters.Contains(aq.AppraisalQuestionId.ToString()) && c.Target.Contains("Manager") && c.AppraisalSectionId == aq.AppraisalSectionId))
+                   foreach (var aq_Avg in this.l_AppraisalQuestions.Where(c => c.QuestionType.Contains("NumberRatingAverage") && c.QuestionParameters.Contains(aq.AppraisalQuestionId.ToString()) && c.Target.Contains("Manager") && c.AppraisalSectionId == aq.AppraisalSectionId))
                    {
                        AppraisalAnswers aaest = null;
                        AppraisalAnswers aaavm = null;
                        // The employee answer is looked up only while the employee can edit.
                        // Otherwise null is passed to UpdateNumberRatingAverage. The same applies
                        // to the manager answer.
-                       if (DataManager.appSpecific.b_EmployeeEdit)
+                       if (this.b_EmployeeEdit)
                        {
-                           aaest = DataManager.appSpecific.l_UpdatedAppraisalAnswers.Find(f => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == DataManager.appSpecific.aav_Assign.EmployeeMultiUserId);
+                           aaest = this.l_UpdatedAppraisalAnswers.Find(f => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == this.aav_Assign.EmployeeMultiUserId);
                            if (aaest == null)
                            {
-                               aaest = DataManager.appSpecific.l_AppraisalAnswers.Find(f => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == DataManager.appSpecific.aav_Assign.EmployeeMultiUserId);
+                               aaest = this.l_AppraisalAnswers.Find(f => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == this.aav_Assign.EmployeeMultiUserId);
                            }
                        }
-                       if (DataManager.appSpecific.b_ManagerEdit)
+                       if (this.b_ManagerEdit)
                        {
-                           aaavm = DataManager.appSpecific.l_UpdatedAppraisalAnswers.Find(f => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == DataManager.appSpecific.aav_Assign.ManagerAnswerMuid);
+                           aaavm = this.l_UpdatedAppraisalAnswers.Find(f => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == this.aav_Assign.ManagerAnswerMuid);
                            if (aaavm == null)
                            {
-                               aaavm = DataManager.appSpecific.l_AppraisalAnswers.Find(f => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == DataManager.appSpecific.aav_Assign.ManagerAnswerMuid);
+                               aaavm = this.l_AppraisalAnswers.Find(f => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == this.aav_Assign.ManagerAnswerMuid);
                            }
                        }
-                       DataManager.appSpecific.UpdateNumberRatingAverage(aq_Avg, aaest, aaavm);
+                       this.UpdateNumberRatingAverage(aq_Avg, aaest, aaavm);
                    }
 
                    // ToList takes a snapshot of the matching questions before
                    // UpdateGenericSumAndAverage runs on each one.
-                   foreach (var aq_Avg in DataManager.appSpecific.l_AppraisalQuestions.Where(f => new string[]{
+                   foreach (var aq_Avg in this.l_AppraisalQuestions.Where(f => new string[]{
                         "SliderRatingAverage",
                         "GenericAverage",
                         "GenericAverageNoComments",
                         "GenericSum",
                         "GenericSumNoComments" }.Contains(f.QuestionType) && f.QuestionParameters.Contains(aq.AppraisalQuestionId.ToString()) && f.Target.Contains("Manager")).ToList())
                    {
-                       DataManager.appSpecific.UpdateGenericSumAndAverage(aq_Avg);
+                       this.UpdateGenericSumAndAverage(aq_Avg);
                    }
 
                    // Talent ratings and the nine-box grid are checked last, after the averages and
                    // sums above have been refreshed.
-                   DataManager.appSpecific.CheckTalentRatingParamsAndUpdate();
-                   DataManager.appSpecific.CheckNineBoxGrid(aq.AppraisalQuestionId);
+                   this.CheckTalentRatingParamsAndUpdate();
+                   this.CheckNineBoxGrid(aq.AppraisalQuestionId);
 
                }
            };
@@ -196,22 +198,22 @@ namespace Bravatec.Xamarin.Shell
             Switch sw = (Switch)sender;
             // The prompt text comes from sa_Parameters[1]. Any answer other than "Yes", including
             // a dismissed sheet, falls through to switching the toggle back off.
-            string result = await DataManager.appSpecific.DisplayActionSheet(sa_Parameters[1], null, null, new string[] { "Yes", "No" });
+            string result = await this.DisplayActionSheet(sa_Parameters[1], null, null, new string[] { "Yes", "No" });
             if (result == "Yes")
             {
                 //Change answer to yes               
                 aa_Employee.AnswerValue = "Yes";
-                DataManager.appSpecific.AddToUpdateAppraisalAnswersList(aa_Employee);
+                this.AddToUpdateAppraisalAnswersList(aa_Employee);
                 //Save appraisal                
-                DataManager.appSpecific.aav_Assign.AppraisalStatus = "Complete";
+                this.aav_Assign.AppraisalStatus = "Complete";
                 // DateTime.Now records device local time.
-                DataManager.appSpecific.aav_Assign.CompleteDate = DateTime.Now;
+                this.aav_Assign.CompleteDate = DateTime.Now;
                 // The answers are saved before the status call, so the "Yes" answer and the
                 // completion are both queued by the time the status changes.
-                DataManager.appSpecific.SaveNextAnswer(true);
+                this.SaveNextAnswer(true);
                 // The switch is disabled so sign-off cannot be toggled again on this screen.
                 sw.IsEnabled = false;
-                DataManager.appSpecific.CallUpdateAppraisalStatus(DataManager.appSpecific.aav_Assign.AppraisalStatus, true);
+                this.CallUpdateAppraisalStatus(this.aav_Assign.AppraisalStatus, true);
             }
             else
             {
@@ -275,7 +277,7 @@ namespace Bravatec.Xamarin.Shell
             // is on.
             string[] scDate = date.Split(',');
             // The setting is compared as the exact string "True", so "true" falls to the raw text.
-            if (DataManager.appSpecific.xamFormsAppProperties.UserSettings.ShowSupportCenterDate == "True")
+            if (this.xamFormsAppProperties.UserSettings.ShowSupportCenterDate == "True")
             {
                 // DateTime.Parse and the "d" format both follow the current culture, so the input
                 // must parse in that culture or this throws.
@@ -308,7 +310,7 @@ namespace Bravatec.Xamarin.Shell
                     {
                         AddGridToSL(sl, new Documents { DocumentId = docid_result.Id, DocumentName = fileUpload.DocumentName });
                         l_AssignDocuments.Add(new Documents { DocumentId = docid_result.Id, DocumentName = fileUpload.DocumentName });
-                        DataManager.appSpecific.UpdateDocumentsList(l_AssignDocuments);
+                        this.UpdateDocumentsList(l_AssignDocuments);
                     });
 
                     // A success status code is not enough on its own. The result flag in the body

@@ -1,33 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
-using Bravatec.Xamarin.Forms.Views;
 
 using Xamarin.Forms;
-using Xamarin.Forms.Maps;
-using Xamarin.Forms.Xaml;
 
-using PCLStorage;
 
-using Newtonsoft.Json;
 
-using ImageCircle.Forms.Plugin.Abstractions;
 
-using FFImageLoading.Forms;
-using FFImageLoading.Transformations;
-using FFImageLoading.Work;
 
-using Plugin.DownloadManager;
-using Plugin.DownloadManager.Abstractions;
 
-using Plugin.Media;
-using Plugin.Media.Abstractions;
-using Plugin.Permissions;
-using Plugin.Permissions.Abstractions;
 
 
 namespace Bravatec.Xamarin.Shell
@@ -159,8 +143,7 @@ namespace Bravatec.Xamarin.Shell
                 var result = await DataManager.api.CallApiAsync<List<IdObj>>($"/v1/misc/DeactivateDocument?DocumentId={docid_result.Id}",
                                                                              RequestMethod.PUT,
                                                                              null,
-                                                                             null,
-                                                                             needsAuthorization: true);
+                                                                             null);
 
                 var success = result.Item1;
                 var results = result.Item2;
@@ -192,7 +175,7 @@ namespace Bravatec.Xamarin.Shell
             }
             catch (Exception execp)
             {
-                DataManager.APIFaultMessage("misc/DeactivateDocument", execp);
+                DataManager.APIFaultMessage("misc/DeactivateDocument");
             }
         }
     }

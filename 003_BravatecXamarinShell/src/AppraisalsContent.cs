@@ -35,6 +35,9 @@ using PermissionStatus = Plugin.Permissions.Abstractions.PermissionStatus;
 using Label = Xamarin.Forms.Label;
 using Plugin.Media;
 using Color = Xamarin.Forms.Color;
+using AppraisalAnswers = Bravatec.Core.Models.Sql.Tables.AppraisalAnswers;
+using AppraisalQuestions = Bravatec.Core.Models.Sql.Tables.AppraisalQuestions;
+using AppraisalSections = Bravatec.Core.Models.Sql.Tables.AppraisalSections;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -149,7 +152,6 @@ namespace Bravatec.Xamarin.Shell
 		Button btn_AutoSave, btn_Submit, btn_Save, btn_Complete;
 		int i_SectionClicked;
 		private FileUpload _currentFileUpload;
-		private List<Ascendant> l_PotentialManagers;
 		private bool isUploading;
 		private bool SpamSections;
 		private int i_AutoSaveSection;

@@ -8,16 +8,15 @@ using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
 using Bravatec.Xamarin.Shell.Classes;
 using Bravatec.Xamarin.Forms.Helpers;
-using Bravatec.Xamarin.Shell.Helpers;
-using Bravatec.Xamarin.Shell.Services;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Essentials;
 using Plugin.FilePicker.Abstractions;
-using Bravatec.Xamarin.Shell.Models;
 using Newtonsoft.Json;
 using Xamarin.Forms.Xaml;
 using Newtonsoft.Json.Serialization;
 using Plugin.FilePicker;
+using AppraisalAnswers = Bravatec.Core.Models.Sql.Tables.AppraisalAnswers;
+using AppraisalQuestions = Bravatec.Core.Models.Sql.Tables.AppraisalQuestions;
 
 namespace Bravatec.Xamarin.Shell
 {

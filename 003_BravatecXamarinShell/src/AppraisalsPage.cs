@@ -1,8 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.Linq;
 
-using Bravatec.Xamarin.Forms.Menu;
 using Bravatec.Xamarin.Forms;
 
 using Xamarin.Forms;

@@ -1,21 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using System.Net.Http;
-using Xamarin.Forms;
-using Xamarin.Forms.Maps;
-using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
-using Bravatec.Xamarin.Forms.Controllers;
-using Newtonsoft.Json;
-using Plugin.Calendars;
-using Newtonsoft.Json.Linq;
-using Plugin.Calendars.Abstractions;
-using Plugin.DownloadManager.Abstractions;
-using Plugin.DownloadManager;
-using HtmlAgilityPack;
-using Plugin.DeviceInfo;
-using Plugin.FilePicker;
-using Plugin.SimpleAudioPlayer;
 
 namespace Bravatec.Xamarin.Shell
 {

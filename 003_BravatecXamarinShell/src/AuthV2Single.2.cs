@@ -1,17 +1,10 @@
 using Bravatec.Xamarin.Forms;
-using Bravatec.Xamarin.Forms.Controls;
 using Bravatec.Xamarin.Forms.Menu;
-using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
 using PCLStorage;
-using Plugin.DownloadManager;
-using Plugin.DownloadManager.Abstractions;
-using Plugin.DownloadManager.Interfaces;
-using Plugin.Media;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using Xamarin.Forms;
 
 
@@ -19,56 +12,6 @@ namespace Bravatec.Xamarin.Shell
 {
     public partial class AuthV2Single : MenuContainerPage
     {
-        #region Members 
-
-        //Layouts
-        Grid g_Main;
-        Grid g_Activity;
-        StackLayout sl_Activity;
-        StackLayout sl_Resources;
-
-        //Images
-        BoxView bv_Outer;
-        BoxView bv_Inner;
-
-        //Texts
-        global::Xamarin.Forms.Label lbl_Status;
-        global::Xamarin.Forms.Label lbl_Title;
-
-        AuthReferenceItem ari_Main;
-        AuthsV2Main ParentPage;
-        ActivityIndicator ai_CommentSaving;
-
-        Checkbox sw_SelfAuth;
-        Checkbox sw_NAAuth;
-        DataManager dataManager;
-
-        AuthorisationAssignV2 currentAuthAssign;
-
-        List<Resources> l_ResourcesConfig = new List<Resources>();
-        List<AuthActivity> l_AuthActivities = new List<AuthActivity>();
-
-
-        List<Int32> l_ResourceIds = new List<Int32>();
-        List<Generic_Dependency> l_DependencyItems = new List<Generic_Dependency>();
-        List<AuthorisationAssignV2> l_DrawnAuthorisationsList = new List<AuthorisationAssignV2>();
-
-        List<AuthorisationAssignComment> l_AllComments = new List<AuthorisationAssignComment>();
-
-        public Boolean b_EmployeeView;
-        public Boolean b_ManagerView;
-        public AuthMU MultiUser;
-        public bool b_AllResourcesViewed = true;
-
-        bool b_UploadEvidence = false;
-        bool b_EvidenceStillNeeded;
-        bool b_AuthorisedSinceCall = false;
-
-        //Strings
-        String s_Comment = "";
-        ISettingsManager ism;
-        #endregion
-
         public AuthV2Single(DataManager dm, AuthorisationAssignV2 aav, AuthsV2Main Parent, List<AuthorisationAssignV2> l_drawn, List<AuthorisationAssignComment> l_Comments, List<Bravatec.Xamarin.Forms.Generic_Dependency> l_depend = null, Boolean _ManagerOnly = false, Boolean _AuthorisedSinceCall = false)
             : base(false)
         {
@@ -634,7 +577,7 @@ namespace Bravatec.Xamarin.Shell
                 // assignment. The expression can only reach its final false if neither view is
                 // true.
                 b_EvidenceStillNeeded = (b_EmployeeView) ? ParentPage.l_UserAuthEvidence.Where(x => x.Authorisation_Assign_Id == currentAuthAssign.AuthorisationAssignId).Count() == 0 : (b_ManagerView) ? ParentPage.l_StaffAuthEvidence.Where(x => x.Authorisation_Assign_Id == currentAuthAssign.AuthorisationAssignId).Count() == 0 : false;
-                g_UploadEvidence.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(async () => { await AddEvidenceRowTap(g_UploadEvidence); }) });
+                g_UploadEvidence.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => UploadEvidence()) });
 
 
             }

@@ -1,18 +1,9 @@
 #pragma warning disable 109
 using Bravatec.Xamarin.Forms;
 using FFImageLoading.Svg.Forms;
-using ImageCircle.Forms.Plugin.Abstractions;
-using Plugin.DeviceInfo;
-using Plugin.DownloadManager.Abstractions;
-using Plugin.SimpleAudioPlayer;
-using SkiaSharp;
 using System;
-using System.ComponentModel;
 using System.Linq;
-using System.Net.Http;
 using Xamarin.Forms;
-using Xamarin.Forms.Maps;
-using Xamarin.Forms.Xaml;
 using static Bravatec.Xamarin.Forms.CustomButtonMultiUser;
 
 

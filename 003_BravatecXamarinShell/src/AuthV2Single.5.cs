@@ -2,22 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Bravatec.Xamarin.Forms;
-using Plugin.DownloadManager;
 using Xamarin.Forms;
 using Path = System.IO.Path;
 using Bravatec.Xamarin.Forms.Controls;
-using Plugin.DeviceInfo;
 using Bravatec.Xamarin.Forms.Menu;
-using System.ComponentModel;
-using Xamarin.Essentials;
-using Plugin.DownloadManager.Abstractions;
-using ExifLib;
-using Plugin.Permissions;
 
 using System.Threading.Tasks;
-using PCLStorage;
 using IMediaFile = Plugin.Media.Abstractions.MediaFile;
-using Xamarin.Forms.Xaml;
+using PathwayItem = Bravatec.Core.Models.Api.Pathway.PathwayItem;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -485,7 +477,7 @@ namespace Bravatec.Xamarin.Shell
                 FileName = file.FileName.GetFilenameFromPath(),
                 FileExtention = file.FileName.FileExtention()
             };
-            UploadFile(null, f);
+            UploadFileApi(f);
         }
 
         #endregion

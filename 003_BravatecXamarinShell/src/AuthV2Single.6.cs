@@ -2,15 +2,10 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Bravatec.Xamarin.Forms;
-using Bravatec.Xamarin.Forms.FormElements;
 using Bravatec.Xamarin.Shell.Controllers;
-using Bravatec.Xamarin.Forms.Enums;
 using System.Threading.Tasks;
 using System.Linq;
-using Plugin.Media.Abstractions;
-using Plugin.Media;
 using System.IO;
-using SlideOverKit;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -66,7 +61,7 @@ namespace Bravatec.Xamarin.Shell
                     var item_name = fileResult.FileName.Substring(0, fileResult.FileName.LastIndexOf(".", StringComparison.Ordinal));
                     var fUpload = new FileUpload { FileExtention = file_extension, BytesToUpload = image_file, CurrentChunk = 0, FileName = item_name };
 
-                    await UploadFile(null,fUpload);
+                    UploadFileApi(fUpload);
                 }
                 catch (Exception fileError)
                 {

@@ -1,23 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using System.Net.Http;
-using Xamarin.Forms;
 using Bravatec.Xamarin.Forms;
-using Xamarin.Forms.Maps;
 using Bravatec.Xamarin.Forms.Menu;
-using Bravatec.Xamarin.Forms.Controllers;
-using Newtonsoft.Json;
-using Plugin.Calendars;
-using Newtonsoft.Json.Linq;
-using Plugin.Calendars.Abstractions;
-using Plugin.DownloadManager.Abstractions;
-using Plugin.DownloadManager;
-using HtmlAgilityPack;
-using Plugin.DeviceInfo;
-using Plugin.FilePicker;
-using Plugin.SimpleAudioPlayer;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -51,9 +36,9 @@ namespace Bravatec.Xamarin.Shell
                     // The comment travels in the query string after non-ASCII encoding; Archived
                     // is always sent as 0.
                     return await this.dataManager.api.CallApiAsync<IdObj>
-                        (url: string.Format("/v1/authorisations/UpdateAuthAssignComment?AssignId={0}&Comment={1}&Id={2}&Archived=0",
+                        (path: string.Format("/v1/authorisations/UpdateAuthAssignComment?AssignId={0}&Comment={1}&Id={2}&Archived=0",
                          Convert.ToInt32(currentAuthAssign.AuthorisationAssignId), e_Edit.Text.EncodeNonAsciiCharacters(),
-                         Entry.EntryId), verb: RequestMethod.PUT);
+                         Entry.EntryId), requestMethod: RequestMethod.PUT);
                 };
                 // Blocks the UI thread until the PUT completes.
                 var helper = Task.Run(func).Result;

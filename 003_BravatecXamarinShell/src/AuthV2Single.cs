@@ -1,27 +1,10 @@
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Controls;
 using Bravatec.Xamarin.Forms.Menu;
-using FFImageLoading;
-using FFImageLoading.Svg.Forms;
-using FFImageLoading.Work;
-using Newtonsoft.Json;
 using PCLStorage;
-using Plugin.DownloadManager;
-using Plugin.DownloadManager.Abstractions;
-using Plugin.FilePicker;
-using Plugin.FilePicker.Abstractions;
-using Plugin.Media;
-using Plugin.Media.Abstractions;
-using Plugin.Permissions;
-using Plugin.Permissions.Abstractions;
-using Plugin.SimpleAudioPlayer;
-using SkiaSharp;
 using System.Collections.Generic;
 using Xamarin.Forms;
-using Bravatec.Xamarin.Forms.Controls.Device;
-using Xamarin.Forms.Xaml;
-using Xamarin.Essentials;
-using Microsoft.AppCenter;
+using Resources = Bravatec.Core.Models.Sql.Tables.Resources;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -35,9 +18,9 @@ namespace Bravatec.Xamarin.Shell
 
         Grid g_Main;
 
-        bool b_ManagerView;
+        public bool b_ManagerView;
 
-        bool b_EmployeeView;
+        public bool b_EmployeeView;
 
         Label lbl_Title;
         Label lbl_Status;
@@ -46,11 +29,11 @@ namespace Bravatec.Xamarin.Shell
 
         BoxView bv_Inner;
 
-        List<Resources> l_ResourcesConfig;
+        List<Resources> l_ResourcesConfig = new List<Resources>();
 
-        List<AuthActivity> l_AuthActivities;
+        List<AuthActivity> l_AuthActivities = new List<AuthActivity>();
 
-        List<int> l_ResourceIds;
+        List<int> l_ResourceIds = new List<int>();
 
         int i_ResourceCount;
 
@@ -65,11 +48,11 @@ namespace Bravatec.Xamarin.Shell
 
         GenericLink gl_Clicked;
 
-        List<Generic_Dependency> l_DependencyItems;
+        List<Generic_Dependency> l_DependencyItems = new List<Generic_Dependency>();
 
-        List<AuthorisationAssignV2> l_DrawnAuthorisationsList;
+        List<AuthorisationAssignV2> l_DrawnAuthorisationsList = new List<AuthorisationAssignV2>();
 
-        List<AuthorisationAssignComment> l_AllComments;
+        List<AuthorisationAssignComment> l_AllComments = new List<AuthorisationAssignComment>();
 
         ILoadingOverlayControl _overlayController;
         /// <summary>
@@ -87,9 +70,9 @@ namespace Bravatec.Xamarin.Shell
             }
         }
 
-        bool b_UploadEvidence;
+        bool b_UploadEvidence = false;
 
-        bool b_AllResourcesViewed;
+        public bool b_AllResourcesViewed = true;
 
         bool b_EvidenceStillNeeded;
 
@@ -97,7 +80,7 @@ namespace Bravatec.Xamarin.Shell
 
         AuthsV2Main ParentPage;
 
-        string s_Comment;
+        string s_Comment = "";
 
         Grid g_Activity;
 
@@ -106,9 +89,9 @@ namespace Bravatec.Xamarin.Shell
         readonly ISettingsManager ism;
 
         bool ManagerOnly;
-        AuthMU MultiUser;
+        public AuthMU MultiUser;
 
-        bool b_AuthorisedSinceCall;
+        bool b_AuthorisedSinceCall = false;
         List<IFile> _filesToRemoveOnAppearing;
         List<FileUpload> fileUploads;
         bool isUploading;
@@ -117,5 +100,15 @@ namespace Bravatec.Xamarin.Shell
         int i_CurrentChunkNo;
         int i_UploadChunkSize;
         List<NewIdObj> documentId;
+
+        // the activity entry and comment controls that the evidence and comment handlers act on
+        AuthActivity Entry;
+        Grid g_Parent;
+        Label lbl_Child;
+        EditorAutoHeight e_Edit;
+        Button btn_Cancel;
+        Button btn_SaveChanges;
+        CachedImageExtended editComment;
+        CachedImageExtended img_Delete;
     }
 }

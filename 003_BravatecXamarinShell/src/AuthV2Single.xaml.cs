@@ -3,15 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Bravatec.Xamarin.Forms;
-using Bravatec.Xamarin.Forms.Controls;
 using Bravatec.Xamarin.Forms.Menu;
-using Bravatec.Xamarin.Forms.Services;
 using Bravatec.Xamarin.Shell.Controllers;
-using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 using Xamarin.Forms;
+using Resources = Bravatec.Core.Models.Sql.Tables.Resources;
 
 namespace Bravatec.Xamarin.Shell
 {

@@ -1,10 +1,6 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 
 using Xamarin.Forms;
-using Bravatec.Xamarin.Forms;
-using Microsoft.AppCenter.Crashes;
 
 namespace Bravatec.Xamarin.Shell
 {

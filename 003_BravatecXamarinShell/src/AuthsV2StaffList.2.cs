@@ -1,15 +1,8 @@
-using Bravatec.Xamarin.Shell.Custom;
-using Newtonsoft.Json;
-using PCLStorage;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Net.Http.Headers;
-using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Maps;
-using Xamarin.Forms.Xaml;
+using Bravatec.Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Shell
 {

@@ -4,19 +4,14 @@ using System.Linq;
 
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Controls;
-using Bravatec.Xamarin.Forms.Menu;
 using Bravatec.Xamarin.Shell.Classes;
 
-using Plugin.SimpleAudioPlayer;
-using SlideOverKit;
 using Xamarin.Forms;
 using System.Threading.Tasks;
-using Xamarin.Essentials;
-using Bravatec.Xamarin.Shell.Views.Chat;
 
 namespace Bravatec.Xamarin.Shell
 {
-	public partial class AuthsV2StaffList : MenuContainerPage
+	public partial class AuthsV2StaffList : Bravatec.Xamarin.Forms.Menu.MenuContainerPage
 	{
 		//Event fired when user toggle the name checkbox. either pulling back all the descendants or back to just the direct users
 		private void cb_StateChanged(object sender, EventArgs e)
@@ -322,7 +317,7 @@ namespace Bravatec.Xamarin.Shell
 				// An empty or "0" group id is treated as the root group.
 				s_ParentGroupId = s_ParentGroupId == "" | s_ParentGroupId == "0" ? "Root" : s_ParentGroupId;
 
-				DrawStaffAuthorisations(l_DescendantUserAssigns);
+				LoadStaffList(l_DescendantUserAssigns);
 
 				return;
 			});

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
-using Plugin.Media;
 using Bravatec.Xamarin.Forms;
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;

@@ -5,10 +5,8 @@ using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Controls;
 using Bravatec.Xamarin.Forms.Menu;
 using FFImageLoading.Forms;
-using Xamarin.Essentials;
 using ImageCircle.Forms.Plugin.Abstractions;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -417,9 +415,9 @@ namespace Bravatec.Xamarin.Shell
                                                                             this.s_ParentPage,
                                                                             l_AuthorisationsList,
                                                                             this.s_ParentPage.l_StaffAuthComments,
-                                                                           staffAuthFilters: null,
-                                                                           managerOnly: this.l_ManagerOnlyAuths.Count( t=> t.Parent_Id == aav.AuthorisationId) > 0,
-                                                                           allowPastAuthorisation: aav.AuthorisedDate != null && aav.AuthorisedDate > this.dt_DataCall));
+                                                                           l_depend: null,
+                                                                           _ManagerOnly: this.l_ManagerOnlyAuths.Count( t=> t.Parent_Id == aav.AuthorisationId) > 0,
+                                                                           _AuthorisedSinceCall: aav.AuthorisedDate != null && aav.AuthorisedDate > this.dt_DataCall));
                             }
                         }
                     }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FFImageLoading.Svg.Forms;
-using Newtonsoft.Json;
-using Plugin.DeviceInfo;
 using Xamarin.Forms;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
@@ -78,7 +76,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 // Throws FormatException for any non-numeric value other than "Root". The id is
                 // compared as a double against group ids below.
-                var d_ParentGroupId = double.Parse(s_ParentGroupId);
+                var d_ParentGroupId = decimal.Parse(s_ParentGroupId);
                 try
                 {
                     foreach (var ag in DataManager.l_MultiAuthGroups.Where(c => c.ParentGroupId == d_ParentGroupId))

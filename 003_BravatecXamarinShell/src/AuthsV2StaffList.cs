@@ -18,6 +18,7 @@ namespace Bravatec.Xamarin.Shell
         private List<MultiUserAuthsSummary> l_DescendantUsers = new List<MultiUserAuthsSummary>();
 
         internal List<AuthorisationAssignV2> l_StaffDescendants = new List<AuthorisationAssignV2>();
+        private List<AuthorisationAssignV2> l_AuthorisationsList = new List<AuthorisationAssignV2>();
 
         private DateTime dt_DataCall;
 
@@ -393,7 +394,7 @@ namespace Bravatec.Xamarin.Shell
                 // finishes.
                 do
                 {
-                    if (MasterPageV2.CheckNetwork())
+                    if (DependencyService.Get<ISettingsManager>().InternetConnectionStatus() != "no connection")
                     {
                         break;
                     }
@@ -442,22 +443,7 @@ namespace Bravatec.Xamarin.Shell
                     // Assignee type's equality, so the same person held in separate objects can
                     // still show up more than once.
                     var multi = l_StaffDescendants.Where(w => w.Assignee?.MultiUserId > 0).Select(s => s.Assignee).Distinct().ToList();
-                    if (MasterPageV2.CachedMultiUsersByID2.Count > 0)//use local cache
-                    {
-                        foreach (var stf in multi)
-                        {
-                            MultiUserAuthsSummary mu;
-                            if (MasterPageV2.CachedMultiUsersByID2.ContainsKey(((MultiUserAuthsSummary)stf).MultiUserId))
-                            {
-                                MasterPageV2.CachedMultiUsersByID2.TryGetValue(((MultiUserAuthsSummary)stf).MultiUserId, out mu);
-                            }
-                            else
-                            {
-                                mu = (MultiUserAuthsSummary)stf;
-                            }
-                            l_DescendantUsers.Add(mu);
-                        }
-                    }
+                    l_DescendantUsers.AddRange(multi.Cast<MultiUserAuthsSummary>());
                 }
 
                 #region Outstanding Counts
@@ -501,9 +487,9 @@ namespace Bravatec.Xamarin.Shell
                                     // Duplicate site ids that come back across batches are
                                     // ignored, so the first name returned for a site is the one
                                     // kept.
-                                    if (!l_SiteInfo.ContainsKey(site.SiteId))
+                                    if (!l_SiteInfo.ContainsKey((int)site.SiteId))
                                     {
-                                        l_SiteInfo.Add(site.SiteId, site.Name);
+                                        l_SiteInfo.Add((int)site.SiteId, site.Name);
                                     }
 
                                 }

@@ -1,11 +1,11 @@
 using System;
-using System.Net.Http;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Bravatec.Xamarin.Forms;
 using System.Linq;
 using PCLStorage;
+using Resources = Bravatec.Core.Models.Sql.Tables.Resources;
 
 
 namespace Bravatec.Xamarin.Shell
@@ -88,7 +88,7 @@ namespace Bravatec.Xamarin.Shell
                 if (i_parentid == dataManager.MultiUser.MultiId)
                 {
                     var resultCall = Task.Run(async () => await dataManager.api.CallApiAsync<List<BenefitTileData>>("/v1/misc/LoadTiles")).Result;
-                    var success = resultCall.Success; var btn_Return = resultCall.Response;
+                    var success = resultCall.Result; var btn_Return = resultCall.Response;
                     if (success)
                     {
                         drawtiles(btn_Return, Parent_Id);
@@ -97,7 +97,7 @@ namespace Bravatec.Xamarin.Shell
                 else
                 {
                     var resultCall = Task.Run(async () => await dataManager.api.CallApiAsync<List<BenefitTileData>>($"/v1/misc/LoadTiles?Parent_Id={i_parentid}&App=true")).Result;
-                    var success = resultCall.Success; var btn_Return = resultCall.Response;
+                    var success = resultCall.Result; var btn_Return = resultCall.Response;
                     if (success)
                     {
                         drawtiles(btn_Return, Parent_Id);
@@ -233,7 +233,7 @@ namespace Bravatec.Xamarin.Shell
                                                         // returns. Any exception, including a null AzureUrl,
                                                         // is swallowed.
                                                         var resultCall = Task.Run(async () => await dataManager.api.CallApiAsync<Resources>($"/v1/bookshelf/ResourceId?Id={benefit.l_TileLinks.FirstOrDefault().Id}&GetAzureUrl=true")).Result;
-                                                        var success = resultCall.Success; var resource = resultCall.Response;
+                                                        var success = resultCall.Result; var resource = resultCall.Response;
                                                         if (success && resource != null)
                                                         {
                                                             ResourceToOpen = resource;

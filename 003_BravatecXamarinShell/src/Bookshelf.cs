@@ -2,7 +2,6 @@ using Bravatec.Xamarin.Forms;
 using FFImageLoading.Svg.Forms;
 using Plugin.Permissions;
 using System;
-using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -10,6 +9,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using ResourceCategories = Bravatec.Core.Models.Sql.Tables.ResourceCategories;
+using Resources = Bravatec.Core.Models.Sql.Tables.Resources;
+using Bravatec.Xamarin.Shell.Controls.Legacy;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -411,9 +413,9 @@ namespace Bravatec.Xamarin.Shell
                 try
                 {
                     var result = await DataManager.api.CallApiAsync<List<ResourceCategories>>("/v1/bookshelf/MultiUserResourcesCategory", RequestMethod.GET, null , null);
-                    if (result.Success)
+                    if (result.Result)
                     {
-                        DataManager.l_ResourceCategories = result.Payload;
+                        DataManager.l_ResourceCategories = result.Response;
                         GetResourceAssigns();
                     }
                 }
@@ -438,9 +440,9 @@ namespace Bravatec.Xamarin.Shell
                 try
                 {
                     var result = await DataManager.api.CallApiAsync<List<Resources>>($"/v1/bookshelf/ResourcesByCategory?CategoryId={i_CategoryId}", RequestMethod.GET, null, null);
-                    if (result.Success)
+                    if (result.Result)
                     {
-                        GetResourcesByCategoryCompleted(result.Payload);
+                        GetResourcesByCategoryCompleted(result.Response);
                     }
                 }
                 catch (Exception ex)
@@ -467,9 +469,9 @@ namespace Bravatec.Xamarin.Shell
                 try
                 {
                     var result = await DataManager.api.CallApiAsync<List<MIRIVOSearchBookshelfResult>>("/v1/bookshelf/TrendingDocuments", RequestMethod.GET, null , null);
-                    if (result.Success)
+                    if (result.Result)
                     {
-                        TrendingQueryCompleted(result.Payload);
+                        TrendingQueryCompleted(result.Response);
                     }
                 }
                 catch (Exception ex)
@@ -711,11 +713,11 @@ namespace Bravatec.Xamarin.Shell
             try
             {
                 var result = await DataManager.api.CallApiAsync<List<Resources>>("/v1/bookshelf/MultiUserResources", RequestMethod.GET, null, null);
-                if (result.Success)
+                if (result.Result)
                 {
                     // Assigned resources must be in place before the category load, because folder
                     // pruning and search filtering read l_ResourcesAssigned.
-                    DataManager.l_ResourcesAssigned = result.Payload.ToList();
+                    DataManager.l_ResourcesAssigned = result.Response.ToList();
                     GetResourcesByCategory(i_RootCategoryId);
                 }
             }
@@ -729,9 +731,9 @@ namespace Bravatec.Xamarin.Shell
             try
             {
                 var result = await DataManager.api.CallApiAsync<List<Resources>>($"/v1/bookshelf/ResourcesByCategory?CategoryId={CategoryId}", RequestMethod.GET, null, null);
-                if (result.Success)
+                if (result.Result)
                 {
-                    GetResourcesByCategoryCompleted(result.Payload);
+                    GetResourcesByCategoryCompleted(result.Response);
                 }
             }
             catch (Exception ex)
@@ -743,7 +745,7 @@ namespace Bravatec.Xamarin.Shell
         {
             try
             {
-                DataManager.l_ResourceCategories = DataManager.DataAccess.GetList<Bravatec.Xamarin.Forms.ResourceCategories>(result);
+                DataManager.l_ResourceCategories = DataManager.DataAccess.GetList<Bravatec.Core.Models.Sql.Tables.ResourceCategories>(result);
                 GetResourceAssigns();
             }
             catch (Exception ex)
@@ -800,9 +802,9 @@ namespace Bravatec.Xamarin.Shell
                         // Runs the call with no CategoryId and blocks until it returns. Only the
                         // "Thumbnail" entries are kept, so subfolder items get their icons.
                         var associatedDocuments = Task.Run(async () => await DataManager.api.CallApiAsync<List<Resources>>("/v1/bookshelf/ResourcesByCategory", RequestMethod.GET, null, null)).Result;
-                        if (associatedDocuments.Success)
+                        if (associatedDocuments.Result)
                         {
-                            List<Resources> assocList = associatedDocuments.Payload;
+                            List<Resources> assocList = associatedDocuments.Response;
                             DataManager.l_Resources.AddRange(assocList.Where(w => w.ResourceType == "Thumbnail").ToList());
                             Device.BeginInvokeOnMainThread(() =>
                             {
@@ -1431,7 +1433,7 @@ namespace Bravatec.Xamarin.Shell
                         string file = r.FileName.Replace("&", "%26");
                         string requestUrl = "/v1/news/AzureUrl?ContainerName=resources&Filename=" + Convert.ToInt32(r.ResourceId).ToString() + "_" + file;
                         var storageUrlV = Task.Run(async () => await DataManager.api.CallApiAsync<Dictionary<string, string>>(requestUrl, RequestMethod.GET, null, null)).Result;
-                        var returnedValueVd = storageUrlV.Payload;
+                        var returnedValueVd = storageUrlV.Response;
                         GetAzureStorageUrlVideoCompleted(returnedValueVd.Values.ToList());
                     }
                     catch (Exception ex)
@@ -1474,7 +1476,7 @@ namespace Bravatec.Xamarin.Shell
                             string file = r.FileName.Replace("&", "%26");
                             string requestUrl = "/v1/news/AzureUrl?ContainerName=resources&Filename=" + Convert.ToInt32(r.ResourceId).ToString() + "_" + file;
                             var storageUrl = Task.Run(async () => await DataManager.api.CallApiAsync<Dictionary<string, string>>(requestUrl, RequestMethod.GET, null, null)).Result;
-                            var returnedValue = storageUrl.Payload;
+                            var returnedValue = storageUrl.Response;
                             GetAzureStorageUrlCompleted(returnedValue.Values.ToList());
                         }
                         catch (Exception ex)
@@ -1741,9 +1743,9 @@ namespace Bravatec.Xamarin.Shell
                 try
                 {
                     var result = await DataManager.api.CallApiAsync<List<Resources>>("/v1/bookshelf/SearchBookshelf?SearchTerm=" + e_Search.Text.EncodeNonAsciiCharacters(), RequestMethod.GET, null, null);
-                    if (result.Success)
+                    if (result.Result)
                     {
-                        SearchBookshelfCompleted(result.Payload);
+                        SearchBookshelfCompleted(result.Response);
                     }
                     else
                     {
@@ -1807,7 +1809,7 @@ namespace Bravatec.Xamarin.Shell
                         }
                     }
                 }
-                List<Bravatec.Xamarin.Forms.Resources> drawRes = l.ToList();
+                List<Bravatec.Core.Models.Sql.Tables.Resources> drawRes = l.ToList();
                 foreach (Resources sr in l)
                 {
                     // Only results that are in the user's assigned resources are drawn.

@@ -333,7 +333,7 @@ namespace Bravatec.Xamarin.Shell
 
                 // Results with no category always show. Others show only if their category is an
                 // active filter. At most 50 results per channel are drawn.
-                List<Result> results = channel.Children.Where(t => String.IsNullOrWhiteSpace(((Result)t).Category) || l_ActiveFilters.Contains(((Result)t).Category)).Take(50).ToList();
+                List<Result> results = channel.Children.Where(t => String.IsNullOrWhiteSpace(((Result)t).Category) || l_ActiveFilters.Contains(((Result)t).Category)).Take(50).Cast<Result>().ToList();
 
                 int index = 0;
                 foreach (Result result in results)
@@ -479,7 +479,7 @@ namespace Bravatec.Xamarin.Shell
                 sl_Headers.Children.Add(g_SearchSectionHeader);
 
                 // Search History / Popular
-                List<Result> results = channel.Children.Where(t => String.IsNullOrWhiteSpace(((Result)t).Category) || l_ActiveFilters.Contains(((Result)t).Category)).Take(50).ToList();
+                List<Result> results = channel.Children.Where(t => String.IsNullOrWhiteSpace(((Result)t).Category) || l_ActiveFilters.Contains(((Result)t).Category)).Take(50).Cast<Result>().ToList();
 
                 int index = 0;
                 foreach (Result result in results)
@@ -733,7 +733,7 @@ namespace Bravatec.Xamarin.Shell
                     break;
 
                 case "Bookshelf":
-                    (bool success, Bravatec.Xamarin.Forms.Resources resource) = Task.Run(async () => await dataManager.api.CallApiAsync<Bravatec.Xamarin.Forms.Resources>
+                    (bool success, Bravatec.Core.Models.Sql.Tables.Resources resource) = Task.Run(async () => await dataManager.api.CallApiAsync<Bravatec.Core.Models.Sql.Tables.Resources>
                         (String.Format("/v1/bookshelf/ResourceId?Id={0}&GetAzureUrl=true", value), RequestMethod.Get)).Result;
 
                     if (success)

@@ -1,6 +1,4 @@
 using System;
-using Newtonsoft.Json;
-using Bravatec.Xamarin.Forms;
 using Xamarin.Forms;
 
 // NOTE: Collection of classes use to consume api data

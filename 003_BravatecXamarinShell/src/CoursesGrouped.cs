@@ -4,9 +4,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Classes.Interfaces;
-using Bravatec.Core.Models.Enums;
 using Xamarin.Forms;
 using GenericLink = Bravatec.Xamarin.Forms.GenericLink;
+using PathwayItem = Bravatec.Core.Models.Api.Pathway.PathwayItem;
 
 namespace Bravatec.Xamarin.Shell
 {

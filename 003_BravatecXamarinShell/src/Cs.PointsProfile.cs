@@ -4,8 +4,6 @@ using Bravatec.Xamarin.Forms.Menu;
 using Xamarin.Forms;
 using System.Linq;
 using System.Threading.Tasks;
-using Bravatec.Xamarin.Shell.Classes;
-using Microsoft.AppCenter.Crashes;
 
 namespace Bravatec.Xamarin.Shell
 {

@@ -2,12 +2,12 @@ namespace Bravatec.Xamarin.Shell
 {
     using Bravatec.Xamarin.Forms;
     using Bravatec.Xamarin.Forms.Menu;
-    using Newtonsoft.Json;
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using System.Net.Http;
     using System.Threading.Tasks;
+    using Division = Bravatec.Core.Models.Onboarding.ThirdParty.Division;
+    using Position = Bravatec.Core.Models.Onboarding.ThirdParty.Position;
     using global::Xamarin.Forms;
 
     /// <summary>
@@ -309,9 +309,9 @@ namespace Bravatec.Xamarin.Shell
 
                 // PostRestriction stays null on failure or on empty output. The division and user
                 // queries then send DescendantsBased=False.
-                if (r.success && r.output != null)
+                if (r.Result && r.Response != null)
                 {
-                    this.PostRestriction = r.output;
+                    this.PostRestriction = r.Response;
                 }
             }
             catch
@@ -411,9 +411,9 @@ namespace Bravatec.Xamarin.Shell
 
                     // On failure or an exception the chain stops here. The spinner keeps running,
                     // and the later lists and the drawing are not reached.
-                    if (r.success)
+                    if (r.Result)
                     {
-                        l_Divisions = r.output;
+                        l_Divisions = r.Response;
 
                         // The next step is queued on the main thread rather than called directly.
                         // The spinner reset and the next load therefore run in a later dispatch.
@@ -454,9 +454,9 @@ namespace Bravatec.Xamarin.Shell
                 {
                     var r = Task.Run(async () => { return await this.DataManager.api.CallApiAsync<List<Site_View>>($"/v1/misc/Sites", RequestMethod.GET); }).Result;
 
-                    if (r.success)
+                    if (r.Result)
                     {
-                        l_Sites = r.output;
+                        l_Sites = r.Response;
 
                         Device.BeginInvokeOnMainThread(() =>
                         {
@@ -493,9 +493,9 @@ namespace Bravatec.Xamarin.Shell
                 {
                     var r = Task.Run(async () => { return await this.DataManager.api.CallApiAsync<List<Position>>("/v1/misc/Positions?DescendantsBased=false", RequestMethod.GET); }).Result;
 
-                    if (r.success)
+                    if (r.Result)
                     {
-                        this.l_Positions = r.output;
+                        this.l_Positions = r.Response;
                         // Position 346 is removed from the position list. DrawList also skips
                         // users holding that position, so it never appears on either step.
                         this.l_Positions = this.l_Positions.Where(t => t.PositionId != 346).ToList();
@@ -535,9 +535,9 @@ namespace Bravatec.Xamarin.Shell
                 {
                     var r = Task.Run(async () => { return await this.DataManager.api.CallApiAsync<List<MultiUser>>($"/v1/misc/Users?DescendantsBased={PostRestriction?.Link_Id == 13884}", RequestMethod.GET); }).Result;
 
-                    if (r.success)
+                    if (r.Result)
                     {
-                        this.l_Users = r.output;
+                        this.l_Users = r.Response;
                         // Duplicate rows for the same MultiUserId are collapsed, keeping the first
                         // one returned. For example, three rows for user 7 become one.
                         this.l_Users = this.l_Users.GroupBy(w => w.MultiUserId).Select(t => t.First()).ToList();
@@ -646,7 +646,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     this.SelectAllPositions = false;
 
-                    Recipient RecipientInfo = new Recipient() { Id = pos.PositionId, Type = "Position", Description = "Position: " + pos.Description };
+                    Recipient RecipientInfo = new Recipient() { Id = (int)pos.PositionId, Type = "Position", Description = "Position: " + pos.Description };
 
                     Recipient RecipientToRemove = l_FilteredPositions.FirstOrDefault(f => f.Id == RecipientInfo.Id && f.Type == RecipientInfo.Type);
 
@@ -711,7 +711,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     this.SelectAllDivisions = false;
 
-                    Recipient RecipientInfo = new Recipient() { Id = div.DivisionId, Type = "Division", Description = "Division: " + div.Description };
+                    Recipient RecipientInfo = new Recipient() { Id = (int)div.DivisionId, Type = "Division", Description = "Division: " + div.Description };
 
                     Recipient RecipientToRemove = l_FilteredDivisions.FirstOrDefault(f => f.Id == RecipientInfo.Id && f.Type == RecipientInfo.Type);
 

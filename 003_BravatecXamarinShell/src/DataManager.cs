@@ -12,6 +12,15 @@ using Microsoft.AppCenter;
 using PCLStorage;
 using Plugin.Calendars;
 using Xamarin.Forms;
+using Division = Bravatec.Core.Models.Onboarding.ThirdParty.Division;
+using Pathway = Bravatec.Core.Models.Api.Pathway.Pathway;
+using PathwayFolder = Bravatec.Core.Models.Api.Pathway.PathwayFolder;
+using PathwayItem = Bravatec.Core.Models.Api.Pathway.PathwayItem;
+using Playlist = Bravatec.Core.Models.Api.Media.Playlist;
+using Position = Bravatec.Core.Models.Onboarding.ThirdParty.Position;
+using ResourceCategories = Bravatec.Core.Models.Sql.Tables.ResourceCategories;
+using Resources = Bravatec.Core.Models.Sql.Tables.Resources;
+using Bravatec.Xamarin.Forms.Menu;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -41,6 +50,10 @@ namespace Bravatec.Xamarin.Shell
         bool landscapeView;
         public bool b_ShowIncidents;
         public bool b_ShowProgressPathwayStatus = false;
+        /// <summary>Set when loading the staff authorisation groups failed.</summary>
+        public bool bApiFault;
+        /// <summary>How long, in milliseconds, a batch of downloads may take.</summary>
+        public int n_ApiTimeoutDownload = 60000;
 
         static bool IsPortrait(Page p)
         {
@@ -53,10 +66,7 @@ namespace Bravatec.Xamarin.Shell
         private int _isBusy = 0;
 
         internal StaffDiscountCard rc_RewardCard;
-        public List<Generic_Configuration_Keys> l_GenericConfigKeys = new List<Generic_Configuration_Keys>();
-        public List<Generic_Configuration_Tables> l_GenericConfigTables = new List<Generic_Configuration_Tables>();
         public List<Generic_Configuration> l_GenericConfig = new List<Generic_Configuration>();
-        public List<MIRIVOGenericConfig> l_MirivoGenericConfig = new List<MIRIVOGenericConfig>();
         public List<ResourceCategories> l_ResourceCategories = new List<ResourceCategories>();
         public List<TrainingRecordDocument> TrainingRecordDocuments = new List<TrainingRecordDocument>();
         public List<Resources> l_Resources = new List<Resources>();
@@ -180,6 +190,37 @@ namespace Bravatec.Xamarin.Shell
         }
 
 
+
+        /// <summary>
+        /// Loads the authorisation groups (/v1/authorisations/GroupsAuthsAndAssigns) into
+        /// l_MultiAuthGroups; a failure sets bApiFault instead.
+        /// </summary>
+        public async void GetAuthorisationAssignStaffGroups()
+        {
+            var (ok, groups) = await api.CallApiAsync<GroupsAuthsAndAssigns>("/v1/authorisations/GroupsAuthsAndAssigns");
+            bApiFault = !ok;
+            if (ok)
+            {
+                l_MultiAuthGroups = groups.l_AuthGroups;
+            }
+        }
+
+        /// <summary>
+        /// After a failed call: a session that is no longer valid is logged out, otherwise the
+        /// user is told the data could not be loaded.
+        /// </summary>
+        public async Task EvaluateLogoutConditions()
+        {
+            var (ok, _) = await api.CallApiAsync<List<GetUserAssociation>>("/v1/account/user/association");
+            if (ok)
+            {
+                APIFaultMessage("Authorisations/GroupsAuthsAndAssigns");
+            }
+            else
+            {
+                Device.BeginInvokeOnMainThread(() => BaseMenuData.Logout(Options, false));
+            }
+        }
 
         public void Logout(MenuData data, bool ForceLogout = false)
         {
@@ -487,7 +528,7 @@ namespace Bravatec.Xamarin.Shell
         }
 
 
-        public void PlayVideo(string Title, string Url, int ResourceId, int UserUploadId)
+        public void PlayVideo(string Title, string Url, int ResourceId, int UserUploadId = 0)
         {
             if (DataAccess == null)
                 DataAccess = new Forms.DataAccess();

@@ -1,6 +1,4 @@
-using Bravatec.Core.Enums;
 using Bravatec.Core.Models.Api.Campus;
-using Bravatec.Core.Models.Api.Campus.Widget;
 using Bravatec.Core.Models.Api.Campus.Widget.Platform;
 using Xamarin.Forms;
 

@@ -490,7 +490,7 @@ namespace Bravatec.Xamarin.Shell
         }
 
         // Used to show the document filname in the list on My Documents, Event Documents
-        class ListViewRow : ViewCell
+        internal class ListViewRow : ViewCell
         {
             public ListViewRow()
             {

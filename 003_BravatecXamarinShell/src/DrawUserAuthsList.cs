@@ -17,6 +17,7 @@ using FFImageLoading.Transformations;
 using Plugin.Media.Abstractions;
 using Plugin.Media;
 using Plugin.FilePicker.Abstractions;
+using PathwayItem = Bravatec.Core.Models.Api.Pathway.PathwayItem;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -370,7 +371,7 @@ namespace Bravatec.Xamarin.Shell
                             {
                                 ClassId = aav.AuthorisationAssignId.ToString(),
                                 HorizontalOptions = LayoutOptions.Center,
-                                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.MoreIcon.png", null),
+                                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.MoreIcon.png"),
                                 WidthRequest = 25
                             };
 
@@ -415,7 +416,7 @@ namespace Bravatec.Xamarin.Shell
 
                                     if (l_Buttons.Count > 0)
                                     {
-                                        string ss_Answer = await App.Current.MainPage.DisplayActionSheet("Select Action", "Cancel", null, l_Buttons.ToArray());
+                                        string ss_Answer = await Application.Current.MainPage.DisplayActionSheet("Select Action", "Cancel", null, l_Buttons.ToArray());
 
                                         switch (ss_Answer)
                                         {
@@ -428,11 +429,11 @@ namespace Bravatec.Xamarin.Shell
                                                 break;
 
                                             case "Upload Evidence":
-                                                await App.Current.MainPage.DisplayAlert("Notice", "You can only upload images from the app", "OK");
+                                                await Application.Current.MainPage.DisplayAlert("Notice", "You can only upload images from the app", "OK");
 
                                                 // Photo is the only action offered. Any other
                                                 // answer, including Cancel, does nothing.
-                                                string ss = await App.Current.MainPage.DisplayActionSheet("Attach image", "Cancel", null, "Photo");
+                                                string ss = await Application.Current.MainPage.DisplayActionSheet("Attach image", "Cancel", null, "Photo");
 
                                                 switch (ss)
                                                 {
@@ -470,7 +471,7 @@ namespace Bravatec.Xamarin.Shell
                             {
                                 ClassId = aav.AuthorisationAssignId.ToString(),
                                 HorizontalOptions = LayoutOptions.Center,
-                                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.AuthComment.png", null),
+                                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.AuthComment.png"),
                                 WidthRequest = 30,
                                 HeightRequest = 30
                             };
@@ -1010,7 +1011,7 @@ namespace Bravatec.Xamarin.Shell
             }
             catch (Exception ex)
             {
-                await App.Current.MainPage.DisplayAlert($"{HelperMethods.GetTranslationText("Notice", dm)}",
+                await Application.Current.MainPage.DisplayAlert($"{HelperMethods.GetTranslationText("Notice", dm)}",
                     $"{HelperMethods.GetTranslationText("This app requires access to your camera", dm) + ". " + HelperMethods.GetTranslationText("Please allow this permission in your settings", dm)}", "OK",
                     $"{HelperMethods.GetTranslationText("Cancel", dm)}");
             }
@@ -1167,7 +1168,7 @@ namespace Bravatec.Xamarin.Shell
                                 // though the suffix remains.
                                 if (dm.l_ResourceIdsViewed.Count(c => c.ResourceId.ToString() == gc.Value) == 0)
                                 {
-                                    await App.Current.MainPage.DisplayAlert("View Resources", "Linked resources need to be viewed prior to sign off", "OK");
+                                    await Application.Current.MainPage.DisplayAlert("View Resources", "Linked resources need to be viewed prior to sign off", "OK");
                                     // The handler is detached while the box is reset, so the reset
                                     // does not re-enter this method. It is reattached after 500
                                     // ms; returning false stops the timer from repeating.
@@ -1187,7 +1188,7 @@ namespace Bravatec.Xamarin.Shell
                                 s_ParentPage.l_ResourceNeedUpload.Count(c => c.Parent_Id == aa_DoAnotherCheck.AuthorisationId) > 0 && 
                                 s_ParentPage.l_AuthEvidence.Count(c => c.Object_Generic_Configuration_Table_Id == 76 && c.Object_Id == aa_DoAnotherCheck.AuthorisationAssignId) == 0)
                             {
-                                await App.Current.MainPage.DisplayAlert("Upload Evidence", "Resource(s) need to be uploaded prior to sign off", "OK");
+                                await Application.Current.MainPage.DisplayAlert("Upload Evidence", "Resource(s) need to be uploaded prior to sign off", "OK");
                                 sw.OnCheckChanged -= SelfAuthToggled;
                                 sw.IsChecked = false;
                                 Device.StartTimer(TimeSpan.FromMilliseconds(500), () =>
@@ -1207,7 +1208,7 @@ namespace Bravatec.Xamarin.Shell
                     {
                         if (sw.ClassId.Contains("FinalSignOffNotMet"))
                         {
-                            await App.Current.MainPage.DisplayAlert("Final Sign Off", "Other authorisations need to be checked prior to final sign off", "OK");
+                            await Application.Current.MainPage.DisplayAlert("Final Sign Off", "Other authorisations need to be checked prior to final sign off", "OK");
                         }
 
                         sw.OnCheckChanged -= SelfAuthToggled;
@@ -1251,7 +1252,7 @@ namespace Bravatec.Xamarin.Shell
                             sw.IsEnabled = true;
 
                             // Not awaited. The box is reset while the alert is still showing.
-                            App.Current.MainPage.DisplayAlert("Locked", "This section is dependent on you completing the " + pi.Description + " section", "OK");
+                            Application.Current.MainPage.DisplayAlert("Locked", "This section is dependent on you completing the " + pi.Description + " section", "OK");
 
                             Device.StartTimer(TimeSpan.FromMilliseconds(500), () =>
                             {
@@ -1573,7 +1574,7 @@ namespace Bravatec.Xamarin.Shell
 
                 Device.BeginInvokeOnMainThread(async () =>
                 {
-                    await App.Current.MainPage.DisplayAlert("Success", "Evidence has been uploaded", "OK");
+                    await Application.Current.MainPage.DisplayAlert("Success", "Evidence has been uploaded", "OK");
 
                     OverlayController.HideOverlay();
 

@@ -11,6 +11,7 @@ using ImageCircle.Forms.Plugin.Abstractions;
 using Xamarin.Forms;
 using Color = Xamarin.Forms.Color;
 using FontAttributes = Xamarin.Forms.FontAttributes;
+using PathwayItem = Bravatec.Core.Models.Api.Pathway.PathwayItem;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -743,7 +744,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     // s_Parent must parse as a number here. "Root" and "Pathway" are handled
                     // above.
-                    double d_ParentGroupId = double.Parse(s_Parent);
+                    decimal d_ParentGroupId = decimal.Parse(s_Parent);
                     // Child folders are listed only when they hold at least one assigned item
                     // directly or have child groups of their own. Empty leaf folders are hidden.
                     foreach (var ag in dm.l_MultiAuthGroups.Where(w => w.ParentGroupId == d_ParentGroupId))
@@ -1624,7 +1625,7 @@ namespace Bravatec.Xamarin.Shell
 
             // Example: a page 400 wide leaves 400 - 20 - 40 = 340. Up to two 150-wide crumbs fit
             // (340 / 150 = 2). With four crumbs, 4 - 2 = 2 are hidden behind the dots.
-            int i_ScreenWidth = (int)(App.Current.MainPage.Width - (i_ScreenMargin * 2) - i_HomeWidth);
+            int i_ScreenWidth = (int)(Application.Current.MainPage.Width - (i_ScreenMargin * 2) - i_HomeWidth);
 
             if (i_ScreenWidth >= i_BreadcrumbWidth * l_Breadcrumbs.Count)
             {
@@ -2061,7 +2062,7 @@ namespace Bravatec.Xamarin.Shell
                     if (sw.IsChecked)
                     {
                         bool b = await dm.api.CallApiNoContentAsync(string.Format("/v1/authorisations/SelfAuth?AuthorisationAssignId={0}",
-                            Convert.ToInt32(aa_Toggled.AuthorisationAssignId)));
+                            Convert.ToInt32(aa_Toggled.AuthorisationAssignId)), RequestMethod.POST);
                         // The badge is only refreshed when the API reports success. The local copy
                         // below is updated either way.
                         if (b == true)
@@ -2072,7 +2073,7 @@ namespace Bravatec.Xamarin.Shell
                     else
                     {
                         bool b = await dm.api.CallApiNoContentAsync(string.Format("/v1/authorisations/CancelSelfAuth?AuthorisationAssignId={0}",
-                            Convert.ToInt32(aa_Toggled.AuthorisationAssignId)));
+                            Convert.ToInt32(aa_Toggled.AuthorisationAssignId)), RequestMethod.POST);
                         if (b == true)
                         {
                             SelfAuthorisationCompleted();

@@ -45,7 +45,8 @@ namespace Bravatec.Xamarin.Shell
         Excel,
         Other,
         Url,
-        Pdf
+        Pdf,
+        Html
     }
 
     public enum StatsPage
@@ -69,5 +70,15 @@ namespace Bravatec.Xamarin.Shell
     {
         Top,
         Bottom
+    }
+
+    /// <summary>
+    /// Allowcomments values of an authorisation: only the member may sign it off, or it is the
+    /// group's final sign-off.
+    /// </summary>
+    public enum SignOffAllowedComments
+    {
+        MemberOnly = 4,
+        IsFinalSignOff = 99
     }
 }

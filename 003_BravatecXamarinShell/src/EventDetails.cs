@@ -1394,8 +1394,8 @@ namespace Bravatec.Xamarin.Shell
                             " a place at " + Bravatec.Xamarin.Forms.StringExtentions.ConvertUnicode(HelperMethods.RemoveHtmlCodeFromString(ev.Type.Name)) + " on " +
                             ((ev.Dates.FirstOrDefault().Start ?? DateTime.MinValue) == DateTime.MinValue ? "tbc" : ev.Dates.FirstOrDefault().Start.Value.ToString("d MMMM yyyy"));
 
-                        await Navigation.PushAsync(new MessagesCompose(DataManager, type: 0, subject: subject,
-                                recipients: new List<Bravatec.Xamarin.Forms.Recipient>() {
+                        await Navigation.PushAsync(new MessagesCompose(DataManager, null, messageType: 0, Subject: subject,
+                                Recipients: new List<Bravatec.Xamarin.Forms.Recipient>() {
                                     new Recipient {
                                         // The organiser's UserId must have a value here, because
                                         // .Value is read without a check.
@@ -1403,7 +1403,7 @@ namespace Bravatec.Xamarin.Shell
                                         Type = "User",
                                         Description = ev.Organiser.Firstname
                                     }
-                                }, message: m, liteVersion: true));
+                                }, Body: m, RequestAPlace: true));
                     }
                     else if (newslist.BookedOn == false && newslist.Reason == "Already booked onto this event within the next 12 months")
                     {

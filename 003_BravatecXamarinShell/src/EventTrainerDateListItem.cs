@@ -1,7 +1,5 @@
 using Bravatec.Xamarin.Forms;
-using Newtonsoft.Json;
 using System;
-using System.Net.Http;
 using Xamarin.Forms;
 namespace Bravatec.Xamarin.Shell
 {

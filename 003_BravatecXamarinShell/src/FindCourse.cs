@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Bravatec.Xamarin.Forms;
 using Xamarin.Forms;
+using ProductTiles = Bravatec.Core.Models.Sql.Tables.ProductTiles;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -160,8 +161,8 @@ namespace Bravatec.Xamarin.Shell
 			try
 			{
 				var getLinkedCourses = await DataManager.api.CallApiAsync<List<GenericLink>>($"/v1/AppLanding/LinkedMultiId?ApplicationId={DataManager.Options.ApplicationId}", RequestMethod.GET);
-				bool success = getLinkedCourses.success;
-				var l_LinkedList = getLinkedCourses.contents;
+				bool success = getLinkedCourses.Result;
+				var l_LinkedList = getLinkedCourses.Response;
 
 				if (success)
 				{
@@ -173,8 +174,8 @@ namespace Bravatec.Xamarin.Shell
 						if (LinkedMultiId > 0)
 						{
 							var getProductTiles = await DataManager.api.CallApiAsync<List<ProductTiles>>($"/v1/AppLanding/ProductTiles?MultiId={LinkedMultiId}", RequestMethod.GET);
-							bool productTilessuccess = getProductTiles.success;
-							var l_ProductTiles = getProductTiles.contents;
+							bool productTilessuccess = getProductTiles.Result;
+							var l_ProductTiles = getProductTiles.Response;
 
 
 							// If fetching the tiles fails, no search is started at all.
@@ -209,8 +210,8 @@ namespace Bravatec.Xamarin.Shell
 		{
 
 			var products = await DataManager.api.CallApiAsync<List<ProductsUsed>>("/v1/AppLanding/SearchProducts?SearchTerm=" + SearchedProducts, RequestMethod.GET);
-			bool productSuccess = products.success;
-			var l_SearchResults = products.contents;
+			bool productSuccess = products.Result;
+			var l_SearchResults = products.Response;
 
 			if (productSuccess)
 			{

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Bravatec.Xamarin.Forms;
-using Microsoft.AppCenter.Crashes;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -497,7 +496,7 @@ public class GenericPopUp : Bravatec.Xamarin.Forms.Menu.MenuContainerPage
                 // The list starts hidden and is only shown once a search or pre-fill produces
                 // results.
                 lv_List.IsVisible  =  false;
-                lv_List.ItemTemplate = new DataTemplate(typeof(ListViewRow));
+                lv_List.ItemTemplate = new DataTemplate(typeof(DocumentsList.ListViewRow));
                 lv_List.ItemTapped += Lv_List_ItemTapped;
                 sl_Select.Children.Add(lv_List);
                 ai_Loading = new ActivityIndicator

@@ -2,7 +2,6 @@ using System;
 using System.Text.RegularExpressions;
 using System.Linq;
 using System.Net;
-using Bravatec.Xamarin;
 using Bravatec.Xamarin.Forms;
 using Xamarin.Forms;
 using System.Collections.Generic;
@@ -10,6 +9,7 @@ using HtmlAgilityPack;
 using Bravatec.Xamarin.Forms.Classes.Interfaces;
 using System.Threading.Tasks;
 using Bravatec.Xamarin.Shell.Controls;
+using Resources = Bravatec.Core.Models.Sql.Tables.Resources;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -145,9 +145,9 @@ namespace Bravatec.Xamarin.Shell
                             try
                             {
                             var result = Task.Run(async () => await placeholderData.api.CallApiAsync<string>("/v1/misc/SSO?ClientGuid=App to AzureMedia Handler&Key=" + key, RequestMethod.Post)).Result;                            
-                            if (result.IsSuccess == true && result.obj != null && result.obj != "")
+                            if (result.Result == true && result.Response != null && result.Response != "")
                             {   
-                                var LinkUrl = "https://media.example/handlers/AzureMedia.ashx?SSO=" + result.obj;
+                                var LinkUrl = "https://media.example/handlers/AzureMedia.ashx?SSO=" + result.Response;
                                 Device.BeginInvokeOnMainThread(() =>
                                 {
                                     var grid = new Grid
@@ -944,8 +944,8 @@ namespace Bravatec.Xamarin.Shell
         {
             var result = Task.Run(async () => await dataManager.api.CallApiAsync<Dictionary<string, string>>("/v1/news/AzureUrl?ContainerName=" + s_ContainerName + "&Filename=" + s_FileName, RequestMethod.Get)).Result;
 
-            var isSuccess = result.IsSuccess;
-            var obj = result.obj;
+            var isSuccess = result.Result;
+            var obj = result.Response;
             if (isSuccess && obj != null && obj.Count > 0)
             {
                 var azureurl = obj.First().Value;
@@ -966,8 +966,8 @@ namespace Bravatec.Xamarin.Shell
         {
             var result = Task.Run(async () => await dataManager.api.CallApiAsync<Resources>("/v1/bookshelf/ResourceId?Id=" + i_ResId + "&GetAzureUrl=true", RequestMethod.Get)).Result;
 
-            var isSuccess = result.IsSuccess;
-            var obj = result.obj;
+            var isSuccess = result.Result;
+            var obj = result.Response;
             if (isSuccess)
             {
                 HelperMethods.OpenLinkInNewPage(obj.AzureUrl);
@@ -1021,7 +1021,7 @@ namespace Bravatec.Xamarin.Shell
             try
             {
                 var result = Task.Run(async () => await dataManager.api.CallApiAsync<IdObj>("/v1/misc/GenericBit?ParentId=" + ParentId + "&TableId=" + TableId + "&KeyId=1712&Active=true", RequestMethod.Post)).Result;
-                if(result.IsSuccess)
+                if(result.Result)
                 {
                     return true;
                 }
@@ -1075,9 +1075,9 @@ namespace Bravatec.Xamarin.Shell
                         var dataManager = new DataManager(
                             sessionId: e2.SessionId,
                             options: e2.options,
-                            multiUserInfo: e2.MultiUserInfo,
-                            singleUserInfo: e2.SingleUserInfo,
-                            userId: e2.User_Id,
+                            multiUser: e2.MultiUserInfo,
+                            singleUser: e2.SingleUserInfo,
+                            User_Id: e2.User_Id,
                             dataAccess: new DataAccess()
                             );
 

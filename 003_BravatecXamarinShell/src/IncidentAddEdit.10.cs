@@ -1,13 +1,5 @@
 using System;
-using System.IO;
 using Xamarin.Forms;
-using Plugin.Media;
-using Plugin.Media.Abstractions;
-using Plugin.DeviceInfo;
-using Plugin.Permissions;
-using Plugin.Permissions.Abstractions;
-using Xamarin.Essentials;
-using System.Net.Http;
 
 namespace Bravatec.Xamarin.Shell
 {

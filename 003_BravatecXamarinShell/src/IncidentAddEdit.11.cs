@@ -1,20 +1,6 @@
-using System;
 using Xamarin.Forms;
-using System.IO;
-using Xamarin.Essentials;
-using FFImageLoading.Forms;
-using Plugin.Media.Abstractions;
-using Plugin.Media;
-using Plugin.DeviceInfo;
-using FFImageLoading.Svg.Forms;
 using Bravatec.Xamarin.Forms;
-using FFImageLoading;
-using SlideOverKit;
 
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
-using Xamarin.Forms.PlatformConfiguration;
-using Microsoft.AppCenter.Crashes;
-using static Bravatec.Xamarin.Shell.Helpers;
 
 namespace Bravatec.Xamarin.Shell
 {

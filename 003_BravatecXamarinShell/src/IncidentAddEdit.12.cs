@@ -1,24 +1,5 @@
 using Bravatec.Xamarin.Forms;
-using Bravatec.Xamarin.Forms.Glyph;
-using FFImageLoading.Forms;
-using FFImageLoading.Svg.Forms;
-using Plugin.Calendars;
-using Plugin.Calendars.Abstractions;
-using Plugin.DownloadManager;
-using Plugin.FilePicker;
-using Plugin.FilePicker.Abstractions;
-using Plugin.Media;
-using Plugin.Media.Abstractions;
-using Plugin.Permissions;
-using Plugin.Permissions.Abstractions;
-using Plugin.SimpleAudioPlayer;
-using Plugin.SimpleAudioPlayer.Abstractions;
-using SkiaSharp;
-using SkiaSharp.Views.Forms;
-using System;
-using System.IO;
 using Xamarin.Forms;
-using Xamarin.Forms.Maps;
 
 namespace Bravatec.Xamarin.Shell
 {

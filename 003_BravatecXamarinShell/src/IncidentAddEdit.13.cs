@@ -80,7 +80,7 @@ namespace Bravatec.Xamarin.Shell {
             };
             // The list is excluded from the accessibility tree.
             AutomationProperties.SetIsInAccessibleTree(lv_DocList, false);
-            lv_DocList.ItemTemplate = new DataTemplate(typeof(Bravatec.Xamarin.Forms.ListViewRow));
+            lv_DocList.ItemTemplate = new DataTemplate(typeof(DocumentsList.ListViewRow));
             lv_DocList.ItemTapped += (sender, e) => {
                 Documents item = e.Item as Documents;
                 // Each tap is recorded with activity code 34 and the document's id before the

@@ -3,9 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Bravatec.Xamarin.Forms;
-using Bravatec.Core;
-using Bravatec.Core.DataHandling;
-using System.Net.Http;
 
 namespace Bravatec.Xamarin.Shell
 {

@@ -1,8 +1,6 @@
 using System;
 using Xamarin.Forms;
-using Newtonsoft.Json;
 using Bravatec.Xamarin.Forms;
-using Bravatec.Xamarin.Forms.Helpers;
 
 namespace Bravatec.Xamarin.Shell
 {

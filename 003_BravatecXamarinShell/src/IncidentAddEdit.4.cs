@@ -1,10 +1,4 @@
-using System;
-using System.IO;
-using System.Linq;
-using FFImageLoading.Forms;
 using Bravatec.Xamarin.Forms;
-using PCLStorage;
-using SkiaSharp;
 using Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Shell

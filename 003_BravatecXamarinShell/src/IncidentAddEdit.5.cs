@@ -1,25 +1,16 @@
 #region Using Directives
 
 using System;
-using System.IO;
-using System.Linq;
 
 using Bravatec.Xamarin.Forms;
 
-using Plugin.Calendars.Abstractions;
-using Plugin.Media.Abstractions;
 
 using Xamarin.Forms;
-using Xamarin.Forms.Maps;
 
 using Color = Xamarin.Forms.Color;
 using Label = Xamarin.Forms.Label;
-using Bravatec.Xamarin.Shell;
 
-using SkiaSharp;
-using SkiaSharp.Views.Forms;
 
-using HtmlAgilityPack;
 
 #endregion
 

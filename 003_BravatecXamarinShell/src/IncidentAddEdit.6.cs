@@ -4,28 +4,17 @@ using Xamarin.Forms;
 
 using Bravatec.Xamarin.Forms;
 
-using SlideOverKit;
 
 using PclStorage = PCLStorage;
 
 using MediaPlugin = Plugin.Media;
 using CrossSAP = Plugin.SimpleAudioPlayer.CrossSimpleAudioPlayer;
 
-using System.IO;
-using Newtonsoft.Json;
 
-using Plugin.DownloadManager;
-using Plugin.DownloadManager.Abstractions;
 
-using Plugin.SimpleAudioPlayer;
-using Plugin.SimpleAudioPlayer.Abstractions;
 
-using Plugin.Permissions.Abstractions;
 
-using Plugin.FilePicker;
-using Plugin.FilePicker.Abstractions;
 
-using Bravatec.Core;
 
 
 namespace Bravatec.Xamarin.Shell

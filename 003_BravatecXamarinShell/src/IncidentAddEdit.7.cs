@@ -1,8 +1,6 @@
-using Bravatec.Xamarin.Shell;
 using System;
 using Xamarin.Forms;
 using Bravatec.Xamarin.Forms;
-using Microsoft.AppCenter.Crashes;
 
 namespace Bravatec.Xamarin.Shell
 {

@@ -1,8 +1,6 @@
 using System;
 
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using Xamarin.Forms.Internals;
 
 using Bravatec.Xamarin.Forms;
 

@@ -1,18 +1,9 @@
 using System;
-using System.Linq;
 
 using Xamarin.Forms;
-using Plugin.Media;
-using Plugin.Media.Abstractions;
-using Plugin.FilePicker;
-using Plugin.FilePicker.Abstractions;
 
-using FFImageLoading.Svg.Forms;
 
 using Bravatec.Xamarin.Forms;
-using PCLStorage;
-using Xamarin.Essentials;
-using SkiaSharp;
 
 namespace Bravatec.Xamarin.Shell
 {

@@ -1,7 +1,5 @@
 using Xamarin.Forms;
 
-using Bravatec.Xamarin.Forms.Controls;
-using Bravatec.Xamarin.Controls;
 
 namespace Bravatec.Xamarin.Shell
 {

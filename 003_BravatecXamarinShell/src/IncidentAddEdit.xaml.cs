@@ -1,11 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Bravatec.Xamarin.Forms.EventArguments;
 using Bravatec.Xamarin.Forms;
-using Xamarin.Essentials;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace Bravatec.Xamarin.Shell
 {

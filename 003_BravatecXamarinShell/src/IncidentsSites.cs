@@ -1,15 +1,8 @@
-using System;
 using System.Linq;
 using Xamarin.Forms;
-using SlideOverKit;
 using System.Collections.Generic;
 
 using Bravatec.Xamarin.Forms;
-using Bravatec.Xamarin.Forms.Menu;
-using Bravatec.Xamarin.Forms.Behaviors;
-using Bravatec.Xamarin.Forms.MasterDetail;
-using Bravatec.Xamarin.Forms.Overlays;
-using Bravatec.Xamarin.Forms.Overlays.Snackbar;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -17,7 +10,7 @@ namespace Bravatec.Xamarin.Shell
     /// Site picker: lists sites from DataManager.l_IncidentSites, filters them by the search text
     /// and opens the incidents for the tapped site.
     /// </summary>
-    public class IncidentsSites : MenuContainerPage
+    public class IncidentsSites : Bravatec.Xamarin.Forms.Menu.MenuContainerPage
     {
         DataManager DataManager;
         

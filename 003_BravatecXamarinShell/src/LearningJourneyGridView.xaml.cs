@@ -1,9 +1,7 @@
 using Bravatec.Core.Models.Api.LearningJourney;
-using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Classes;
 using Bravatec.Xamarin.Shell.Classes;
 using Bravatec.Xamarin.Shell.Controls.Widgets;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Shell

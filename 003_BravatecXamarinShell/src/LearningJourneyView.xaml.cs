@@ -1,6 +1,5 @@
 using Bravatec.Xamarin.Shell.Classes;
 using Bravatec.Xamarin.Shell.Controls.Widgets;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Shell

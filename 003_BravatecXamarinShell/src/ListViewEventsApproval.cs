@@ -1,4 +1,3 @@
-using Bravatec.Xamarin.Forms;
 
 using Xamarin.Forms;
 
@@ -36,7 +35,7 @@ namespace Bravatec.Xamarin.Shell
             };
 
             // Row colour comes from the item, so different requests can be shaded differently.
-            grid.SetBinding (BackgroundColorProperty, "GridBackgroundColor");
+            grid.SetBinding (VisualElement.BackgroundColorProperty, "GridBackgroundColor");
 
             // Icons
             var btn_StateDot = new Button { HeightRequest = 10, WidthRequest = 10, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.Center };

@@ -1,5 +1,3 @@
-using Bravatec.Xamarin.Permissions;
-using Plugin.Permissions.Abstractions;
 using Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Shell
@@ -7,7 +5,7 @@ namespace Bravatec.Xamarin.Shell
     /// <summary>
     /// Row for a division. The title is Description and the description line is always empty.
     /// </summary>
-    public class ListViewItemDivision : Bravatec.Xamarin.Forms.Division
+    public class ListViewItemDivision : Bravatec.Core.Models.Onboarding.ThirdParty.Division
     {
         public string TitleText
         {

@@ -1,12 +1,6 @@
 using Xamarin.Forms;
-using SlideOverKit;
 
 using Bravatec.Xamarin.Forms;
-using Bravatec.Xamarin.Forms.Menu;
-using Bravatec.Xamarin.Forms.Behaviors;
-using Bravatec.Xamarin.Forms.MasterDetail;
-using Bravatec.Xamarin.Forms.Overlays;
-using Bravatec.Xamarin.Forms.Overlays.Snackbar;
 
 namespace Bravatec.Xamarin.Shell
 {

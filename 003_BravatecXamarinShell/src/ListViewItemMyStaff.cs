@@ -1,5 +1,3 @@
-using Bravatec.Xamarin.Permissions;
-using Plugin.Permissions.Abstractions;
 using Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Shell

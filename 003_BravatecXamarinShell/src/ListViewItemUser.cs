@@ -1,6 +1,3 @@
-using Bravatec.Xamarin.Permissions;
-using Plugin.Permissions.Abstractions;
-using System;
 using Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Shell

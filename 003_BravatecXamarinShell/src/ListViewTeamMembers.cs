@@ -1,9 +1,4 @@
-using Bravatec.Xamarin.Forms;
 using Xamarin.Forms;
-using System.Net.Http;
-using Xamarin.Essentials;
-using Newtonsoft.Json;
-using FFImageLoading.Forms;
 
 namespace Bravatec.Xamarin.Shell
 {

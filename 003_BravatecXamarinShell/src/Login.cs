@@ -1,20 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.InteropServices;
-using System.Diagnostics;
-using System.ComponentModel;
 
-using Bravatec.Core.Models.Sql;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Shell.Classes;
 
 using FFImageLoading.Forms;
 
-using PCLStorage;
 
 using Xamarin.Forms;
-using Xamarin.Essentials;
 
 using DataManager = Bravatec.Xamarin.Shell.DataManager;
 using FileAccess = PCLStorage.FileAccess;

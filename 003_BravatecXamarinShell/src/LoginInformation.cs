@@ -1,7 +1,7 @@
-using System;
 using System.Collections.Generic;
 
 using Bravatec.Xamarin.Forms;
+using Position = Bravatec.Core.Models.Onboarding.ThirdParty.Position;
 
 /// <summary>
 /// Holds what the server returns after sign-in; every member is settable so a serializer can fill

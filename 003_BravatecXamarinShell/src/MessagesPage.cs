@@ -1,6 +1,4 @@
-using System.Linq;
 using Bravatec.Xamarin.Shell.Controls.Legacy;
-using Xamarin.Forms;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
 

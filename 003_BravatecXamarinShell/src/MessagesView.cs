@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using FFImageLoading.Svg.Forms;
-using FFImageLoading;
 using FFImageLoading.Forms;
 using Bravatec.Xamarin.Shell.Controls.Legacy;
 using Bravatec.Xamarin.Forms;

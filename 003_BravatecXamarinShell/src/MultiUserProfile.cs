@@ -1,5 +1,4 @@
 using Bravatec.Xamarin.Forms;
-using Xamarin.Essentials;
 
 namespace Bravatec.Xamarin.Shell
 {

@@ -1,4 +1,3 @@
-using Bravatec.Xamarin.Forms.Menu;
 using Bravatec.Xamarin.Shell.Menu;
 using System;
 using System.Linq;
@@ -12,7 +11,7 @@ namespace Bravatec.Xamarin.Shell
         bool _connetionChangedShowing = false;
         bool _attemptingLoginShowing = false;
 
-        public Options _options => Forms.Menu.Menu.MostRecentMenu?.Options;
+        public Options _options => (Options)Forms.Menu.Menu.MostRecentMenu?.Options;
 
         public EventHandler<NetworkStatusChangeEventArgs> NetworkStatusChange;
         public void OnNetworkStatusChange(object sender, NetworkStatusChangeEventArgs args)

@@ -14,7 +14,6 @@ using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Controls;
 using Bravatec.Xamarin.Forms.Menu;
 
-using Bravatec.Core.Enums;
 using Bravatec.Core.Models.Api.News;
 using Bravatec.Core.Models.Sql.Tables;
 using Newtonsoft.Json.Linq;

@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Bravatec.Xamarin.Shell;
 
 using Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;

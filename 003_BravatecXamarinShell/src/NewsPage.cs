@@ -1,17 +1,10 @@
 using System;
 using System.Threading.Tasks;
-using System.Linq;
-using System.Net.Http;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
 using Bravatec.Xamarin.Shell.Controls;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using SkiaSharp;
-using FFImageLoading.Svg.Forms;
-using SkiaSharp.Views.Forms;
-using Plugin.FilePicker.Abstractions;
 
 namespace Bravatec.Xamarin.Shell
 {

@@ -1,8 +1,5 @@
 using Bravatec.Xamarin.Shell.Classes;
-using Bravatec.Xamarin.Shell.Menu;
-using Bravatec.Xamarin.Shell.Pages;
 using Bravatec.Xamarin.Forms;
-using Bravatec.Xamarin.Forms.Classes;
 using Bravatec.Xamarin.Forms.Classes.Interfaces;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -14,11 +11,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using FFImageLoading.Svg.Forms;
 using static Bravatec.Xamarin.Forms.LoginBase;
-using Bravatec.Core.Models.Api.Campus;
-using Bravatec.Core.Models.Api.Campus.Branding;
 using Bravatec.Core.Enums.Campus;
-using SkiaSharp;
-using Newtonsoft.Json.Serialization;
 
 namespace Bravatec.Xamarin.Shell
 {

@@ -1,5 +1,4 @@
 using System;
-using Bravatec.Xamarin.Forms;
 using Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Shell

@@ -1,8 +1,6 @@
 using Bravatec.Xamarin.Forms;
 using System.Collections.Generic;
-using System.Net.Http;
-using Xamarin.Essentials;
-using Newtonsoft.Json;
+using Position = Bravatec.Core.Models.Onboarding.ThirdParty.Position;
 
 namespace Bravatec.Xamarin.Shell
 {

@@ -5,15 +5,16 @@ namespace Bravatec.Xamarin.Shell
   using System.Linq;
   using System.Threading.Tasks;
   using Bravatec.Xamarin.Forms;
-  using Bravatec.Xamarin.Forms.Library;
   using Bravatec.Xamarin.Forms.Menu;
   using FFImageLoading.Forms;
+  using PathwayFolder = Bravatec.Core.Models.Api.Pathway.PathwayFolder;
+  using PathwayItem = Bravatec.Core.Models.Api.Pathway.PathwayItem;
   using global::Xamarin.Forms;
 
   public class PathwayFolderMenu : MenuData
   {
     public DataManager dm;
-    Menu _currentMenu;
+    Bravatec.Xamarin.Forms.Menu.Menu _currentMenu;
     List<PathwayFolder> l_PathwayFoldersToDraw = new List<PathwayFolder>();
     public List<string> l_ActionTypes = new List<string>();
     PathwayGroups pg_Current;
@@ -348,7 +349,7 @@ namespace Bravatec.Xamarin.Shell
             //CHECKS for child folders
             if(dm.l_PathwayFolders.Count(c => c.Parent_Id == tileName.Id) > 0)
             {
-              Application.Current.MainPage.Navigation.PushAsync(new Menu(new PathwayFolderMenu(dm, l_ActionTypes, pg_Current, tileName), dm));
+              Application.Current.MainPage.Navigation.PushAsync(new Bravatec.Xamarin.Forms.Menu.Menu(new PathwayFolderMenu(dm, l_ActionTypes, pg_Current, tileName), dm));
             }
             else
             {
@@ -362,7 +363,7 @@ namespace Bravatec.Xamarin.Shell
                 var l_PC = dm.l_PathwayCategories.Where(w => l_PCIds.Contains(w.Id)).ToList();
 
                 //LOAD the select Pathway Category
-                Application.Current.MainPage.Navigation.PushAsync(new Menu(new PathwayCategoryMenu(dm, l_PC, tileName, pg_Current), dm));
+                Application.Current.MainPage.Navigation.PushAsync(new Bravatec.Xamarin.Forms.Menu.Menu(new PathwayCategoryMenu(dm, l_PC, tileName, pg_Current), dm));
               }
               else
               {

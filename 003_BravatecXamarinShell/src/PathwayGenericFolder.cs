@@ -9,6 +9,11 @@ using Xamarin.Forms;
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
 using Xamarin.Forms.Maps;
+using Pathway = Bravatec.Core.Models.Api.Pathway.Pathway;
+using PathwayFolder = Bravatec.Core.Models.Api.Pathway.PathwayFolder;
+using PathwayItem = Bravatec.Core.Models.Api.Pathway.PathwayItem;
+using Resources = Bravatec.Core.Models.Sql.Tables.Resources;
+using PathwayGroup = Bravatec.Core.Models.Api.Pathway.PathwayGroup;
 namespace Bravatec.Xamarin.Shell
 {
 	public class PathwayGenericFolder : MenuData
@@ -17,11 +22,11 @@ namespace Bravatec.Xamarin.Shell
 		public DataManager dm;
 		Bravatec.Xamarin.Forms.Menu.Menu _currentMenu;
 		Pathway gpr_Current;
-		List<PathwayGroups> l_Groups = new List<PathwayGroups> ();
+		List<PathwayGroup> l_Groups = new List<PathwayGroup> ();
 		List<Generic_Dependency> l_Dependencies = new List<Generic_Dependency> ();
 		ActivityIndicator ai_Loader;
 		Grid g_BackNav;
-		PathwayGroups pg_ClickedGroup;
+		PathwayGroup pg_ClickedGroup;
 		List<EventConfig> l_CurrentEventConfig = new List<EventConfig> ();
 		bool AddPercentage;
 		List<PathwayFolder> l_RootFolders = new List<PathwayFolder> ();
@@ -45,7 +50,7 @@ namespace Bravatec.Xamarin.Shell
 				return null;
 			}
 		}
-		public PathwayGenericFolder (DataManager dataManager, Pathway pathway, List<PathwayFolder> l_Root_Folders, List<PathwayGroups> l_PathGroups, List<string> l_Actions, Generic_Configuration WelcomeVideo = null)
+		public PathwayGenericFolder (DataManager dataManager, Pathway pathway, List<PathwayFolder> l_Root_Folders, List<PathwayGroup> l_PathGroups, List<string> l_Actions, Generic_Configuration WelcomeVideo = null)
 		{
 			dm = dataManager;
 			gpr_Current = pathway;
@@ -164,7 +169,7 @@ namespace Bravatec.Xamarin.Shell
 				if (l_RootFolders != null && l_RootFolders.Count > 0) {
 					List<KeyValuePair<int, int>> list_pairs = new List<KeyValuePair<int, int>> ();
 					for (int i = 0; i < l_RootFolders.Count; i++) {
-						list_pairs.Add (new KeyValuePair<int, int> (l_RootFolders [i].Id, (int)ConfigTable.PathwayFolder));
+						list_pairs.Add (new KeyValuePair<int, int> ((int)l_RootFolders [i].Id, (int)ConfigTable.PathwayFolder));
 					}
 					try {
 						// Dependencies must be loaded before tiles are created, because clicking a
@@ -291,7 +296,7 @@ namespace Bravatec.Xamarin.Shell
 						await global::Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync (new Courses (da_datamanager));
 						break;
 					case "Bookshelf":
-						await global::Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync (new Bookshelf (da_datamanager));
+						await global::Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync (new Bookshelf (da_datamanager, 0));
 						break;
 					case "Stats":
 						await global::Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync (new Stats (da_datamanager));
@@ -349,7 +354,7 @@ namespace Bravatec.Xamarin.Shell
 			}
 		}
 
-		void CreateTiles (List<PathwayFolder> l_Folders, List<PathwayGroups> l_Groups)
+		void CreateTiles (List<PathwayFolder> l_Folders, List<PathwayGroup> l_Groups)
 		{
 			if (_currentMenu == null) {
 				return;
@@ -918,7 +923,7 @@ namespace Bravatec.Xamarin.Shell
 					//Navigate to the menu
 					global::Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync (
 						new Bravatec.Xamarin.Forms.Menu.Menu (
-							new PathwayGenericFolder (dm, gpr_Current, child_folders, new List<PathwayGroups> () { pg_ClickedGroup }, l_ActionTypes),
+							new PathwayGenericFolder (dm, gpr_Current, child_folders, new List<PathwayGroup> () { pg_ClickedGroup }, l_ActionTypes),
 							dm
 						)
 					);

@@ -9,6 +9,8 @@ using System.Threading.Tasks;
 using SlideOverKit;
 using System.Linq;
 using FFImageLoading.Forms;
+using PathwayFolder = Bravatec.Core.Models.Api.Pathway.PathwayFolder;
+using PathwayItem = Bravatec.Core.Models.Api.Pathway.PathwayItem;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -163,7 +165,7 @@ namespace Bravatec.Xamarin.Shell
             // MenuData is assigned before SetupPage and CreateMenuLayout, so the layout is built
             // from these tiles.
             this._currentMenu.MenuData = this;
-            MenuContainerPage.SetupPage(this._currentMenu, dm.Options, this, dm);
+            Bravatec.Xamarin.Forms.Menu.MenuContainerPage.SetupPage(this._currentMenu, dm.Options, this, dm);
             this._currentMenu.CreateMenuLayout();
         }
 

@@ -5,6 +5,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+using PathwayCollection = Bravatec.Core.Models.Api.Pathway.PathwayCollection;
+using PathwayFolder = Bravatec.Core.Models.Api.Pathway.PathwayFolder;
+using PathwayGroupCollection = Bravatec.Core.Models.Api.Pathway.PathwayGroupCollection;
+using PathwayItem = Bravatec.Core.Models.Api.Pathway.PathwayItem;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -16,7 +20,7 @@ namespace Bravatec.Xamarin.Shell
         /// visibility also works as a busy flag.
         /// </summary>
         DataManager dataManager;
-        List<Xamarin.Forms.Pathway> l_pathways = new List<Xamarin.Forms.Pathway>();
+        List<Bravatec.Core.Models.Api.Pathway.Pathway> l_pathways = new List<Bravatec.Core.Models.Api.Pathway.Pathway>();
         List<Xamarin.Forms.Generic_Configuration> l_WelcomeVideos = new List<Generic_Configuration>();
         List<GetPathwayResult> l_PathwaysToDraw = new List<GetPathwayResult>();
         StackLayout sl_Body;
@@ -180,6 +184,27 @@ namespace Bravatec.Xamarin.Shell
             }
         }
 
+        /// <summary>
+        /// Draws a tile per pathway; the transparent box over each tile carries the pathway's id
+        /// and opens it when tapped.
+        /// </summary>
+        private void DrawPathways()
+        {
+            ai_Loader.IsVisible = false;
+            sl_Body.Children.Clear();
+            var tap = new TapGestureRecognizer();
+            tap.Tapped += Tap_Pathway_Tapped;
+            foreach (var pathway in l_pathways)
+            {
+                var g_Tile = new Grid { HeightRequest = 70, BackgroundColor = Color.White };
+                g_Tile.Children.Add(new Label { Text = pathway.Description, Margin = new Thickness(15, 0), VerticalTextAlignment = TextAlignment.Center, TextColor = dataManager.Options.DarkText, FontFamily = dataManager.Options.TextFamily });
+                var bv_Tap = new BoxView { Color = Color.Transparent, ClassId = pathway.Id.ToString() };
+                bv_Tap.GestureRecognizers.Add(tap);
+                g_Tile.Children.Add(bv_Tap);
+                sl_Body.Children.Add(g_Tile);
+            }
+        }
+
         private void Tap_Pathway_Tapped(object sender, EventArgs e)
         {
             // While the loader is visible, further taps are ignored. This stops a second pathway
@@ -216,7 +241,7 @@ namespace Bravatec.Xamarin.Shell
         }
 
 
-        async void GetPathwayData(Xamarin.Forms.Pathway Pathway)
+        async void GetPathwayData(Bravatec.Core.Models.Api.Pathway.Pathway Pathway)
         {
             var v_pathwaygroup = await dataManager.api.CallApiAsync<PathwayGroupCollection>($"/v1/pathway/groups?pathwayId={Pathway.Id}&multiUserId={dataManager.MultiUser.MultiUserId}", RequestMethod.GET);
 
@@ -541,7 +566,7 @@ namespace Bravatec.Xamarin.Shell
                                             // empty path is passed, rather than the selected
                                             // instance.
                                             Application.Current.MainPage.Navigation.PushAsync(new Bravatec.Xamarin.Forms.Menu.Menu(new PathwayGenericFolder(dataManager
-                                                 , new Xamarin.Forms.Pathway { Id = Pathway.Id, Description = Pathway.Description, path = "" }, l_PathwayFolders, l_PathwayGroups, l_ActionTypes, l_Welcome), dataManager));
+                                                 , new Bravatec.Core.Models.Api.Pathway.Pathway { Id = Pathway.Id, Description = Pathway.Description, path = "" }, l_PathwayFolders, l_PathwayGroups, l_ActionTypes, l_Welcome), dataManager));
 
                                             // Recorded only on the folder path inside this block.
                                             // The lines after the block record a separate entry.
@@ -559,7 +584,7 @@ namespace Bravatec.Xamarin.Shell
                                     var l_Welcome = l_WelcomeVideos.LastOrDefault(l => l.Parent_Id == Pathway.Id);
 
                                     Application.Current.MainPage.Navigation.PushAsync(new Bravatec.Xamarin.Forms.Menu.Menu(new PathwayGenericFolder(dataManager
-                                         , new Xamarin.Forms.Pathway { Id = Pathway.Id, Description = Pathway.Description, path = "" }, l_PathwayFolders, l_PathwayGroups, l_ActionTypes, l_Welcome), dataManager));
+                                         , new Bravatec.Core.Models.Api.Pathway.Pathway { Id = Pathway.Id, Description = Pathway.Description, path = "" }, l_PathwayFolders, l_PathwayGroups, l_ActionTypes, l_Welcome), dataManager));
                                 }
 
                                 dataManager.RecordActivity(Xamarin.Forms.EventHub.ButtonClickId, $"Pathway Button - Pathway Group");

@@ -1,12 +1,11 @@
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace Bravatec.Xamarin.Shell
 {
     /// <summary>
     /// List row model that adds display styling to a playlist for the row template.
     /// </summary>
-    public class PlaylistListViewItem: Bravatec.Xamarin.Forms.Playlist
+    public class PlaylistListViewItem: Bravatec.Core.Models.Api.Media.Playlist
     {
         public string IconUrl { get; set; }
         /// <summary>

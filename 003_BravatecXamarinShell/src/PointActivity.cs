@@ -5,7 +5,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using NotifyChangedProperty = Bravatec.Core.NotifyChangedProperty;
 
 namespace Bravatec.Xamarin.Shell
 {

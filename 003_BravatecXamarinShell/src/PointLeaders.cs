@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
-using Xamarin.Essentials;
 
 namespace Bravatec.Xamarin.Shell
 {    

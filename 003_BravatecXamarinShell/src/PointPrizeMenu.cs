@@ -3,13 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Xamarin.Essentials;
 using Xamarin.Forms;
-using Bravatec.Xamarin.Forms;
-using System.Net.Http;
-using System.Net.Http.Headers;
-using Plugin.Permissions;
-using Plugin.Permissions.Abstractions;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -251,6 +245,11 @@ namespace Bravatec.Xamarin.Shell
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     l_config = r;
+                    foreach (var prize in r)
+                    {
+                        kvp_Prizes.Add(new KeyValuePair<KeyValuePair<int, string>, string>(new KeyValuePair<int, string>(prize.Id, prize.Cost + ";" + prize.Name), prize.ImageUrl));
+                        l_PrizeURLS.Add(prize.ImageUrl);
+                    }
 
                     Device.BeginInvokeOnMainThread(() =>
                     {

@@ -1,9 +1,5 @@
-using System.Net.Http;
-using Bravatec.Core.Services;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using System.Linq;
-using Newtonsoft.Json;
 using Bravatec.Xamarin.Forms.Menu;
 using Xamarin.Forms;
 using Bravatec.Xamarin.Forms;

@@ -307,9 +307,9 @@ namespace Bravatec.Xamarin.Shell
                 {
                     return await dataManager.api.CallApiAsync<List<Site_View>>("/v1/misc/Sites", RequestMethod.GET);
                 }).Result;
-                if (apiResult.successful)
+                if (apiResult.Result)
                 {
-                    dataManager.l_Sites = apiResult.retObj;
+                    dataManager.l_Sites = apiResult.Response;
 
                     // The pickers are UI elements, so they are filled on the main thread.
                     Device.BeginInvokeOnMainThread(() =>
@@ -335,12 +335,12 @@ namespace Bravatec.Xamarin.Shell
                 return await dataManager.api.CallApiAsync<bool>("/v1/profile/GiftByPosition", RequestMethod.GET);
             }).Result;
 
-            if (apiResult.successful)
+            if (apiResult.Result)
             {
                 // If the server says gifts go by position, only reasons linked in
                 // l_ReasonsByPosition are offered. Otherwise miles are user-managed and only the
                 // unlinked reasons are offered.
-                if (apiResult.retObj)
+                if (apiResult.Response)
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -368,12 +368,12 @@ namespace Bravatec.Xamarin.Shell
                     return await dataManager.api.CallApiAsync<List<Bravatec.Xamarin.Forms.Generic_Configuration>>("v1/points/OnTheSpotProperties", RequestMethod.GET);
                 }).Result;
 
-                if (apiResult2.successful)
+                if (apiResult2.Result)
                 {
                     // Key 251 holds the mile values and key 252 holds the descriptions. Both are
                     // matched to a reason through Parent_Id.
-                    l_OnTheSpotValues = apiResult2.retObj.Where(w => w.Generic_Configuration_Key_Id == 251).ToList();
-                    l_OnTheSpotDescriptions = apiResult2.retObj.Where(w => w.Generic_Configuration_Key_Id == 252).ToList();
+                    l_OnTheSpotValues = apiResult2.Response.Where(w => w.Generic_Configuration_Key_Id == 251).ToList();
+                    l_OnTheSpotDescriptions = apiResult2.Response.Where(w => w.Generic_Configuration_Key_Id == 252).ToList();
 
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -431,9 +431,9 @@ namespace Bravatec.Xamarin.Shell
                         "/v1/misc/Users?" + s_Query, RequestMethod.GET);
                 }).Result;
 
-                if (apiResult.successful)
+                if (apiResult.Result)
                 {
-                    l_PickSiteUsers = apiResult.retObj;
+                    l_PickSiteUsers = apiResult.Response;
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         p_name.IsEnabled = true;
@@ -483,13 +483,13 @@ namespace Bravatec.Xamarin.Shell
                         "/v1/points/GetPeriodPoints", RequestMethod.GET);
                 }).Result;
 
-                if (apiResult.successful)
+                if (apiResult.Result)
                 {
                     // The period is kept because its Id is sent as ParentId when the gift is
                     // recorded.
-                    Period = apiResult.retObj;
+                    Period = apiResult.Response;
 
-                    GetMonthlyPointAllocationCompleted(apiResult.retObj);
+                    GetMonthlyPointAllocationCompleted(apiResult.Response);
                 }
             }
             catch { }
@@ -608,7 +608,7 @@ namespace Bravatec.Xamarin.Shell
                 }).Result;
 
                 // A gift counts as recorded only when the server returns a positive Id.
-                if (apiResult.successful && apiResult.retObj?.Id > 0)
+                if (apiResult.Result && apiResult.Response?.Id > 0)
                 {
                     await DisplayAlert("Success", "Your gift has been received", "OK");
 

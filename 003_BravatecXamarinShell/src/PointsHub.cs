@@ -4,13 +4,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
 using Bravatec.Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using Xamarin.Essentials;
-using Newtonsoft.Json;
-using Xamarin.Forms.Maps;
-using FFImageLoading.Forms;
-using SkiaSharp.Views.Forms;
-using FFImageLoading;
 
 namespace Bravatec.Xamarin.Shell
 {

@@ -1,5 +1,6 @@
 using Bravatec.Xamarin.Forms.Menu;
 using Xamarin.Forms;
+using Bravatec.Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Shell
 {

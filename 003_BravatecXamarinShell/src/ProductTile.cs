@@ -1,6 +1,7 @@
 using System;
 using Xamarin.Forms;
 using Bravatec.Xamarin.Forms;
+using ProductTiles = Bravatec.Core.Models.Sql.Tables.ProductTiles;
 
 namespace Bravatec.Xamarin.Shell
 {

@@ -6,8 +6,6 @@ using FFImageLoading.Forms;
 using Xamarin.Forms;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using Newtonsoft.Json;
 
 namespace Bravatec.Xamarin.Shell
 {

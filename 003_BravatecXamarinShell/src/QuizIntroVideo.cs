@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using System.Threading.Tasks;
 
 using Bravatec.Xamarin.Forms;
 
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -24,7 +22,7 @@ namespace Bravatec.Xamarin.Shell
 
         Bravatec.Xamarin.Forms.SurveyDescriptions currentSurvey;
         Bravatec.Xamarin.Forms.Generic_SurveySection currentSection;
-        Bravatec.Xamarin.Forms.Generic_SurveyAssign currentAssign;
+        Bravatec.Core.Models.Sql.Tables.Generic_SurveyAssign currentAssign;
         Bravatec.Xamarin.Forms.Generic_Configuration YourTeam;
         Bravatec.Xamarin.Forms.Generic_SurveyQuestion resumeQuestion;
 
@@ -106,7 +104,7 @@ namespace Bravatec.Xamarin.Shell
         Button btn_Continue = new Button();
         string s_SecondUrl = "";
 
-        public QuizIntroVideo(DataManager dm, string FirstURL, string SecondURL, Bravatec.Xamarin.Forms.SurveyDescriptions current_Survey, Bravatec.Xamarin.Forms.Generic_SurveySection ssl, Bravatec.Xamarin.Forms.Generic_SurveyAssign gs_CurrentAssign, Bravatec.Xamarin.Forms.Generic_Configuration gc_YourTeam, string v_Version, Bravatec.Xamarin.Forms.Generic_SurveyQuestion sq_resumeQuestion)
+        public QuizIntroVideo(DataManager dm, string FirstURL, string SecondURL, Bravatec.Xamarin.Forms.SurveyDescriptions current_Survey, Bravatec.Xamarin.Forms.Generic_SurveySection ssl, Bravatec.Core.Models.Sql.Tables.Generic_SurveyAssign gs_CurrentAssign, Bravatec.Xamarin.Forms.Generic_Configuration gc_YourTeam, string v_Version, Bravatec.Xamarin.Forms.Generic_SurveyQuestion sq_resumeQuestion)
         {
             try
             {

@@ -1,18 +1,15 @@
 using System;
 using Bravatec.Xamarin.Forms;
-using Bravatec.Xamarin.Forms.Menu;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Linq;
-using System.Net.Http;
-using Newtonsoft.Json;
-using SlideOverKit;
 using Xamarin.Forms;
+using Multi = Bravatec.Core.Models.Sql.Tables.Multi;
 
 namespace Bravatec.Xamarin.Shell
 {
 
-    public class QuizLeaderboard : MenuContainerPage
+    public class QuizLeaderboard : Bravatec.Xamarin.Forms.Menu.MenuContainerPage
     {
 
         private DataManager dm;

@@ -1,11 +1,11 @@
 using Bravatec.Xamarin.Forms;
-using FFImageLoading.Forms;
 using Plugin.SimpleAudioPlayer;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+using Generic_SurveyAssign = Bravatec.Core.Models.Sql.Tables.Generic_SurveyAssign;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -285,7 +285,7 @@ namespace Bravatec.Xamarin.Shell
                             string QuestionAnswerString = QuestionParameters.Substring(QuestionParameters.IndexOf("~", StringComparison.Ordinal) + 1);
                             QuestionAnswers = QuestionAnswerString.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToList();
 
-                            g_main.Children.Add(new ImageCircle()
+                            g_main.Children.Add(new Bravatec.Xamarin.Forms.ImageCircle()
                             {
                                 Margin = new Thickness(0, 10, 0, 0),
                                 Source = ImageURL,
@@ -402,7 +402,7 @@ namespace Bravatec.Xamarin.Shell
                 var l_NVStack = Application.Current.MainPage.Navigation.NavigationStack.ToList();
                 foreach(var page in l_NVStack)
                 {
-                    if(page is QuizSurveyQuestion || page is QuizRoundIntro || page is QuizIntroVideo || page is QuizHome || page is Congratulations)
+                    if(page is QuizSurveyQuestion || page is QuizIntroVideo || page is QuizHome || page is Congratulations)
                     {
                         if(page != l_NVStack.Last())
                         {

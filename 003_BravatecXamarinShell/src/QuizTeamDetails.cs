@@ -7,9 +7,8 @@ using System.Threading.Tasks;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
 using Bravatec.Xamarin.Shell.Controllers;
-using FFImageLoading.Forms;
-using Plugin.Media.Abstractions;
 using Xamarin.Forms;
+using Position = Bravatec.Core.Models.Onboarding.ThirdParty.Position;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -21,7 +20,7 @@ namespace Bravatec.Xamarin.Shell
     public class QuizTeamDetails : MenuContainerPage
     {
         DataManager dm;
-        ImageCircle TeamProfilePicture;
+        Bravatec.Xamarin.Forms.ImageCircle TeamProfilePicture;
         Grid g_Body;
         ListView lv_TeamPlayers = new ListView(ListViewCachingStrategy.RetainElement);
         ObservableCollection<TeamMembers> l_TeamUsers = new ObservableCollection<TeamMembers> ();
@@ -182,9 +181,9 @@ namespace Bravatec.Xamarin.Shell
 
             // A new team picture upload updates qh_Parent.parentPageTeamURL, so reopening the page
             // shows the new picture. With no URL, a camera placeholder is shown instead.
-            TeamProfilePicture = new ImageCircle
+            TeamProfilePicture = new Bravatec.Xamarin.Forms.ImageCircle
             {
-                Source = !string.IsNullOrWhiteSpace(qh_Parent.parentPageTeamURL) ? qh_Parent.parentPageTeamURL : ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.Camera.png", null),
+                Source = !string.IsNullOrWhiteSpace(qh_Parent.parentPageTeamURL) ? qh_Parent.parentPageTeamURL : ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.Camera.png"),
                 VerticalOptions = LayoutOptions.Center,
                 HorizontalOptions = LayoutOptions.Center,
                 Aspect = Aspect.AspectFill,
@@ -354,7 +353,7 @@ namespace Bravatec.Xamarin.Shell
 
             if (TeamLeader)
             {
-                g_TeamLeader.Children.Add(new ImageCircle
+                g_TeamLeader.Children.Add(new Bravatec.Xamarin.Forms.ImageCircle
                 {
                     Source = opt.QuizManageTeam,
                     VerticalOptions = LayoutOptions.Center,
@@ -561,7 +560,7 @@ namespace Bravatec.Xamarin.Shell
                                     {
                                         MultiUserId = multiusers.MultiUserId,
                                         UserPosition = position != null ? position.Description : "No Position",
-                                        ProfilePic = !string.IsNullOrWhiteSpace(multiusers.ProfileUrl) ? (ImageSource)multiusers.ProfileUrl : ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.PersonPlaceholder.png", null),
+                                        ProfilePic = !string.IsNullOrWhiteSpace(multiusers.ProfileUrl) ? (ImageSource)multiusers.ProfileUrl : ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.PersonPlaceholder.png"),
                                         FullName = name,
                                         UserPoints = g_Points.ToString(),
                                         TeamMember = true,

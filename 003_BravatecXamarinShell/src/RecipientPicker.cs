@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Bravatec.Xamarin.Forms;
+using Division = Bravatec.Core.Models.Onboarding.ThirdParty.Division;
+using Position = Bravatec.Core.Models.Onboarding.ThirdParty.Position;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -932,12 +934,12 @@ namespace Bravatec.Xamarin.Shell
                 {
                     if (l_SelectedRecipients.Count(c => c.Type == "Position" && c.Id == p.PositionId) == 0)
                     {
-                        AddRecipient(new Recipient() { Id = p.PositionId, Type = "Position", Description = "Position: " + p.Description });
+                        AddRecipient(new Recipient() { Id = (int)p.PositionId, Type = "Position", Description = "Position: " + p.Description });
                         DataManager.RecordActivity((int)ActivityTypes.Section, "Recipient Picker - Add Position - " + p.PositionId.ToString());
                     }
                     else
                     {
-                        RemoveRecipient(new Recipient() { Id = p.PositionId, Type = "Position" });
+                        RemoveRecipient(new Recipient() { Id = (int)p.PositionId, Type = "Position" });
                         DataManager.RecordActivity((int)ActivityTypes.Section, "Recipient Picker - Remove Position - " + p.PositionId.ToString());
                     }
 
@@ -975,12 +977,12 @@ namespace Bravatec.Xamarin.Shell
 
                 if (l_SelectedRecipients.Count(c => c.Type == "Division" && c.Id == d.DivisionId) == 0)
                 {
-                    AddRecipient(new Recipient() { Id = d.DivisionId, Type = "Division", Description = "Division: " + d.Description });
+                    AddRecipient(new Recipient() { Id = (int)d.DivisionId, Type = "Division", Description = "Division: " + d.Description });
                     DataManager.RecordActivity((int)ActivityTypes.Section, "Recipient Picker - Add Division - " + d.DivisionId.ToString());
                 }
                 else
                 {
-                    RemoveRecipient(new Recipient() { Id = d.DivisionId, Type = "Division" });
+                    RemoveRecipient(new Recipient() { Id = (int)d.DivisionId, Type = "Division" });
                     DataManager.RecordActivity((int)ActivityTypes.Section, "Recipient Picker - Remove Division - " + d.DivisionId.ToString());
                 }
 

@@ -8,6 +8,7 @@ using Bravatec.Xamarin.Forms;
 using Xamarin.Forms;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
+using Resources = Bravatec.Core.Models.Sql.Tables.Resources;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -119,7 +120,7 @@ namespace Bravatec.Xamarin.Shell
         /// </summary>
         public void PrepareOpen()
         {
-            if(State == State.NotDetermined || State == State.Failed)
+            if(State == State.Unloaded || State == State.Failed)
             {
                 Load(PrepareOpen);
                 // Set after Load returns because Load runs synchronously. Setting it earlier would

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using FFImageLoading.Svg.Forms;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
 
-using Microsoft.AppCenter.Crashes;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -86,7 +83,7 @@ namespace Bravatec.Xamarin.Shell
 			img_Photo = new Image()
 			{
 				Aspect = Aspect.AspectFit,
-				Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.PersonPlaceholder.png", null),
+				Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.PersonPlaceholder.png"),
 			};
 
 			// A card already cached on DataManager is shown at once; otherwise the labels stay

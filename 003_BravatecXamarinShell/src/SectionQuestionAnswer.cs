@@ -1,6 +1,3 @@
-using System.Net.Http;
-using Xamarin.Forms;
-using Plugin.SimpleAudioPlayer;
 using Bravatec.Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Shell

@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using Bravatec.Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Shell
 {

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Net.Http;
 using System.Threading.Tasks;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
-using Newtonsoft.Json;
 using Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Shell

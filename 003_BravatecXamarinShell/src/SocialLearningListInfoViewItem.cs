@@ -1,4 +1,3 @@
-using Bravatec.Xamarin.Forms;
 using System.ComponentModel;
 using Xamarin.Forms;
 

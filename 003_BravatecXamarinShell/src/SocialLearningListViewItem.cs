@@ -2,10 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Linq;
-using System.Collections.Generic;
 using Xamarin.Forms;
-using Bravatec.Xamarin.Forms;
-using ImageCircle.Forms.Plugin.Abstractions;
 
 namespace Bravatec.Xamarin.Shell
 {

@@ -2,7 +2,6 @@ using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
 using Bravatec.Xamarin.Shell.Controllers;
 using ExifLib;
-using Plugin.Media.Abstractions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -343,7 +342,7 @@ namespace Bravatec.Xamarin.Shell
             sl_Status = new StackLayout { IsVisible = false, Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.CenterAndExpand, Spacing = 5 };
             var ImageEarthLogo = new Image
             {
-                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.CrossGrey.png", null),
+                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.CrossGrey.png"),
                 WidthRequest = 20,
                 HeightRequest = 20,
                 AutomationId = "scl_New_ClearSearch"

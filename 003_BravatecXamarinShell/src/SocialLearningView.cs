@@ -9,7 +9,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 using static PCLStorage.FileSystem;
 
 namespace Bravatec.Xamarin.Shell
@@ -1016,7 +1015,7 @@ namespace Bravatec.Xamarin.Shell
 
             // Opening an item from the Pending tab marks it as viewed on the server and in the
             // parent list.
-            if (sl_ParentPage.SelectedTab == SocialTab.Pending)
+            if (sl_ParentPage.SelectedTab == SocialLearning.Tab.Pending)
             {
                 try
                 {

@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using Bravatec.Core.Models.Api.Appraisal;
 using System;
 using System.Collections.Generic;
@@ -45,7 +44,7 @@ namespace Bravatec.Xamarin.Shell
         }
 
         List<String> FilterStates = new List<string>();
-        List<Bravatec.Xamarin.Forms.AppraisalAssign> l_Temp = new List<Bravatec.Xamarin.Forms.AppraisalAssign>();
+        List<Bravatec.Core.Models.Sql.Tables.AppraisalAssign> l_Temp = new List<Bravatec.Core.Models.Sql.Tables.AppraisalAssign>();
         List<AppraisalListViewItem> l_ItemsToDraw = new List<AppraisalListViewItem>();
         List<Appraisal_Config_Visibility> l_MyAppraisalConfig = new List<Appraisal_Config_Visibility>();
         /// <summary>

@@ -1,7 +1,6 @@
 using Bravatec.Core.Models.Api.Appraisal;
 using Bravatec.Core.Models.Sql.Tables;
 using Bravatec.Xamarin.Forms;
-using FFImageLoading.Forms;
 using System;
 using System.Collections.Generic;
 using System.Linq;

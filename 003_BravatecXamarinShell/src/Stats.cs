@@ -1,8 +1,4 @@
-using System;
-using System.Linq;
-using Bravatec.Xamarin.Forms;
 using Xamarin.Forms;
-using Xamarin.Essentials;
 
 #pragma warning disable 0029
 #pragma warning disable 0660

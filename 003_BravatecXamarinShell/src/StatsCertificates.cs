@@ -36,14 +36,14 @@ namespace Bravatec.Xamarin.Shell
         private bool CalledCourses = false;
 
         #region LoadingOverlay
-        private Bravatec.Xamarin.Forms.ILoadingOverlayControl _overlayController;
+        private ILoadingOverlayControl _overlayController;
         /// <summary>
         /// Resolved once on first use and cached. It may be null on platforms with no registration,
         /// which ShowOverlay and HideOverlay check for.
         /// </summary>
-        public Bravatec.Xamarin.Forms.ILoadingOverlayControl OverlayController
+        public ILoadingOverlayControl OverlayController
         {
-            get => _overlayController ?? (_overlayController = DependencyService.Get<Bravatec.Xamarin.Forms.ILoadingOverlayControl>());
+            get => _overlayController ?? (_overlayController = DependencyService.Get<ILoadingOverlayControl>());
         }
         #endregion
 

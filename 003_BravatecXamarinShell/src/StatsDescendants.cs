@@ -5,6 +5,8 @@ using System.Threading.Tasks;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
 using Xamarin.Forms;
+using Division = Bravatec.Core.Models.Onboarding.ThirdParty.Division;
+using Position = Bravatec.Core.Models.Onboarding.ThirdParty.Position;
 
 namespace Bravatec.Xamarin.Shell
 {

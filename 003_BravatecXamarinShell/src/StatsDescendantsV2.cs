@@ -1,15 +1,12 @@
 using System;
 using Xamarin.Forms;
-using System.Net.Http;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Input;
 using System.Threading.Tasks;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
-using Xamarin.Essentials;
 using FFImageLoading.Svg.Forms;
-using FFImageLoading;
+using Position = Bravatec.Core.Models.Onboarding.ThirdParty.Position;
 namespace Bravatec.Xamarin.Shell{
 	public class StatsDescendantsV2:MenuContainerPage{
 		public StatsDescendantsV2 (DataManager dataManager, object ParentPage):base(false){

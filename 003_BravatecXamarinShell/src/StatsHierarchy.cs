@@ -219,7 +219,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 var res = await DataManager.api.CallApiAsync<List<Base_MultiUsersHierarchyInfoLiteExtended>>(
                     path: $"/v1/Stats/DirectDescendants?CurrentMultiUserId={this.i_CurrentMultiUserId}",
-                    method: RequestMethod.GET
+                    requestMethod: RequestMethod.GET
                 );
 
                 // Item1 reports success. On a false result the list is left cleared.

@@ -1,19 +1,16 @@
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
 using FFImageLoading.Forms;
-using HtmlAgilityPack;
 
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
 
-using Plugin.DeviceInfo;
 
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 
@@ -279,7 +276,7 @@ namespace Bravatec.Xamarin.Shell
                                         }
                                         catch
                                         {
-                                            DataManager.APIFaultMessage("Misc/Sites", ParentPage:null);
+                                            DataManager.APIFaultMessage("Misc/Sites");
                                         }
                                         
                                     }
@@ -363,7 +360,7 @@ namespace Bravatec.Xamarin.Shell
                 }
                 catch (Exception)
                 {
-                    DataManager.APIFaultMessage("courses/AllProducts", ParentPage:null);
+                    DataManager.APIFaultMessage("courses/AllProducts");
                 }
             }
             else
@@ -1246,7 +1243,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 RunLoaders(false);
 
-                DataManager.APIFaultMessage("Stats/ResetFailedCourse", ParentPage:null);
+                DataManager.APIFaultMessage("Stats/ResetFailedCourse");
             }
 
         }

@@ -1,13 +1,10 @@
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
-using FFImageLoading.Forms;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 
 namespace Bravatec.Xamarin.Shell
 {

@@ -1,6 +1,5 @@
 using Bravatec.Xamarin.Forms;
 using System;
-using System.Linq;
 using Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Shell

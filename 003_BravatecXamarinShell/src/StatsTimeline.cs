@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
-using Xamarin.Essentials;
-using System.Net.Http;
-using FFImageLoading.Svg.Forms;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Controls;
 
@@ -47,7 +44,7 @@ namespace Bravatec.Xamarin.Shell
         /// <param name="dataManager">Data manager.</param>
         /// <param name="ParentPage">Parent page.</param>
         /// <param name="i_DescMuId">An optional MultiUserId if this is a subordinate of another user</param>
-        public StatsTimeline(DataManager dataManager, Stats ParentPage, int? i_DescMuId = null) : base(addWithinNavigationPage: false)
+        public StatsTimeline(DataManager dataManager, Stats ParentPage, int? i_DescMuId = null) : base(false)
         {
             DataManager = dataManager;
             s_ParentPage = ParentPage;

@@ -3,8 +3,6 @@ using Bravatec.Xamarin.Forms.Menu;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Shell
@@ -26,7 +24,7 @@ namespace Bravatec.Xamarin.Shell
 
             if (this.DataManager.Options.BackgroundImage != null)
             {
-                this.BackgroundImage = this.DataManager.Options.BackgroundImage;
+                this.BackgroundImageSource = this.DataManager.Options.BackgroundImage;
             }
 
             Grid gridMain = new Grid

@@ -4,8 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Bravatec.Xamarin.Forms;
-using Plugin.DownloadManager.Abstractions;
-using Bravatec.Xamarin.Forms.Menu;
+using Position = Bravatec.Core.Models.Onboarding.ThirdParty.Position;
 
 /// <summary>
 /// This is the main page for answering a survey question.

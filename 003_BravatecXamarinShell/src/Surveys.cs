@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using Bravatec.Xamarin.Forms.Menu;
 using Bravatec.Xamarin.Forms;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using Xamarin.Essentials;
 
 namespace Bravatec.Xamarin.Shell
 {

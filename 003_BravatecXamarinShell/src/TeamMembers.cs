@@ -1,6 +1,6 @@
 using System;
-using Bravatec.Xamarin.Forms;
 using Xamarin.Forms;
+using NotifyChangedProperty = Bravatec.Core.NotifyChangedProperty;
 
 namespace Bravatec.Xamarin.Shell
 {

@@ -1,9 +1,3 @@
-using Bravatec.Xamarin.Forms;
-using System.Net.Http;
-using Xamarin.Essentials;
-using Newtonsoft.Json;
-using Xamarin.Forms;
-using FFImageLoading.Forms;
 
 namespace Bravatec.Xamarin.Shell
 {

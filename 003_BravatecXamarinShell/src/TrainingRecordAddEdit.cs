@@ -6,9 +6,8 @@ using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Controls;
 using Bravatec.Xamarin.Forms.Menu;
 using Bravatec.Xamarin.Shell.Controllers;
-using FFImageLoading;
-using FFImageLoading.Forms;
 using Xamarin.Forms;
+using TrainingRecord = Bravatec.Core.Models.Sql.Tables.TrainingRecord;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -68,7 +67,7 @@ namespace Bravatec.Xamarin.Shell
         /// When tr is null the page creates a new record. Otherwise every field starts from tr, and
         /// tr's id, creator and create date are kept on save.
         /// </summary>
-        public TrainingRecordAddEdit(DataManager dataManager, int MultiUserId, string Name, TrainingRecordHistory tt_Parent, TrainingRecord tr = null) : base(showStudyPlanAlert: false)
+        public TrainingRecordAddEdit(DataManager dataManager, int MultiUserId, string Name, TrainingRecordHistory tt_Parent, TrainingRecord tr = null) : base(false)
         {
             DataManager = dataManager;
             BackgroundColor = Color.White;

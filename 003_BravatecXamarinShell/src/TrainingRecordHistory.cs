@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Newtonsoft.Json;
 using System.Threading.Tasks;
-using Xamarin.Essentials;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
 using Xamarin.Forms;
-using FFImageLoading.Forms;
 using System.Linq;
+using TrainingRecord = Bravatec.Core.Models.Sql.Tables.TrainingRecord;
 
 namespace Bravatec.Xamarin.Shell
 

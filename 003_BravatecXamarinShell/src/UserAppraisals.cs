@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using Bravatec.Xamarin.Forms;
 using Xamarin.Forms;
-using Newtonsoft.Json;
 using System.Linq;
 using Object = System.Object;
-using FFImageLoading;
-using FFImageLoading.Cache;
 using Bravatec.Xamarin.Forms.Controls;
 using Bravatec.Xamarin.Forms.Menu;
 using Bravatec.Core.Models.Api.Appraisal;
-using System.Runtime.CompilerServices;
 
 namespace Bravatec.Xamarin.Shell
 {

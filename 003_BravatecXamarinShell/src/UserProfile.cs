@@ -13,6 +13,9 @@ using FFImageLoading.Forms;
 using Bravatec.Xamarin.Shell.Controllers;
 using Bravatec.Xamarin.Forms.Menu;
 using Bravatec.Xamarin.Shell.Controls.Widgets;
+using Descendant = Bravatec.Core.Models.Api.Authorisation.Descendant;
+using PathwayCollection = Bravatec.Core.Models.Api.Pathway.PathwayCollection;
+using Position = Bravatec.Core.Models.Onboarding.ThirdParty.Position;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -43,7 +46,7 @@ namespace Bravatec.Xamarin.Shell
         readonly TapGestureRecognizer changeProfilePictureTap = new TapGestureRecognizer();
         readonly TapGestureRecognizer ImageTap = new TapGestureRecognizer(), BadgeTap = new TapGestureRecognizer();
         CachedImage changeProfilePictureWin, changeProfilePicture;
-        ImageCircle profilePicture;
+        Bravatec.Xamarin.Forms.ImageCircle profilePicture;
         CachedImage imageOverlay;
         readonly Button btn_ManageAccount = new Button();
         FileUpload fileUpload;
@@ -52,7 +55,6 @@ namespace Bravatec.Xamarin.Shell
         List<ProductsUsed> ProductsUsed { get; set; } = new List<ProductsUsed>();
         List<ValidProduct> ValidProducts { get; set; } = new List<ValidProduct>();
         readonly List<Editor> EditableInfo = new List<Editor>();
-        SiteInformation _siteInfo { get; set; }
         readonly List<CampusBadges> l_MIRIVOBadgeData = new List<CampusBadges>();
         readonly List<AppMIRIVOBadgeData> l_BadgesToReturn = new List<AppMIRIVOBadgeData>();
         readonly List<Generic_Configuration> l_BadgeTitles = new List<Generic_Configuration>();
@@ -142,7 +144,7 @@ namespace Bravatec.Xamarin.Shell
                 }
             };
 
-            profilePicture = new ImageCircle
+            profilePicture = new Bravatec.Xamarin.Forms.ImageCircle
             {
                 Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.PersonPlaceholder.png"),
                 VerticalOptions = LayoutOptions.Center,

@@ -143,7 +143,7 @@ namespace Bravatec.Xamarin.Shell
 
             CachedImageExtended i_CallPic = new CachedImageExtended
             {
-                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.icon_edit.png", null),
+                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.icon_edit.png"),
                 HorizontalOptions = LayoutOptions.Start,
                 VerticalOptions = LayoutOptions.Fill,
                 DownsampleToViewSize = true,
@@ -209,7 +209,7 @@ namespace Bravatec.Xamarin.Shell
 
             CachedImageExtended i_Start = new CachedImageExtended
             {
-                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.icon_event.png", null),
+                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.icon_event.png"),
                 HorizontalOptions = LayoutOptions.Fill,
                 VerticalOptions = LayoutOptions.Fill,
                 DownsampleToViewSize = true,
@@ -301,7 +301,7 @@ namespace Bravatec.Xamarin.Shell
 
             CachedImageExtended i_EndDate = new CachedImageExtended
             {
-                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.icon_arrow.png", null),
+                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.icon_arrow.png"),
                 HorizontalOptions = LayoutOptions.Fill,
                 VerticalOptions = LayoutOptions.Fill,
                 DownsampleToViewSize = true,
@@ -411,7 +411,7 @@ namespace Bravatec.Xamarin.Shell
             };
             f_Invitees.Content = new CachedImageExtended
             {
-                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.icon_role.png", null),
+                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.icon_role.png"),
                 HorizontalOptions = LayoutOptions.Center,
                 VerticalOptions = LayoutOptions.Start,
                 DownsampleToViewSize = true,
@@ -981,7 +981,7 @@ namespace Bravatec.Xamarin.Shell
 
                 g_Link.Children.Add(new CachedImageExtended
                 {
-                    Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.icon_role.png", null),
+                    Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.icon_role.png"),
                     HorizontalOptions = LayoutOptions.Center,
                     VerticalOptions = LayoutOptions.Center,
                     DownsampleToViewSize = true,
@@ -1012,11 +1012,11 @@ namespace Bravatec.Xamarin.Shell
                     {
                         // Calendar permission is asked for once. If it is still not granted, the
                         // user is sent to the app's settings instead.
-                        PermissionStatus writeCalStatus = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Calendar);
-                        if (writeCalStatus != PermissionStatus.Granted)
+                        Plugin.Permissions.Abstractions.PermissionStatus writeCalStatus = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Calendar);
+                        if (writeCalStatus != Plugin.Permissions.Abstractions.PermissionStatus.Granted)
                         {
                             await CrossPermissions.Current.RequestPermissionsAsync(Permission.Calendar);
-                            if (await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Calendar) != PermissionStatus.Granted)
+                            if (await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Calendar) != Plugin.Permissions.Abstractions.PermissionStatus.Granted)
                             {
                                 await DisplayAlert("Permission required", "Before we can add events to your calendar, you'll first need to grant us the calendar permission from your settings menu.", "OK");
                                 CrossPermissions.Current.OpenAppSettings();

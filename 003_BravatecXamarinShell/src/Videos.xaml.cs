@@ -4,7 +4,6 @@ using System.Linq;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using System.Threading.Tasks;
 using static Bravatec.Xamarin.Shell.HelperMethods;
 using PCLStorage;
@@ -13,6 +12,9 @@ using System.ComponentModel;
 using Plugin.DownloadManager.Abstractions;
 using Plugin.Permissions.Abstractions;
 using Plugin.Permissions;
+using Playlist = Bravatec.Core.Models.Api.Media.Playlist;
+using ResourceCategories = Bravatec.Core.Models.Sql.Tables.ResourceCategories;
+using Resources = Bravatec.Core.Models.Sql.Tables.Resources;
 
 namespace Bravatec.Xamarin.Shell
 {

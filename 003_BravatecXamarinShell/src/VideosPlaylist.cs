@@ -1,9 +1,7 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 using Bravatec.Xamarin.Forms.Menu;
 
@@ -12,13 +10,13 @@ namespace Bravatec.Xamarin.Shell
     public class VideosPlaylist : MenuContainerPage
     {
         DataManager DataManager;
-        Bravatec.Xamarin.Forms.Playlist playlist;
+        Bravatec.Core.Models.Api.Media.Playlist playlist;
         ListView lv_Playlists;
         Bravatec.Xamarin.Forms.DataAccess DataAccess;
 
-        List<Bravatec.Xamarin.Forms.Playlist> Playlists;
+        List<Bravatec.Core.Models.Api.Media.Playlist> Playlists;
 
-        public VideosPlaylist(DataManager dataManager, Bravatec.Xamarin.Forms.Playlist playlist, List<Bravatec.Xamarin.Forms.Playlist> playlists) : base(false)
+        public VideosPlaylist(DataManager dataManager, Bravatec.Core.Models.Api.Media.Playlist playlist, List<Bravatec.Core.Models.Api.Media.Playlist> playlists) : base(false)
         {
             DataManager = dataManager;
             this.playlist = playlist;
@@ -63,22 +61,22 @@ namespace Bravatec.Xamarin.Shell
 
         void DrawPlaylists()
         {
-            List<Bravatec.Xamarin.Forms.Playlist> l_OrderedPlaylist = new List<Bravatec.Xamarin.Forms.Playlist>();
+            List<Bravatec.Core.Models.Api.Media.Playlist> l_OrderedPlaylist = new List<Bravatec.Core.Models.Api.Media.Playlist>();
             // Playlists with a DisplayOrder come first, in ascending order; those without follow,
             // sorted by title. For example, orders 2 and 1 plus untitled-order "B" and "A" give 1,
             // 2, A, B.
-            foreach (Bravatec.Xamarin.Forms.Playlist playlist in Playlists.Where(c => c.DisplayOrder.HasValue).OrderBy(a => a.DisplayOrder.Value))
+            foreach (Bravatec.Core.Models.Api.Media.Playlist playlist in Playlists.Where(c => c.DisplayOrder.HasValue).OrderBy(a => a.DisplayOrder.Value))
             {
                 l_OrderedPlaylist.Add(playlist);
             }
-            foreach (Bravatec.Xamarin.Forms.Playlist playlist in Playlists.Where(c => c.DisplayOrder.HasValue == false).OrderBy(b => b.Title))
+            foreach (Bravatec.Core.Models.Api.Media.Playlist playlist in Playlists.Where(c => c.DisplayOrder.HasValue == false).OrderBy(b => b.Title))
             {
                 l_OrderedPlaylist.Add(playlist);
             }
 
 
             List<PlaylistListViewItem> temp_List = new List<PlaylistListViewItem>();
-            foreach (Bravatec.Xamarin.Forms.Playlist pl in l_OrderedPlaylist)
+            foreach (Bravatec.Core.Models.Api.Media.Playlist pl in l_OrderedPlaylist)
             {
                 // Each row is a new item carrying only Title and Id from the source, not the
                 // original playlist object.
@@ -101,7 +99,7 @@ namespace Bravatec.Xamarin.Shell
 
                 // The thumbnail is matched by resource id against the loaded video items. With no
                 // match, IconUrl stays null.
-                Bravatec.Xamarin.Forms.Resources resource = DataManager.l_VideoItems.FirstOrDefault(f => f.ResourceId == pl.ThumbnailResourceId);
+                Bravatec.Core.Models.Sql.Tables.Resources resource = DataManager.l_VideoItems.FirstOrDefault(f => f.ResourceId == pl.ThumbnailResourceId);
                 if (resource != null)
                 {
                     pLVI.IconUrl = resource.ThumbnailUrl;
@@ -114,12 +112,12 @@ namespace Bravatec.Xamarin.Shell
 
         void PlaylistItemClicked(object sender, ItemTappedEventArgs e)
         {
-            var item = e.Item as Bravatec.Xamarin.Forms.Playlist;
+            var item = e.Item as Bravatec.Core.Models.Api.Media.Playlist;
             ((ListView)sender).SelectedItem = null;
             LoadPlaylist(item);
         }
 
-        bool HasPlaylistGotChildren(Bravatec.Xamarin.Forms.Playlist playlist, List<Bravatec.Xamarin.Forms.Playlist> playlists)
+        bool HasPlaylistGotChildren(Bravatec.Core.Models.Api.Media.Playlist playlist, List<Bravatec.Core.Models.Api.Media.Playlist> playlists)
         {
             if (playlist == null || playlists == null || playlists.Count == 0)
             {
@@ -129,7 +127,7 @@ namespace Bravatec.Xamarin.Shell
             return playlists.Any(p => p.Parent_Id == playlist.Id);
         }
 
-        async void LoadPlaylist(Bravatec.Xamarin.Forms.Playlist Playlist)
+        async void LoadPlaylist(Bravatec.Core.Models.Api.Media.Playlist Playlist)
         {
             // The list passed in already holds only this playlist's children, so this is true
             // exactly when at least one child exists. An empty list gives false.

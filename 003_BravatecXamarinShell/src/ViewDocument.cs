@@ -227,7 +227,7 @@ namespace Bravatec.Xamarin.Shell
             Title = "Personal details";
             BackgroundColor = dataManager.Options.PageBackground;
             if (dataManager.Options.BackgroundImage != null)
-                BackgroundImage = dataManager.Options.BackgroundImage;
+                BackgroundImageSource = dataManager.Options.BackgroundImage;
             _mainGrid = new Grid
             {
                 BackgroundColor = dataManager.Options.PageBackground,

@@ -1,9 +1,8 @@
-using System;
-using System.Net.Http;
 using System.Threading.Tasks;
 using Bravatec.Xamarin.Forms;
-using Bravatec.Xamarin.Shell.Menu;
 using Xamarin.Forms;
+using Resources = Bravatec.Core.Models.Sql.Tables.Resources;
+using Bravatec.Xamarin.Forms.Menu;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -34,7 +33,7 @@ namespace Bravatec.Xamarin.Shell
 
             if (_dataManager.Options.BackgroundImage != null)
             {
-                BackgroundImage = _dataManager.Options.BackgroundImage;
+                BackgroundImageSource = _dataManager.Options.BackgroundImage;
             }
 
             var mainGrid = new Grid

@@ -1,7 +1,4 @@
-using Bravatec;
-using Bravatec.Xamarin.View;
 using Xamarin.Forms;
-using Bravatec.Xamarin.Shell;
 
 namespace Bravatec.Xamarin.Shell
 {

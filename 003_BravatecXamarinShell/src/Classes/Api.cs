@@ -33,13 +33,21 @@ namespace Bravatec.Xamarin.Shell.Classes
         /// </summary>
         public Task<(bool Result, T Response)> CallApiAsync<T>(
             string path,
-            RequestMethod requestMethod,
+            RequestMethod requestMethod = RequestMethod.GET,
             object payload = null,
             Action logout = null,
             bool throwExceptions = false)
         {
             // A per-call logout replaces the default one for this call only.
             return DataAccess.CallApiAsync<T>(path, requestMethod, payload, logout ?? Logout, throwExceptions);
+        }
+
+        /// <summary>
+        /// The same call made synchronously, for callers already on a worker thread.
+        /// </summary>
+        public (bool Result, T Response) CallApi<T>(string path, RequestMethod requestMethod = RequestMethod.GET, object payload = null)
+        {
+            return Task.Run(() => CallApiAsync<T>(path, requestMethod, payload)).Result;
         }
 
         public Task<bool> CallApiNoContentAsync(

@@ -8,9 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using System.Windows.Input;
 using Xamarin.Forms;
-using static Bravatec.Xamarin.Shell.Controls.DrawStory;
 
 namespace Bravatec.Xamarin.Shell.Controls
 {
@@ -79,15 +77,15 @@ namespace Bravatec.Xamarin.Shell.Controls
 					// Blocking on .Result inside the constructor holds up page creation until both
 					// permission calls finish.
 					var t = Task.Run(async () => await DataManager.api.CallApiAsync<IdObj>($"/v1/misc/GenericBit?ParentId={dataManager.MultiUser.MultiUserId}&TableId=2&KeyId=1129&Active=true", Bravatec.Xamarin.Forms.RequestMethod.POST));
-					if (t.Result.Status) // If the api call was successful
+					if (t.Result.Result) // If the api call was successful
 					{
-						b_IsNewsViewer = t.Result.Value != null;
+						b_IsNewsViewer = t.Result.Response != null;
 					}
 					//Check if this user is a news admin
 					var News_Admin = Task.Run(async () => await DataManager.api.CallApiAsync<JValue>($"/v2/news/admin", Bravatec.Xamarin.Forms.RequestMethod.GET));
-					if (News_Admin.Result.Status) // If the api call was successful
+					if (News_Admin.Result.Result) // If the api call was successful
 					{
-						NewsAdmin = ((bool)News_Admin.Result.Value.Value);
+						NewsAdmin = ((bool)News_Admin.Result.Response.Value);
 					}
 				}
 				catch (Exception error)
@@ -151,9 +149,9 @@ namespace Bravatec.Xamarin.Shell.Controls
 				{
 					var t = Task.Run(async () => await DataManager.api.CallApiAsync<bool>("/v1/news/ConfigAccess", Bravatec.Xamarin.Forms.RequestMethod.GET));
 
-					if (t.Result.Status) // If the api call was successful
+					if (t.Result.Result) // If the api call was successful
 					{
-						b_AccessConfig = t.Result.Value;
+						b_AccessConfig = t.Result.Response;
 						if (b_AccessConfig)
 						{
 							//Add add new news button
@@ -417,7 +415,7 @@ namespace Bravatec.Xamarin.Shell.Controls
 					// .Result blocks the UI thread until the server replies.
 					var result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/news/Like?NewsId={nlvi.NewsItemId}&MultiUserId={DataManager.MultiUser.MultiUserId}", Bravatec.Xamarin.Forms.RequestMethod.POST));
 
-					if (result.Result.Status) // If the api call was successful
+					if (result.Result.Result) // If the api call was successful
 					{
 						nlvi.Navigating = false;
 					}
@@ -441,7 +439,7 @@ namespace Bravatec.Xamarin.Shell.Controls
 				{
 					var result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/news/Like?NewsId={nlvi.NewsItemId}&MultiUserId={DataManager.MultiUser.MultiUserId}", Bravatec.Xamarin.Forms.RequestMethod.DELETE));
 
-					if (result.Result.Status) // If the api call was successful
+					if (result.Result.Result) // If the api call was successful
 					{
 						nlvi.Navigating = false;
 					}
@@ -474,9 +472,9 @@ namespace Bravatec.Xamarin.Shell.Controls
 					}
 					var t = Task.Run(async () => await DataManager.api.CallApiAsync<Dictionary<int, string>>($"/v1/profile/Profile?" + s_Query, Bravatec.Xamarin.Forms.RequestMethod.GET));
 
-					if (t.Result.Status)
+					if (t.Result.Result)
 					{
-						d_userUrls = t.Result.Value;
+						d_userUrls = t.Result.Response;
 					}
 				}
 				catch(Exception error)
@@ -1287,9 +1285,9 @@ namespace Bravatec.Xamarin.Shell.Controls
 			// Interpolating a List<string> writes its type name rather than the file names, so the
 			// Filenames parameter carries no item names.
 			var t = Task.Run(async () => await DataManager.api.CallApiAsync<List<KeyValueDatabaseObject>>($"/v1/news/AzureUrls?ContainerName=resources&Filenames={Filenames.ToList()}", Bravatec.Xamarin.Forms.RequestMethod.GET));
-			if (t.Result.Status)
+			if (t.Result.Result)
 			{
-				List<KeyValueDatabaseObject> l_Kvdos = t.Result.Value;
+				List<KeyValueDatabaseObject> l_Kvdos = t.Result.Response;
 				foreach (var kvdo in l_Kvdos)
 				{
 					// Keys from the service are matched after removing ".jpg", against
@@ -1362,9 +1360,9 @@ namespace Bravatec.Xamarin.Shell.Controls
 			try
 			{
 				var t = await DataManager.api.CallApiAsync<List<NewsWithReadFlag>>($"/v1/News/All?{qstring}", Bravatec.Xamarin.Forms.RequestMethod.GET);
-				if (t.Status)
+				if (t.Result)
 				{
-					GetNewsCompleted(t.Value);
+					GetNewsCompleted(t.Response);
 				}
 			}
 			catch
@@ -1468,11 +1466,11 @@ namespace Bravatec.Xamarin.Shell.Controls
 				if (parent is NewsPage nP)
 				{
 					var t = await DataManager.api.CallApiAsync<List<News_Tag>>($"/v2/news/{NewsId}/tags?MultiId={DataManager.MultiUser.MultiId}&IncludeDescriptions=true", Bravatec.Xamarin.Forms.RequestMethod.GET);
-					if (t.Status && t.Value.Count > 0)
+					if (t.Result && t.Response.Count > 0)
 					{
 						// Target_Type_Id 2 marks a user tag; if no tag matches, tag is null and
 						// the catch hides the error.
-						var tag = t.Value.FirstOrDefault(f => f.Target_Type_Id == 2 && f.Target_Id.ToString() == muid);
+						var tag = t.Response.FirstOrDefault(f => f.Target_Type_Id == 2 && f.Target_Id.ToString() == muid);
 						var names = tag.Name.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 						// Initials take the first and last words separated by a space, e.g. "Ann B
 						// Lee" gives "A L"; this differs from the author initials, which are

@@ -2,18 +2,12 @@ using Bravatec.Xamarin.Forms;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Bravatec.Xamarin.Shell.Classes;
 using FFImageLoading.Svg.Forms;
 using System.Text.RegularExpressions;
-using FFImageLoading.Forms;
 using HtmlAgilityPack;
-using PCLStorage;
-using ImageCircle.Forms.Plugin.Abstractions;
-using Plugin.Media.Abstractions;
-using Plugin.Media;
 
 namespace Bravatec.Xamarin.Shell.Controls
 {

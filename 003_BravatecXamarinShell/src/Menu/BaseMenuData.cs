@@ -14,6 +14,12 @@ using Bravatec.Xamarin.Forms.Classes;
 using Xamarin.Essentials;
 using Newtonsoft.Json.Linq;
 using Bravatec.Core.Models.Sql;
+using Pathway = Bravatec.Core.Models.Api.Pathway.Pathway;
+using PathwayCollection = Bravatec.Core.Models.Api.Pathway.PathwayCollection;
+using PathwayFolder = Bravatec.Core.Models.Api.Pathway.PathwayFolder;
+using PathwayGroup = Bravatec.Core.Models.Api.Pathway.PathwayGroup;
+using PathwayGroupCollection = Bravatec.Core.Models.Api.Pathway.PathwayGroupCollection;
+using PathwayItem = Bravatec.Core.Models.Api.Pathway.PathwayItem;
 
 namespace Bravatec.Xamarin.Shell.Menu
 {
@@ -441,11 +447,11 @@ namespace Bravatec.Xamarin.Shell.Menu
                                     break;
 
                                 case "Training Record":
-                                    page = new StatsTimeline(layout.DataManager);
+                                    page = new StatsTimeline(layout.DataManager, null);
                                     break;
 
                                 case "Library":
-                                    page = new Bookshelf(layout.DataManager);
+                                    page = new Bookshelf(layout.DataManager, 0);
                                     break;
 
                                 case "Events":
@@ -477,7 +483,7 @@ namespace Bravatec.Xamarin.Shell.Menu
                                     break;
 
                                 case "Certificates":
-                                    page = new StatsCertificates(layout.DataManager);
+                                    page = new StatsCertificates(layout.DataManager, null);
                                     break;
 
                                 case "Coffee Chats":
@@ -1230,7 +1236,7 @@ namespace Bravatec.Xamarin.Shell.Menu
         {
             Device.BeginInvokeOnMainThread(() =>
             {
-                data.Menu.Navigation.PushModalAsync(new PersonalDetails(data.DataManager, details, delegate
+                data.Menu.Navigation.PushModalAsync(new PersonalDetails((DataManager)data.DataManager, details, delegate
                 {
                     RenderMenu(data.Menu);
                     return true;

@@ -1,18 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using HtmlAgilityPack;
-using System.Net.Http.Headers;
 using Bravatec.Xamarin.Forms.Menu;
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
 using Bravatec.Xamarin.Forms;
 using System.Globalization;
 using Xamarin.Essentials;
-using Bravatec.Core.Models.Api.Account;
+using Resources = Bravatec.Core.Models.Sql.Tables.Resources;
 
 namespace Bravatec.Xamarin.Shell.Menu
 {
@@ -48,6 +45,75 @@ namespace Bravatec.Xamarin.Shell.Menu
 
         public static Grid footerGrid;
         #endregion
+
+        /// <summary>
+        /// The tile menu: the tiles the brand adds, a strip of the latest company news above them,
+        /// the footer of the signed-in pages and, when sidebar is set, the sidebar of the tiles'
+        /// navigation entries.
+        /// </summary>
+        public MainMenuV2(Options options, bool sidebar = true) : base(options)
+        {
+            o_options = options;
+            Margin = new Thickness(0);
+            Padding = new Thickness(0);
+            ColumnSpacing = 5;
+            RowSpacing = 1;
+            BackgroundColor = options.AppPageBackgroundColor;
+            if (options.MenuBackgroundImage != null)
+            {
+                BackgroundImage = options.MenuBackgroundImage;
+            }
+
+            int columns = Application.Current.MainPage?.Width < 350 ? 1 : Application.Current.MainPage?.Width > 900 ? 3 : 2;
+            Columns = new ColumnDefinitionCollection();
+            for (var i = 0; i < columns; i++)
+            {
+                Columns.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            }
+            RowTemplate = new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) };
+            Actions = new Dictionary<string, Action> { { "login", Logout } };
+            Tiles = new List<MenuTile>();
+
+            tap_NewsItem = new TapGestureRecognizer();
+            tap_NewsItem.Tapped += Tap_NewsItem_Tapped;
+            tap_SocialMedia = new TapGestureRecognizer();
+            tap_SocialMedia.Tapped += Tap_SocialMedia_Tapped;
+            sl_CompanyNews = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 0 };
+            sv_CompanyNews = new ScrollView { Orientation = ScrollOrientation.Horizontal };
+            companyNews = new Grid { RowSpacing = 5 };
+            companyNews.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) });
+            companyNews.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) });
+            companyNews.Children.Add(new Label { Text = options.MenuNewsTitle, Margin = new Thickness(10, 5), FontFamily = options.TextFamilyBold, FontSize = options.PrimaryTextSize, TextColor = options.DarkText }, 0, 0);
+            companyNews.Children.Add(new ActivityIndicator { IsRunning = true, Color = options.ActivityIndicatorColor }, 0, 1);
+            HasTileHeader = true;
+            TileHeaderRow = new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) };
+            TileHeader = companyNews;
+
+            ShowPageFooterOnMenu = true;
+            HasPageFooter = true;
+            PageFooterRow = new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) };
+            PageFooterContentGenerator = () => GenerateFooter(DataManager);
+
+            RenderCompleteEventHandlers = new List<EventHandler<MenuEventArgs>>
+            {
+                (sender, e) =>
+                {
+                    _currentMenu = e.Menu;
+                    if (sidebar)
+                    {
+                        SidebarData = new MenuSidebarData { Items = _menuNavigationItems };
+                    }
+                    GetNews();
+                }
+            };
+            AppearEventHandlers.Add((sender, e) =>
+            {
+                if (DataManager != null)
+                {
+                    Task.Run(() => GetActivity(1, e.Menu));
+                }
+            });
+        }
 
         /// <summary>
         /// Builds the single click handler for a custom tile. actionType.Type, with case ignored,
@@ -1125,7 +1191,7 @@ namespace Bravatec.Xamarin.Shell.Menu
                             await Application.Current.MainPage.Navigation.PushAsync(new Courses(da_datamanager));
                             break;
                         case "Library":
-                            await Application.Current.MainPage.Navigation.PushAsync(new Bookshelf(da_datamanager));
+                            await Application.Current.MainPage.Navigation.PushAsync(new Bookshelf(da_datamanager, 0));
                             break;
                         case "Stats":
                             await Application.Current.MainPage.Navigation.PushAsync(new Stats(da_datamanager));

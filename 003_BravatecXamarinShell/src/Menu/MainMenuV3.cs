@@ -3,24 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
-using System.Windows.Input;
-using Bravatec.Core.Models.Api.Account;
-using Bravatec.Core.Models.Api.Campus.List;
-using Bravatec.Core.Models.Api.Campus.Splash;
 using Bravatec.Core.Models.Api.Campus.Widget;
 using Bravatec.Core.Models.Api.Campus.Widget.Platform;
-using Bravatec.Core.Models.Sql.LookupTables;
-using Bravatec.Core.Models.Sql.Tables;
-using Bravatec.Xamarin.Core;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Controls;
 using Bravatec.Xamarin.Forms.Controls.CampusHomepage;
 using Bravatec.Xamarin.Forms.Menu;
 using Bravatec.Xamarin.Shell.Classes;
-using Bravatec.Xamarin.Shell.Class;
-using Bravatec.Xamarin.Shell.Controls;
-using Bravatec.Xamarin.Shell.Controls.Widgets;
-using FFImageLoading;
 using FFImageLoading.Svg.Forms;
 using Newtonsoft.Json.Linq;
 using Plugin.DeviceInfo;
@@ -1562,7 +1551,7 @@ namespace Bravatec.Xamarin.Shell.Menu
                                 await Application.Current.MainPage.Navigation.PushAsync(new Courses(da_datamanager));
                                 break;
                             case "Library":
-                                await Application.Current.MainPage.Navigation.PushAsync(new Bookshelf(da_datamanager));
+                                await Application.Current.MainPage.Navigation.PushAsync(new Bookshelf(da_datamanager, 0));
                                 break;
                             case "Stats":
                                 await Application.Current.MainPage.Navigation.PushAsync(new Stats(da_datamanager));

@@ -1,27 +1,19 @@
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
-using HtmlAgilityPack;
 using Bravatec.Core.Interfaces.Api;
 using Bravatec.Core.Models.Api.Authorisation;
 using Bravatec.Core.Models.Sql.Tables;
 using PCLStorage;
-using SkiaSharp;
-using SkiaSharp.Views.Forms;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Controls;
 using Bravatec.Xamarin.Forms.Menu;
 using Bravatec.Xamarin.Shell.Controllers;
-using Bravatec.Xamarin.Shell.Views;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Runtime.Serialization.Json;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Maps;
-using Bravatec.Xamarin.Forms.Surveys;
 using MultiUser = Bravatec.Xamarin.Forms.MultiUser;
 namespace Bravatec.Xamarin.Shell.Pages
 {
@@ -901,7 +893,7 @@ namespace Bravatec.Xamarin.Shell.Pages
         /// </summary>
         string getResourceUrl(string resId)
         {
-            var (success, result) = Task.Run(async () => await dm.api.CallApiAsync<Bravatec.Xamarin.Forms.Resources>($"/v1/bookshelf/ResourceId?Id={resId}&GetAzureUrl=true", RequestMethod.Get)).Result;
+            var (success, result) = Task.Run(async () => await dm.api.CallApiAsync<Bravatec.Core.Models.Sql.Tables.Resources>($"/v1/bookshelf/ResourceId?Id={resId}&GetAzureUrl=true", RequestMethod.Get)).Result;
             if (success)
             {
                 return result.AzureUrl;

@@ -78,23 +78,6 @@ namespace Bravatec.Xamarin.Forms.Controls
         public List<News_Tag> Tags { get; set; }
     }
 
-    /// <summary>The tabs of the incident form.</summary>
-    public enum Tabs
-    {
-        General,
-        Details,
-        Description,
-        ComplaintDetails,
-        VisitDetails,
-        Pub,
-        Guest,
-        InjuredParty,
-        Injuries,
-        OffendingParty,
-        Witnesses,
-        FollowUp,
-        Documents
-    }
 }
 
 namespace Bravatec.Xamarin.Forms.Controls.CampusHomepage

@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Shell.Controls.Legacy
 {
-    public class BookshelfListViewItem : Bravatec.Xamarin.Forms.Resources
+    public class BookshelfListViewItem : Bravatec.Core.Models.Sql.Tables.Resources
     {
         public DataManager DataManager { get; set; }
 

@@ -2,22 +2,14 @@ using System;
 using Bravatec.Xamarin.Forms;
 using Xamarin.Forms;
 using System.Collections.Generic;
-using SkiaSharp;
 using Xamarin.Essentials;
 using System.Linq;
-using static Bravatec.Xamarin.Forms.ActivityCenter;
 using System.Threading;
-using System.IO;
-using Bravatec.Xamarin.Forms.Calendar;
-using Bravatec.Xamarin.Forms.Calendar.DataTypes;
-using FFImageLoading.Forms;
-using Bravatec.Xamarin.Shell.Pages;
 using System.Threading.Tasks;
-using FFImageLoading.Svg.Forms;
-using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 using PCLStorage;
-using Plugin.DownloadManager;
+using ResourceCategories = Bravatec.Core.Models.Sql.Tables.ResourceCategories;
+using Resources = Bravatec.Core.Models.Sql.Tables.Resources;
 
 namespace Bravatec.Xamarin.Shell.Controls.Legacy
 {
@@ -603,11 +595,11 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
         /// Merges fetched resources into the shared cache, then marks the current root as loaded
         /// and redraws.
         /// </summary>
-        private void GetResourcesByCategoryCompleted(List<Bravatec.Xamarin.Forms.Resources> l)
+        private void GetResourcesByCategoryCompleted(List<Bravatec.Core.Models.Sql.Tables.Resources> l)
         {
             try
             {
-                foreach (Bravatec.Xamarin.Forms.Resources r in l)
+                foreach (Bravatec.Core.Models.Sql.Tables.Resources r in l)
                 {
                     // Skips resources already cached, matched by ResourceId, so revisiting a
                     // folder adds no duplicates.
@@ -783,16 +775,16 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
 
             }
 
-            List<Bravatec.Xamarin.Forms.Resources> l_Sorted = new List<Bravatec.Xamarin.Forms.Resources>();
+            List<Bravatec.Core.Models.Sql.Tables.Resources> l_Sorted = new List<Bravatec.Core.Models.Sql.Tables.Resources>();
 
             // Rows with a DisplayOrder come first in that order, followed by the rest sorted by
             // description.
-            foreach (Bravatec.Xamarin.Forms.Resources r in l_Categories.Where(c => c.ResourceType == "Category" && c.DisplayOrder.HasValue).OrderBy(a => a.DisplayOrder.Value))
+            foreach (Bravatec.Core.Models.Sql.Tables.Resources r in l_Categories.Where(c => c.ResourceType == "Category" && c.DisplayOrder.HasValue).OrderBy(a => a.DisplayOrder.Value))
             {
                 l_Sorted.Add(r);
             }
 
-            foreach (Bravatec.Xamarin.Forms.Resources r in l_Categories.Where(c => c.ResourceType == "Category" && !c.DisplayOrder.HasValue).OrderBy(b => b.Description))
+            foreach (Bravatec.Core.Models.Sql.Tables.Resources r in l_Categories.Where(c => c.ResourceType == "Category" && !c.DisplayOrder.HasValue).OrderBy(b => b.Description))
             {
                 l_Sorted.Add(r);
             }
@@ -964,14 +956,14 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                 l_Items = l_Items.Where(w => w.Description.ToLower().Contains(s_SearchTerms)).ToList();
             }
 
-            List<Bravatec.Xamarin.Forms.Resources> l_Sorted = new List<Bravatec.Xamarin.Forms.Resources>();
+            List<Bravatec.Core.Models.Sql.Tables.Resources> l_Sorted = new List<Bravatec.Core.Models.Sql.Tables.Resources>();
 
-            foreach (Bravatec.Xamarin.Forms.Resources r in l_Items.Where(c => c.ResourceType != "Thumbnail" && c.ResourceType != "Category" && c.DisplayOrder.HasValue).OrderBy(a => a.DisplayOrder.Value))
+            foreach (Bravatec.Core.Models.Sql.Tables.Resources r in l_Items.Where(c => c.ResourceType != "Thumbnail" && c.ResourceType != "Category" && c.DisplayOrder.HasValue).OrderBy(a => a.DisplayOrder.Value))
             {
                 l_Sorted.Add(r);
             }
 
-            foreach (Bravatec.Xamarin.Forms.Resources r in l_Items.Where(c => c.ResourceType != "Thumbnail" && c.ResourceType != "Category" && !c.DisplayOrder.HasValue).OrderBy(b => b.Description))
+            foreach (Bravatec.Core.Models.Sql.Tables.Resources r in l_Items.Where(c => c.ResourceType != "Thumbnail" && c.ResourceType != "Category" && !c.DisplayOrder.HasValue).OrderBy(b => b.Description))
             {
                 l_Sorted.Add(r);
             }
@@ -1822,11 +1814,11 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
         /// <summary>
         /// Merges search results into the cache and redraws from the base category.
         /// </summary>
-        private void SearchBookshelfCompleted(List<Bravatec.Xamarin.Forms.Resources> l)
+        private void SearchBookshelfCompleted(List<Bravatec.Core.Models.Sql.Tables.Resources> l)
         {
             try
             {
-                foreach (Bravatec.Xamarin.Forms.Resources r in l)
+                foreach (Bravatec.Core.Models.Sql.Tables.Resources r in l)
                 {
                     if (DataManager.l_Resources.Count(c => c.ResourceId == r.ResourceId) == 0)
                     {

@@ -1,12 +1,11 @@
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Classes.Interfaces;
-using FFImageLoading.Svg.Forms;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using static Bravatec.Xamarin.Shell.Controls.Legacy.PlayWebVideo;
+using PathwayItem = Bravatec.Core.Models.Api.Pathway.PathwayItem;
 
 namespace Bravatec.Xamarin.Shell.Controls.Legacy
 {

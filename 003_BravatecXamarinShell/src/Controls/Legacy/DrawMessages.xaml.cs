@@ -1,11 +1,9 @@
 using Bravatec.Xamarin.Forms;
-using FFImageLoading.Forms;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Net;
-using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
@@ -301,8 +299,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                 {
                     return await DataManager.api.CallApiAsync<List<GetMultiUserMessagesResult>>($"/v1/messages/all?Inbox={Inbox}&SearchTerm={Uri.EscapeDataString(SearchTerm ?? "")}", RequestMethod.GET, null, null, false);
                 }).Result;
-                bool l_bSearchWasSuccess = c.success;
-                List<GetMultiUserMessagesResult> l_SearchResult = c.returnObject;
+                bool l_bSearchWasSuccess = c.Result;
+                List<GetMultiUserMessagesResult> l_SearchResult = c.Response;
                 if (l_bSearchWasSuccess)
                 {
                     GetSearchMessagesCompleted(l_SearchResult);
@@ -318,8 +316,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
             try
             {
                 var c = await DataManager.api.CallApiAsync<List<GetMultiUserMessagesResult>>($"/v1/messages/Paged?Inbox=true&PageSize={this.DataManager.Options.MessagesPageLimit}&CurrentPage={i_CurrentInboxPage}", RequestMethod.GET, null, null, false);
-                bool l_bGetMessagesWasSuccess = c.success;
-                List<GetMultiUserMessagesResult> l_Messages = c.returnObject;
+                bool l_bGetMessagesWasSuccess = c.Result;
+                List<GetMultiUserMessagesResult> l_Messages = c.Response;
                 if (l_bGetMessagesWasSuccess)
                 {
                     GetMessagesCompleted(l_Messages);
@@ -335,8 +333,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
             try
             {
                 var c = await DataManager.api.CallApiAsync<List<GetMultiUserMessagesResult>>($"/v1/messages/Paged?Inbox=false&PageSize={this.DataManager.Options.MessagesPageLimit}&CurrentPage={i_CurrentSentBoxPage}", RequestMethod.GET, null, null, false);
-                bool l_bGetSentMessagesWasSuccess = c.success;
-                List<GetMultiUserMessagesResult> l_SentboxMessages = c.returnObject;
+                bool l_bGetSentMessagesWasSuccess = c.Result;
+                List<GetMultiUserMessagesResult> l_SentboxMessages = c.Response;
                 if (l_bGetSentMessagesWasSuccess)
                 {
                     GetSentMessagesCompleted(l_SentboxMessages);
@@ -624,7 +622,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                 {
                     return await DataManager.api.CallApiAsync<bool>($"/v1/messages/archive?MessageId={message.MessageId}&MultiUserId={this.DataManager.MultiUser.MultiUserId}", RequestMethod.DELETE, null, null, false);
                 }).Result;
-                bool l_bArchiveWasSuccess = c.success;
+                bool l_bArchiveWasSuccess = c.Result;
                 if (l_bArchiveWasSuccess)
                 {
                     Device.BeginInvokeOnMainThread(() =>
@@ -676,8 +674,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                         {
                             return await DataManager.api.CallApiAsync<bool>($"/v1/messages/archivemessages?MultiUserId={this.DataManager.MultiUser.MultiUserId}{s_MessageIdList}", RequestMethod.DELETE, null, null, false);
                         }).Result;
-                        bool l_bArchiveWasSuccess = c.success;
-                        bool l_bArchivingReturnedSuccess = c.returnObject;
+                        bool l_bArchiveWasSuccess = c.Result;
+                        bool l_bArchivingReturnedSuccess = c.Response;
                         if (l_bArchiveWasSuccess && l_bArchivingReturnedSuccess)
                         {
                             Device.BeginInvokeOnMainThread(() =>

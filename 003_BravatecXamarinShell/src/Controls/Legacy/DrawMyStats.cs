@@ -150,7 +150,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                 VerticalOptions = LayoutOptions.Center,
                 AutomationId = "sts_ind_DocsButton"
             };
-            btnDocs.Clicked += (sender, e2) => { Navigation.PushAsync(new DocumentsList(DataManager)); };
+            btnDocs.Clicked += (sender, e2) => { Navigation.PushAsync(new DocumentsList(DataManager, null, 0)); };
 
             // True only when the multi user has a PositionId equal to 100.
             bool b_MultiUserPositionId = (dataManager.MultiUser != null) && (((Bravatec.Xamarin.Forms.MultiUser)dataManager.MultiUser).PositionId.HasValue && ((Bravatec.Xamarin.Forms.MultiUser)dataManager.MultiUser).PositionId.Value == 100);

@@ -1,7 +1,4 @@
-using System;
 using Xamarin.Forms;
-using System.Windows.Input;
-using Bravatec.Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Shell.Controls.Legacy
 {

@@ -1,4 +1,3 @@
-using Bravatec.Core.Models.Api.LearningJourney;
 
 namespace Bravatec.Xamarin.Shell.Controls.Widgets
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Bravatec.Core.Interfaces.Api.Campus;
 using Bravatec.Core.Models.Api.Campus.Benefit;
 using Bravatec.Xamarin.Forms;
 using Xamarin.Forms;

@@ -8,23 +8,9 @@ using Bravatec.Xamarin.Forms.Classes;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using Bravatec.Xamarin.Shell.Classes;
-using Bravatec.Core.Extensions;
-using Bravatec.Core.Models.Api.Campus.Page;
-using Bravatec.Core.Enums.TableStorage;
-using Plugin.DeviceInfo;
-using Bravatec.Xamarin.Forms.Menu;
-using FFImageLoading.Forms;
-using Xamarin.Essentials;
-using static Bravatec.Xamarin.Shell.Utilities.Common;
-using Bravatec.Core.Models.Api.Campus.Widget;
-using Bravatec.Core.Interfaces.Api.Journey;
-using Bravatec.Xamarin.Forms.Classes;
 using Bravatec.Core.Enums.Sql;
-using Plugin.Calendars;
-using Plugin.Calendars.Abstractions;
-using Plugin.Permissions.Abstractions;
-using Bravatec.Core.Models.Api.Campus.List;
 using System.Globalization;
+using Item = Bravatec.Core.Models.Api.LearningJourney.Item;
 
 namespace Bravatec.Xamarin.Shell.Controls.Widgets
 {

@@ -5,12 +5,9 @@ using System.Threading.Tasks;
 using Bravatec.Core.Enums.Sql;
 using Xamarin.Forms;
 using Bravatec.Core.Models.Api.LearningJourney;
-using Bravatec.Core.Enums.TableStorage.Journeys;
 using Bravatec.Core.Interfaces.Api.Journey;
-using Bravatec.Xamarin.Shell;
 using FFImageLoading.Svg.Forms;
 using FFImageLoading.Forms;
-using Newtonsoft.Json;
 namespace Bravatec.Xamarin.Shell.Controls.Widgets
 {
     /// <summary>

@@ -4,11 +4,8 @@ using System.Linq;
 
 using Xamarin.Forms;
 
-using Bravatec.Core.Enums.Sql;
 using Bravatec.Core.Interfaces.Api.Journey;
-using Bravatec.Core.Models;
 using Bravatec.Core.Models.Api.LearningJourney;
-using Bravatec.Xamarin.Shell.Controls;
 
 namespace Bravatec.Xamarin.Shell.Controls.Widgets
 {

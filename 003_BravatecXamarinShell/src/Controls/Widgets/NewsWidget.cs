@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FFImageLoading.Forms;
-using Bravatec.Core;
 using Bravatec.Core.Models.Api.Campus.List;
 using Bravatec.Core.Models.Api.Campus.Request;
 using Bravatec.Core.Models.Api.Campus.Widget;
@@ -335,7 +334,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                 g_ViewAll.Children.Add(new BoxView() { Color = Color.FromHex("E9E8F1") }, 1, 0);
                 g_ViewAll.Children.Add(new CachedImage()
                 {
-                    Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.navigation_arrow_black.png", null),
+                    Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.navigation_arrow_black.png"),
                     Rotation = 180,
                     DownsampleToViewSize = true,
                     Margin = 12,

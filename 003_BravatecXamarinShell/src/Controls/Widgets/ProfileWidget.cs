@@ -1,8 +1,4 @@
-using Bravatec.Core.Models.Api.Campus.List;
 using Bravatec.Xamarin.Forms;
-using Bravatec.Xamarin.Forms.Classes;
-using Bravatec.Xamarin.Shell.Classes.Options;
-using FFImageLoading.Forms;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using System;
@@ -10,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Xamarin.Forms;
+using Position = Bravatec.Core.Models.Onboarding.ThirdParty.Position;
 
 namespace Bravatec.Xamarin.Shell.Controls.Widgets
 {
@@ -23,7 +20,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
         private Position po_Position;
         private MIRIVONextGenStatsSummary mirivo_StatsSummary = new MIRIVONextGenStatsSummary();
         private global::Xamarin.Forms.ActivityIndicator ai_Loading;
-        private ImageCircle img_ProfilePic;
+        private Bravatec.Xamarin.Forms.ImageCircle img_ProfilePic;
         private List<Status> l_currentSummaryStatus = new List<Status>();
         private Grid g = new Grid();
         private StackLayout sl_UserDetails;
@@ -104,9 +101,9 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 
             // This placeholder sits in the same cell under img_ProfilePic and shows through while
             // the remote photo loads or when none is set.
-            g1.Children.Add(new ImageCircle
+            g1.Children.Add(new Bravatec.Xamarin.Forms.ImageCircle
             {
-                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.PersonPlaceholder.png", null),
+                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.PersonPlaceholder.png"),
                 VerticalOptions = LayoutOptions.Center,
                 HorizontalOptions = LayoutOptions.Center,
                 Aspect = global::Xamarin.Forms.Aspect.AspectFill,
@@ -117,9 +114,9 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                 DownsampleToViewSize = true
             }, 0, 0);
 
-            img_ProfilePic = new ImageCircle
+            img_ProfilePic = new Bravatec.Xamarin.Forms.ImageCircle
             {
-                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.PersonPlaceholder.png", null),
+                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.PersonPlaceholder.png"),
                 VerticalOptions = LayoutOptions.Center,
                 HorizontalOptions = LayoutOptions.Center,
                 Aspect = global::Xamarin.Forms.Aspect.AspectFill,
@@ -181,7 +178,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
             g2.Children.Add(new BoxView { Color = Color.FromHex("E9E8F1") }, 1, 0);
             g2.Children.Add(new FFImageLoading.Forms.CachedImage
             {
-                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.navigation_arrow_black.png", null),
+                Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.navigation_arrow_black.png"),
                 Rotation = 180,
                 DownsampleToViewSize = true,
                 Margin = 12,
@@ -202,7 +199,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                     // The stored token is decrypted with the device id, so it is tied to this
                     // device.
                     var p_Token = global::Xamarin.Forms.DependencyService.Get<ISettingsManager>().DecryptToken(p_ApiToken, p_deviceId);
-                    var tempUrl = $"{"https://account.example/Security?Token=" + p_Token}&DeviceId={p_deviceId}&DeviceType={p_deviceType}&OriginUrl=http%3A%2F%2F{global::Xamarin.Forms.DependencyService.Get<Bravatec.Xamarin.Forms.Classes.Interfaces.IDeviceInfo>().GetBundleIdentifier()}-Account/Access&DeviceId={p_deviceId}";
+                    var tempUrl = $"{"https://account.example/Security?Token=" + p_Token}&DeviceId={p_deviceId}&DeviceType={p_deviceType}&OriginUrl=http%3A%2F%2F{(global::Xamarin.Forms.DependencyService.Get<Bravatec.Xamarin.Forms.Classes.Interfaces.IDeviceInfo>().GetBundleIdentifier())}-Account/Access&DeviceId={p_deviceId}";
                     Application.Current.MainPage.Navigation.PushAsync(new AccountsSecurity(tempUrl));
                     GC.Collect();
                 })

@@ -1,4 +1,3 @@
-using Bravatec.Core.Classes;
 using Bravatec.Xamarin.Forms;
 using FFImageLoading.Svg.Forms;
 using System;
@@ -359,7 +358,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 				{
 					Command = new Command(() =>
 					{
-						Bravatec.Xamarin.Shell.Controls.Tile.TileAction(widget.Name, widget.Action, dataManager, 0);
+						Bravatec.Xamarin.Shell.Controls.Widgets.Tile.TileAction(widget.Name, widget.Action, dataManager, 0);
 					})
 				});
 

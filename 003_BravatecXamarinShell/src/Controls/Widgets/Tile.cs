@@ -29,7 +29,6 @@ using System.Net;
 using System.Net.Http;
 using Bravatec.Xamarin.Forms.Classes;
 using Bravatec.Core.Models.Sql.Tables;
-using Bravatec.Xamarin.Forms.Classes.Controls;
 using Plugin.Calendars.Abstractions;
 
 namespace Bravatec.Xamarin.Shell.Controls.Widgets
@@ -178,7 +177,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 
         private async void AddProgressBar(double ProgressBarWidth, Bravatec.Core.Models.Api.Campus.Widget.Tile tile, List.Content progressbar, Grid g_Tile, Grid g_Title = null)
         {
-            Status apiresult = null;
+            Bravatec.Core.Models.Api.Campus.Status apiresult = null;
             var s_Additional = "";
             if (progressbar.Value.ToString().StartsWith("$$")) //api
             {
@@ -201,7 +200,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                             {
                                 apiendpoint = apiendpoint.Replace("folderid", "folder");
                             }
-                            (bool isValid, Status t) result = await this.dataManager.api.CallApiAsync<Status>("/v1/" + apiendpoint, RequestMethod.POST);
+                            (bool isValid, Bravatec.Core.Models.Api.Campus.Status t) result = await this.dataManager.api.CallApiAsync<Bravatec.Core.Models.Api.Campus.Status>("/v1/" + apiendpoint, RequestMethod.POST);
                             apiresult = result.Item2;
                         }
                         catch (Exception)
@@ -213,19 +212,19 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 
             if (apiresult != null)
             {
-                List<Status> multi = new List<Status>();
+                List<Bravatec.Core.Models.Api.Campus.Status> multi = new List<Bravatec.Core.Models.Api.Campus.Status>();
 
                 int percent = (int)apiresult.Percentage;
                 if (!String.IsNullOrWhiteSpace(s_Additional))
                 {
-                    if (apiresult.GetType().GetProperty(s_Additional).GetValue(apiresult) is List<Status>)
+                    if (apiresult.GetType().GetProperty(s_Additional).GetValue(apiresult) is List<Bravatec.Core.Models.Api.Campus.Status>)
                     {
-                        multi = apiresult.GetType().GetProperty(s_Additional).GetValue(apiresult) as List<Status>;
+                        multi = apiresult.GetType().GetProperty(s_Additional).GetValue(apiresult) as List<Bravatec.Core.Models.Api.Campus.Status>;
                     }
                 }
                 else
                 {
-                    multi.Add(new Status() { Percentage = (int)apiresult.Percentage, Ref = "" });
+                    multi.Add(new Bravatec.Core.Models.Api.Campus.Status() { Percentage = (int)apiresult.Percentage, Ref = "" });
                 }
 
                 if (multi.Count == 1)
@@ -310,7 +309,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 
                     var sl_Progress = new CarouselLayout() { BackgroundColor = Color.Transparent, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.End, HeightRequest = 70, HorizontalScrollBarVisibility = ScrollBarVisibility.Never, VerticalScrollBarVisibility = ScrollBarVisibility.Never };
 
-                    foreach (var status in multi.Reverse<Status>().AsEnumerable())
+                    foreach (var status in multi.Reverse<Bravatec.Core.Models.Api.Campus.Status>().AsEnumerable())
                     {
                         var progress = new Grid { HorizontalOptions = LayoutOptions.FillAndExpand, Margin = new Thickness(0, 5) };
                         progress.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
@@ -574,7 +573,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                                         }
                                     }
                                 }
-                                page = new Bookshelf(dataManager);
+                                page = new Bookshelf(dataManager, 0);
                                 break;
                             case "resource_category":
                             case "bookshelf category":
@@ -590,7 +589,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                                         }
                                     }
                                 }
-                                page = new Bookshelf(dataManager);
+                                page = new Bookshelf(dataManager, 0);
                                 break;
                             case "products":
                                 if (TileAction.Properties != null && TileAction.Properties.Any(t => t.Ref == "id") && int.TryParse(TileAction.Properties.FirstOrDefault(t => t.Ref == "id").Value.ToString(), out int productId) && productId > 0)
@@ -644,7 +643,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                             case "training record":
                             case "trainingrecorddescriptions":
                             case "training records":
-                                page = new StatsTimeline(dataManager);
+                                page = new StatsTimeline(dataManager, null);
                                 break;
                             case "coffee chats":
                                 
@@ -673,7 +672,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                                     {
                                         var (success, result) = Task.Run(async () =>
                                         {
-                                            return await dataManager.api.CallApiAsync<List<SurveyStatus>>("/v1/survey/SurveyStatus", RequestMethod.GET);
+                                            return await dataManager.api.CallApiAsync<List<Bravatec.Core.Models.Api.Survey.SurveyStatus>>("/v1/survey/SurveyStatus", RequestMethod.GET);
                                         }).Result;
 
                                         if (success && result != null && result.Count > 0)
@@ -726,7 +725,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                                 page = new IncidentsSites(dataManager);
                                 break;
                             case "certificates":
-                                page = new StatsCertificates(dataManager);
+                                page = new StatsCertificates(dataManager, null);
                                 break;
                             case "miles":
                                 page = new PointsHub(dataManager, dataManager.Options, false);

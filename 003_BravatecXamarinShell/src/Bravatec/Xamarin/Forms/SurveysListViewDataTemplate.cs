@@ -1,4 +1,3 @@
-using FFImageLoading.Svg.Forms;
 using Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Forms

@@ -1,0 +1,187 @@
+using System;
+using System.Collections.Generic;
+using Bravatec.Xamarin.Forms;
+using Bravatec.Xamarin.Forms.EventArguments;
+using Bravatec.Xamarin.Shell.Controllers;
+using Bravatec.Xamarin.Shell.Controls;
+using Xamarin.Forms;
+
+namespace Bravatec.Xamarin.Shell
+{
+    /// <summary>
+    /// The incident form's fields, its constructor, the tabs it shows and the handlers the tab
+    /// builders attach; the other pieces build, load and reset the tabs.
+    /// </summary>
+    public partial class IncidentAddEdit : CorePage
+    {
+        public enum Tabs
+        {
+            General,
+            Details,
+            Description,
+            ComplaintDetails,
+            VisitDetails,
+            Pub,
+            Guest,
+            InjuredParty,
+            Injuries,
+            OffendingParty,
+            Witnesses,
+            FollowUp,
+            Documents
+        }
+
+        DataManager DataManager;
+        Site_View s_Site;
+        Incidents i_Incident;
+        bool b_LoungersIncident;
+        Color c_PickerText;
+        Color c_PickerBackground;
+        TabView t_Tabs;
+        Button btn_Save;
+        List<IncidentExtras> l_IncidentExtraFields = new List<IncidentExtras>();
+        List<IncidentExtras> l_OriginalReturnedExtraFields = new List<IncidentExtras>();
+        List<IncidentExtras> l_AmendedAndNewFields = new List<IncidentExtras>();
+        List<Documents> l_Docs = new List<Documents>();
+
+        StackLayout sl_Closure, sl_ComplaintDetails, sl_Crime, sl_DescType, sl_Description, sl_Details,
+            sl_DocImages, sl_Documents, sl_Fire, sl_FireCause, sl_FollowUp, sl_FoodComplaint, sl_ForeignBody,
+            sl_General, sl_Guest, sl_InjuredParty, sl_Injuries, sl_OffendingParty, sl_Other, sl_Pub,
+            sl_SupplierIssue, sl_VisitDetails, sl_Witnesses;
+        PickerExtended acb_BodyPartInjured, cbo_ClosurePremises, cbo_ClosureReason, cbo_ComplaintType,
+            cbo_FireCause, cbo_ForeignBodyType, cbo_HygieneRating, cbo_IPRelationship,
+            cbo_IncidentOccurrence, cbo_IncidentSecurityType, cbo_IncidentType, cbo_InjuryOccurred,
+            cbo_KindOfAccident, cbo_Location, cbo_NatureIssues, cbo_OPRelationship, cbo_Supplier,
+            cbo_SupplierOptions, cbo_TreatmentGiven, cbo_TypeOfIncident, cbo_Visit, rb_AnythingInCommon,
+            rb_EHO, rb_EHOLoungers, rb_FireBrigade, rb_FoodprepCeased, rb_GPSample, rb_Goodwill,
+            rb_GuestContacted, rb_GuestTitle, rb_GuestVisitGP, rb_Hospitalised, rb_HygieneScore,
+            rb_IPHospital24, rb_IPOffWork, rb_IPResuscitation, rb_IPSex, rb_IPUnconscious, rb_Illness,
+            rb_IncidentCaptured, rb_InjurySustained, rb_Issues, rb_MedicalTreatment, rb_NSF, rb_OPOffWork,
+            rb_OPSex, rb_Photographs, rb_Police, rb_PubClosed, rb_ReachGuest, rb_Related, rb_Results,
+            rb_RiskAssessment, rb_SampleAnalysis, rb_Samples, rb_SkyGuard, rb_WitnessStatement, rb_Witnesses;
+        DatePickerExtended dtp_BatchCodeUseBy, dtp_FoodDrinkDelivery, dtp_GuestVisit, dtp_IncidentDate;
+        TimePickerExtended cbo_IncidentTime, tmp_GuestOnsiteTime, tmp_GuestVisit;
+        Entry txt_BatchCodeUseBy, txt_BodyPartInjuredOther, txt_ClosurePremisesOther, txt_CrimeRef,
+            txt_EatenWhen, txt_ExpectedClosure, txt_FireExpectedClosure, txt_FoodDrinkCode,
+            txt_FoodDrinkName, txt_FoodDrinkQuantity, txt_ForeignBodyOther, txt_GuestDuration,
+            txt_GuestEmail, txt_GuestIllAdult, txt_GuestIllChild, txt_GuestName, txt_GuestPartyAdult,
+            txt_GuestPartyChild, txt_GuestTelephone, txt_IPAge, txt_IPJobTitle, txt_IPName,
+            txt_IPRelationshipOther, txt_IncidentFireCauseOther, txt_IncidentOccurrenceOther,
+            txt_IncidentTypeOther, txt_InjuryOccurredOther, txt_InvoiceNo, txt_KindOfAccidentHeight,
+            txt_KindOfAccidentOther, txt_LocationOther, txt_MealsSoldFollowing, txt_MealsSoldPrevious,
+            txt_NatureIssuesOther, txt_OPAge, txt_OPJobTitle, txt_OPName, txt_OPRelationshipOther,
+            txt_SimilarMeals, txt_Telephone, txt_TreatmentDetails, txt_TypeOfIncidentOther, txt_VisitOther,
+            txt_VisitorEmail, txt_VisitorName, txt_VisitorTelephone;
+        EditorAutoHeight txt_AccidentDescription, txt_AnythingInCommon, txt_ClosureDescription,
+            txt_ComplaintOthersAffected, txt_ComplaintsDescription, txt_EHO, txt_EHOLoungers,
+            txt_FireDescription, txt_FollowUpDescription, txt_FoodMadeInHouse, txt_FoodPoisoningDescription,
+            txt_ForeignBodyComplaint, txt_GPOutcomes, txt_GuestAddress, txt_GuestSymptoms, txt_Hospitalised,
+            txt_IPAddress, txt_Illness, txt_IncidentDetail, txt_IncidentFoodDrinkDescription,
+            txt_MedicalTreatment, txt_OPAddress, txt_OtherInformation, txt_PremisesOpen, txt_PreventAgain,
+            txt_Results, txt_Samples, txt_SecurityDescription, txt_SupplierDistributor, txt_VisitorDesc,
+            txt_VisitorIssues, txt_WitnessDetails;
+        FontLabel lbl_Age, lbl_BatchCode, lbl_ComplaintDesc, lbl_ComplaintFoodDrinkDesc,
+            lbl_ComplaintOthersAffected, lbl_DeliveryDate, lbl_EHOLoungers, lbl_FoodMadeInHouse,
+            lbl_FoodPrepCeased, lbl_HygieneRating, lbl_HygieneScore, lbl_IncidentDescription, lbl_IncidentNo,
+            lbl_InjParty, lbl_InjurySustained, lbl_NSF, lbl_Quantity, lbl_Results, lbl_Samples,
+            lbl_SamplesAnalysis, lbl_Sex, lbl_SkyGuard, lbl_SupplierDistributor, lbl_SupplierOptions,
+            lbl_TypeOfComplaint, lbl_WhenEaten, lbl_WherePremises, tb_IPJobTitleLabel, tb_IPOffWorkLabel,
+            tb_OPJobTitleLabel, tb_OPOffWorkLabel;
+        BackgroundButton btn_Upload;
+        ListView lv_DocList;
+        ActivityIndicator ai_Uploading;
+        Frame f_Uploading;
+
+        /// <summary>
+        /// The form for a new incident at the site, or for the given incident.
+        /// </summary>
+        public IncidentAddEdit(DataManager dataManager, Site_View site, Incidents incident = null)
+        {
+            DataManager = dataManager;
+            s_Site = site;
+            i_Incident = incident;
+            b_LoungersIncident = dataManager.Options.BrandingName == "Loungers";
+            c_PickerText = dataManager.Options.DarkText;
+            c_PickerBackground = dataManager.Options.InputBackgroundColor;
+            Title = incident == null ? "New Incident" : "Incident " + incident.IncidentId;
+            BackgroundColor = dataManager.Options.PageBackground;
+
+            t_Tabs = new TabView();
+            Content = t_Tabs;
+            BuildTabs(Tabs.General);
+
+            if (incident != null)
+            {
+                GetDocs();
+            }
+        }
+
+        void cbo_TypeOfIncident_SelectionChanged(object sender, EventArgs e)
+        {
+            // index 0 is the placeholder, selected while the other tabs are not built yet
+            if (cbo_TypeOfIncident.SelectedIndex <= 0)
+            {
+                return;
+            }
+
+            string s_Item = (string)cbo_TypeOfIncident.SelectedItem;
+            string s_Type = s_Item.Contains("Closure") ? "Closure"
+                : s_Item.Contains("Fire") ? "Fire"
+                : s_Item.Contains("Security") || s_Item.Contains("Crime") ? "Security"
+                : s_Item.Contains("Accident") ? "Accident" : s_Item;
+            TurnOnDetailsFields(s_Type);
+            TurnOnDescriptionFields(s_Type);
+            ShowOther(cbo_TypeOfIncident, txt_TypeOfIncidentOther);
+        }
+
+        void cbo_IncidentType_SelectionChanged(object sender, EventArgs e) => ShowOther(cbo_IncidentType, txt_IncidentTypeOther);
+
+        void cbo_IPRelationship_SelectionChanged(object sender, EventArgs e) => ShowOther(cbo_IPRelationship, txt_IPRelationshipOther);
+
+        void cbo_OPRelationship_SelectionChanged(object sender, EventArgs e) => ShowOther(cbo_OPRelationship, txt_OPRelationshipOther);
+
+        void cbo_InjuryOccurred_SelectionChanged(object sender, EventArgs e) => ShowOther(cbo_InjuryOccurred, txt_InjuryOccurredOther);
+
+        /// <summary>
+        /// Shows the free-text entry while the picker's "Other (please specify)" item is chosen.
+        /// </summary>
+        static void ShowOther(Picker picker, View other)
+        {
+            if (other != null)
+            {
+                other.IsVisible = picker.SelectedItem is string s && s.StartsWith("Other", StringComparison.Ordinal);
+            }
+        }
+
+        /// <summary>
+        /// Uploads a photo as a document of the incident, then redraws the documents.
+        /// </summary>
+        async void btn_Upload_Clicked(object sender, EventArgs e)
+        {
+            if (i_Incident == null)
+            {
+                await DisplayAlert("Upload", "Save the incident before adding documents", "OK");
+                return;
+            }
+
+            var upload = await MediaController.GetFileUserActionAsync(DataManager, "Photos");
+            if (upload == null)
+            {
+                return;
+            }
+
+            f_Uploading.IsVisible = ai_Uploading.IsVisible = ai_Uploading.IsRunning = true;
+            await MediaController.UploadFileDocApi(DataManager, upload, "documents", new Documents
+            {
+                MultiUserId = DataManager.MultiUser.MultiUserId,
+                FileName = upload.FileName,
+                FileExtension = upload.FileExtention,
+                ItemId = i_Incident.IncidentId,
+                DocumentType = "Incident",
+                CreateId = DataManager.MultiUser.MultiUserId
+            });
+            f_Uploading.IsVisible = ai_Uploading.IsVisible = ai_Uploading.IsRunning = false;
+            GetDocs();
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Linq;
+using Xamarin.Forms;
+
+namespace Bravatec.Xamarin.Shell
+{
+    /// <summary>
+    /// The signed-in container that login and Landing push modally: a NavigationPage whose root is
+    /// the menu built from the options' MenuData.
+    /// </summary>
+    public class NavCtr : NavigationPage
+    {
+        public Bravatec.Xamarin.Forms.Menu.Menu m_Menu;
+
+        public NavCtr(DataManager dataManager)
+            : base(new Bravatec.Xamarin.Forms.Menu.Menu(dataManager.Options.MenuData, dataManager))
+        {
+            m_Menu = (Bravatec.Xamarin.Forms.Menu.Menu)RootPage;
+            BarBackgroundColor = dataManager.Options.NavBarBackground;
+            BarTextColor = dataManager.Options.NavBarText;
+            dataManager.NavCtr = this;
+
+            Popped += (sender, e) =>
+            {
+                if (e.Page is VideoPlayer player)
+                {
+                    player.Dispose();
+                }
+
+                if (e.Page is CourseViewer)
+                {
+                    // a course may have changed its status: refresh the Courses page it returns to
+                    var courses = Navigation.NavigationStack.OfType<Courses>().LastOrDefault();
+                    if (courses != null)
+                    {
+                        courses.GetValidCombinedProducts();
+                    }
+                }
+
+                GC.Collect();
+            };
+        }
+    }
+}
