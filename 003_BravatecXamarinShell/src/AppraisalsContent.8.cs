@@ -86,6 +86,7 @@ namespace Bravatec.Xamarin.Shell
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Text = "" + (number) + "",
                 ClassId = aq.AppraisalQuestionId + "_" + (number),
+                AutomationId = NumberBg,
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 TextColor = Color.White,
             };           
@@ -232,7 +233,7 @@ namespace Bravatec.Xamarin.Shell
 
                     // A null data list gives a false comparison, so it is treated as a failed
                     // delete.
-                    if (response.result && response.data?.Count > 0)
+                    if (response.Result && response.Response?.Count > 0)
                     {
                         // Document rows are Grids whose ClassId is the DocumentId. The view and
                         // the list entry are removed separately, and each removal is skipped if
@@ -277,7 +278,7 @@ namespace Bravatec.Xamarin.Shell
             // is on.
             string[] scDate = date.Split(',');
             // The setting is compared as the exact string "True", so "true" falls to the raw text.
-            if (this.xamFormsAppProperties.UserSettings.ShowSupportCenterDate == "True")
+            if (DependencyService.Get<ISettingsManager>().Load("ShowSupportCenterDate") == "True")
             {
                 // DateTime.Parse and the "d" format both follow the current culture, so the input
                 // must parse in that culture or this throws.
@@ -295,9 +296,9 @@ namespace Bravatec.Xamarin.Shell
             try
             {
                 //Upload it                 
-                HttpResponseMessage response = await DataManager.api.client.PostAsync(DataManager.api.sel_environment.API_URL + "/v1/misc/uploadfile?muid=" + DataManager.api.muid, (new StringContent(JsonConvert.SerializeObject(fileUpload), Encoding.UTF8, "application/json")));
-                var responseMessage = await response.Content.ReadAsStringAsync();
-                if (response.IsSuccessStatusCode)
+                var response = await DataManager.api.UploadFile("/v1/misc/uploadfile?muid=" + DataManager.MultiUser.MultiUserId, RequestMethod.POST, fileUpload.BytesToUpload.ToArray(), "file", fileUpload.FileName + "." + fileUpload.FileExtention);
+                var responseMessage = response.Response;
+                if (response.Result)
                 {
                     // The id of the new document is taken from the first item of the data field,
                     // by serializing that field and reading it back as a list of IdObj.
@@ -308,8 +309,8 @@ namespace Bravatec.Xamarin.Shell
                     // awaits may run on another thread.
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        AddGridToSL(sl, new Documents { DocumentId = docid_result.Id, DocumentName = fileUpload.DocumentName });
-                        l_AssignDocuments.Add(new Documents { DocumentId = docid_result.Id, DocumentName = fileUpload.DocumentName });
+                        AddGridToSL(sl, new Documents { DocumentId = docid_result.Id, DocumentName = fileUpload.FileName + "." + fileUpload.FileExtention });
+                        l_AssignDocuments.Add(new Documents { DocumentId = docid_result.Id, DocumentName = fileUpload.FileName + "." + fileUpload.FileExtention });
                         this.UpdateDocumentsList(l_AssignDocuments);
                     });
 

@@ -300,9 +300,8 @@ namespace Bravatec.Xamarin.Shell
                         AutomationId = "ath_Stf_TickAllBtn",
                         FontSize = 14,
                     };
-                    TickAll.Clicked += (sender, e) =>
-                    {
-                    };
+                    TickAll.Clicked += b_TickAllReroute;
+                    g.Children.Add(TickAll, 0, 1);
                 }
                 else if (g.Children.Where(c => c.GetType() == typeof(Button)).Count() > 0)
                 {

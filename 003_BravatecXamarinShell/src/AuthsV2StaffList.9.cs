@@ -24,13 +24,13 @@ namespace Bravatec.Xamarin.Shell
             bool b_Unauthorise = false;
             if (s.Text == "Undo")
             {
-                // Undo clears only rows already ticked; Tick all picks every row whose Truth is
-                // false or null.
-                l_AssignIds = l_ChildGroup.Where(w => w.Truth == true).Select(v => (int)v.AuthorisationAssignId).ToList();
+                // Undo clears only rows already authorised; Tick all picks every row not yet
+                // authorised.
+                l_AssignIds = l_ChildGroup.Where(w => w.AuthorisedDate != null).Select(v => (int)v.AuthorisationAssignId).ToList();
                 b_Unauthorise = true;
             }
             else
-                l_AssignIds = l_ChildGroup.Where(w => w.Truth != true).Select(v => (int)v.AuthorisationAssignId).ToList();
+                l_AssignIds = l_ChildGroup.Where(w => w.AuthorisedDate == null).Select(v => (int)v.AuthorisationAssignId).ToList();
             // The button toggles its label before the server call, so a failed call still leaves
             // it showing the opposite action.
             s.Text = b_Unauthorise ? "Tick all" : "Undo";

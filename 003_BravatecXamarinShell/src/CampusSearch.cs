@@ -1,6 +1,7 @@
 using Bravatec.Core.Models;
 using Bravatec.Core.Models.Api;
 using Bravatec.Xamarin.Forms;
+using Enums = Bravatec.Xamarin.Forms.Enums;
 using Bravatec.Xamarin.Forms.Controls;
 using Bravatec.Xamarin.Forms.Menu;
 using Bravatec.Xamarin.Shell.Classes;

@@ -142,7 +142,7 @@ namespace Bravatec.Xamarin.Shell
             }
         }
 
-        private Classes.Api _api = new Classes.Api();
+        private Classes.Api _api;
         public Classes.Api api
         {
             get { return _api; }
@@ -167,6 +167,8 @@ namespace Bravatec.Xamarin.Shell
 
         public DataManager(string sessionId, Options options, MultiUserExtended multiUser, Forms.Single singleUser, long? User_Id, DataAccess dataAccess = null) : base(sessionId, options, multiUser, singleUser, User_Id, dataAccess)
         {
+            // Built with this manager, so a 401 logs out with its options.
+            _api = new Classes.Api(this);
         }
 
 

@@ -12,7 +12,6 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Param = Bravatec.Xamarin.Forms.Param;
-using Picker = Bravatec.Xamarin.Forms.Controls.Picker;
 using FFImageLoading.Transformations;
 using Plugin.Media.Abstractions;
 using Plugin.Media;
@@ -1560,7 +1559,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     s_ParentPage.l_AuthEvidence.Add(new GenericLink()
                     {
-                        Object_Id = aav_Picked.AuthorisationAssignId,
+                        Object_Id = (int)aav_Picked.AuthorisationAssignId,
                         Object_Generic_Configuration_Table_Id = 76,
                         Generic_Configuration_Key_Id = 454,
                         Link_Generic_Configuration_Table_Id = 74,

@@ -7,7 +7,7 @@ namespace Bravatec.Xamarin.Shell
     /// </summary>
     public class EventBooking
     {
-        public int AttendanceConfirmed { get; set; }
+        public int? AttendanceConfirmed { get; set; }
         public DateTime BookingDate { get; set; }
         public DateTime? CancelledDate { get; set; }
         public DateTime CreateDate { get; set; }

@@ -500,6 +500,8 @@ namespace Bravatec.Xamarin.Shell
                 // characters). A trailing "&persistent=true" is stripped when present, so
                 // "/Access?Token=abc&persistent=true" gives "abc".
                 string newToken = !persistent ? outcome.Substring(outcome.IndexOf("Token=", StringComparison.Ordinal) + 6) : outcome.Substring(outcome.IndexOf("Token=", StringComparison.Ordinal) + 6).Replace("&persistent=true", "");
+                // Stored encrypted, as the constructor stores a token it is given, so the calls below use it.
+                SettingsManager.Save("ApiAuthToken", SettingsManager.EncryptToken(newToken, Plugin.DeviceInfo.CrossDeviceInfo.Current.Id));
 
                 bool success;
                 List<GetUserAssociation> result;

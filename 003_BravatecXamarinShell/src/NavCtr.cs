@@ -6,7 +6,9 @@ namespace Bravatec.Xamarin.Shell
 {
     /// <summary>
     /// The signed-in container that login and Landing push modally: a NavigationPage whose root is
-    /// the menu built from the options' MenuData.
+    /// the menu built from the options' MenuData. Once pushed it leaves the modal stack and becomes
+    /// the application's MainPage, as the brands' NavContainer pages do, because the Shell navigates
+    /// through Application.Current.MainPage and expects the menu there (BaseMenuData.NavigatePage).
     /// </summary>
     public class NavCtr : NavigationPage
     {
@@ -19,6 +21,7 @@ namespace Bravatec.Xamarin.Shell
             BarBackgroundColor = dataManager.Options.NavBarBackground;
             BarTextColor = dataManager.Options.NavBarText;
             dataManager.NavCtr = this;
+            Application.Current.ModalPushed += OnModalPushed;
 
             Popped += (sender, e) =>
             {
@@ -39,6 +42,15 @@ namespace Bravatec.Xamarin.Shell
 
                 GC.Collect();
             };
+        }
+
+        async void OnModalPushed(object sender, ModalPushedEventArgs e)
+        {
+            if (e.Modal != this)
+                return;
+            Application.Current.ModalPushed -= OnModalPushed;
+            await Application.Current.MainPage.Navigation.PopModalAsync(false);
+            Application.Current.MainPage = this;
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Bravatec.Xamarin.Forms;
+using Enums = Bravatec.Xamarin.Forms.Enums;
 using Xamarin.Forms;
 using System.IO;
 using Plugin.Media.Abstractions;

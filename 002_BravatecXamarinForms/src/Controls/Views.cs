@@ -35,6 +35,12 @@ namespace Bravatec.Xamarin.Forms
     /// <summary>A frame drawn with the app's own corner and shadow look.</summary>
     public class CustomFrame : Frame
     {
+        /// <summary>Set per corner as callers do; the frame rounds every corner by the top-left radius.</summary>
+        public new CornerRadius CornerRadius
+        {
+            get => new CornerRadius(base.CornerRadius);
+            set => base.CornerRadius = (float)value.TopLeft;
+        }
     }
 
     /// <summary>A stack whose size a caller can have measured again, e.g. after a child grew.</summary>

@@ -198,7 +198,8 @@ namespace Bravatec.Xamarin.Forms
             if (!hasNetwork)
                 throw new HttpRequestException("No network connection.");
 
-            var request = new HttpRequestMessage(Verb(requestMethod), ApiUrl + path) { Content = content };
+            // Paths are written with and without their leading "/"; both are relative to the API base.
+            var request = new HttpRequestMessage(Verb(requestMethod), ApiUrl + "/" + path.TrimStart('/')) { Content = content };
             string token = AuthToken();
             if (!string.IsNullOrEmpty(token))
                 request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);

@@ -49,8 +49,6 @@ namespace Bravatec.Xamarin.Shell.Menu
 
         private static IDevice _device;
 
-        private DataManager dataManager { get; set; }
-
         public static bool b_TileClicked;
 
         public BaseMenuData(Options options)
@@ -70,7 +68,7 @@ namespace Bravatec.Xamarin.Shell.Menu
                         return;
                     }
 
-                    if (!Options.RequestEmails || dataManager == null || !IsMultiUser())
+                    if (!Options.RequestEmails || DataManager == null || !IsMultiUser())
                     {
                         RenderMenu(e.Menu);
                     }

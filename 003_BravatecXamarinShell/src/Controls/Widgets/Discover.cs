@@ -365,7 +365,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                          return "item";
                      }
 
-                     return t.Properties.FirstOrDefault(a => a.Ref.ToLower() == "resource type").Value.ToString();
+                     return (string)t.Properties.FirstOrDefault(a => a.Ref.ToLower() == "resource type").Value.ToString();
 
                  }));
                 l_DiscoverTypes = l_DiscoverTypes.Distinct().ToList();

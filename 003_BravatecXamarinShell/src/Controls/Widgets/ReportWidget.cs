@@ -233,15 +233,16 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 						{
 							VerticalOptions = LayoutOptions.Fill,
 							HorizontalOptions = LayoutOptions.Fill,
-							Color = Color.Transparent
-						}.Add(new TapGestureRecognizer()
+							Color = Color.Transparent,
+							GestureRecognizers = { new TapGestureRecognizer()
 						{
 							Command = new Command(() =>
 							{
 								var infoString = widget.Content.Where(w => w.Ref.ToLower() == "info").FirstOrDefault().Value.ToString();
 								Application.Current.MainPage.DisplayAlert("Info", infoString, "OK");
 							})
-						}), 1, 0);
+						} }
+						}, 1, 0);
 
 					}
 				}
@@ -354,7 +355,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 					Color = Color.Transparent
 				};
 
-				tap.Add(new TapGestureRecognizer()
+				tap.GestureRecognizers.Add(new TapGestureRecognizer()
 				{
 					Command = new Command(() =>
 					{

@@ -465,7 +465,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                         switch (Action)
                         {
                             case "channel":
-                                if (TileAction.Properties != null && TileAction.Properties.Any(t => t.Ref == "id") && int.TryParse(TileAction.Properties.FirstOrDefault(t => t.Ref == "id").Value.ToString(), out int channelId))
+                                if (TileAction.Properties != null && TileAction.Properties.Any(t => t.Ref == "id") && int.TryParse((string)TileAction.Properties.FirstOrDefault(t => t.Ref == "id").Value.ToString(), out int channelId))
                                 {
                                     ((Bravatec.Xamarin.Shell.Menu.MainMenuV3)dataManager.Options.MenuData).SwitchChannel("", channelId, false);
                                 }
@@ -490,7 +490,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                             case "authorisation group":
                             case "authorisationgroups":
                             case "checklist group":
-                                if (TileAction.Properties != null && TileAction.Properties.Any(t => t.Ref == "id") && int.TryParse(TileAction.Properties.FirstOrDefault(t => t.Ref == "id").Value.ToString(), out int groupId))
+                                if (TileAction.Properties != null && TileAction.Properties.Any(t => t.Ref == "id") && int.TryParse((string)TileAction.Properties.FirstOrDefault(t => t.Ref == "id").Value.ToString(), out int groupId))
                                 {
                                     page = new AuthsV2Main(dataManager, groupId);
                                     break;
@@ -592,7 +592,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                                 page = new Bookshelf(dataManager, 0);
                                 break;
                             case "products":
-                                if (TileAction.Properties != null && TileAction.Properties.Any(t => t.Ref == "id") && int.TryParse(TileAction.Properties.FirstOrDefault(t => t.Ref == "id").Value.ToString(), out int productId) && productId > 0)
+                                if (TileAction.Properties != null && TileAction.Properties.Any(t => t.Ref == "id") && int.TryParse((string)TileAction.Properties.FirstOrDefault(t => t.Ref == "id").Value.ToString(), out int productId) && productId > 0)
                                 {
                                     checkIfScormandLaunch(productId, dataManager);
                                     break;
@@ -614,7 +614,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 
                                 if (TileAction.Properties != null)
                                 {
-                                    if (TileAction.Properties.Any(t => t.Ref == "id") && int.TryParse(TileAction.Properties.FirstOrDefault(t => t.Ref == "id").Value.ToString(), out int i_ProductId))
+                                    if (TileAction.Properties.Any(t => t.Ref == "id") && int.TryParse((string)TileAction.Properties.FirstOrDefault(t => t.Ref == "id").Value.ToString(), out int i_ProductId))
                                     {
                                         if (i_ProductId > 0)
                                         {
@@ -666,7 +666,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                                 page = new MessagesPage(dataManager, 0);
                                 break;
                             case "generic_survey":
-                                if (TileAction.Properties != null && TileAction.Properties.Any(t => t.Ref == "id") && int.TryParse(TileAction.Properties.FirstOrDefault(t => t.Ref == "id").Value.ToString(), out int surveyId))
+                                if (TileAction.Properties != null && TileAction.Properties.Any(t => t.Ref == "id") && int.TryParse((string)TileAction.Properties.FirstOrDefault(t => t.Ref == "id").Value.ToString(), out int surveyId))
                                 {
                                     try
                                     {
@@ -999,7 +999,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                                 break;
 
                             case "customcourses":
-                                if (TileAction.Properties != null && int.TryParse(TileAction.Properties.FirstOrDefault(t => t.Ref == "id").Value.ToString(), out int i_CustomCourseId))
+                                if (TileAction.Properties != null && int.TryParse((string)TileAction.Properties.FirstOrDefault(t => t.Ref == "id").Value.ToString(), out int i_CustomCourseId))
                                 {
                                     LaunchCourse(0, i_CustomCourseId, "", false, dataManager);
                                     break;
@@ -1007,7 +1007,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                                 break;
                             case "custom courses":
                             case "custom course":
-                                if (TileAction.Properties != null && int.TryParse(TileAction.Properties.FirstOrDefault(t => t.Ref == "id").Value.ToString(), out int i_ConfigId))
+                                if (TileAction.Properties != null && int.TryParse((string)TileAction.Properties.FirstOrDefault(t => t.Ref == "id").Value.ToString(), out int i_ConfigId))
                                 {
                                     page = new Courses(dataManager, null, null, i_ConfigId);
                                     break;
