@@ -94,7 +94,7 @@ namespace PrireLin.Droid
         /// </summary>
         Position p_CurrentLocation = new Position(0, 0);
         LocationManager locMgr;
-        Location _currentLocation;
+        Android.Locations.Location _currentLocation;
         String _locationProvider;
         public Position GetCurrentLocation()
         {

@@ -8,6 +8,7 @@ using Bravatec.Xamarin.Forms.Menu;
 using Bravatec.Xamarin.Shell.Menu;
 using Bravatec.Xamarin.Forms;
 using System.Threading.Tasks;
+using Bravatec.Core.Models.Api.Pathway;
 
 namespace ObdeVo
 {

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Menu = Bravatec.Xamarin.Forms.Menu.Menu;
 
 namespace MelriVo
 {
@@ -196,7 +197,7 @@ namespace MelriVo
 
             // Each tile is created by AddToSideBarPanel and then added to Tiles separately.
             // Leaving out the Add keeps it out of the tile grid.
-            var tile2 = mainMenu.AddToSideBarPanel("Employee Handbook", ImageSource.FromResource("MelriVo.Images.handbook1.png"),
+            var tile2 = MainMenuV2.AddToSideBarPanel(mainMenu, "Employee Handbook", ImageSource.FromResource("MelriVo.Images.handbook1.png"),
                     null, null, true, SvgMenuBookshelf, "Quick access to your staff handbook and life at MelriVo");
             mainMenu.Tiles.Add(tile2);
             // Assigning a new list replaces any handlers the tile already had, so this lambda is
@@ -210,7 +211,7 @@ namespace MelriVo
                 Application.Current.MainPage.Navigation.PushAsync(new Bookshelf(DataManagerShell, 27080));
             }));
 
-            var tile3 = mainMenu.AddToSideBarPanel("Life at Work", ImageSource.FromResource("MelriVo.Images.icon_appraisals.png"),
+            var tile3 = MainMenuV2.AddToSideBarPanel(mainMenu, "Life at Work", ImageSource.FromResource("MelriVo.Images.icon_appraisals.png"),
                    null, null, true, SvgMenuBookshelf, "Everything you need to know about working for MelriVo");
             mainMenu.Tiles.Add(tile3);
             tile3.ButtonClickEvents = new List<EventHandler>();
@@ -221,7 +222,7 @@ namespace MelriVo
                 Application.Current.MainPage.Navigation.PushAsync(new BenefitsMenu(DataManagerShell, 0));
             }));
 
-            var tile5 = mainMenu.AddToSideBarPanel("Coronavirus\nGuidance", ImageSource.FromResource("MelriVo.Images.icon_courses.png"),
+            var tile5 = MainMenuV2.AddToSideBarPanel(mainMenu, "Coronavirus\nGuidance", ImageSource.FromResource("MelriVo.Images.icon_courses.png"),
                    null, null, true, SvgMenuBookshelf, "Find all the latest MelriVo Coronavirus advice and guidance");
             mainMenu.Tiles.Add(tile5);
             tile5.ButtonClickEvents = new List<EventHandler>();
@@ -232,7 +233,7 @@ namespace MelriVo
                 Application.Current.MainPage.Navigation.PushAsync(new Bookshelf(DataManagerShell, 32645));
             }));
 
-            var tile6 = mainMenu.AddToSideBarPanel("Current\nOpportunities", ImageSource.FromResource("MelriVo.Images.icon_events.png"),
+            var tile6 = MainMenuV2.AddToSideBarPanel(mainMenu, "Current\nOpportunities", ImageSource.FromResource("MelriVo.Images.icon_events.png"),
                    null, null, true, SvgMenuBookshelf, "Check the current opportunities and vacancies at MelriVo");
             mainMenu.Tiles.Add(tile6);
             tile6.ButtonClickEvents = new List<EventHandler>();
@@ -243,7 +244,7 @@ namespace MelriVo
                 Device.OpenUri(new System.Uri("https://www.wearelanded.com/careers/melrivointernal.php"));
             }));
 
-            var tile7 = mainMenu.AddToSideBarPanel("Bookboon", ImageSource.FromResource("MelriVo.Images.icon_bookboon.png"),
+            var tile7 = MainMenuV2.AddToSideBarPanel(mainMenu, "Bookboon", ImageSource.FromResource("MelriVo.Images.icon_bookboon.png"),
                    null, null, true, SvgMenuBookshelf, "An eLibrary including over 1000 short and effective eBooks to support you with your personal development needs");
             mainMenu.Tiles.Add(tile7);
             tile7.ButtonClickEvents = new List<EventHandler>();
@@ -252,7 +253,7 @@ namespace MelriVo
                 Device.OpenUri(new System.Uri("https://melrivo.bookboon.net/?token=YOUR_BOOKBOON_TOKEN&utm_source=client-newsletter&utm_medium=intranet&utm_campaign=launch"));
             }));
 
-            var tile8 = mainMenu.AddToSideBarPanel("Cascade", ImageSource.FromResource("MelriVo.Images.icon_profile.png"),
+            var tile8 = MainMenuV2.AddToSideBarPanel(mainMenu, "Cascade", ImageSource.FromResource("MelriVo.Images.icon_profile.png"),
                   null, null, true, SvgMenuBookshelf, "View and amend yours and your teams Cascade records");
             mainMenu.Tiles.Add(tile8);
             tile8.ButtonClickEvents = new List<EventHandler>();
@@ -262,7 +263,7 @@ namespace MelriVo
                 Device.OpenUri(new System.Uri(" https://melrivo.cascadecloud.co.uk/index.aspx"));
             }));
 
-            var tile10 = mainMenu.AddToSideBarPanel("The Baton", ImageSource.FromResource("MelriVo.Images.icon_messages.png"),
+            var tile10 = MainMenuV2.AddToSideBarPanel(mainMenu, "The Baton", ImageSource.FromResource("MelriVo.Images.icon_messages.png"),
                    null, null, true, SvgMenuBookshelf, "Find news specific to Retail Operations and other helpful resources");
             mainMenu.Tiles.Add(tile10);
             tile10.ButtonClickEvents = new List<EventHandler>();
@@ -271,7 +272,7 @@ namespace MelriVo
                 Device.OpenUri(new System.Uri("https://retail-news.example"));
             }));
 
-            var tile11 = mainMenu.AddToSideBarPanel("School of\nChocolate", ImageSource.FromResource("MelriVo.Images.icon_profile.png"),
+            var tile11 = MainMenuV2.AddToSideBarPanel(mainMenu, "School of\nChocolate", ImageSource.FromResource("MelriVo.Images.icon_profile.png"),
                   null, null, true, null, "Everything you need for your journey to becoming a MelriVo Cocoa Expert");
             // Insert at index 1 places this tile second, ahead of every tile added above. This
             // needs Tiles to hold at least one entry already, or Insert throws.
@@ -333,7 +334,7 @@ namespace MelriVo
                 }
             }));
 
-            var tile12 = mainMenu.AddToSideBarPanel("Personal Growth", ImageSource.FromResource("MelriVo.Images.icon_courses.png"),
+            var tile12 = MainMenuV2.AddToSideBarPanel(mainMenu, "Personal Growth", ImageSource.FromResource("MelriVo.Images.icon_courses.png"),
                   null, null, true, SvgMenuBookshelf, "Helpful resources to support your own personal development, including the Ingredients for Success");
             mainMenu.Tiles.Add(tile12);
             tile12.ButtonClickEvents = new List<EventHandler>();
@@ -356,7 +357,7 @@ namespace MelriVo
             }));
 
 
-            var tile13 = mainMenu.AddToSideBarPanel("Retail Trust", ImageSource.FromResource("MelriVo.Images.icon_retailtrust.png"),
+            var tile13 = MainMenuV2.AddToSideBarPanel(mainMenu, "Retail Trust", ImageSource.FromResource("MelriVo.Images.icon_retailtrust.png"),
                  null, null, true, SvgMenuBookshelf, "Resources include counselling and cognitive behavioural therapy for all employees and people in their care. All contact is 100% confidential");
             mainMenu.Tiles.Add(tile13);
             tile13.ButtonClickEvents = new List<EventHandler>();

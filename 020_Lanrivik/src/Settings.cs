@@ -138,7 +138,7 @@ namespace Lanrivik
 			MenuCareerPathway = ImageSource.FromResource("Lanrivik.Images.Revamp.pathway.png");
 			MenuUserProfile = ImageSource.FromResource("Lanrivik.Images.Revamp.profile.png");
 			MenuQuiz = ImageSource.FromResource("Lanrivik.Images.Revamp.quiz.png");
-			MenuSocial = ImageSource.FromResource("Lanrivik.Images.Revamp.sociallearning.pgn");
+			MenuSocial = ImageSource.FromResource("Lanrivik.Images.Revamp.sociallearning.png");
 			MenuStats = ImageSource.FromResource("Lanrivik.Images.Revamp.stats.png");
 			MenuSurvey = ImageSource.FromResource("Lanrivik.Images.Revamp.Surveys.png");
 

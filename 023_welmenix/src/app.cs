@@ -5,6 +5,7 @@ using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
 using System.Linq;
 using Bravatec.Xamarin.Shell.Menu;
+using Menu = Bravatec.Xamarin.Forms.Menu.Menu;
 
 
 namespace welmenix

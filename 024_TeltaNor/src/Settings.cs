@@ -144,10 +144,10 @@ namespace TeltaNor
                     MainMenuV2.AddToSideBarPanel(MenuData, "Certificates", MenuCerts, 437, null, true, SvgMenuCerts, CertificatesDescription),
                     MainMenuV2.AddToSideBarPanel(MenuData, "Inbox", MenuMessages, 428, null, true, SvgMenuMessages, MessagesDescription),
                     MainMenuV2.AddToSideBarPanel(MenuData, "Checklists", MenuAuthorisations, 436, null, true, SvgMenuAuthorisations, AuthorisationsDescription),
-                    MainMenuV2.AddToSideBarPanel(MenuData, "", "", null, false, null, ""),
-                    MainMenuV2.AddToSideBarPanel(MenuData, "Account", MenuAccounts, null, false, SvgMenuAccounts, ""),
-                    MainMenuV2.AddToSideBarPanel(MenuData, "Help", MenuVacancy, null, false, SvgMenuHelp, ""),
-                    MainMenuV2.AddToSideBarPanel(MenuData, "Log Out", MenuVacancy, null, false, SvgMenuLogOut, "")
+                    MainMenuV2.AddToSideBarPanel(MenuData, "", "", null, null, false, null, ""),
+                    MainMenuV2.AddToSideBarPanel(MenuData, "Account", MenuAccounts, null, null, false, SvgMenuAccounts, ""),
+                    MainMenuV2.AddToSideBarPanel(MenuData, "Help", MenuVacancy, null, null, false, SvgMenuHelp, ""),
+                    MainMenuV2.AddToSideBarPanel(MenuData, "Log Out", MenuVacancy, null, null, false, SvgMenuLogOut, "")
                 });
         }
     }
@@ -296,19 +296,19 @@ namespace TeltaNor
 
             // Launch runs again on every long resume, each time with a fresh Settings and
             // MenuData, so Actions may be null here and is created before use.
-            if (((settings.MenuData as Bravatec.Xamarin.Shell.Menu.MenuData).Actions) == null)
+            if (((settings.MenuData as Bravatec.Xamarin.Forms.Menu.MenuData).Actions) == null)
             {
-                (settings.MenuData as Bravatec.Xamarin.Shell.Menu.MenuData).Actions = new Dictionary<string, Action>();
+                (settings.MenuData as Bravatec.Xamarin.Forms.Menu.MenuData).Actions = new Dictionary<string, Action>();
             }
 
             // The "launch" entry is added only once per MenuData. Without this check, Add would
             // throw on a duplicate key if the same MenuData reached this point twice.
-            if ((settings.MenuData as Bravatec.Xamarin.Shell.Menu.MenuData).Actions.ContainsKey("launch"))
+            if ((settings.MenuData as Bravatec.Xamarin.Forms.Menu.MenuData).Actions.ContainsKey("launch"))
             {
                 return;
             }
 
-            (settings.MenuData as Bravatec.Xamarin.Shell.Menu.MenuData).Actions.Add("launch", () => Launch());
+            (settings.MenuData as Bravatec.Xamarin.Forms.Menu.MenuData).Actions.Add("launch", () => Launch());
         }
     }
 }

@@ -91,9 +91,9 @@ namespace Bravatec.Xamarin.Shell.Droid
         }
 
         /// <summary>The count on the app's launcher icon, kept by the launcher (its preferences).</summary>
-        public int? GetNotificationBadgeCount()
+        public int GetNotificationBadgeCount()
         {
-            return int.TryParse(Badge.GetString("count", null), out int count) ? count : (int?)null;
+            return int.TryParse(Badge.GetString("count", null), out int count) ? count : 0;
         }
 
         public void SetNotificationBadgeCount(int count)
