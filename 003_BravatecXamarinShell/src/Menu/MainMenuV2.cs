@@ -72,7 +72,23 @@ namespace Bravatec.Xamarin.Shell.Menu
             }
             RowTemplate = new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) };
             Actions = new Dictionary<string, Action> { { "login", Logout } };
-            Tiles = new List<MenuTile>();
+            // The standard tiles, in menu order; brands may replace them (TeltaNor, welmenix) or add
+            // their own. The blank entry divides the content tiles from the account actions.
+            Tiles = new List<MenuTile>
+            {
+                AddToSideBarPanel(this, "News", options.MenuNews, 432, null, true, options.SvgMenuNews, options.NewsDescription),
+                AddToSideBarPanel(this, "Inbox", options.MenuMessages, 428, null, true, options.SvgMenuMessages, options.MessagesDescription),
+                AddToSideBarPanel(this, "Courses", options.MenuCourses, 427, null, true, options.SvgMenuCourses, options.CoursesDescription),
+                AddToSideBarPanel(this, "Certificates", options.MenuCerts, 437, null, true, options.SvgMenuCerts, options.CertificatesDescription),
+                AddToSideBarPanel(this, "Stats", options.MenuStats, 429, null, true, options.SvgMenuStats, options.StatsDescription),
+                AddToSideBarPanel(this, "Library", options.MenuBookshelf, 431, null, true, options.SvgMenuBookshelf, options.BookshelfDescription),
+                AddToSideBarPanel(this, "User Profile", options.MenuUserProfile, 438, null, true, options.SvgMenuUserProfile, options.ProfileDescription),
+                AddToSideBarPanel(this, "Checklists", options.MenuAuthorisations, 436, null, true, options.SvgMenuAuthorisations, options.AuthorisationsDescription),
+                AddToSideBarPanel(this, "", null, null, null, false, null, ""),
+                AddToSideBarPanel(this, "Account", options.MenuAccounts, null, null, false, options.SvgMenuAccounts, ""),
+                AddToSideBarPanel(this, "Help", options.MenuVacancy, null, null, false, options.SvgMenuHelp, ""),
+                AddToSideBarPanel(this, "Log Out", options.MenuVacancy, null, null, false, options.SvgMenuLogOut, ""),
+            };
 
             tap_NewsItem = new TapGestureRecognizer();
             tap_NewsItem.Tapped += Tap_NewsItem_Tapped;
