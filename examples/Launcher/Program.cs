@@ -32,7 +32,9 @@ namespace Launcher
                 {
                     var activity = new FormsAppCompatActivity();
                     Forms.Init(activity, null);
-                    activity.LoadApplication((Application)Activator.CreateInstance(app));
+                    // Some brands' App takes an optional app link (App(Uri url = null)): the host starts it without one.
+                    var ctor = app.GetConstructors().First(c => c.GetParameters().All(p => p.IsOptional));
+                    activity.LoadApplication((Application)ctor.Invoke(ctor.GetParameters().Select(p => p.DefaultValue).ToArray()));
                 });
             else
             {
