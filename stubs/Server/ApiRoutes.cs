@@ -27,7 +27,7 @@ namespace Bravatec.Stubs.Server
         public int MultiUserId => (int)User["MultiUserId"];
     }
 
-    public static class ApiRoutes
+    public static partial class ApiRoutes
     {
         /// <summary>Generic configuration keys the app reads: disallowed app versions (Login.cs) and, in this seed, the landing page's login buttons.</summary>
         const int IosDisallowedVersionKey = 1144, AndroidDisallowedVersionKey = 1145, LoginButtonsKey = 1148;
@@ -53,6 +53,11 @@ namespace Bravatec.Stubs.Server
             ("POST", "/v1/applanding/AppResources", true, Files),
             ("GET", "/v1/applanding/newslettersignup", true, NewsletterSignup),
             ("POST", "/v1/notifications/register", true, RegisterDevice),
+            ("GET", "/v1/account/IsApiEnabled", false, c => (bool?)c.User["ApiEnabled"] == true),
+            ("GET", "/v1/misc/GenericConfig", false, GenericConfig),
+            ("POST", "/v1/misc/GenericBit", false, GenericBit),
+            ("GET", "/v1/survey/engagementSurvey", false, c => c.Store.Rows("surveys").FirstOrDefault(s => (bool?)s["Engagement"] == true
+                && !c.Store.Rows("surveyAssigns").Any(a => a["SurveyId"].ToString() == s["SurveyId"].ToString() && (int)a["MultiUserId"] == c.MultiUserId && a["CompletedDate"]?.Type == JTokenType.Date))),
         };
 
         /// <summary>Legacy calls: POST /legacy/{kind}/{name}, params as a JSON object, Session header (Authenticate opens one).</summary>
@@ -60,11 +65,12 @@ namespace Bravatec.Stubs.Server
         {
             ["webmethod/Authenticate"] = Authenticate,
             ["procedure/Set_MultiUsers_Notification_Email_Address"] = SetNotificationEmail,
+            ["procedure/RecordActivity"] = c => { c.Store.Table("activityLog").Add(new JObject { ["MultiUserId"] = c.Body?["MultiUserId"], ["ActivityId"] = c.Body?["ActivityId"], ["Detail"] = c.Body?["Detail"], ["Date"] = DateTime.Now }); return true; },
         };
 
         public static void Map(WebApplication app, Store store)
         {
-            foreach (var (verbs, path, open, answer) in Rest)
+            foreach (var (verbs, path, open, answer) in Rest.Concat(NewsRest).Concat(MessagesRest))
                 app.MapMethods(path, verbs.Split(','), async (HttpContext http) =>
                 {
                     var call = await Read(http, store);
@@ -255,6 +261,25 @@ namespace Bravatec.Stubs.Server
             if (!SplashViewed(c, c.Route("id")))
                 c.Store.Table("splashViews").Add(new JObject { ["MultiUserId"] = c.MultiUserId, ["id"] = c.Route("id") });
             return true;
+        }
+
+        /// <summary>Generic configuration rows of a table for the listed parents (parentIds) and keys (keys), both comma lists.</summary>
+        static JToken GenericConfig(Call c)
+        {
+            var parents = c.Q("parentIds").Split(',');
+            var keys = c.Q("keys").Split(',');
+            return new JArray(c.Store.Rows("genericConfiguration").Where(r => r["Generic_Configuration_Table_Id"].ToString() == c.Q("TableId")
+                && parents.Contains(r["Parent_Id"].ToString()) && keys.Contains(r["Generic_Configuration_Key_Id"].ToString())));
+        }
+
+        /// <summary>Sets a generic bit (ParentId, TableId, KeyId) on or off; answers its row id (IdObj).</summary>
+        static JToken GenericBit(Call c)
+        {
+            var row = c.Store.Rows("genericBits").FirstOrDefault(b => b["ParentId"].ToString() == c.Q("ParentId") && b["TableId"].ToString() == c.Q("TableId") && b["KeyId"].ToString() == c.Q("KeyId"));
+            if (row == null)
+                c.Store.Table("genericBits").Add(row = new JObject { ["Id"] = c.Store.Table("genericBits").Count + 1, ["ParentId"] = c.Q("ParentId"), ["TableId"] = c.Q("TableId"), ["KeyId"] = c.Q("KeyId") });
+            row["Active"] = !string.Equals(c.Q("Active"), "false", StringComparison.OrdinalIgnoreCase);
+            return new JObject { ["Id"] = row["Id"] };
         }
         #endregion
 

@@ -40,6 +40,11 @@ namespace Bravatec.Stubs.Server
 
         public JObject User(int multiUserId) => Row("users", "MultiUserId", multiUserId);
 
+        public string FullName(JToken multiUserId) => User((int)multiUserId) is JObject u ? u["Firstname"] + " " + u["Surname"] : null;
+
+        /// <summary>The next free id of a table: one more than the largest in its key column.</summary>
+        public int NextId(string table, string key) => Rows(table).Select(r => (int)r[key]).DefaultIfEmpty(0).Max() + 1;
+
         public IEnumerable<JObject> GenericConfiguration(int table, object parentId, int? key = null) =>
             Rows("genericConfiguration").Where(r => (int)r["Generic_Configuration_Table_Id"] == table
                 && r["Parent_Id"].ToString() == parentId.ToString()
