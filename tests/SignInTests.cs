@@ -1,3 +1,4 @@
+using System;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Bravatec.Stubs;
@@ -11,10 +12,10 @@ namespace Tests
 {
     public class SignInTests
     {
-        /// <summary>IxviRa's Landing, Sign In, and the account site's form filled and sent.</summary>
-        static string SignIn(string username, string password)
+        /// <summary>The brand's Landing, Sign In, and the account site's form filled and sent.</summary>
+        static string SignIn(string username, string password, Func<Application> app = null)
         {
-            var screen = AppHost.Start(() => new IxviRa.App());
+            var screen = AppHost.Start(app ?? (() => new IxviRa.App()));
             screen = Tap(screen, "button \"Sign In\"");
             screen = Type(screen, "field Username", username);
             screen = Type(screen, "field Password", password);
@@ -30,6 +31,16 @@ namespace Tests
             // IxviRa's own titles: Library is "Bookshelf", Checklists "Authorisations".
             Assert.Contains("label \"Bookshelf\"", screen);
             Assert.Contains("label \"Authorisations\"", screen);
+        }
+
+        [Fact]
+        public void ObdeVo_signs_in_to_its_campus_channels()
+        {
+            var screen = SignIn("manager", "manager-pass", () => new ObdeVo.App());
+
+            Assert.Contains("(Menu)", screen);
+            Assert.Contains("label \"News\" (tap)", screen);
+            Assert.Contains("label \"Company News\"", screen);
         }
 
         [Fact]

@@ -24,7 +24,7 @@ namespace Bravatec.Xamarin.Forms
         /// <summary>The page a brand opens first instead of the landing page, when set.</summary>
         public Type InitalPage { get; set; }
         public Menu.MenuData MenuData { get; set; }
-        public List<Bravatec.Core.Models.Api.Campus.Channel> l_Channels { get; set; }
+        public List<Bravatec.Core.Models.Api.Campus.Channel> l_Channels { get; set; } = new List<Bravatec.Core.Models.Api.Campus.Channel>();
 
         public string ContactEmail { get; set; }
         public string ContactNumber { get; set; }
