@@ -13,7 +13,7 @@ namespace Tests
     public class SignInTests
     {
         /// <summary>The brand's Landing, Sign In, and the account site's form filled and sent.</summary>
-        static string SignIn(string username, string password, Func<Application> app = null)
+        internal static string SignIn(string username, string password, Func<Application> app = null)
         {
             var screen = AppHost.Start(app ?? (() => new IxviRa.App()));
             screen = Tap(screen, "button \"Sign In\"");
