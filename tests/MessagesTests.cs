@@ -1,0 +1,30 @@
+using Bravatec.Stubs;
+using Xunit;
+using static Tests.ScreenText;
+
+namespace Tests
+{
+    public class MessagesTests
+    {
+        [Fact]
+        public void A_message_sent_to_a_colleague_is_in_their_inbox()
+        {
+            var screen = SignInTests.SignIn("alice", "alice-pass");
+            screen = Tap(screen, "label \"Messages\"", after: "Interact with the team");
+            screen = Tap(screen, "button \"Create new\"");
+            screen = Type(screen, "entry (To...)", "Bob");
+            screen = Tap(screen, "row \"Bob Baker");
+            screen = Type(screen, "entry (Subject)", "Till training");
+            screen = Type(screen, "editor (Your message)", "Can you cover the till training on Saturday?");
+            screen = Tap(screen, "button \"Send\"");
+            Assert.Contains("Message sent", screen);
+            Screen.Do("answer OK");
+
+            screen = SignInTests.SignIn("bob", "bob-pass");
+            screen = Tap(screen, "label \"Messages\"", after: "Interact with the team");
+
+            // The inbox row: the sender, then the subject.
+            Assert.Matches("label \"Alice Archer\"\n\\d+ +label \"Till training\"", screen);
+        }
+    }
+}
