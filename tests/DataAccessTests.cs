@@ -36,6 +36,7 @@ namespace Tests
         [Fact]
         public async Task An_unauthorised_answer_runs_the_logout_and_fails()
         {
+            Xamarin.Forms.DependencyService.Get<ISettingsManager>().Save("ApiAuthToken", "");
             bool loggedOut = false;
             var (result, _) = await new DataAccess().CallApiAsync<JObject>("/v1/applogin/LoginInformation", RequestMethod.GET, logout: () => loggedOut = true);
 
