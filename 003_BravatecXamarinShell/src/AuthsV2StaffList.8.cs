@@ -75,7 +75,7 @@ namespace Bravatec.Xamarin.Shell
             else
             {
                 // Throws FormatException for any non-numeric value other than "Root". The id is
-                // compared as a double against group ids below.
+                // compared as a decimal against group ids below.
                 var d_ParentGroupId = decimal.Parse(s_ParentGroupId);
                 try
                 {

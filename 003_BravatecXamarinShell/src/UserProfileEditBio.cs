@@ -34,7 +34,7 @@ namespace Bravatec.Xamarin.Shell
         {
             DataManager = dataManager;
             _parentPage = parentPage;
-            config = ((UserProfile)_parentPage).config;
+            config = ((UserProfile)_parentPage).bioConfigs;
             NavigationPage.SetHasBackButton(this, DataManager.Options.ShowNavbarButtons);
             NavigationPage.SetHasNavigationBar(this, DataManager.Options.ShowNavBarMenu);
             base.BackgroundColor = dataManager.Options.PageBackground;

@@ -70,7 +70,7 @@ namespace Bravatec.Stubs.Server
 
         public static void Map(WebApplication app, Store store)
         {
-            foreach (var (verbs, path, open, answer) in Rest.Concat(NewsRest).Concat(MessagesRest))
+            foreach (var (verbs, path, open, answer) in Rest.Concat(NewsRest).Concat(MessagesRest).Concat(AuthRest).Concat(ProfileRest).Concat(CertificatesRest).Concat(CoursesRest).Concat(LibraryRest).Concat(SurveysRest).Concat(ActivityRest).Concat(VideosRest).Concat(SocialRest).Concat(TrainingRecordsRest).Concat(AppraisalsRest))
                 app.MapMethods(path, verbs.Split(','), async (HttpContext http) =>
                 {
                     var call = await Read(http, store);
@@ -176,6 +176,7 @@ namespace Bravatec.Stubs.Server
             var activity = Activities(c);
             var mu = (JObject)c.User.DeepClone();
             mu.Remove("Password");
+            mu["HasDescendants"] = c.Store.Rows("users").Any(u => (int?)u["ManagerMultiUserId"] == c.MultiUserId);
             mu["GenericConfigMultiLevel"] = new JArray(c.Store.GenericConfiguration(Store.MultiTable, c.User["MultiId"])
                 .Concat(c.Store.GenericConfiguration(Store.MultiUserTable, c.MultiUserId)));
             return new JObject

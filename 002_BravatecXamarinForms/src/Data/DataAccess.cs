@@ -79,7 +79,8 @@ namespace Bravatec.Xamarin.Forms
             try
             {
                 string body = await SendAsync(path, requestMethod, JsonContent(payload), logout);
-                return (true, JsonConvert.DeserializeObject<T>(body));
+                // Items typed by an interface (Resultset.Items) name their class in "$type", as the campus configuration does.
+                return (true, JsonConvert.DeserializeObject<T>(body, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto }));
             }
             catch (Exception) when (!throwExceptions)
             {

@@ -15,8 +15,10 @@ namespace Bravatec.Xamarin.Forms
     }
 
     /// <summary>An authorisation (checklist item) assignment of the v2 checklists.</summary>
-    public class AuthorisationAssignV2 : AuthorisationsAssign_View
+    public class AuthorisationAssignV2 : AuthorisationsAssign_View, Bravatec.Core.Interfaces.Api.IItem
     {
+        public long? Id { get; set; }
+
         /// <summary>The kind of item: 99 is a folder's final sign-off.</summary>
         public int? Allowcomments { get; set; }
         public decimal AuthorisationGroupID { get; set; }

@@ -1,0 +1,61 @@
+// Stand-in for the Bravatec API, user profile: a user's profile data (Profile: the user, position, sites,
+// bio) and the generic configuration values the profile saves (the bio is key 221 of table 2).
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace Bravatec.Stubs.Server
+{
+    public static partial class ApiRoutes
+    {
+        const int ProfileTable = 2, BioKey = 221;
+
+        static readonly (string Verbs, string Path, bool Open, Func<Call, JToken> Answer)[] ProfileRest =
+        {
+            ("GET", "/v1/profile/ProfileData", false, ProfileData),
+            ("PUT", "/v1/misc/GenericConfig", false, SetGenericConfig),
+            ("GET", "/v1/profile/AuditTrail", false, c => new JArray(c.Store.Rows("auditTrail").Where(a => (int)a["MultiUserId"] == c.MultiUserId).OrderBy(a => (DateTime)a["ChangeDate"]))),
+            ("GET", "/v1/profile/BadgeData", false, c => new JArray(c.Store.Rows("badges").Where(b => b["MultiUserId"].ToString() == c.Q("MultiUserId")))),
+        };
+
+        /// <summary>A colleague's profile (Profile): the user without password, position, the company's sites and the bio.</summary>
+        static JToken ProfileData(Call c)
+        {
+            var user = c.Store.User(c.QInt("MultiUserId", c.MultiUserId));
+            if (user == null || user["MultiId"].ToString() != c.User["MultiId"].ToString())
+                return null;
+            var mu = (JObject)user.DeepClone();
+            mu.Remove("Password");
+            var position = c.Store.Row("positions", "PositionId", user["PositionId"]);
+            return new JObject
+            {
+                ["mu_Profile"] = mu,
+                ["p_Position"] = position == null || c.Q("Position") != "true" ? null : new JObject { ["multiId"] = position["MultiId"], ["positionid"] = position["PositionId"], ["description"] = position["Description"], ["activeCompanyPosition"] = true },
+                ["l_Sites"] = new JArray(c.Store.Rows("sites").Where(s => s["MultiId"].ToString() == user["MultiId"].ToString())
+                    .Select(s => new JObject { ["MultiId"] = s["MultiId"], ["SiteId"] = s["SiteId"], ["SiteName"] = s["Description"], ["Name"] = s["Description"] })),
+                ["Bio"] = c.Store.GenericConfiguration(ProfileTable, user["MultiUserId"], BioKey).FirstOrDefault(),
+                ["ProfilePictureId"] = 0,
+                ["ProfilePicValue"] = user["ProfileUrl"],
+            };
+        }
+
+        /// <summary>Sets a generic configuration value (parentId, keyId, tableId, value, createId): a new row, or with updateExisting=true
+        /// the existing one; answers the row's id. Only one's own profile may be changed.</summary>
+        static JToken SetGenericConfig(Call c)
+        {
+            if (c.QInt("tableId", 0) == ProfileTable && c.QInt("parentId", 0) != c.MultiUserId)
+                return 0;
+            var row = c.Q("updateExisting") == "true" ? c.Store.GenericConfiguration(c.QInt("tableId", 0), c.Q("parentId"), c.QInt("keyId", 0)).FirstOrDefault() : null;
+            if (row == null)
+                c.Store.Table("genericConfiguration").Add(row = new JObject
+                {
+                    ["Id"] = c.Store.NextId("genericConfiguration", "Id"), ["Generic_Configuration_Table_Id"] = c.QInt("tableId", 0),
+                    ["Parent_Id"] = c.QInt("parentId", 0), ["Generic_Configuration_Key_Id"] = c.QInt("keyId", 0),
+                });
+            row["Value"] = c.Q("value");
+            row["Create_Id"] = c.QInt("createId", c.MultiUserId);
+            row["Create_Date"] = DateTime.Now;
+            return row["Id"];
+        }
+    }
+}
