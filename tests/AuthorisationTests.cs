@@ -1,0 +1,29 @@
+using Bravatec.Stubs;
+using Xunit;
+using static Tests.ScreenText;
+
+namespace Tests
+{
+    public class AuthorisationTests
+    {
+        static string OpenHealthAndSafety(string user, string password)
+        {
+            var screen = SignInTests.SignIn(user, password);
+            screen = Tap(screen, "label \"Authorisations\"", after: "Track your performance");
+            Assert.Contains("label \"My Authorisations\"", screen);
+            return Tap(screen, "label \"Health and Safety\"");
+        }
+
+        [Fact]
+        public void A_self_sign_off_is_kept_by_the_server()
+        {
+            var screen = OpenHealthAndSafety("alice", "alice-pass");
+            Assert.Contains("checkbox off", Section(screen, "label \"0 Folders", "Fire safety briefing"));
+
+            screen = Screen.Do($"toggle {Number(screen.Substring(screen.IndexOf("label \"0 Folders")), "checkbox")}");
+
+            screen = OpenHealthAndSafety("alice", "alice-pass");
+            Assert.Contains("checkbox on", Section(screen, "label \"0 Folders", "Fire safety briefing"));
+        }
+    }
+}
