@@ -707,9 +707,9 @@ namespace Bravatec.Xamarin.Shell
             {
                 return;
             }
-            // If no live items are loaded, the tap only clears the selection and opens nothing.
-            // This applies to pending rows too.
-            if (l_SocialLearningItems.Count == 0)
+            // If no rows are drawn, the tap only clears the selection and opens nothing. (The
+            // latest page alone, l_SocialLearningItems, is empty once paging passes the end.)
+            if (l_LiveItemsToDraw.Count == 0 && l_PendingItemsToDraw.Count == 0)
             {
                 ((ListView)sender).SelectedItem = null;
                 return;

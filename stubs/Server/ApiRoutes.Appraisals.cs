@@ -17,6 +17,8 @@ namespace Bravatec.Stubs.Server
                 ["l_Links"] = new JArray(),
             }),
             ("GET", "/v2/appraisals/Visible", false, c => new JArray()),
+            ("POST", "/v2/appraisals/Visible/Team", false, c => new JArray()),
+            ("POST", "/v2/appraisals/assign/employees/paged", false, AppraisalEmployees),
             ("GET", "/v1/appraisals/IntroductionAndSignOffProcess", false, AppraisalIntro),
             ("GET", "/v1/appraisals/AppraisalData", false, AppraisalData),
             ("POST", "/v1/appraisals/Answer", false, SaveAppraisalAnswer),
@@ -52,6 +54,25 @@ namespace Bravatec.Stubs.Server
             o["ManagerPositionId"] = manager?["PositionId"];
             o["LineManager"] = a["LineManagerMultiUserId"]?.Type == JTokenType.Integer ? c.Store.FullName(a["LineManagerMultiUserId"]) : null;
             return o;
+        }
+
+        /// <summary>The caller's staff, 100 a page, each with how many appraisals are assigned to them (a Resultset of Employee).</summary>
+        static JToken AppraisalEmployees(Call c)
+        {
+            var staff = c.Store.Rows("users").Where(u => (int?)u["ManagerMultiUserId"] == c.MultiUserId).OrderBy(u => (string)u["Surname"]).ToList();
+            return new JObject
+            {
+                ["Items"] = new JArray(staff.Skip((c.QInt("page", 1) - 1) * 100).Take(100).Select(u => new JObject
+                {
+                    ["$type"] = "Bravatec.Core.Models.Api.Appraisal.Employee, Bravatec.Core",
+                    ["id"] = u["MultiUserId"],
+                    ["firstname"] = u["Firstname"],
+                    ["surname"] = u["Surname"],
+                    ["appraisalassigncount"] = c.Store.Rows("appraisalAssigns").Count(a => (int)a["EmployeeMultiUserId"] == (int)u["MultiUserId"]),
+                    ["position"] = c.Store.Row("positions", "PositionId", u["PositionId"]) is JObject p ? new JObject { ["id"] = p["PositionId"], ["description"] = p["Description"] } : null,
+                })),
+                ["Summary"] = new JObject { ["Total_Count"] = staff.Count },
+            };
         }
 
         static JToken AppraisalIntro(Call c)

@@ -134,7 +134,7 @@ namespace Bravatec.Stubs.Server
             return true;
         }
 
-        /// <summary>Action is Approve, Reject, Mark (report), or, as the app writes them, "Rate?Rating=N" and "Like?Like=L&amp;Dislike=D".</summary>
+        /// <summary>Action is Approve, Reject, Mark (viewed), or, as the app writes them, "Rate?Rating=N" and "Like?Like=L&amp;Dislike=D".</summary>
         static JToken ActionUserUpload(Call c)
         {
             var action = c.Q("Action");
@@ -150,17 +150,15 @@ namespace Bravatec.Stubs.Server
             }
             if (action.StartsWith("Like?Like="))
                 return React(c, id, action.Substring(10) == "1" ? 1 : c.Q("Dislike") == "1" ? 0 : (int?)null);
-            if (action == "Mark")
-            {
-                // anyone may report a post; it goes back to the moderators
-                var u = Upload(c, id);
-                if (u == null)
-                    return false;
-                u["Flagged_Id"] = c.MultiUserId;
-                u["Flagged_Date"] = DateTime.Now;
-                return true;
-            }
-            return Moderate(c, id, action);
+            return action == "Mark" ? MarkViewed(c, Upload(c, id)) : Moderate(c, id, action);
+        }
+
+        /// <summary>Marks a post viewed by the caller (Action=Mark: a pending post opened).</summary>
+        static bool MarkViewed(Call c, JObject u)
+        {
+            if (u != null && !c.Store.Rows("userUploadViews").Any(v => v["UserUploadId"].ToString() == u["Id"].ToString() && (int)v["MultiUserId"] == c.MultiUserId))
+                c.Store.Table("userUploadViews").Add(new JObject { ["UserUploadId"] = u["Id"], ["MultiUserId"] = c.MultiUserId, ["Date"] = DateTime.Now });
+            return u != null;
         }
 
         /// <summary>A post's reactions, ratings, comments and file address; opening it marks it viewed.</summary>
@@ -170,8 +168,7 @@ namespace Bravatec.Stubs.Server
             if (u == null)
                 return null;
             var id = (int)u["Id"];
-            if (!c.Store.Rows("userUploadViews").Any(v => (int)v["UserUploadId"] == id && (int)v["MultiUserId"] == c.MultiUserId))
-                c.Store.Table("userUploadViews").Add(new JObject { ["UserUploadId"] = id, ["MultiUserId"] = c.MultiUserId, ["Date"] = DateTime.Now });
+            MarkViewed(c, u);
             var item = UploadItem(c, u);
             var mine = c.Store.Rows("userUploadLikes").FirstOrDefault(l => (int)l["UserUploadId"] == id && (int)l["MultiUserId"] == c.MultiUserId);
             var ratings = c.Store.Rows("userUploadRatings").Where(r => (int)r["UserUploadId"] == id).ToList();

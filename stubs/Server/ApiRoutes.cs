@@ -60,17 +60,18 @@ namespace Bravatec.Stubs.Server
                 && !c.Store.Rows("surveyAssigns").Any(a => a["SurveyId"].ToString() == s["SurveyId"].ToString() && (int)a["MultiUserId"] == c.MultiUserId && a["CompletedDate"]?.Type == JTokenType.Date))),
         };
 
-        /// <summary>Legacy calls: POST /legacy/{kind}/{name}, params as a JSON object, Session header (Authenticate opens one).</summary>
+        /// <summary>Legacy calls: POST /legacy/{kind}/{name}, params as a JSON object, Session header or param (Authenticate opens one).</summary>
         static readonly Dictionary<string, Func<Call, JToken>> Legacy = new(StringComparer.OrdinalIgnoreCase)
         {
             ["webmethod/Authenticate"] = Authenticate,
+            ["webmethod/GetAzureIncidentDocuments"] = IncidentDocuments,
             ["procedure/Set_MultiUsers_Notification_Email_Address"] = SetNotificationEmail,
             ["procedure/RecordActivity"] = c => { c.Store.Table("activityLog").Add(new JObject { ["MultiUserId"] = c.Body?["MultiUserId"], ["ActivityId"] = c.Body?["ActivityId"], ["Detail"] = c.Body?["Detail"], ["Date"] = DateTime.Now }); return true; },
         };
 
         public static void Map(WebApplication app, Store store)
         {
-            foreach (var (verbs, path, open, answer) in Rest.Concat(NewsRest).Concat(MessagesRest).Concat(AuthRest).Concat(ProfileRest).Concat(CertificatesRest).Concat(CoursesRest).Concat(LibraryRest).Concat(SurveysRest).Concat(ActivityRest).Concat(VideosRest).Concat(SocialRest).Concat(TrainingRecordsRest).Concat(AppraisalsRest))
+            foreach (var (verbs, path, open, answer) in Rest.Concat(NewsRest).Concat(MessagesRest).Concat(AuthRest).Concat(ProfileRest).Concat(CertificatesRest).Concat(CoursesRest).Concat(LibraryRest).Concat(StatsRest).Concat(SurveysRest).Concat(ActivityRest).Concat(VideosRest).Concat(SocialRest).Concat(TrainingRecordsRest).Concat(AppraisalsRest).Concat(IncidentsRest))
                 app.MapMethods(path, verbs.Split(','), async (HttpContext http) =>
                 {
                     var call = await Read(http, store);
@@ -93,7 +94,7 @@ namespace Bravatec.Stubs.Server
                 var call = await Read(http, store);
                 lock (store)
                 {
-                    if (store.Sessions.TryGetValue(http.Request.Headers["Session"].ToString(), out var session))
+                    if (store.Sessions.TryGetValue(http.Request.Headers["Session"].ToString() is { Length: > 0 } h ? h : (string)call.Body?["Session"] ?? "", out var session))
                     {
                         call.Token = (string)session["Token"];
                         call.User = session["MultiUserId"].Type == JTokenType.Integer ? store.User((int)session["MultiUserId"]) : null;
