@@ -337,7 +337,8 @@ namespace Bravatec.Stubs
                             if (!AppearedCells.TryGetValue(cell, out _))
                             {
                                 AppearedCells.Add(cell, null);
-                                Ui.Post(_ => ((IListViewController)list).SendCellAppearing(cell), null);
+                                // A cell is only shown while it still belongs to the list (its items may have been replaced since).
+                                Ui.Post(_ => { if (((IEnumerable<Cell>)((ITemplatedItemsView<Cell>)list).TemplatedItems).Contains(cell)) ((IListViewController)list).SendCellAppearing(cell); }, null);
                                 Changed = true;
                             }
                         }
