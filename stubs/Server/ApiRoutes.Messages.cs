@@ -24,7 +24,9 @@ namespace Bravatec.Stubs.Server
             ("GET", "/v1/misc/Users", false, c => new JArray(Colleagues(c).Where(u => c.Q("PositionId") == "" || u["PositionId"].ToString() == c.Q("PositionId"))
                 .Where(u => c.Q("DescendantsBased") != "true" && c.Q("DescendantsBased") != "True" || IsBelow(c, u, c.QInt("MultiUserId", c.MultiUserId))).Select(u => Summary(c, u)))),
             ("GET", "/v1/misc/Positions", false, c => new JArray(c.Store.Rows("positions").Where(p => p["MultiId"].ToString() == c.User["MultiId"].ToString()))),
-            ("GET", "/v1/misc/Sites", false, c => new JArray(c.Store.Rows("sites").Where(p => p["MultiId"].ToString() == c.User["MultiId"].ToString()))),
+            // Site_View names the site SiteName; the seed's Description is sent under both names.
+            ("GET", "/v1/misc/Sites", false, c => new JArray(c.Store.Rows("sites").Where(p => p["MultiId"].ToString() == c.User["MultiId"].ToString())
+                .Select(p => { var site = (JObject)p.DeepClone(); site["SiteName"] = p["Description"]; return site; }))),
             ("GET", "/v1/misc/Divisions", false, c => new JArray(c.Store.Rows("divisions").Where(p => p["MultiId"].ToString() == c.User["MultiId"].ToString()))),
             ("GET", "/v1/misc/Roles", false, c => new JArray(c.Store.Rows("userGroups").Select(g => new JObject { ["RoleId"] = g["id"], ["Description"] = g["description"] }))),
         };

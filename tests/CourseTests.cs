@@ -1,0 +1,23 @@
+using Xunit;
+using static Tests.ScreenText;
+
+namespace Tests
+{
+    public class CourseTests
+    {
+        [Fact]
+        public void A_course_tapped_opens_on_the_course_host_and_stats_show_it_last_accessed()
+        {
+            var screen = SignInTests.SignIn("alice", "alice-pass");
+            screen = Tap(screen, "label \"Courses\"", after: "Take your courses");
+            Assert.Contains("(Courses)", screen);
+
+            screen = Tap(screen, "label \"Food Hygiene Level 2\"");
+            Assert.Contains("* opened https://course.coursehost.example/?SSO=", screen);
+
+            screen = SignInTests.SignIn("alice", "alice-pass");
+            screen = Tap(screen, "label \"Stats\"", after: "Monitor your individual progress");
+            Assert.Matches("Last course accessed\"(\\n.*){0,3}label \"Food Hygiene Level 2\"", screen);
+        }
+    }
+}
