@@ -1,0 +1,20 @@
+using Xunit;
+using static Tests.ScreenText;
+
+namespace Tests
+{
+    public class CertificateTests
+    {
+        [Fact]
+        public void A_completed_course_has_a_certificate_that_opens()
+        {
+            var screen = SignInTests.SignIn("alice", "alice-pass");
+            screen = Tap(screen, "label \"Certificates\"", after: "share your Certificates");
+            Assert.Contains("Fire Safety Awareness", screen);
+
+            screen = Tap(screen, "Fire Safety Awareness");
+
+            Assert.Contains("Certificate.ashx?SessionId=", screen);
+        }
+    }
+}
