@@ -15,9 +15,9 @@ namespace Bravatec.Stubs.Server
                 ["l_EvidenceUploaded"] = AuthEvidence(c, c.QInt("MultiUserId", c.MultiUserId)) }),
             ("GET", "/v1/authorisations/AuthCommentList", false, c => new JArray(c.Store.Rows("authComments")
                 .Where(m => (int?)c.Store.Row("authAssigns", "AuthorisationAssignId", m["authorisationassignid"])?["MultiUserId"] == c.QInt("MultiUserid", c.MultiUserId)).Select(AuthComment(c)))),
-            ("GET", "/v1/authorisations/ChangeGroupDescriptions", false, c => new JArray()),
-            ("GET", "/v1/authorisations/ExcludeGroups", false, c => new JArray()),
-            ("GET", "/v1/authorisations/ManagerOnlyAuths", false, c => new JArray()),
+            ("GET", "/v1/authorisations/ChangeGroupDescriptions", false, c => CompanyRows(c, "authGroupDescriptions")),
+            ("GET", "/v1/authorisations/ExcludeGroups", false, c => CompanyRows(c, "authExcludedGroups")),
+            ("GET", "/v1/authorisations/ManagerOnlyAuths", false, c => CompanyRows(c, "authManagerOnly")),
             ("GET", "/v1/authorisations/AuthorisationToolCount", false, c => new JArray(new JObject { ["Number_of_outstanding_authorisation_assigns"] =
                 c.Store.Rows("authAssigns").Count(a => IsStaffOf(c, (int)a["MultiUserId"]) && a["AuthorisedDate"]?.Type != JTokenType.Date && a["SelfAuthDate"]?.Type == JTokenType.Date) })),
             ("POST", "/v1/authorisations/SelfAuth", false, c => SetAuthAssign(c, true, a => a["SelfAuthDate"] = DateTime.Now)),

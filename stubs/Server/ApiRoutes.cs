@@ -112,6 +112,10 @@ namespace Bravatec.Stubs.Server
             return new Call { Store = store, Http = http, Body = string.IsNullOrWhiteSpace(body) ? null : JToken.Parse(body) };
         }
 
+        /// <summary>The rows of a seed table that belong to the caller's company (none when the seed has no such table).</summary>
+        static JArray CompanyRows(Call c, string table) =>
+            new JArray(c.Store.Rows(table).Where(r => r["MultiId"]?.ToString() == c.User["MultiId"]?.ToString()));
+
         static IResult Json(JToken value) => Results.Text((value ?? JValue.CreateNull()).ToString(Formatting.None), "application/json");
 
         /// <summary>The notification hub: a device's push handle is registered with its tags; the same handle keeps its registration id.</summary>

@@ -68,18 +68,9 @@ namespace Bravatec.Xamarin.Forms
     }
 
     /// <summary>A user in the authorisations lists, with their outstanding count.</summary>
-    public class MultiUserAuthsSummary
+    public class MultiUserAuthsSummary : MultiUserSummary
     {
-        public int MultiUserId { get; set; }
-        public int MultiId { get; set; }
-        public string Firstname { get; set; }
-        public string Surname { get; set; }
-        public string FullName => Firstname + " " + Surname;
-        public string Position { get; set; }
-        public int PositionId { get; set; }
-        public int SiteId { get; set; }
         public int Site { get; set; }
-        public string SiteName { get; set; }
         public AuthorisationAssignToolCount aat_Count { get; set; }
         /// <summary>The user's place in the hierarchy, when known.</summary>
         public HierarchyUser User { get; set; }
