@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Routing;
@@ -71,7 +72,12 @@ namespace Bravatec.Stubs.Server
 
         public static void Map(WebApplication app, Store store)
         {
-            foreach (var (verbs, path, open, answer) in Rest.Concat(NewsRest).Concat(MessagesRest).Concat(AuthRest).Concat(ProfileRest).Concat(CertificatesRest).Concat(CoursesRest).Concat(LibraryRest).Concat(StatsRest).Concat(SurveysRest).Concat(ActivityRest).Concat(VideosRest).Concat(SocialRest).Concat(TrainingRecordsRest).Concat(AppraisalsRest).Concat(IncidentsRest))
+            // Every area's table of REST calls (a static *Rest field) and of legacy calls (a static *Legacy field).
+            var tables = typeof(ApiRoutes).GetFields(BindingFlags.Static | BindingFlags.NonPublic);
+            foreach (var more in tables.Where(f => f.FieldType == Legacy.GetType() && f.Name != nameof(Legacy)))
+                foreach (var (name, answer) in (Dictionary<string, Func<Call, JToken>>)more.GetValue(null))
+                    Legacy[name] = answer;
+            foreach (var (verbs, path, open, answer) in tables.Where(f => f.FieldType == Rest.GetType()).SelectMany(f => ((string, string, bool, Func<Call, JToken>)[])f.GetValue(null)))
                 app.MapMethods(path, verbs.Split(','), async (HttpContext http) =>
                 {
                     var call = await Read(http, store);
@@ -248,7 +254,7 @@ namespace Bravatec.Stubs.Server
             }));
         }
 
-        /// <summary>Campus channels of the application the caller's latest session was opened for (none: the app draws menu V2).</summary>
+        /// <summary>Campus channels (with their campusTiles) of the application the caller's latest session was opened for (none: the app draws menu V2).</summary>
         static JToken CampusConfiguration(Call c)
         {
             var appId = c.Store.Sessions.Values.Where(s => (string)s["Token"] == c.Token).OrderBy(s => (DateTime)s["Created"]).LastOrDefault()?["ApplicationId"];
@@ -256,6 +262,13 @@ namespace Bravatec.Stubs.Server
             {
                 var o = (JObject)ch.DeepClone();
                 o.Remove("ApplicationId");
+                // Tiles seeded apart from their channel (campusTiles rows name it by ChannelId).
+                foreach (var tile in c.Store.Rows("campusTiles").Where(t => t["ChannelId"].ToString() == ch["id"].ToString()))
+                {
+                    var t = (JObject)tile.DeepClone();
+                    t.Remove("ChannelId");
+                    ((JArray)o["children"]).Add(t);
+                }
                 return o;
             }));
         }

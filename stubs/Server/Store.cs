@@ -23,6 +23,12 @@ namespace Bravatec.Stubs.Server
         public Store(string seedPath)
         {
             Data = JObject.Parse(File.ReadAllText(seedPath));
+            // Each area's own seed file beside it (seed.<area>.json) adds its rows to the tables of the same name.
+            foreach (var more in Directory.GetFiles(Path.GetDirectoryName(Path.GetFullPath(seedPath)), "seed.*.json").OrderBy(f => f, StringComparer.Ordinal))
+                foreach (var (table, rows) in JObject.Parse(File.ReadAllText(more)))
+                    if (rows is JArray list)
+                        foreach (var row in list)
+                            Table(table).Add(row);
             // Seed dates may be written relative to the day the server starts: "today", "today-3", "today+10".
             foreach (var v in Data.Descendants().OfType<JValue>().Where(v => v.Type == JTokenType.String).ToList())
             {
