@@ -8,22 +8,24 @@ namespace Bravatec.Xamarin.Shell
 {
     /// <summary>
     /// One row of the events lists: an event course with the user's booking state, a date header
-    /// (ShowDate) or a pending request awaiting a manager (TypeOfAction).
+    /// (ShowDate) or a pending request awaiting a manager (TypeOfAction). A tapped row is read as
+    /// the Events_View it extends; its properties (which the row templates bind) keep the fields.
     /// </summary>
-    public class EventsListItem
+    public class EventsListItem : Events_View
     {
-        public int EventCourseId { get; set; }
-        public int EventCourseNamesId { get; set; }
-        public int VideoCallId { get; set; }
-        public int InviteOnly { get; set; }
-        public string CourseType { get; set; }
-        public string CourseName { get; set; }
-        public string ExternalReference { get; set; }
-        public string VenueName { get; set; }
-        public DateTime EventDate { get; set; }
-        public int? TotalBookings { get; set; }
-        public int? MaxAttendees { get; set; }
-        public int? Cancelled { get; set; }
+        public new int EventCourseId { get => base.EventCourseId; set => base.EventCourseId = value; }
+        /// <summary>A video call row (EventCourseId -2) is listed with the call as its type: the type's id is the call's.</summary>
+        public new int EventCourseNamesId { get => base.EventCourseNamesId; set { base.EventCourseNamesId = value; if (EventCourseId == -2) VideoCallId = value; } }
+        public new int VideoCallId { get => base.VideoCallId; set => base.VideoCallId = value; }
+        public new int InviteOnly { get; set; }
+        public new string CourseType { get; set; }
+        public new string CourseName { get; set; }
+        public new string ExternalReference { get; set; }
+        public new string VenueName { get; set; }
+        public new DateTime EventDate { get; set; }
+        public new int? TotalBookings { get; set; }
+        public new int? MaxAttendees { get; set; }
+        public new int? Cancelled { get; set; }
         public EventBooking EventBookingDetail { get; set; }
         public EventPendingBooking EventBookingPendingDetail { get; set; }
         public bool BookingConfirmationNeeded { get; set; }
