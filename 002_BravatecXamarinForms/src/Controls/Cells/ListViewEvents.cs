@@ -15,6 +15,13 @@ namespace Bravatec.Xamarin.Forms
             header.SetBinding(Label.TextColorProperty, "TextColor");
             header.SetBinding(Label.FontFamilyProperty, "TextFontFamilyBold");
             header.SetBinding(VisualElement.IsVisibleProperty, "ShowDate");
+            // The list's closing blank row has no date (default): nothing is written on it.
+            header.Triggers.Add(new DataTrigger(typeof(Label))
+            {
+                Binding = new Binding("EventDate"),
+                Value = default(System.DateTime),
+                Setters = { new Setter { Property = VisualElement.IsVisibleProperty, Value = false } }
+            });
 
             var dot = new BoxView { WidthRequest = 10, HeightRequest = 10, CornerRadius = 5, HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center };
             dot.SetBinding(BoxView.ColorProperty, "StateColor");
