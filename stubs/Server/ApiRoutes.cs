@@ -56,7 +56,7 @@ namespace Bravatec.Stubs.Server
             ("POST", "/v1/notifications/register", true, RegisterDevice),
             ("GET", "/v1/account/IsApiEnabled", false, c => (bool?)c.User["ApiEnabled"] == true),
             ("GET", "/v1/misc/GenericConfig", false, GenericConfig),
-            ("POST", "/v1/misc/GenericBit", false, GenericBit),
+            ("POST,PUT", "/v1/misc/GenericBit", false, GenericBit),
             ("GET", "/v1/survey/engagementSurvey", false, c => c.Store.Rows("surveys").FirstOrDefault(s => (bool?)s["Engagement"] == true
                 && !c.Store.Rows("surveyAssigns").Any(a => a["SurveyId"].ToString() == s["SurveyId"].ToString() && (int)a["MultiUserId"] == c.MultiUserId && a["CompletedDate"]?.Type == JTokenType.Date))),
         };
