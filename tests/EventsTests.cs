@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Bravatec.Stubs;
+using Xamarin.Forms;
+using Xunit;
+using static Tests.ScreenText;
+
+namespace Tests
+{
+    public class EventsTests
+    {
+        /// <summary>NorleVo's Webinars & Events, moved on to the month of the day `days` from today.</summary>
+        static string OpenEvents(string user, string password, int days)
+        {
+            var screen = SignInTests.SignIn(user, password, () => new NorleVo.App());
+            screen = Tap(screen, "label \"Webinars & Events\"");
+            return ShowMonthOf(screen, days);
+        }
+
+        /// <summary>Taps the month bar's forward arrow (the line after the month) until it shows the month of that day.</summary>
+        static string ShowMonthOf(string screen, int days)
+        {
+            for (var month = DateTime.Today; month.Month != DateTime.Today.AddDays(days).Month; month = month.AddMonths(1))
+                screen = Screen.Do($"tap {int.Parse(Number(screen, $"label \"{month:MMMM yyyy}\"")) + 1}");
+            return screen;
+        }
+
+        /// <summary>
+        /// Holds a list row down and picks one of its actions (the platform stand-in has no long press, so the row's context
+        /// action is carried out as that press would: on the UI thread).
+        /// </summary>
+        static string HoldRowAndChoose(string rowText, string action)
+        {
+            Screen.Invoke(() =>
+            {
+                var page = Application.Current.MainPage.Navigation.ModalStack.LastOrDefault() ?? Application.Current.MainPage;
+                while (page is IPageContainer<Page> container && container.CurrentPage != null)
+                    page = container.CurrentPage;
+                var cell = Elements(page).OfType<ListView>().Where(l => l.IsVisible).SelectMany(l => ((ITemplatedItemsView<Cell>)l).TemplatedItems)
+                    .OfType<ViewCell>().First(c => Elements(c.View).OfType<Label>().Any(label => label.Text == rowText));
+                ((IMenuItemController)cell.ContextActions.First(m => m.Text == action)).Activate();
+            });
+            return Screen.Render();
+        }
+
+        static IEnumerable<Element> Elements(Element element) => new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Elements));
+
+        [Fact]
+        public void Alice_books_an_event_and_it_shows_as_booked()
+        {
+            var screen = OpenEvents("alice", "alice-pass", 5);
+            Assert.Contains("label \"Available\"", Section(screen, "Customer Service Masterclass", "row"));
+
+            screen = Tap(screen, "label \"Customer Service Masterclass\"");
+            Assert.Contains("label \"Attendees: 1 / 12\"", screen);
+            screen = Tap(screen, "button \"Book Events\"");
+            Assert.Contains("-- alert \"Success\" \"You are now booked onto Customer Service Masterclass\"", screen);
+
+            screen = ShowMonthOf(Screen.Do("answer OK"), 5);
+            Assert.Contains("label \"Event Booked\"", Section(screen, "Customer Service Masterclass", "row"));
+        }
+
+        [Fact]
+        public void The_manager_approves_a_pending_booking()
+        {
+            var screen = OpenEvents("manager", "manager-pass", 0);
+            screen = Tap(screen, "label \"Requests\"");
+            Assert.Matches("label \"Bob Baker\"\n\\d+ +label \"Leadership Essentials\"", screen);
+
+            HoldRowAndChoose("Bob Baker", "Approve");
+
+            // Bob now holds a place on it.
+            screen = OpenEvents("bob", "bob-pass", 9);
+            Assert.Contains("label \"Event Booked\"", Section(screen, "Leadership Essentials", "row"));
+        }
+
+        [Fact]
+        public void A_video_meeting_opens_from_its_event()
+        {
+            var screen = OpenEvents("alice", "alice-pass", 1);
+            Assert.Contains("label \"Video Call\"", Section(screen, "Team Check-in", "row"));
+
+            screen = Tap(screen, "label \"Team Check-in\"");
+
+            Assert.Contains("== Team Check-in == (VideoMeeting)", screen);
+            Assert.Contains("label \"Maria Manning (Meeting creator)\"", screen);
+        }
+    }
+}
