@@ -21,6 +21,7 @@ namespace Bravatec.Xamarin.Shell
         readonly StackLayout sl_Buttons = new StackLayout { Padding = 20, Spacing = 10 };
         List<Generic_Configuration> l_Teams = new List<Generic_Configuration>();
         List<GenericLink> l_TeamLinks = new List<GenericLink>();
+        List<GenericLink> l_RoundStarts = new List<GenericLink>();
         List<SurveyDescriptions> l_Surveys = new List<SurveyDescriptions>();
         List<SurveyDescriptions> l_IndividualSurveys = new List<SurveyDescriptions>();
         Generic_Configuration gc_YourTeam;
@@ -45,7 +46,9 @@ namespace Bravatec.Xamarin.Shell
             var (teamsOk, teams) = await DataManager.api.CallApiAsync<List<Generic_Configuration>>("/v1/quiz/TeamLeaders");
             var (pointsOk, points) = await DataManager.api.CallApiAsync<TeamMemberPoints>("/v1/quiz/TeamMemberPoints");
             var (surveysOk, surveys) = await DataManager.api.CallApiAsync<List<SurveyDescriptions>>("/v1/quiz/Surveys");
-            if (!teamsOk || !pointsOk || !surveysOk)
+            // the rounds each team has started: links of a round (table 118) to a team (table 17)
+            var (startsOk, starts) = await DataManager.api.CallApiAsync<List<GenericLink>>("/v1/misc/GenericLink?objectTableId=118&linkTableId=17");
+            if (!teamsOk || !pointsOk || !surveysOk || !startsOk)
             {
                 DataManager.APIFaultMessage("Quiz");
                 return;
@@ -53,6 +56,7 @@ namespace Bravatec.Xamarin.Shell
 
             l_Teams = teams;
             l_TeamLinks = points.l_TeamLinks;
+            l_RoundStarts = starts;
             l_Surveys = surveys.Where(s => s.Display_Type != 2).ToList();
             l_IndividualSurveys = surveys.Where(s => s.Display_Type == 2).ToList();
             var myLink = l_TeamLinks.FirstOrDefault(l => l.Link_Id == DataManager.MultiUser.MultiUserId);
@@ -73,7 +77,7 @@ namespace Bravatec.Xamarin.Shell
                 AddButton("Play " + live.Title, () => Play(live));
             }
             AddButton(gc_YourTeam == null ? "Create a team" : "Your team", () => Navigation.PushAsync(new QuizTeamDetails(DataManager, gc_YourTeam, this, gc_YourTeam == null || gc_YourTeam.Amend_Id == DataManager.MultiUser.MultiUserId)));
-            AddButton("Leaderboard", () => Navigation.PushAsync(new QuizLeaderboard(DataManager, l_Surveys, l_Teams, l_TeamLinks, l_IndividualSurveys, new KeyValuePair<bool, KeyValuePair<string, string>>(false, new KeyValuePair<string, string>()))));
+            AddButton("Leaderboard", () => Navigation.PushAsync(new QuizLeaderboard(DataManager, l_Surveys, l_Teams, l_RoundStarts, l_IndividualSurveys, new KeyValuePair<bool, KeyValuePair<string, string>>(false, new KeyValuePair<string, string>()))));
             AddButton("How to play", () => Navigation.PushAsync(new QuizGuidelines(DataManager)));
         }
 
@@ -83,12 +87,12 @@ namespace Bravatec.Xamarin.Shell
         }
 
         /// <summary>
-        /// Starts the live quiz's first round that the team has not finished.
+        /// Starts the live quiz's first round that the team has not started, after its intro videos.
         /// </summary>
         async void Play(SurveyDescriptions survey)
         {
             var (ok, rounds) = await DataManager.api.CallApiAsync<List<Generic_SurveySection>>($"/v1/Quiz/Rounds?SurveyId={survey.Id}");
-            var round = ok ? rounds.OrderBy(r => r.Order).FirstOrDefault() : null;
+            var round = ok ? rounds.OrderBy(r => r.Order).FirstOrDefault(r => !l_RoundStarts.Any(s => s.Object_Id == r.Id && s.Link_Id == gc_YourTeam.Id)) : null;
             if (round == null)
             {
                 await DisplayAlert("Quiz", "There are no rounds to play yet", "OK");
@@ -101,7 +105,10 @@ namespace Bravatec.Xamarin.Shell
                 SurveyId = survey.Id,
                 MultiUserId = DataManager.MultiUser.MultiUserId
             };
-            await Navigation.PushAsync(new QuizIntroVideo(DataManager, null, null, survey, round, assign, gc_YourTeam, "", null));
+            // the videos are linked (key 1082) to the quiz (table 75) and to the round (table 118)
+            var (videosOk, videos) = await DataManager.api.CallApiAsync<List<GenericLink>>($"/v1/misc/GenericLink?keyId=1082&objectIds={survey.Id},{round.Id}");
+            string Video(int table, int id) => videos?.FirstOrDefault(v => v.Object_Generic_Configuration_Table_Id == table && v.Object_Id == id)?.Link_Description;
+            await Navigation.PushAsync(new QuizIntroVideo(DataManager, Video(75, survey.Id), Video(118, round.Id), survey, round, assign, gc_YourTeam, "", null));
         }
     }
 }
