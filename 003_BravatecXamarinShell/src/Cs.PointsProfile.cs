@@ -8,8 +8,8 @@ using System.Threading.Tasks;
 namespace Bravatec.Xamarin.Shell
 {
     /// <summary>
-    /// Profile page for either the signed-in user or a colleague; the constructor only records
-    /// whose profile it is, and the summary, bio and layout are built by GetSummaryAndBio.
+    /// Profile page for either the signed-in user or a colleague; the constructor records whose
+    /// profile it is and starts GetSummaryAndBio, which builds the summary, bio and layout.
     /// </summary>
     public class PointProfile : MenuContainerPage
     {
@@ -73,6 +73,8 @@ namespace Bravatec.Xamarin.Shell
                 // passed profile has no site.
                 i_ViewedSiteID = mu_CurrentUser.SiteId.Value;
             }
+
+            GetSummaryAndBio();
         }
 
         /// <summary>

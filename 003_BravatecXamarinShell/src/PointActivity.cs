@@ -255,8 +255,8 @@ namespace Bravatec.Xamarin.Shell
 
                 if (b_Result)
                 {
-                    // populate with mus ids
-                    foreach (var point in l_Result)
+                    // populate with mus ids where the answer names none
+                    foreach (var point in l_Result.Where(p => p.MultiUserId == 0))
                         point.MultiUserId = l_AllNamesToRemove[0].MultiUserId;
 
                     l_AllPoints.AddRange(l_Result);

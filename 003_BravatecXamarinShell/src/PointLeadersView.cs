@@ -5,7 +5,8 @@ namespace Bravatec.Xamarin.Shell
 {
     /// <summary>
     /// Row of the user leaderboard: rank, picture, name and site, and points, bound to the row
-    /// item's GlobalRank, ProfilePic, UserName, UserSite and UserPoints.
+    /// item's (a PointsTotal) RankOrder, ProfilePic, FullName, Site_Name and Total_Points, as the
+    /// site leaderboard's row binds them.
     /// </summary>
     public class PointLeadersView : ViewCell
     {
@@ -18,15 +19,15 @@ namespace Bravatec.Xamarin.Shell
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
 
             var lbl_Rank = new Label { FontAttributes = FontAttributes.Bold, VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment = TextAlignment.Center };
-            lbl_Rank.SetBinding(Label.TextProperty, "GlobalRank");
+            lbl_Rank.SetBinding(Label.TextProperty, "RankOrder");
             var img_Profile = new CircleImage { HeightRequest = 36, WidthRequest = 36, Aspect = Aspect.AspectFill, VerticalOptions = LayoutOptions.Center };
             img_Profile.SetBinding(Image.SourceProperty, "ProfilePic");
             var lbl_Name = new Label { FontSize = 14, LineBreakMode = LineBreakMode.TailTruncation };
-            lbl_Name.SetBinding(Label.TextProperty, "UserName");
+            lbl_Name.SetBinding(Label.TextProperty, "FullName");
             var lbl_Site = new Label { FontSize = 11, LineBreakMode = LineBreakMode.TailTruncation };
-            lbl_Site.SetBinding(Label.TextProperty, "UserSite");
+            lbl_Site.SetBinding(Label.TextProperty, "Site_Name");
             var lbl_Points = new Label { FontAttributes = FontAttributes.Bold, VerticalTextAlignment = TextAlignment.Center };
-            lbl_Points.SetBinding(Label.TextProperty, "UserPoints");
+            lbl_Points.SetBinding(Label.TextProperty, "Total_Points");
 
             grid.Children.Add(lbl_Rank, 0, 0);
             grid.Children.Add(img_Profile, 1, 0);
