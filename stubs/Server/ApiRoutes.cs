@@ -188,8 +188,9 @@ namespace Bravatec.Stubs.Server
             var mu = (JObject)c.User.DeepClone();
             mu.Remove("Password");
             mu["HasDescendants"] = c.Store.Rows("users").Any(u => (int?)u["ManagerMultiUserId"] == c.MultiUserId);
+            // The settings of the user's company, of the user, and of the app they sign in to.
             mu["GenericConfigMultiLevel"] = new JArray(c.Store.GenericConfiguration(Store.MultiTable, c.User["MultiId"])
-                .Concat(c.Store.GenericConfiguration(Store.MultiUserTable, c.MultiUserId)));
+                .Concat(c.Store.GenericConfiguration(Store.MultiUserTable, c.MultiUserId)).Concat(c.Store.GenericConfiguration(Store.ApplicationsTable, c.Q("ApplicationId"))));
             return new JObject
             {
                 ["mu_MultiUser"] = mu,
