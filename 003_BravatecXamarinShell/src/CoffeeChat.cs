@@ -7,8 +7,8 @@ using Xamarin.Forms;
 namespace Bravatec.Xamarin.Shell
 {
     /// <summary>
-    /// The user's coffee chats (/v1/coffeechat), newest first; "New" opens the booking form and a
-    /// tapped chat opens its details.
+    /// The user's coffee chats (/v1/coffeechat), newest first, each with its time and state; "New"
+    /// opens the booking form and a tapped chat opens its details.
     /// </summary>
     public class CoffeeChat : MenuContainerPage
     {
@@ -27,7 +27,11 @@ namespace Bravatec.Xamarin.Shell
             {
                 var cell = new TextCell();
                 cell.SetBinding(TextCell.TextProperty, "Topic");
-                cell.SetBinding(TextCell.DetailProperty, "StartTime", stringFormat: "{0:ddd dd MMM yyyy HH:mm}");
+                cell.SetBinding(TextCell.DetailProperty, new MultiBinding
+                {
+                    Bindings = { new Binding("StartTime"), new Binding("Status") },
+                    StringFormat = "{0:ddd dd MMM yyyy HH:mm} - {1}"
+                });
                 return cell;
             });
             lv_Chats.ItemTapped += (sender, e) =>
