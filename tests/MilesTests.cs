@@ -1,0 +1,37 @@
+using System.Text.RegularExpressions;
+using Bravatec.Stubs;
+using Xunit;
+using static Tests.ScreenText;
+
+namespace Tests
+{
+    public class MilesTests
+    {
+        /// <summary>ObdeVo's Miles tile (Work channel) for the user; the hub with their balance.</summary>
+        static string Miles(string username, string password)
+        {
+            var screen = SignInTests.SignIn(username, password, () => new ObdeVo.App());
+            screen = Tap(screen, "label \"Work\" (tap)");
+            return Tap(screen, "label \"Miles\"");
+        }
+
+        static int Balance(string hub) => int.Parse(Regex.Match(hub, "label \"(\\d+)\"\n\\d+ +label \"miles\"").Groups[1].Value);
+
+        [Fact]
+        public void A_gift_of_miles_shows_in_the_colleagues_balance()
+        {
+            int before = Balance(Miles("bob", "bob-pass"));
+
+            var screen = Tap(Miles("alice", "alice-pass"), "button \"SEND GIFT\"");
+            Assert.Contains("(PointsGift)", screen);
+            screen = Screen.Do($"pick {Number(screen, "picker \"Pick User\"")} Bob Baker");
+            screen = Screen.Do($"pick {Number(screen, "picker \"Pick Reason\"")} Great Customer Service");
+            screen = Tap(screen, "button \"SEND GIFT\"");
+            Assert.Contains("You are about to award Bob Baker with 50 Miles", screen);
+            Assert.Contains("Your gift has been received", Screen.Do("answer OK"));
+            Screen.Do("answer OK");
+
+            Assert.Equal(before + 50, Balance(Miles("bob", "bob-pass")));
+        }
+    }
+}
