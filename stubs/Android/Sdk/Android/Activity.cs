@@ -1,7 +1,7 @@
 // Stand-in for Android.App.Activity, Service, Application, the manifest attributes, Android.Content.Context and
 // Intent, and Android.OS.Bundle (Mono.Android): no device is rebuilt here.
 // An activity is created and its OnCreate called; StartActivity creates the next one the same way, handing it the intent
-// (and its extras).
+// (and its extras). A chooser that shares text shows what is shared on the screen (no other app is installed to take it).
 using System;
 using System.Collections.Generic;
 
@@ -96,14 +96,17 @@ namespace Android.Content
             StartActivity(new Intent(this, type));
         }
 
-        /// <summary>An intent naming an activity starts it; one naming only an action (a chooser) has no activity to start
-        /// here, since no other app is installed, and is logged.</summary>
+        /// <summary>An intent naming an activity starts it. A chooser for sending text is the OS's share sheet: it shows on the
+        /// screen what is shared. Any other intent naming only an action has no activity to start here, since no other app
+        /// is installed, and is logged.</summary>
         public void StartActivity(Intent intent)
         {
-            if (intent.ComponentType == null)
-                Android.Util.Log.Debug("ActivityManager", "No activity found to handle intent " + intent.Action);
-            else
+            if (intent.ComponentType != null)
                 Android.App.Activity.Start(intent);
+            else if (intent.Action == Intent.ActionChooser && intent.Target?.Action == Intent.ActionSend)
+                Bravatec.Stubs.SystemScreen.Show($"shared ({intent.GetStringExtra(Intent.ExtraTitle)}) {intent.Target.Type}: {intent.Target.GetStringExtra(Intent.ExtraText)}");
+            else
+                Android.Util.Log.Debug("ActivityManager", "No activity found to handle intent " + intent.Action);
         }
 
         public object GetSystemService(string name)
@@ -131,6 +134,7 @@ namespace Android.Content
         public const string ActionSend = "android.intent.action.SEND";
         public const string ActionView = "android.intent.action.VIEW";
         public const string ExtraText = "android.intent.extra.TEXT";
+        public const string ExtraTitle = "android.intent.extra.TITLE";
 
         public Intent()
         {
@@ -147,6 +151,8 @@ namespace Android.Content
         public string Type { get; private set; }
         public ActivityFlags Flags { get; private set; }
         public Android.OS.Bundle Extras { get; } = new Android.OS.Bundle();
+        /// <summary>A chooser's intent to hand to the app the user picks (EXTRA_INTENT).</summary>
+        internal Intent Target { get; private set; }
 
         public Intent SetAction(string action)
         {
@@ -176,7 +182,19 @@ namespace Android.Content
 
         public static Intent CreateChooser(Intent target, string title)
         {
-            return new Intent().SetAction(ActionChooser).PutExtra("android.intent.extra.TITLE", title);
+            var chooser = new Intent().SetAction(ActionChooser).PutExtra(ExtraTitle, title);
+            chooser.Target = target;
+            return chooser;
         }
+    }
+}
+
+namespace Bravatec.Stubs
+{
+    /// <summary>What the OS shows over the app (the share sheet): the device's screen once the platform has started, else
+    /// standard output.</summary>
+    public static class SystemScreen
+    {
+        public static Action<string> Show { get; set; } = Console.WriteLine;
     }
 }
