@@ -104,11 +104,37 @@ namespace Bravatec.Stubs
         {
             Dialogs.Clear();
             Application.Current = application;
+            // A dialog of any page of the app shows, also of one under a modal page or not drawn yet (Xamarin.Forms holds
+            // back the dialogs of a page the platform has not taken on); a view the app adds is rendered, ready to scroll and focus.
+            TakeOn(application, true);
+            application.DescendantAdded += (s, e) => TakeOn(e.Element, false);
+            application.ModalPushing += (s, e) => TakeOn(e.Modal, true);
+            application.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Application.MainPage)) DropModals(application); };
             Ui.Post(_ => application.SendStart(), null);
+        }
+
+        /// <summary>A new main page is a new root, as on Android: the modal pages over the old one go with it.</summary>
+        static void DropModals(Application application)
+        {
+            var navigation = application.MainPage?.Navigation;
+            for (int i = navigation?.ModalStack.Count ?? 0; i > 0; i--)
+                navigation.PopModalAsync(false);
+        }
+
+        static void TakeOn(Element element, bool withChildren)
+        {
+            if (element is Page page)
+                page.IsPlatformEnabled = true;
+            if (element is VisualElement view)
+                Views.Render(view);
+            if (withChildren)
+                foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+                    TakeOn(child, true);
         }
 
         internal static void Attach()
         {
+            SystemScreen.Show = Note;
             MessagingCenter.Subscribe<Page, AlertArguments>(Dialogs, Page.AlertSignalName, (p, a) => Dialogs.Add(a));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(Dialogs, Page.ActionSheetSignalName, (p, a) => Dialogs.Add(a));
             MessagingCenter.Subscribe<Page, PromptArguments>(Dialogs, Page.PromptSignalName, (p, a) => Dialogs.Add(a));
@@ -143,26 +169,24 @@ namespace Bravatec.Stubs
             switch (verb, target)
             {
                 case ("tap", ToolbarItem t): return ((IMenuItemController)t).Activate;
-                case ("tap", Button b): return ((IButtonController)b).SendClicked;
-                case ("tap", ImageButton b): return ((IButtonController)b).SendClicked;
                 case ("tap", Row r): return () => ((IListViewController)r.List).NotifyRowTapped(r.Index, r.Cell);
                 case ("tap", SearchBar s): return s.OnSearchButtonPressed;
                 case ("tap", Page p): return () => ((MultiPage<Page>)p.Parent).CurrentPage = p;
-                case ("tap", Link l): return () => Tap(l.Span.GestureRecognizers, l.Label);
+                case ("tap", Link l): return () => Views.Tap(l.Span.GestureRecognizers, l.Label);
                 case ("tap", Browser.Node w): return () => Browser.Submit(w);
-                case ("tap", View v) when Taps(v.GestureRecognizers): return () => Tap(v.GestureRecognizers, v);
-                case ("type", Entry e): return () => e.Text = text;
-                case ("type", Editor e): return () => e.Text = text;
-                case ("type", SearchBar s): return () => s.Text = text;
+                case ("tap", View v) when v is IButtonController || Taps(v.GestureRecognizers): return () => Views.Tap(v);
+                case ("type", Entry e): return () => Views.Edit(e, () => e.Text = text);
+                case ("type", Editor e): return () => Views.Edit(e, () => e.Text = text);
+                case ("type", SearchBar s): return () => Views.Edit(s, () => s.Text = text);
                 case ("type", Browser.Node w): return () => Browser.Type(w, text);
-                case ("pick", Picker p) when p.Items.Contains(text): return () => p.SelectedIndex = p.Items.IndexOf(text);
+                case ("pick", Picker p) when p.Items.Contains(text): return () => Views.Edit(p, () => p.SelectedIndex = p.Items.IndexOf(text));
                 case ("toggle", Switch s): return () => s.IsToggled = !s.IsToggled;
                 case ("toggle", CheckBox c): return () => c.IsChecked = !c.IsChecked;
                 case ("toggle", Browser.Node w): return () => Browser.Toggle(w);
                 case ("date", DatePicker d) when DateTime.TryParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date):
-                    return () => d.Date = date;
+                    return () => Views.Edit(d, () => d.Date = date);
                 case ("time", TimePicker t) when TimeSpan.TryParseExact(text, @"h\:mm", CultureInfo.InvariantCulture, out var time):
-                    return () => t.Time = time;
+                    return () => Views.Edit(t, () => t.Time = time);
                 case ("web", WebView w): return () => Browser.Navigate(w, text, null);
             }
             throw new Refused($"cannot {verb} {n}" + (verb == "pick" ? $" '{text}'" : ""));
@@ -187,12 +211,6 @@ namespace Bravatec.Stubs
 
         static bool Taps(IList<IGestureRecognizer> gestures) => gestures.OfType<TapGestureRecognizer>().Any();
 
-        static void Tap(IList<IGestureRecognizer> gestures, View view)
-        {
-            foreach (var tap in gestures.OfType<TapGestureRecognizer>().ToList())
-                tap.SendTapped(view);
-        }
-
         /// <summary>Waits until the app is idle, shows the page (which may start work: appearing, loads), until it stays put.</summary>
         static string Settle()
         {
@@ -204,7 +222,7 @@ namespace Bravatec.Stubs
                 bool changed = false;
                 try
                 {
-                    page = Ui.Call(() => Paint(out changed));
+                    page = Ui.Call(() => Paint(out changed), work: false);
                 }
                 catch (Exception e)
                 {
@@ -300,6 +318,7 @@ namespace Bravatec.Stubs
                     if (!visual.IsVisible)
                         return;
                     visual.IsPlatformEnabled = true;
+                    Views.Render(visual);
                 }
                 bool tap = element is View view && Taps(view.GestureRecognizers);
                 string line = element switch
@@ -371,20 +390,22 @@ namespace Bravatec.Stubs
     /// <summary>The phone's UI thread: posts (BeginInvokeOnMainThread, awaits, timers) run on it in turn.</summary>
     sealed class UiThread : SynchronizationContext
     {
-        readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
+        readonly BlockingCollection<(Action Run, bool Work)> _queue = new BlockingCollection<(Action, bool)>();
         public readonly Thread Thread;
         int _pending, _operations, _firstTicks, _requests;
-        long _lastResponse;
+        long _lastResponse, _lastWork;
 
         public UiThread()
         {
             Thread = new Thread(() =>
             {
                 SetSynchronizationContext(this);
-                foreach (var action in _queue.GetConsumingEnumerable())
+                foreach (var (action, work) in _queue.GetConsumingEnumerable())
                 {
                     try { action(); }
                     catch (Exception e) { Screen.Note("crash: " + e); }
+                    if (work)
+                        Interlocked.Exchange(ref _lastWork, Stopwatch.GetTimestamp());
                     Interlocked.Decrement(ref _pending);
                 }
             }) { IsBackground = true, Name = "main" };
@@ -392,10 +413,13 @@ namespace Bravatec.Stubs
             DiagnosticListener.AllListeners.Subscribe(new HttpWatch(this));
         }
 
-        public override void Post(SendOrPostCallback d, object state)
+        public override void Post(SendOrPostCallback d, object state) => Enqueue(() => d(state), true);
+
+        /// <summary>Queues an action; work is the app's own (not a timer's tick or the screen's painting).</summary>
+        void Enqueue(Action action, bool work)
         {
             Interlocked.Increment(ref _pending);
-            _queue.Add(() => d(state));
+            _queue.Add((action, work));
         }
 
         public override void Send(SendOrPostCallback d, object state) => Call(() => { d(state); return 0; });
@@ -408,14 +432,14 @@ namespace Bravatec.Stubs
         public override void OperationCompleted() => Interlocked.Decrement(ref _operations);
 
         /// <summary>Runs f on the UI thread and returns its result (its exception too).</summary>
-        public T Call<T>(Func<T> f)
+        public T Call<T>(Func<T> f, bool work = true)
         {
             if (Thread.CurrentThread == Thread)
                 return f();
             T result = default;
             Exception error = null;
             using var done = new ManualResetEventSlim();
-            Post(_ => { try { result = f(); } catch (Exception e) { error = e; } finally { done.Set(); } }, null);
+            Enqueue(() => { try { result = f(); } catch (Exception e) { error = e; } finally { done.Set(); } }, work);
             if (!done.Wait(TimeSpan.FromMinutes(2)))
                 throw new TimeoutException("the UI thread is blocked");
             if (error != null)
@@ -430,7 +454,7 @@ namespace Bravatec.Stubs
             bool first = interval <= TimeSpan.FromSeconds(2);
             if (first)
                 Interlocked.Increment(ref _firstTicks);
-            void Tick() => System.Threading.Tasks.Task.Delay(interval).ContinueWith(_ => Post(__ =>
+            void Tick() => System.Threading.Tasks.Task.Delay(interval).ContinueWith(_ => Enqueue(() =>
             {
                 if (first)
                 {
@@ -439,16 +463,20 @@ namespace Bravatec.Stubs
                 }
                 if (callback())
                     Tick();
-            }, null));
+            }, false));
             Tick();
         }
 
-        // an event handler awaiting the user's answer to a dialog is idle; an answer from the server is given 300 ms to be
-        // handed to the UI thread
-        bool Idle => Volatile.Read(ref _pending) == 0 && (Volatile.Read(ref _operations) == 0 || Screen.Asking) && Volatile.Read(ref _firstTicks) == 0
+        // an event handler awaiting the user's answer to a dialog is idle, and so is one only waiting (for a timer further
+        // off or a task nothing completes): the app has run none of its own work and had no answer from the server for 2 s;
+        // an answer from the server is given 300 ms to be handed to the UI thread
+        bool Idle => Volatile.Read(ref _pending) == 0 && (Volatile.Read(ref _operations) == 0 || Screen.Asking || Waiting) && Volatile.Read(ref _firstTicks) == 0
             && Volatile.Read(ref _requests) == 0 && Stopwatch.GetElapsedTime(Interlocked.Read(ref _lastResponse)) > TimeSpan.FromMilliseconds(300);
 
-        /// <summary>True once nothing is queued, running, awaited by an event handler, due soon or on the wire, for 50 ms.</summary>
+        bool Waiting => Stopwatch.GetElapsedTime(Interlocked.Read(ref _lastWork)) > TimeSpan.FromSeconds(2)
+            && Stopwatch.GetElapsedTime(Interlocked.Read(ref _lastResponse)) > TimeSpan.FromSeconds(2);
+
+        /// <summary>True once nothing is queued, running, awaited by an event handler still at work, due soon or on the wire, for 50 ms.</summary>
         public bool WaitIdle(TimeSpan patience)
         {
             var clock = Stopwatch.StartNew();
