@@ -1,6 +1,7 @@
 // Stand-in for Android's WebView behind the Xamarin.Forms WebViewRenderer: a small browser. Each navigation raises
 // Navigating (a handler may cancel), loads the page over HTTP (hosts ending in ".example" go to the site on this
-// machine, see Bravatec.Stubs.Device.ToSite), follows redirects with a Navigating for each, and raises Navigated.
+// machine, see Bravatec.Stubs.Device.ToSite; a documents viewer's address loads the document it names), follows redirects
+// with a Navigating for each, and raises Navigated.
 // The page is shown as its text, form fields and submit buttons; a URL it cannot load raises Navigating only.
 using System;
 using System.Collections.Generic;
@@ -124,7 +125,7 @@ namespace Bravatec.Stubs
                 try
                 {
                     // Cookies live in the device's CookieManager, where IClearCookies reaches them.
-                    var request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, Device.ToSite(url)) { Content = form };
+                    var request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, Device.ToSite(Viewed(url))) { Content = form };
                     var cookie = Android.Webkit.CookieManager.Instance.GetCookie(url);
                     if (cookie != null)
                         request.Headers.Add("Cookie", cookie);
@@ -153,6 +154,17 @@ namespace Bravatec.Stubs
             Show(view, url, html);
             var result = response.IsSuccessStatusCode ? WebNavigationResult.Success : WebNavigationResult.Failure;
             ((IWebViewController)view).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url, result));
+        }
+
+        /// <summary>A documents viewer on the internet (…/viewer or …/gview?url=&lt;document&gt;) shows the document its url
+        /// parameter names, so that document is what is loaded; any other address is loaded itself.</summary>
+        static string Viewed(string url)
+        {
+            var uri = new Uri(url);
+            var document = Regex.Match(uri.Query, @"[?&]url=([^&]*)");
+            if (uri.IsLoopback || Device.ToSite(url) != url || !(uri.AbsolutePath is "/viewer" or "/gview") || !document.Success)
+                return url;
+            return Uri.UnescapeDataString(document.Groups[1].Value);
         }
 
         static void Show(WebView view, string url, string html)
