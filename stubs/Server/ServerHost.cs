@@ -20,6 +20,7 @@ namespace Bravatec.Stubs.Server
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
             var app = builder.Build();
             AccountSite.Map(app, store);
+            SsoSite.Map(app, store);
             ApiRoutes.Map(app, store);
             app.StartAsync().GetAwaiter().GetResult();
             return app;
