@@ -1,8 +1,5 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using Bravatec.Stubs;
-using Xamarin.Forms;
 using Xunit;
 using static Tests.ScreenText;
 
@@ -17,28 +14,20 @@ namespace Tests
             return Tap(screen, "label \"Coffee Chats\"");
         }
 
-        /// <summary>
-        /// Sets a picker of the form as its dialog would. The form's date, time and topic pickers are hidden and opened by
-        /// Focus(), and the platform stand-in opens no dialog for a hidden picker.
-        /// </summary>
-        static void Choose<T>(string automationId, Action<T> choose) where T : Element => Screen.Invoke(() =>
-        {
-            IEnumerable<Element> All(Element e) => e.LogicalChildren.SelectMany(All).Prepend(e);
-            var page = Application.Current.MainPage.Navigation.ModalStack.LastOrDefault() ?? Application.Current.MainPage;
-            while (page is IPageContainer<Page> container && container.CurrentPage != null)
-                page = container.CurrentPage;
-            choose(All(page).OfType<T>().First(e => e.AutomationId == automationId));
-        });
-
         [Fact]
         public void A_coffee_chat_requested_reaches_the_colleague_who_accepts_it()
         {
             var screen = Tap(CoffeeChats("alice", "alice-pass"), "toolbar \"New\"");
-            Choose<DatePicker>("cch_New_DatePicker", d => d.Date = DateTime.Today.AddDays(2));
-            Choose<TimePicker>("cch_New_StartTimePicker", t => t.Time = new TimeSpan(10, 0, 0));
-            Choose<TimePicker>("cch_New_EndTimePicker", t => t.Time = new TimeSpan(10, 30, 0));
-            Choose<Picker>("cch_New_TopicPicker", p => p.SelectedIndex = p.Items.IndexOf("Project catch-up"));
-            screen = Tap(Screen.Render(), "label \"Location:\"");
+            // The form's rows open their pickers' dialogs.
+            Tap(screen, "label \"Date:\"");
+            screen = Screen.Do("answer " + DateTime.Today.AddDays(2).ToString("yyyy-MM-dd"));
+            Tap(screen, "label \"Proposed Start Time:\"");
+            screen = Screen.Do("answer 10:00");
+            Tap(screen, "label \"Proposed End Time:\"");
+            screen = Screen.Do("answer 10:30");
+            Tap(screen, "label \"Topic:\"");
+            screen = Screen.Do("answer Project catch-up");
+            screen = Tap(screen, "label \"Location:\"");
             screen = Screen.Do($"type {Number(Section(screen, "Location:", "Recipient:"), "entry")} Staff room");
             screen = Tap(screen, "label \"Recipient:\"");
             screen = Screen.Do($"type {Number(Section(screen, "Recipient:", "Notes:"), "entry")} Bob");

@@ -1,8 +1,5 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using Bravatec.Stubs;
-using Xamarin.Forms;
 using Xunit;
 using static Tests.ScreenText;
 
@@ -26,26 +23,6 @@ namespace Tests
             return screen;
         }
 
-        /// <summary>
-        /// Holds a list row down and picks one of its actions (the platform stand-in has no long press, so the row's context
-        /// action is carried out as that press would: on the UI thread).
-        /// </summary>
-        static string HoldRowAndChoose(string rowText, string action)
-        {
-            Screen.Invoke(() =>
-            {
-                var page = Application.Current.MainPage.Navigation.ModalStack.LastOrDefault() ?? Application.Current.MainPage;
-                while (page is IPageContainer<Page> container && container.CurrentPage != null)
-                    page = container.CurrentPage;
-                var cell = Elements(page).OfType<ListView>().Where(l => l.IsVisible).SelectMany(l => ((ITemplatedItemsView<Cell>)l).TemplatedItems)
-                    .OfType<ViewCell>().First(c => Elements(c.View).OfType<Label>().Any(label => label.Text == rowText));
-                ((IMenuItemController)cell.ContextActions.First(m => m.Text == action)).Activate();
-            });
-            return Screen.Render();
-        }
-
-        static IEnumerable<Element> Elements(Element element) => new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Elements));
-
         [Fact]
         public void Alice_books_an_event_and_it_shows_as_booked()
         {
@@ -68,7 +45,9 @@ namespace Tests
             screen = Tap(screen, "label \"Requests\"");
             Assert.Matches("label \"Bob Baker\"\n\\d+ +label \"Leadership Essentials\"", screen);
 
-            HoldRowAndChoose("Bob Baker", "Approve");
+            screen = Hold(screen, "label \"Bob Baker\"");
+            Assert.Contains("-- context actions [Decline | Approve]", screen);
+            Screen.Do("answer Approve");
 
             // Bob now holds a place on it.
             screen = OpenEvents("bob", "bob-pass", 9);

@@ -29,6 +29,16 @@ namespace Tests
             return Screen.Do("tap " + lines[at].Split(' ')[0]);
         }
 
+        /// <summary>Holds down the list row that shows the text (the nearest row above it that has context actions).</summary>
+        public static string Hold(string screen, string text)
+        {
+            var lines = screen.Split('\n');
+            int at = Array.FindIndex(lines, l => l.Contains(text));
+            while (at > 0 && !lines[at].EndsWith("(hold) (tap)"))
+                at--;
+            return Screen.Do("hold " + lines[at].Split(' ')[0]);
+        }
+
         /// <summary>The lines from the one holding from up to the one holding to.</summary>
         public static string Section(string screen, string from, string to)
         {

@@ -2,7 +2,8 @@
 // Navigating (a handler may cancel), loads the page over HTTP (hosts ending in ".example" go to the site on this
 // machine, see Bravatec.Stubs.Device.ToSite; a documents viewer's address loads the document it names), follows redirects
 // with a Navigating for each, and raises Navigated.
-// The page is shown as its text, form fields and submit buttons; a URL it cannot load raises Navigating only.
+// The page is shown as its text, form fields and submit buttons; a URL it cannot load raises Navigating only. An address
+// the app opens in the phone's own browser shows its text under the "opened" note when it is a page of this machine.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -155,6 +156,29 @@ namespace Bravatec.Stubs
             var result = response.IsSuccessStatusCode ? WebNavigationResult.Success : WebNavigationResult.Failure;
             ((IWebViewController)view).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url, result));
         }
+
+        /// <summary>The phone's own browser opens an address the app hands it; a page of this machine's site shows its text.</summary>
+        public static async void Open(Uri uri)
+        {
+            Screen.Note("opened " + uri);
+            string url = uri.AbsoluteUri, site = Device.ToSite(Viewed(url));
+            if (!(uri.Scheme is "http" or "https") || site == url && !uri.IsLoopback)
+                return;
+            try
+            {
+                var page = new HtmlDocument();
+                page.LoadHtml(await Shown.GetStringAsync(site));
+                foreach (var node in page.DocumentNode.Descendants().Where(n => n.NodeType == HtmlNodeType.Text && !n.Ancestors().Any(a => a.Name is "script" or "style" or "head")))
+                    if (Regex.Replace(HtmlEntity.DeEntitize(node.InnerText), @"\s+", " ").Trim() is { Length: > 0 } text)
+                        Screen.Note("  text " + Screen.Q(text));
+            }
+            catch (HttpRequestException e)
+            {
+                Screen.Note("  web page not available: " + e.Message);
+            }
+        }
+
+        static readonly HttpClient Shown = new HttpClient();
 
         /// <summary>A documents viewer on the internet (…/viewer or …/gview?url=&lt;document&gt;) shows the document its url
         /// parameter names, so that document is what is loaded; any other address is loaded itself.</summary>

@@ -91,7 +91,7 @@ namespace Xamarin.Forms
             public Color GetNamedColor(string name) => Color.Default;
             public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => Http.GetStreamAsync(uri, cancellationToken);
             public IIsolatedStorageFile GetUserStoreForApplication() => new IsolatedStore();
-            public void OpenUriAction(Uri uri) => Screen.Note("opened " + uri);
+            public void OpenUriAction(Uri uri) => Browser.Open(uri);
             public void QuitApplication() => Screen.Note("the app quit");
 
             public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch

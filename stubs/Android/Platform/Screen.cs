@@ -1,7 +1,8 @@
 // Stand-in for the phone's screen under the Xamarin.Forms Android platform: instead of drawing the current page and
 // passing on touches, it prints the page as numbered lines of text and carries out the user's actions, read one a line
-// (tap N, type N text, pick N item, toggle N, date N 2026-12-31, time N 14:30, back, web N URL, answer TEXT, sleep,
-// resume, wait SECONDS, quit). The app runs on one UI thread with its own synchronisation context, as on a phone.
+// (tap N, hold N, type N text, pick N item, toggle N, date N 2026-12-31, time N 14:30, back, web N URL, answer TEXT,
+// sleep, resume, wait SECONDS, quit). A list row held down shows its context actions; a picker the app focuses opens its
+// dialog, as Android's renderers do; both are answered with `answer`. The app runs on one UI thread with its own synchronisation context, as on a phone.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -170,6 +171,7 @@ namespace Bravatec.Stubs
             {
                 case ("tap", ToolbarItem t): return ((IMenuItemController)t).Activate;
                 case ("tap", Row r): return () => ((IListViewController)r.List).NotifyRowTapped(r.Index, r.Cell);
+                case ("hold", Row r) when r.Cell.HasContextActions: return () => Dialogs.Add(r.Cell);
                 case ("tap", SearchBar s): return s.OnSearchButtonPressed;
                 case ("tap", Page p): return () => ((MultiPage<Page>)p.Parent).CurrentPage = p;
                 case ("tap", Link l): return () => Views.Tap(l.Span.GestureRecognizers, l.Label);
@@ -192,12 +194,20 @@ namespace Bravatec.Stubs
             throw new Refused($"cannot {verb} {n}" + (verb == "pick" ? $" '{text}'" : ""));
         }
 
+        /// <summary>A picker the app focuses opens its dialog (Android's picker renderers do so on focus).</summary>
+        internal static void OpenPicker(VisualElement picker) => Dialogs.Add(picker);
+
         static Action Answer(string text)
         {
             object dialog = Dialogs.LastOrDefault() ?? throw new Refused("no dialog is open");
             bool Is(string button) => button != null && string.Equals(button.Trim(), text.Trim(), StringComparison.OrdinalIgnoreCase);
             Action close = dialog switch
             {
+                Cell c when c.ContextActions.FirstOrDefault(m => Is(m.Text)) is MenuItem m => ((IMenuItemController)m).Activate,
+                VisualElement v when Is("Cancel") => () => Views.Edit(v, () => { }),
+                Picker p when p.Items.FirstOrDefault(Is) is string item => () => Views.Edit(p, () => p.SelectedIndex = p.Items.IndexOf(item)),
+                DatePicker d when DateTime.TryParseExact(text.Trim(), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) => () => Views.Edit(d, () => d.Date = date),
+                TimePicker t when TimeSpan.TryParseExact(text.Trim(), @"h\:mm", CultureInfo.InvariantCulture, out var time) => () => Views.Edit(t, () => t.Time = time),
                 AlertArguments a when Is(a.Accept) => () => a.SetResult(true),
                 AlertArguments a when Is(a.Cancel) => () => a.SetResult(false),
                 ActionSheetArguments s when s.Buttons.Append(s.Cancel).Append(s.Destruction).FirstOrDefault(Is) is string b => () => s.SetResult(b),
@@ -282,6 +292,10 @@ namespace Bravatec.Stubs
                     AlertArguments a => $"-- alert {Q(a.Title)} {Q(a.Message)} [{string.Join(" | ", new[] { a.Accept, a.Cancel }.Where(b => b != null))}]\n",
                     ActionSheetArguments s => $"-- action sheet {Q(s.Title)} [{string.Join(" | ", s.Buttons.Append(s.Destruction).Append(s.Cancel).Where(b => b != null))}]\n",
                     PromptArguments p => $"-- prompt {Q(p.Title)} {Q(p.Message)} ({p.Placeholder}) [{p.Accept} | {p.Cancel}]\n",
+                    Cell c => $"-- context actions [{string.Join(" | ", c.ContextActions.Select(m => m.Text))}]\n",
+                    Picker p => $"-- picker {Q(p.Title)} [{string.Join(" | ", p.Items)} | Cancel]\n",
+                    DatePicker d => $"-- date picker {d.Date:yyyy-MM-dd} [a date | Cancel]\n",
+                    TimePicker t => $"-- time picker {t.Time:hh\\:mm} [a time | Cancel]\n",
                     _ => "",
                 });
             _targets = painter.Targets;
@@ -350,7 +364,7 @@ namespace Bravatec.Stubs
                         for (int i = 0; i < cells.Count; i++)
                         {
                             var cell = cells[i];
-                            Line(inner, cell is TextCell text ? $"row {Q(text.Text)} {Q(text.Detail)} (tap)" : "row (tap)", new Row(list, i, cell));
+                            Line(inner, (cell is TextCell text ? $"row {Q(text.Text)} {Q(text.Detail)}" : "row") + (cell.HasContextActions ? " (hold)" : "") + " (tap)", new Row(list, i, cell));
                             if (cell is ViewCell viewCell && viewCell.View != null)
                                 Walk(viewCell.View, inner + 1);
                             if (!AppearedCells.TryGetValue(cell, out _))

@@ -1,6 +1,7 @@
 // Stand-in for what the Xamarin.Forms Android renderers do for a view once it has one (it is in the app's pages): the focus
-// a touched or requested field takes (one at a time), a finger's press, release and click, tap gestures, and scrolling
-// asked for with ScrollToAsync (done at once, as an unanimated scroll, and reported finished).
+// a touched or requested field takes (one at a time; a picker asked to take it opens its dialog), a finger's press,
+// release and click, tap gestures, and scrolling asked for with ScrollToAsync (done at once, as an unanimated scroll,
+// and reported finished).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,6 +25,8 @@ namespace Bravatec.Stubs
             {
                 SetFocus(view, e.Focus);
                 e.Result = view.IsFocused == e.Focus;
+                if (e.Focus && view is Picker or DatePicker or TimePicker)
+                    Screen.OpenPicker(view);
             };
             if (view is ScrollView scroll)
             {
