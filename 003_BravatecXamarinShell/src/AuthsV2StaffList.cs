@@ -255,6 +255,9 @@ namespace Bravatec.Xamarin.Shell
             // Starts loading descendants straight away. OnAppearing starts another load unless
             // b_SkipOnAppearing is set.
             GetDescendants();
+            // GetDescendants never hands the staff it loads to the parent page, whose list
+            // (l_Descendants) is what gets drawn; refreshDescendants fills that list and draws it.
+            refreshDescendants();
         }
 
         protected override void OnAppearing()
@@ -276,8 +279,10 @@ namespace Bravatec.Xamarin.Shell
                 e_Search.Text = "";
                 redraw = true;
                 l_Breadcrumbs.Clear();
-                GetDescendants();
-                // Draws from the parent page's current descendant list. GetDescendants has only
+                // The search emptied above has just drawn the list from the cleared l_DescendantUsers;
+                // refreshDescendants loads the staff again and draws them once they are in.
+                refreshDescendants();
+                // Draws from the parent page's current descendant list. refreshDescendants has only
                 // just started at this point and has not refilled that list yet.
                 DrawStaffList(s_ParentPage.l_Descendants);
                 // Blocks the UI thread for 1.5 seconds before hiding the overlay. The background
