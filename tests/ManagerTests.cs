@@ -1,0 +1,59 @@
+using Bravatec.Stubs;
+using Xunit;
+using static Tests.ScreenText;
+
+namespace Tests
+{
+    /// <summary>The manager's side of checklists and appraisals, and what the staff member then sees.</summary>
+    public class ManagerTests
+    {
+        [Fact]
+        public void A_checklist_item_the_manager_signs_off_is_authorised_for_the_staff_member()
+        {
+            var screen = SignInTests.SignIn("manager", "manager-pass");
+            screen = Tap(screen, "label \"Authorisations\"", after: "Track your performance");
+            screen = Tap(screen, "label \"Staff Authorisations\"");
+            screen = Tap(screen, "label \"Bob Baker\"");
+            Assert.Contains("(AuthsV2StaffSignOffView)", screen);
+            // The sign-off image above the item's name.
+            screen = Tap(screen, "label \"Fire safety briefing\"");
+            Assert.DoesNotContain("Fire safety briefing", screen);
+
+            screen = SignInTests.SignIn("bob", "bob-pass");
+            screen = Tap(screen, "label \"Authorisations\"", after: "Track your performance");
+            screen = Tap(screen, "label \"Health and Safety\"");
+            // The folder's only item: its row, below the folder's heading.
+            screen = Tap(screen, "area (tap)", after: "label \"0 Folders");
+
+            Assert.Contains("(AuthV2Single)", screen);
+            Assert.Contains("label \"Authorised\"", screen);
+            Assert.Contains("Maria Manning marked as authorised", screen);
+        }
+
+        [Fact]
+        public void An_appraisal_the_manager_assigns_is_in_the_staff_members_list()
+        {
+            var screen = SignInTests.SignIn("manager", "manager-pass", () => new ObdeVo.App());
+            screen = Tap(screen, "label \"Work\" (tap)");
+            screen = Tap(screen, "label \"Appraisals\"");
+            screen = Tap(screen, "label \"My team\"");
+            screen = Tap(screen, "button \"New Appraisal\"");
+            screen = Screen.Do("answer 2) Probation Review");
+            Assert.Contains("Select Team Member(s) - Probation Review", screen);
+            screen = Type(screen, "entry (Start typing a name)", "bob");
+            screen = Tap(screen, "row \"Bob Baker");
+            screen = Tap(screen, "button \"Next\"");
+            screen = Type(screen, "entry (Start typing a name)", "mar");
+            screen = Tap(screen, "row \"Maria Manning");
+            screen = Tap(screen, "button \"Start appraisal\"");
+            Assert.Contains("We've scheduled the assignment of the Probation Review form", screen);
+            Screen.Do("answer OK");
+
+            screen = SignInTests.SignIn("bob", "bob-pass", () => new ObdeVo.App());
+            screen = Tap(screen, "label \"Work\" (tap)");
+            screen = Tap(screen, "label \"Appraisals\"");
+
+            Assert.Contains("Probation Review", screen);
+        }
+    }
+}
