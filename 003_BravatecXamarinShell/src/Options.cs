@@ -2287,6 +2287,10 @@ namespace Bravatec.Xamarin.Shell
             }
         }
 
+        /// <summary>The support contact the course finder's links open is the landing page's.</summary>
+        public override string ContactEmail { get => LandingPageSupportEmail; set => LandingPageSupportEmail = value; }
+        public override string ContactNumber { get => LandingPageSupportNumber; set => LandingPageSupportNumber = value; }
+
         public Color LandingPageSupportEmailTextColor
         {
             get

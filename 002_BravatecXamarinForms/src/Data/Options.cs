@@ -26,8 +26,8 @@ namespace Bravatec.Xamarin.Forms
         public Menu.MenuData MenuData { get; set; }
         public List<Bravatec.Core.Models.Api.Campus.Channel> l_Channels { get; set; } = new List<Bravatec.Core.Models.Api.Campus.Channel>();
 
-        public string ContactEmail { get; set; }
-        public string ContactNumber { get; set; }
+        public virtual string ContactEmail { get; set; }
+        public virtual string ContactNumber { get; set; }
         public string EventLabelText { get; set; } = "Events";
         public string SocialMediaHeaderText { get; set; }
         /// <summary>Shows the app as a sample: actions that would change data are disabled.</summary>
