@@ -108,7 +108,8 @@ namespace Xamarin.Forms
                 double fontSize = (view as IFontElement)?.FontSize ?? 14;
                 double width = Math.Max((text?.Length ?? 0) * fontSize * 0.5, 24);
                 double maxWidth = double.IsInfinity(widthConstraint) ? Screen.Width : widthConstraint;
-                double lines = Math.Max(1, Math.Ceiling(width / maxWidth));
+                // However narrow the space, a line holds at least one character (as on a phone, where a zero width gives one character a line).
+                double lines = Math.Max(1, Math.Ceiling(width / Math.Max(maxWidth, fontSize * 0.5)));
                 double height = lines * fontSize * 1.3;
                 if (view is InputView || view is Button || view is Picker || view is DatePicker || view is TimePicker || view is SearchBar)
                     height = Math.Max(height, 48);
