@@ -89,7 +89,9 @@ namespace Bravatec.Stubs.Server
                             call.User = store.User(t.MultiUserId);
                         else if (!open)
                             return Results.StatusCode(StatusCodes.Status401Unauthorized);
-                        return Json(answer(call));
+                        // An answer may carry its own result (a refusal's status, a page that is not JSON).
+                        var answered = answer(call);
+                        return answered?.Annotation<IResult>() ?? Json(answered);
                     }
                 });
 
@@ -123,6 +125,9 @@ namespace Bravatec.Stubs.Server
             new JArray(c.Store.Rows(table).Where(r => r["MultiId"]?.ToString() == c.User["MultiId"]?.ToString()));
 
         static IResult Json(JToken value) => Results.Text((value ?? JValue.CreateNull()).ToString(Formatting.None), "application/json");
+
+        /// <summary>An answer that is not JSON: a refusal (Results.StatusCode(403)) or a page of another type.</summary>
+        static JToken Answer(IResult result) { var t = JValue.CreateNull(); t.AddAnnotation(result); return t; }
 
         /// <summary>The notification hub: a device's push handle is registered with its tags; the same handle keeps its registration id.</summary>
         static JToken RegisterDevice(Call c)
@@ -237,8 +242,11 @@ namespace Bravatec.Stubs.Server
 
         static JObject Summary(JArray activities) => new JObject { ["Unseen_Count"] = activities.Count(a => !(bool)a["Seen"]) };
 
+        /// <summary>The menu tokens of the areas whose names differ from the seed's activity areas.</summary>
+        static readonly Dictionary<string, string> TileTokens = new() { ["Messages"] = "Inbox", ["Authorisations"] = "Checklists" };
+
         /// <summary>Unseen activity counted per menu tile (a bubble's Description holds the tile's token).</summary>
-        static JToken Bubbles(Call c) => new JArray(Activities(c).Where(a => !(bool)a["Seen"]).GroupBy(a => (string)a["Tile"])
+        static JToken Bubbles(Call c) => new JArray(Activities(c).Where(a => !(bool)a["Seen"]).GroupBy(a => TileTokens.GetValueOrDefault((string)a["Tile"], (string)a["Tile"]))
             .Select(g => new JObject { ["Description"] = g.Key, ["Counted"] = g.Count() }));
 
         static JToken DirectDescendants(Call c)
