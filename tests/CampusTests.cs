@@ -1,0 +1,100 @@
+using System;
+using Bravatec.Stubs;
+using Xunit;
+using static Tests.ScreenText;
+
+namespace Tests
+{
+    public class CampusTests
+    {
+        /// <summary>Taps the first area below the line holding the text (a card's share button, a section's tap area, a V2 footer tab).</summary>
+        static string TapFrom(string screen, string text)
+        {
+            var lines = screen.Split('\n');
+            int at = Array.FindIndex(lines, l => l.Contains(text));
+            if (at < 0)
+                throw new InvalidOperationException($"'{text}' is not on the screen:\n{screen}");
+            while (at < lines.Length - 1 && !lines[at].EndsWith("area (tap)"))
+                at++;
+            return Screen.Do("tap " + lines[at].TrimStart().Split(' ')[0]);
+        }
+
+        [Fact]
+        public void Discover_lists_the_users_items_and_a_shared_item_reaches_the_colleague()
+        {
+            var screen = SignInTests.SignIn("alice", "alice-pass", () => new ObdeVo.App());
+            screen = Tap(screen, "label \"Discover\"");
+
+            Assert.Contains("label \"Fire drill: what to expect\"", screen);
+            Assert.Contains("label \"Swapping a weekend shift\"", screen);
+            // Managers' feed and an item not yet live are not hers.
+            Assert.DoesNotContain("Running a morning huddle", screen);
+            Assert.DoesNotContain("Autumn range preview", screen);
+
+            // The card's share button sits under its title and likes.
+            screen = TapFrom(screen, "label \"Summer range launch\"");
+            screen = Type(screen, "entry (Start typing a name)", "carol");
+            screen = Tap(screen, "row \"Carol Chandler");
+            screen = Type(screen, "editor", "Good to know for the shop floor");
+            screen = Tap(screen, "button \"Share\"");
+            Assert.Contains("Item has been shared", screen);
+            Screen.Do("answer OK");
+
+            screen = SignInTests.SignIn("carol", "carol-pass", () => new ObdeVo.App());
+            screen = Tap(screen, "label \"Activity\"", after: "label \"Bookshelf\"");
+            screen = Tap(screen, "Alice Archer shared Summer range launch with you");
+            Assert.Contains("(DiscoverActivity)", screen);
+            Assert.Matches("label \"Summer range launch\"(\\n.*){0,4}label \"Shared by Alice Archer\"", screen);
+            // The activity centre marks what she saw as seen a second or two later, with her sign-in; let it finish.
+            Screen.Do("wait 3");
+        }
+
+        [Fact]
+        public void A_learning_journey_opens_its_sections()
+        {
+            var screen = SignInTests.SignIn("alice", "alice-pass", () => new ObdeVo.App());
+            screen = Tap(screen, "label \"Journeys\"");
+            screen = Tap(screen, "label \"New Starter Journey\"");
+
+            Assert.Contains("(LearningJourneyGridView)", screen);
+            Assert.Contains("label \"Week two: Food safety\"", screen);
+            // Week three waits on week one, which alice has not finished.
+            Assert.Contains("alert \"Locked\"", TapFrom(screen, "label \"Week three: Customer service\""));
+            screen = Screen.Do("answer OK");
+
+            screen = TapFrom(screen, "label \"Week one: Safety\"");
+            // Her finished course shows as completed; the other one is under way.
+            Assert.Matches("label \"Completed\"\\n.*label \"Fire Safety Awareness\"", screen);
+            Assert.Contains("label \"Manual Handling\"", screen);
+        }
+
+        [Fact]
+        public void A_campus_search_finds_a_seeded_course_and_not_a_missing_one()
+        {
+            var screen = SignInTests.SignIn("alice", "alice-pass", () => new PrireLin.App());
+            screen = TapFrom(screen, "label \"Search\"");
+            Assert.Contains("(CampusSearch)", screen);
+
+            // The search runs when the box loses focus after typing.
+            Type(screen, "entry (Search...)", "fire safety");
+            screen = Screen.Do("wait 2");
+            Assert.Matches("label \"Fire Safety Awareness\"\\n.*label \"eLearning\"", screen);
+
+            Type(screen, "entry \"fire safety\"", "forklift");
+            screen = Screen.Do("wait 2");
+            Assert.Contains("No Results Found...", screen);
+            Assert.DoesNotContain("Fire Safety Awareness", screen);
+        }
+
+        [Fact]
+        public void A_V2_tile_shows_its_unread_count()
+        {
+            var screen = SignInTests.SignIn("carol", "carol-pass");
+
+            // IxviRa names the Inbox tile "Messages" and Checklists "Authorisations".
+            Assert.Matches("label \"Messages\"\\n.*\\n.*label \"2\"", screen);
+            Assert.Matches("label \"Authorisations\"\\n.*\\n.*label \"1\"", screen);
+            Assert.DoesNotMatch("label \"News\"\\n.*\\n.*label \"\\d+\"", screen);
+        }
+    }
+}
