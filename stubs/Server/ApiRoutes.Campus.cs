@@ -15,26 +15,26 @@ namespace Bravatec.Stubs.Server
     public static partial class ApiRoutes
     {
         /// <summary>The "For You" feed: the items colleagues shared with the caller.</summary>
-        const string ForYouFeed = "-99999";
+        const string DiscoverForYouFeed = "-99999";
 
         /// <summary>Activity type of a shared Discover item (the activity centre opens it in DiscoverActivity).</summary>
         const int DiscoverShareActivity = 244;
 
-        const string ResultType = "Bravatec.Core.Models.Api.Campus.Search.Result, Bravatec.Core";
+        const string CampusResultType = "Bravatec.Core.Models.Api.Campus.Search.Result, Bravatec.Core";
 
         /// <summary>Table types of journey items (Bravatec.Core.Enums.Sql.TableType).</summary>
-        const int ProductsType = 8, CustomCoursesType = 9, ResourcesType = 10;
+        const int JourneyProducts = 8, JourneyCustomCourses = 9, JourneyResources = 10;
 
         static readonly (string Verbs, string Path, bool Open, Func<Call, JToken> Answer)[] CampusRest =
         {
             ("GET", "/v1/campus/configuration/{id}/action", false, CampusTileAction),
             ("GET", "/v1/campus/files/{name}", true, c => c.Store.Row("campusFiles", "Filename", c.Route("name")) is JObject f
                 ? Answer(Results.Content((string)f["Html"], "text/html")) : Answer(Results.StatusCode(StatusCodes.Status404NotFound))),
-            ("POST", "/v1/campus/widget/activity", false, c => new JArray(Page(c, Activities(c).Children<JObject>()).Select(a => ListItem(a["Id"],
+            ("POST", "/v1/campus/widget/activity", false, c => new JArray(WidgetPage(c, Activities(c).Children<JObject>()).Select(a => CampusListItem(a["Id"],
                 new[] { ("text", a["Text"]), ("detail", a["Detail"] ?? ""), ("date", a["UTC_Create_Date"]) }, a["Path"])))),
-            ("POST", "/v1/campus/widget/news", false, c => new JArray(Page(c, c.Store.Rows("news")
+            ("POST", "/v1/campus/widget/news", false, c => new JArray(WidgetPage(c, c.Store.Rows("news")
                 .Where(n => (int)n["Active"] == 1 && n["MultiId"].ToString() == c.User["MultiId"].ToString()).OrderByDescending(n => (DateTime)n["CreateDate"]))
-                .Select(n => ListItem(n["NewsId"], new[] { ("text", n["NewsTitle"]), ("date", n["CreateDate"]) }, n["ImageUrls"]?.FirstOrDefault())))),
+                .Select(n => CampusListItem(n["NewsId"], new[] { ("text", n["NewsTitle"]), ("date", n["CreateDate"]) }, n["ImageUrls"]?.FirstOrDefault())))),
 
             ("GET", "/v1/campus/widget/discover/foryou", false, c => DiscoverFeeds(c, c.User).Any(f => (bool?)f["AllowShare"] == true)),
             ("PUT", "/v1/campus/widget/discover", false, DiscoverFeed),
@@ -59,9 +59,9 @@ namespace Bravatec.Stubs.Server
                 .Where(u => (u["Firstname"] + " " + u["Surname"]).Contains(c.Q("Searchterm").Trim(), StringComparison.OrdinalIgnoreCase)).Select(u => Summary(c, u)))),
 
             ("GET", "/v1/Journey/user", false, c => new JArray(JourneysOf(c)
-                .Skip((c.QInt("page", 1) - 1) * c.QInt("pageSize", int.MaxValue)).Take(c.QInt("pageSize", int.MaxValue)).Select(j => UserJourney(c, j)))),
+                .Skip((c.QInt("page", 1) - 1) * c.QInt("pageSize", int.MaxValue)).Take(c.QInt("pageSize", int.MaxValue)).Select(j => JourneyOfUser(c, j)))),
             ("GET", "/v1/Journey/user/{id}", false, c => JourneysOf(c).FirstOrDefault(j => j["Id"].ToString() == c.Route("id")) is JObject j
-                ? UserJourney(c, j) : Answer(Results.StatusCode(StatusCodes.Status404NotFound))),
+                ? JourneyOfUser(c, j) : Answer(Results.StatusCode(StatusCodes.Status404NotFound))),
             ("POST", "/v1/Journey/User/allocation/{id}", false, JourneyAllocation),
             // A journey's course step (and a campus "products" tile) looks its course up before launching it.
             ("GET", "/v1/courses/ProductTiles", false, c => new JArray(c.Store.Rows("products")
@@ -72,25 +72,25 @@ namespace Bravatec.Stubs.Server
                     ["imageurl"] = p["ImageUrl"], ["active"] = 1, ["html5live"] = p["HTML5Live"], ["scormlaunchurl"] = p["ScormLaunchUrl"],
                 }))),
 
-            ("GET", "/v1/campus/search/autocomplete", false, SearchSuggestions),
+            ("GET", "/v1/campus/search/autocomplete", false, CampusSearchSuggestions),
             ("GET", "/v1/campus/search", false, SearchCampus),
             ("DELETE", "/v1/campus/search/history", false, c =>
             {
-                var rows = SearchHistory(c).Where(h => string.Equals((string)h["Term"], c.Q("term").Trim(), StringComparison.OrdinalIgnoreCase)).ToList();
+                var rows = CampusSearchHistory(c).Where(h => string.Equals((string)h["Term"], c.Q("term").Trim(), StringComparison.OrdinalIgnoreCase)).ToList();
                 rows.ForEach(h => h["Archived"] = true);
                 return rows.Count;
             }),
         };
 
         /// <summary>A page of rows as a widget list asks for it (WidgetList: page from 1, pagesize).</summary>
-        static IEnumerable<JObject> Page(Call c, IEnumerable<JObject> rows)
+        static IEnumerable<JObject> WidgetPage(Call c, IEnumerable<JObject> rows)
         {
             int page = Math.Max(1, (int?)c.Body?["page"] ?? 1), size = (int?)c.Body?["pagesize"] is int s && s > 0 ? s : 12;
             return rows.Skip((page - 1) * size).Take(size);
         }
 
         /// <summary>A campus list item (Campus.List.Item) with the given contents in order and an image, if any.</summary>
-        static JObject ListItem(JToken id, (string Ref, JToken Value)[] content, JToken image) => new JObject
+        static JObject CampusListItem(JToken id, (string Ref, JToken Value)[] content, JToken image) => new JObject
         {
             ["id"] = id,
             ["content"] = new JArray(content.Select(t => new JObject { ["ref"] = t.Ref, ["name"] = "Text", ["value"] = t.Value })),
@@ -99,7 +99,7 @@ namespace Bravatec.Stubs.Server
             ["properties"] = new JArray(),
         };
 
-        static JObject Prop(string @ref, JToken value) => new JObject { ["ref"] = @ref, ["value"] = value };
+        static JObject CampusProperty(string @ref, JToken value) => new JObject { ["ref"] = @ref, ["value"] = value };
 
         #region Tiles
         /// <summary>
@@ -120,7 +120,7 @@ namespace Bravatec.Stubs.Server
                 && action["properties"]?.FirstOrDefault(p => (string)p["ref"] == "filename")?["value"] is JToken name && c.Store.Row("campusFiles", "Filename", name) != null)
                 file = $"{c.Http.Request.Scheme}://{c.Http.Request.Host}/v1/campus/files/{Uri.EscapeDataString((string)name)}";
             return file == null ? new JArray()
-                : new JArray(new JObject { ["ref"] = action["ref"], ["value"] = action["value"], ["properties"] = new JArray(Prop("filename", file)) });
+                : new JArray(new JObject { ["ref"] = action["ref"], ["value"] = action["value"], ["properties"] = new JArray(CampusProperty("filename", file)) });
         }
         #endregion
 
@@ -143,7 +143,7 @@ namespace Bravatec.Stubs.Server
         static JObject DiscoverItem(Call c, string id) => DiscoverItems(c).FirstOrDefault(i => i["Id"].ToString() == id);
 
         /// <summary>A variable of the request (WidgetList.Variables) by name and ref.</summary>
-        static string Variable(Call c, string name, string @ref) =>
+        static string WidgetVariable(Call c, string name, string @ref) =>
             c.Body?["variables"]?.FirstOrDefault(v => (string)v["name"] == name && (string)v["ref"] == @ref)?["value"]?.ToString();
 
         /// <summary>
@@ -153,10 +153,10 @@ namespace Bravatec.Stubs.Server
         /// </summary>
         static IEnumerable<JObject> DiscoverSelection(Call c)
         {
-            string feed = Variable(c, "[campus].[feed]", "filter") ?? Variable(c, "campus.feed", "filter"), group = Variable(c, "[campus].[feed_item]", "filter"),
-                text = Variable(c, "[campus].[feed_item]", "text"), tag = Variable(c, "[campus].[feed_item]", "tag");
+            string feed = WidgetVariable(c, "[campus].[feed]", "filter") ?? WidgetVariable(c, "campus.feed", "filter"), group = WidgetVariable(c, "[campus].[feed_item]", "filter"),
+                text = WidgetVariable(c, "[campus].[feed_item]", "text"), tag = WidgetVariable(c, "[campus].[feed_item]", "tag");
             var items = DiscoverItems(c);
-            if (feed == ForYouFeed)
+            if (feed == DiscoverForYouFeed)
             {
                 var shared = c.Store.Rows("discoverShares").Where(s => (int)s["ToMultiUserId"] == c.MultiUserId).Select(s => s["ItemId"].ToString()).ToList();
                 items = items.Where(i => shared.Contains(i["Id"].ToString()));
@@ -179,15 +179,15 @@ namespace Bravatec.Stubs.Server
         static JToken DiscoverFeed(Call c)
         {
             var selection = DiscoverSelection(c).ToList();
-            var items = Page(c, selection).ToList();
-            var feeds = new JObject { [ForYouFeed] = "For You" };
+            var items = WidgetPage(c, selection).ToList();
+            var feeds = new JObject { [DiscoverForYouFeed] = "For You" };
             foreach (var f in DiscoverFeeds(c, c.User))
                 feeds[f["Id"].ToString()] = f["Name"];
             return new JObject
             {
                 ["tags"] = new JArray(items.SelectMany(i => i["Tags"].Values<string>()).Distinct()),
                 ["feeds"] = feeds,
-                ["items"] = new JArray(items.Select(i => DiscoverListItem(c, i, Variable(c, "[campus].[feed]", "filter") == ForYouFeed))),
+                ["items"] = new JArray(items.Select(i => DiscoverListItem(c, i, WidgetVariable(c, "[campus].[feed]", "filter") == DiscoverForYouFeed))),
                 ["summary"] = new JObject { ["Total_Count"] = selection.Count },
             };
         }
@@ -204,11 +204,11 @@ namespace Bravatec.Stubs.Server
                     content.Add(new JObject { ["ref"] = "for_you_reason", ["name"] = "Text", ["value"] = "Shared by " + c.Store.FullName(s["FromMultiUserId"]) });
                     content.Add(new JObject { ["ref"] = "for_you_narrative", ["name"] = "Text", ["value"] = s["Narrative"] });
                 }
-            var properties = new JArray(Prop("feedid", item["FeedId"]), Prop("activationdate", item["ActivationDate"]), Prop("resource type", item["Type"]), Prop("👍", reactions.Count));
+            var properties = new JArray(CampusProperty("feedid", item["FeedId"]), CampusProperty("activationdate", item["ActivationDate"]), CampusProperty("resource type", item["Type"]), CampusProperty("👍", reactions.Count));
             if (mine != null)
-                properties.Add(Prop("👍-user", mine["Id"]));
+                properties.Add(CampusProperty("👍-user", mine["Id"]));
             if ((bool?)item["Pinned"] == true)
-                properties.Add(Prop("pinned", true));
+                properties.Add(CampusProperty("pinned", true));
             return new JObject { ["id"] = item["Id"], ["content"] = content, ["media"] = new JArray(), ["action"] = new JArray(item["Action"].DeepClone()), ["properties"] = properties };
         }
 
@@ -217,7 +217,7 @@ namespace Bravatec.Stubs.Server
         {
             ["id"] = 0, ["name"] = "Tags", ["category"] = "Tags", ["order"] = 0, ["media"] = new JArray(),
             ["children"] = new JArray(tags.GroupBy(t => t, StringComparer.OrdinalIgnoreCase).OrderByDescending(g => g.Count()).ThenBy(g => g.Key).Take(count)
-                .Select((g, n) => new JObject { ["$type"] = ResultType, ["id"] = n + 1, ["name"] = g.Key, ["category"] = "Tag", ["rank"] = g.Count(), ["action"] = new JArray() })),
+                .Select((g, n) => new JObject { ["$type"] = CampusResultType, ["id"] = n + 1, ["name"] = g.Key, ["category"] = "Tag", ["rank"] = g.Count(), ["action"] = new JArray() })),
         });
 
         /// <summary>The caller's 👍 on an item; answers its id (the one given before, if the caller had already reacted).</summary>
@@ -308,25 +308,25 @@ namespace Bravatec.Stubs.Server
         static IEnumerable<JObject> JourneysOf(Call c) =>
             c.Store.Rows("journeys").Where(j => j["MultiUserIds"].Values<int>().Contains(c.MultiUserId)).OrderBy(j => (int?)j["Configuration"]["order"]);
 
-        static bool IsSection(JToken node) => ((string)node["$type"] ?? "").Contains(".LearningJourney.Configuration,") || node["children"] != null;
+        static bool IsJourneySection(JToken node) => ((string)node["$type"] ?? "").Contains(".LearningJourney.Configuration,") || node["children"] != null;
 
         /// <summary>
         /// The caller's journey (LearningJourney.UserJourney, id = the journey's): its configuration and the caller's
         /// progress on each section (type 2) and item (type 1). A section waiting on another one not yet complete is Locked.
         /// </summary>
-        static JObject UserJourney(Call c, JObject journey)
+        static JObject JourneyOfUser(Call c, JObject journey)
         {
             var configuration = (JObject)journey["Configuration"].DeepClone();
             var progress = new Dictionary<(string Id, int Type), int>();
             int Walk(JToken node)
             {
-                if (!IsSection(node))
-                    return progress[(node["id"].ToString(), 1)] = ItemProgress(c, node);
+                if (!IsJourneySection(node))
+                    return progress[(node["id"].ToString(), 1)] = JourneyItemProgress(c, node);
                 var parts = node["children"].Select(Walk).ToList();
                 return progress[(node["id"].ToString(), 2)] = parts.Count == 0 ? 0 : (int)Math.Round(parts.Average());
             }
             Walk(configuration);
-            var locked = configuration.Descendants().OfType<JObject>().Where(IsSection)
+            var locked = configuration.Descendants().OfType<JObject>().Where(IsJourneySection)
                 .Where(s => s["dependancies"]?.Any(d => d["object_id"] != null && progress.TryGetValue((d["object_id"].ToString(), 2), out var p) && p < 100) == true)
                 .Select(s => s["id"].ToString()).ToHashSet();
             return new JObject
@@ -342,17 +342,17 @@ namespace Bravatec.Stubs.Server
         }
 
         /// <summary>How far the caller is through a journey item: their course's percentage, or 100 for a resource they opened.</summary>
-        static int ItemProgress(Call c, JToken item)
+        static int JourneyItemProgress(Call c, JToken item)
         {
             var action = item["action"]?.FirstOrDefault();
             var id = action?["properties"]?.FirstOrDefault(p => (string)p["ref"] == "id")?["value"]?.ToString();
             switch ((int?)action?["value"])
             {
-                case ProductsType:
-                case CustomCoursesType:
-                    var custom = (int)action["value"] == CustomCoursesType;
+                case JourneyProducts:
+                case JourneyCustomCourses:
+                    var custom = (int)action["value"] == JourneyCustomCourses;
                     return (int?)CourseAssigns(c, c.MultiUserId).FirstOrDefault(a => a[custom ? "CustomCourseId" : "ProductId"].ToString() == id && (int)a[custom ? "ProductId" : "CustomCourseId"] == 0)?["PercentageComplete"] ?? 0;
-                case ResourcesType:
+                case JourneyResources:
                     return c.Store.Rows("resourceViews").Any(v => v["resourceid"].ToString() == id && (int)v["multiuserid"] == c.MultiUserId) ? 100 : 0;
                 default:
                     return 0;
@@ -393,29 +393,29 @@ namespace Bravatec.Stubs.Server
         #endregion
 
         #region Campus search
-        static IEnumerable<JObject> SearchHistory(Call c) =>
+        static IEnumerable<JObject> CampusSearchHistory(Call c) =>
             c.Store.Rows("searchHistory").Where(h => (int)h["MultiUserId"] == c.MultiUserId && !(bool)h["Archived"]);
 
-        static JObject SearchChannel(long id, string category, IEnumerable<JObject> results) => new JObject
+        static JObject CampusSearchChannel(long id, string category, IEnumerable<JObject> results) => new JObject
         {
             ["id"] = id, ["name"] = category, ["category"] = category, ["order"] = id, ["media"] = new JArray(), ["children"] = new JArray(results),
         };
 
-        static JObject SearchResult(JToken id, string name, string icon, string category, int rank, string kind = null) => new JObject
+        static JObject CampusSearchResult(JToken id, string name, string icon, string category, int rank, string kind = null) => new JObject
         {
-            ["$type"] = ResultType, ["id"] = id, ["name"] = name, ["icon"] = icon, ["category"] = category, ["rank"] = rank,
-            ["action"] = kind == null ? new JArray() : new JArray(new JObject { ["ref"] = "open", ["value"] = kind, ["properties"] = new JArray(Prop("id", id)) }),
+            ["$type"] = CampusResultType, ["id"] = id, ["name"] = name, ["icon"] = icon, ["category"] = category, ["rank"] = rank,
+            ["action"] = kind == null ? new JArray() : new JArray(new JObject { ["ref"] = "open", ["value"] = kind, ["properties"] = new JArray(CampusProperty("id", id)) }),
         };
 
         /// <summary>With an empty search box: the caller's recent terms (History) and the terms searched most in the company (Popular).</summary>
-        static JToken SearchSuggestions(Call c)
+        static JToken CampusSearchSuggestions(Call c)
         {
-            var history = SearchHistory(c).OrderByDescending(h => (DateTime)h["Date"]).Select(h => (string)h["Term"]).Distinct(StringComparer.OrdinalIgnoreCase).Take(10);
+            var history = CampusSearchHistory(c).OrderByDescending(h => (DateTime)h["Date"]).Select(h => (string)h["Term"]).Distinct(StringComparer.OrdinalIgnoreCase).Take(10);
             var popular = c.Store.Rows("searchHistory").Where(h => c.Store.User((int)h["MultiUserId"])?["MultiId"].ToString() == c.User["MultiId"].ToString())
                 .GroupBy(h => ((string)h["Term"]).ToLowerInvariant()).OrderByDescending(g => g.Count()).ThenBy(g => g.Key).Take(5).Select(g => g.Key);
             return new JArray(
-                SearchChannel(1, "History", history.Select((t, n) => SearchResult(n + 1, t, null, null, n + 1))),
-                SearchChannel(2, "Popular", popular.Select((t, n) => SearchResult(n + 1, t, null, null, n + 1))));
+                CampusSearchChannel(1, "History", history.Select((t, n) => CampusSearchResult(n + 1, t, null, null, n + 1))),
+                CampusSearchChannel(2, "Popular", popular.Select((t, n) => CampusSearchResult(n + 1, t, null, null, n + 1))));
         }
 
         /// <summary>
@@ -435,17 +435,17 @@ namespace Bravatec.Stubs.Server
             var company = c.User["MultiId"].ToString();
             var results = new List<JObject>();
             results.AddRange(c.Store.Rows("products").Where(p => p["MultiId"].ToString() == company && (bool)p["Active"] && Holds(p["Title"]))
-                .Select(p => (int)p["CustomCourseId"] > 0 ? SearchResult(p["CustomCourseId"], (string)p["Title"], (string)p["IconUrl"], "eLearning", 0, "CustomCourse")
-                    : SearchResult(p["ProductId"], (string)p["Title"], (string)p["IconUrl"], "eLearning", 0, "Product")));
+                .Select(p => (int)p["CustomCourseId"] > 0 ? CampusSearchResult(p["CustomCourseId"], (string)p["Title"], (string)p["IconUrl"], "eLearning", 0, "CustomCourse")
+                    : CampusSearchResult(p["ProductId"], (string)p["Title"], (string)p["IconUrl"], "eLearning", 0, "Product")));
             results.AddRange(VisibleResources(c).Where(r => (string)r["resourcetype"] != "Category" && Holds(r["description"]))
-                .Select(r => SearchResult(r["resourceid"], (string)r["description"], null, "Bookshelf", 0, "Resource")));
+                .Select(r => CampusSearchResult(r["resourceid"], (string)r["description"], null, "Bookshelf", 0, "Resource")));
             results.AddRange(c.Store.Rows("news").Where(n => n["MultiId"].ToString() == company && (int)n["Active"] == 1 && Holds(n["NewsTitle"]))
-                .Select(n => SearchResult(n["NewsId"], (string)n["NewsTitle"], null, "News", 0, "News")));
+                .Select(n => CampusSearchResult(n["NewsId"], (string)n["NewsTitle"], null, "News", 0, "News")));
             results.AddRange(c.Store.Rows("users").Where(u => u["MultiId"].ToString() == company && (int)u["Active"] == 1 && Holds(u["Firstname"] + " " + u["Surname"]))
-                .Select(u => SearchResult(u["MultiUserId"], u["Firstname"] + " " + u["Surname"], null, "People", 0, "MultiUser")));
+                .Select(u => CampusSearchResult(u["MultiUserId"], u["Firstname"] + " " + u["Surname"], null, "People", 0, "MultiUser")));
             for (int n = 0; n < results.Count; n++)
                 results[n]["rank"] = n + 1;
-            return new JArray(SearchChannel(1, "Search", results));
+            return new JArray(CampusSearchChannel(1, "Search", results));
         }
         #endregion
     }
