@@ -33,14 +33,14 @@ namespace Tests
 
             // The card's share button sits under its title and likes.
             screen = TapFrom(screen, "label \"Summer range launch\"");
-            screen = Type(screen, "entry (Start typing a name)", "carol");
-            screen = Tap(screen, "row \"Carol Chandler");
+            screen = Type(screen, "entry (Start typing a name)", "chloe");
+            screen = Tap(screen, "row \"Chloe Chandler");
             screen = Type(screen, "editor", "Good to know for the shop floor");
             screen = Tap(screen, "button \"Share\"");
             Assert.Contains("Item has been shared", screen);
             Screen.Do("answer OK");
 
-            screen = SignInTests.SignIn("carol", "carol-pass", () => new ObdeVo.App());
+            screen = SignInTests.SignIn("chloe", "chloe-pass", () => new ObdeVo.App());
             screen = Tap(screen, "label \"Activity\"", after: "label \"Bookshelf\"");
             screen = Tap(screen, "Alice Archer shared Summer range launch with you");
             Assert.Contains("(DiscoverActivity)", screen);
@@ -89,7 +89,7 @@ namespace Tests
         [Fact]
         public void A_V2_tile_shows_its_unread_count()
         {
-            var screen = SignInTests.SignIn("carol", "carol-pass");
+            var screen = SignInTests.SignIn("chloe", "chloe-pass");
 
             // IxviRa names the Inbox tile "Messages" and Checklists "Authorisations".
             Assert.Matches("label \"Messages\"\\n.*\\n.*label \"2\"", screen);
