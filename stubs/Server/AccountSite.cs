@@ -1,5 +1,6 @@
 // Stand-in for the account sign-in site (account[dev].portal.example, account[dev].identity.example):
-// the sign-in form, the redirect that hands the app its token, and sign-out. The platform
+// the sign-in form, the redirect that hands the app its token, sign-out, and the account's security page
+// for a token (account[dev].learnhub.example/Security): who is signed in and a password change. The platform
 // stand-in sends those hosts here keeping path and query, so the paths are served at the root.
 using System;
 using System.Linq;
@@ -57,6 +58,25 @@ namespace Bravatec.Stubs.Server
                 return Results.Redirect("/");
             });
 
+            app.MapGet("/Security", (HttpContext http) => { lock (store) return Security(http, store, null); });
+
+            app.MapPost("/Security", async (HttpContext http) =>
+            {
+                var form = await http.Request.ReadFormAsync();
+                lock (store)
+                {
+                    if (!store.Tokens.TryGetValue(http.Request.Query["Token"].ToString(), out var t))
+                        return Security(http, store, null);
+                    var user = store.User(t.MultiUserId);
+                    if ((string)user["Password"] != form["CurrentPassword"])
+                        return Security(http, store, "The current password is not correct.");
+                    if (string.IsNullOrEmpty(form["NewPassword"]) || form["NewPassword"] != form["ConfirmPassword"])
+                        return Security(http, store, "The new password and its confirmation do not match.");
+                    user["Password"] = form["NewPassword"].ToString();
+                    return Security(http, store, "Your password has been changed.");
+                }
+            });
+
             app.MapGet("/", (HttpContext http) =>
             {
                 lock (store)
@@ -77,6 +97,22 @@ namespace Bravatec.Stubs.Server
                 return Results.Redirect(returnUrl.StartsWith("/") ? returnUrl : "/");
             var u = new Uri(returnUrl);
             return Results.Redirect(u.GetLeftPart(UriPartial.Path) + (u.Query.Length > 0 ? u.Query + "&" : "?") + "Token=" + token + (persistent ? "&persistent=true" : ""));
+        }
+
+        /// <summary>The security page of the token's user, with a message from the last change; a token that is not signed in is told so.</summary>
+        static IResult Security(HttpContext http, Store store, string message)
+        {
+            if (!store.Tokens.TryGetValue(http.Request.Query["Token"].ToString(), out var t))
+                return Page("Security", "<p class=\"error\">Your session has expired. Please sign in again.</p>");
+            var user = store.User(t.MultiUserId);
+            return Page("Security",
+                $"<p>Signed in as {WebUtility.HtmlEncode((string)user["UserName"])} ({WebUtility.HtmlEncode(user["Firstname"] + " " + user["Surname"])}).</p>" +
+                (message == null ? "" : $"<p class=\"message\">{WebUtility.HtmlEncode(message)}</p>") +
+                $"<h2>Change password</h2><form method=\"post\" action=\"/Security{WebUtility.HtmlEncode(http.Request.QueryString.Value)}\">" +
+                "<label>Current password <input type=\"password\" name=\"CurrentPassword\"></label><br>" +
+                "<label>New password <input type=\"password\" name=\"NewPassword\"></label><br>" +
+                "<label>Confirm new password <input type=\"password\" name=\"ConfirmPassword\"></label><br>" +
+                "<button type=\"submit\">Change password</button></form>");
         }
 
         static IResult Form(HttpContext http, string error) => Page("Sign in",

@@ -28,7 +28,7 @@ namespace Bravatec.Stubs.Server
             var incident = c.Store.Row("incidents", "IncidentId", c.Body?["IncidentId"]);
             if (c.User == null || incident == null || c.Store.Row("sites", "SiteId", incident["SiteId"])?["MultiId"].ToString() != c.User["MultiId"].ToString())
                 return new JArray();
-            return new JArray(c.Store.Rows("documents").Where(d => d["Container"]?.ToString() == "Incident" && d["ItemId"]?.ToString() == incident["IncidentId"].ToString() && (int?)d["Active"] != 0));
+            return new JArray(c.Store.Rows("documents").Where(d => (string)d["DocumentType"] == "Incident" && d["ItemId"]?.ToString() == incident["IncidentId"].ToString() && (int?)d["Active"] != 0));
         }
     }
 }

@@ -95,12 +95,13 @@ namespace Bravatec.Stubs.Server
         static string StorageUrl(Call c, string container, string filename) =>
             $"{c.Http.Request.Scheme}://{c.Http.Request.Host}/storage/{container}/{Uri.EscapeDataString(filename)}";
 
-        /// <summary>Dictionary {Filename: URL} for a file the store holds ("{id}_{filename}" of a resource or of a document); empty otherwise.</summary>
+        /// <summary>Dictionary {Filename: URL} for a file the store holds ("{id}_{filename}" of a resource or of a document, or a stored file of another container); empty otherwise.</summary>
         static JToken AzureUrl(Call c)
         {
             string container = c.Q("ContainerName"), filename = c.Q("Filename");
             var known = container == "resources" ? VisibleResources(c).Any(r => r["resourceid"] + "_" + r["filename"] == filename)
-                : container == "documents" && c.Store.Rows("documents").Any(d => (d["DocumentId"] ?? d["DocId"]) + "_" + d["FileName"] == filename);
+                : container == "documents" ? c.Store.Rows("documents").Any(d => (d["DocumentId"] ?? d["DocId"]) + "_" + d["FileName"] == filename)
+                : StoredFile(c.Store, container, filename) != null;
             return known ? new JObject { [filename] = StorageUrl(c, container, filename) } : new JObject();
         }
     }

@@ -18,7 +18,6 @@ namespace Bravatec.Stubs.Server
             ("DELETE", "/v1/messages/archivemessages", false, c => c.Http.Request.Query["MessageIdList"].Select(id => (bool)SetAssign(c, id, a => a["Archived"] = true)).ToList().All(b => b)),
             ("GET", "/v1/messages/MessageAssign", false, c => new JArray(c.Store.Rows("messageAssigns").Where(a => a["MessageId"].ToString() == c.Q("MessageId"))
                 .Select(a => c.Store.User((int)a["MultiUserId"])).Select(u => new JObject { ["MultiUserId"] = u["MultiUserId"], ["FirstName"] = u["Firstname"], ["Surname"] = u["Surname"] }))),
-            ("GET", "/v1/misc/Documents", false, c => new JArray(c.Store.Rows("documents").Where(d => d["Container"]?.ToString() == c.Q("Container") && d["ItemId"]?.ToString() == c.Q("ItemId")))),
             ("POST", "/v1/messages/Send", false, SendMessage),
             ("GET", "/v1/misc/Search/MultiUsers", false, c => new JArray(Colleagues(c).Where(u => (u["Firstname"] + " " + u["Surname"]).Contains(c.Q("SearchTerm"), StringComparison.OrdinalIgnoreCase)).Select(u => Summary(c, u)))),
             ("GET", "/v1/misc/Users", false, c => new JArray(Colleagues(c).Where(u => c.Q("PositionId") == "" || u["PositionId"].ToString() == c.Q("PositionId"))

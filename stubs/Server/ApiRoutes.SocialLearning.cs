@@ -179,7 +179,7 @@ namespace Bravatec.Stubs.Server
                 ["l_Summary"] = new JArray(new JObject { ["Likes"] = item["Likes"], ["Dislikes"] = item["Dislikes"], ["AverageRating"] = ratings.Select(r => (double)r["Rating"]).DefaultIfEmpty(0).Average() }),
                 ["l_Comment"] = new JArray(c.Store.Rows("userUploadComments").Where(m => (int)m["UserUploadId"] == id)
                     .Select(m => { var o = (JObject)m.DeepClone(); o["Commenter"] = c.Store.FullName(m["Create_Id"]); return o; })),
-                ["AzureUrl"] = (string)u["FileType"] == "text" ? null : c.Store.Row("files", "Filename", id + "." + u["FileType"])?["Value"],
+                ["AzureUrl"] = (string)u["FileType"] == "text" || StoredFile(c.Store, "social", id + "." + u["FileType"]) == null ? null : StorageUrl(c, "social", id + "." + u["FileType"]),
             };
         }
 

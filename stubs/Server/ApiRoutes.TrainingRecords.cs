@@ -33,8 +33,9 @@ namespace Bravatec.Stubs.Server
             var company = (string)c.Store.Row("companies", "MultiId", c.Store.User(muid)["MultiId"])?["CompanyName"];
             return new JObject
             {
-                ["l_TrainingRecordDocuments"] = new JArray(c.Store.Rows("documents").Where(d => (string)d["Container"] == "trainingrecord" && records.Any(r => r["trainingrecordid"].ToString() == d["ItemId"]?.ToString()))
-                    .Select(d => new JObject { ["DocumentType"] = d["Container"], ["TrainingRecordId"] = d["ItemId"] })),
+                ["l_TrainingRecordDocuments"] = new JArray(c.Store.Rows("documents").Where(d => string.Equals((string)d["DocumentType"], "TrainingRecord", StringComparison.OrdinalIgnoreCase) && (int?)d["Active"] == 1
+                    && records.Any(r => r["trainingrecordid"].ToString() == d["ItemId"]?.ToString()))
+                    .Select(d => new JObject { ["DocumentType"] = d["DocumentType"], ["TrainingRecordId"] = d["ItemId"] })),
                 ["l_MIRIVOTrainingRecords"] = new JArray(records.Select(r => new JObject
                 {
                     ["ProductId"] = 0, ["MultiUserId"] = muid, ["Description"] = r["description"], ["Supplier"] = r["supplier"] ?? "", ["Outcome"] = r["outcome"],

@@ -110,10 +110,17 @@ namespace Bravatec.Stubs.Server
                     return Json(answer(call));
                 }
             });
+            MapStorage(app, store);
         }
 
         static async System.Threading.Tasks.Task<Call> Read(HttpContext http, Store store)
         {
+            // A multipart upload is read here, outside the store's lock; its files are then in Http.Request.Form.
+            if (http.Request.HasFormContentType)
+            {
+                await http.Request.ReadFormAsync();
+                return new Call { Store = store, Http = http };
+            }
             var body = await new StreamReader(http.Request.Body).ReadToEndAsync();
             return new Call { Store = store, Http = http, Body = string.IsNullOrWhiteSpace(body) ? null : JToken.Parse(body) };
         }

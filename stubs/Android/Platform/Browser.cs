@@ -1,13 +1,17 @@
 // Stand-in for Android's WebView behind the Xamarin.Forms WebViewRenderer: a small browser. Each navigation raises
 // Navigating (a handler may cancel), loads the page over HTTP (hosts ending in ".example" go to the site on this
 // machine, see Bravatec.Stubs.Device.ToSite), follows redirects with a Navigating for each, and raises Navigated.
-// The page is shown as its text, form fields and submit buttons; a URL it cannot load raises Navigating only.
+// The page is shown as its text, images, form fields and submit buttons, a PDF as its text, and a video or audio element
+// (or file) as its player, which loads the file and plays it; a URL it cannot load raises Navigating only.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Runtime.CompilerServices;
+using System.Text;
 using System.Text.RegularExpressions;
 using HtmlAgilityPack;
 using Xamarin.Forms;
@@ -23,6 +27,7 @@ namespace Bravatec.Stubs
             public HtmlDocument Document;
             public readonly Dictionary<HtmlNode, string> Values = new Dictionary<HtmlNode, string>();
             public readonly Dictionary<HtmlNode, bool> Checked = new Dictionary<HtmlNode, bool>();
+            public readonly Dictionary<HtmlNode, string> Playing = new Dictionary<HtmlNode, string>();
         }
 
         internal record Node(WebView View, HtmlNode Html);
@@ -53,6 +58,10 @@ namespace Bravatec.Stubs
                     if (text.Length > 0)
                         painter.Line(depth, "text " + Screen.Q(text), null);
                 }
+                else if (node.Name == "img")
+                    painter.Line(depth, "image " + Screen.Q(HtmlEntity.DeEntitize(node.GetAttributeValue("src", ""))), null);
+                else if (node.Name is "video" or "audio")
+                    painter.Line(depth, $"{node.Name} {Screen.Q(MediaSource(node))} {(page.Playing.TryGetValue(node, out var state) ? state : "loading")}", null);
                 else if (node.Name is "input" or "textarea" or "button" && type != "hidden")
                 {
                     if (type is "checkbox" or "radio")
@@ -74,6 +83,7 @@ namespace Bravatec.Stubs
             {
                 Pages.GetOrCreateValue(view).Navigation++;
                 Show(view, html.BaseUrl ?? "about:blank", html.Html);
+                Play(view);
                 ((IWebViewController)view).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, html, html.BaseUrl, WebNavigationResult.Success));
             }
         }
@@ -147,10 +157,15 @@ namespace Bravatec.Stubs
                 url = location.IsAbsoluteUri ? location.OriginalString : new Uri(new Uri(url), location).AbsoluteUri;
                 form = null;
             }
-            string html = await response.Content.ReadAsStringAsync();
+            string type = response.Content.Headers.ContentType?.MediaType ?? "";
+            string html = type == "application/pdf" ? PdfText(await response.Content.ReadAsByteArrayAsync())
+                : type.StartsWith("image/") ? $"<img src=\"{WebUtility.HtmlEncode(url)}\">"
+                : type.StartsWith("video/") || type.StartsWith("audio/") ? $"<{type.Split('/')[0]} src=\"{WebUtility.HtmlEncode(url)}\" autoplay controls></{type.Split('/')[0]}>"
+                : await response.Content.ReadAsStringAsync();
             if (navigation != page.Navigation)
                 return;
             Show(view, url, html);
+            Play(view);
             var result = response.IsSuccessStatusCode ? WebNavigationResult.Success : WebNavigationResult.Failure;
             ((IWebViewController)view).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url, result));
         }
@@ -163,7 +178,74 @@ namespace Bravatec.Stubs
             page.Document.LoadHtml(html ?? "");
             page.Values.Clear();
             page.Checked.Clear();
+            page.Playing.Clear();
         }
+
+        /// <summary>Loads the file of each video and audio element of the page, as its player does: one that loads as a video or audio file
+        /// plays (autoplay) or waits paused; otherwise the player says why it cannot play it.</summary>
+        static async void Play(WebView view)
+        {
+            var page = Pages.GetOrCreateValue(view);
+            int navigation = page.Navigation;
+            foreach (var media in page.Document.DocumentNode.Descendants().Where(n => n.Name is "video" or "audio").ToList())
+            {
+                string state;
+                try
+                {
+                    var src = new Uri(new Uri(page.Url.StartsWith("http") ? page.Url : "http://localhost/"), MediaSource(media)).AbsoluteUri;
+                    using var response = await Http.GetAsync(Device.ToSite(src));
+                    string type = response.Content.Headers.ContentType?.MediaType ?? "";
+                    long length = (await response.Content.ReadAsByteArrayAsync()).Length;
+                    state = !response.IsSuccessStatusCode ? $"cannot play: {(int)response.StatusCode} {response.ReasonPhrase}"
+                        : !(type.StartsWith("video/") || type.StartsWith("audio/")) ? $"cannot play: not a media file ({type})"
+                        : $"{(media.Attributes.Contains("autoplay") ? "playing" : "paused")} ({type}, {length} bytes)";
+                }
+                catch (Exception e) when (e is HttpRequestException or UriFormatException)
+                {
+                    state = "cannot play: " + e.Message;
+                }
+                if (navigation != page.Navigation)
+                    return;
+                page.Playing[media] = state;
+            }
+        }
+
+        static string MediaSource(HtmlNode media) =>
+            HtmlEntity.DeEntitize(media.GetAttributeValue("src", null) ?? media.Descendants("source").FirstOrDefault()?.GetAttributeValue("src", null) ?? "");
+
+        /// <summary>A PDF as the viewer shows it: the text its pages draw, a paragraph for each string shown (Tj, ', ") or array of strings (TJ).</summary>
+        static string PdfText(byte[] pdf)
+        {
+            var text = new StringBuilder("<html><body>");
+            foreach (Match stream in Regex.Matches(Encoding.Latin1.GetString(pdf), @"stream\r?\n(.*?)endstream", RegexOptions.Singleline))
+            {
+                string content = stream.Groups[1].Value;
+                if (content.Length > 1 && content[0] == 'x')
+                    try
+                    {
+                        using var inflate = new ZLibStream(new MemoryStream(Encoding.Latin1.GetBytes(content)), CompressionMode.Decompress);
+                        using var plain = new MemoryStream();
+                        inflate.CopyTo(plain);
+                        content = Encoding.Latin1.GetString(plain.ToArray());
+                    }
+                    catch (InvalidDataException) { }
+                foreach (Match shown in Regex.Matches(content, @"\[((?:\((?:\\.|[^\\)])*\)|[^\]])*)\]\s*TJ|\(((?:\\.|[^\\)])*)\)\s*(?:Tj|'|"")"))
+                {
+                    var strings = shown.Groups[2].Success ? new[] { shown.Groups[2].Value }
+                        : Regex.Matches(shown.Groups[1].Value, @"\(((?:\\.|[^\\)])*)\)").Select(m => m.Groups[1].Value).ToArray();
+                    text.Append("<p>").Append(WebUtility.HtmlEncode(string.Concat(strings.Select(PdfString)))).Append("</p>");
+                }
+            }
+            return text.Append("</body></html>").ToString();
+        }
+
+        /// <summary>A PDF literal string's text: its escapes (\n, \(, \ddd ...) read.</summary>
+        static string PdfString(string literal) => Regex.Replace(literal, @"\\([0-7]{1,3}|.)", m => m.Groups[1].Value switch
+        {
+            "n" => "\n", "r" => "\r", "t" => "\t", "b" => "\b", "f" => "\f",
+            var o when char.IsDigit(o[0]) => ((char)Convert.ToInt32(o, 8)).ToString(),
+            var c => c,
+        }, RegexOptions.Singleline);
 
         static bool IsChecked(Loaded page, HtmlNode node) => page.Checked.TryGetValue(node, out var on) ? on : node.Attributes.Contains("checked");
 

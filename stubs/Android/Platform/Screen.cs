@@ -104,6 +104,13 @@ namespace Bravatec.Stubs
         {
             Dialogs.Clear();
             Application.Current = application;
+            // A scroll the app asks for (ScrollView.ScrollToAsync) is done at once, as the screen shows the whole view; its task
+            // completes before a second request could leave the first one waiting for good.
+            application.DescendantAdded += (s, e) =>
+            {
+                if (e.Element is ScrollView scroll)
+                    scroll.ScrollToRequested += (_, __) => ((IScrollViewController)scroll).SendScrollFinished();
+            };
             Ui.Post(_ => application.SendStart(), null);
         }
 
