@@ -160,10 +160,10 @@ namespace Bravatec.Stubs.Server
         static JToken Documents(Call c)
         {
             int user = c.QInt("MultiUserId", c.MultiUserId);
-            return new JArray(c.Store.Rows("documents").Where(d => (int?)d["Active"] == 1 && c.Store.User((int)d["MultiUserId"])?["MultiId"].ToString() == c.User["MultiId"].ToString())
+            return new JArray(c.Store.Rows("documents").Where(d => (int?)d["Active"] == 1 && c.Store.User((int?)d["MultiUserId"] ?? 0)?["MultiId"].ToString() == c.User["MultiId"].ToString())
                 .Where(d => c.Q("Container") == "" || string.Equals((string)d["DocumentType"], c.Q("Container"), StringComparison.OrdinalIgnoreCase))
                 .Where(d => c.Q("ItemId") == "" || d["ItemId"].ToString() == c.Q("ItemId"))
-                .Where(d => user == -1 || (int)d["MultiUserId"] == user || DocumentItems.TryGetValue((string)d["DocumentType"] ?? "", out var item)
+                .Where(d => user == -1 || (int?)d["MultiUserId"] == user || DocumentItems.TryGetValue((string)d["DocumentType"] ?? "", out var item)
                     && (int?)c.Store.Row(item.Table, item.Key, d["ItemId"])?[item.Owner] == user)
                 .OrderByDescending(d => (DateTime?)d["UploadDate"])
                 .Select(d => { var o = (JObject)d.DeepClone(); o["AzureUrl"] = StorageUrl(c, "documents", d["DocumentId"] + "_" + d["FileName"]); return o; }));
