@@ -58,15 +58,11 @@ namespace IxviRa
             }
             else
             {
-                // Only a Login root with at least one modal page can hold a menu container; any
-                // other root skips push handling.
-                if (MainPage as Bravatec.Xamarin.Shell.Login != null
-                && (MainPage as Bravatec.Xamarin.Shell.Login).Navigation.ModalStack.Count > 0)
+                // Signed in, the menu container is the main page (NavCtr takes MainPage's place
+                // once pushed); any other page skips push handling.
+                if (MainPage != null)
                 {
-                    // The topmost modal is the last entry in the modal stack.
-                    var x_Page = (MainPage as Bravatec.Xamarin.Shell.Login)
-                        .Navigation.ModalStack[(MainPage as Bravatec.Xamarin.Shell.Login)
-                        .Navigation.ModalStack.Count - 1];
+                    var x_Page = MainPage;
 
                     Bravatec.Xamarin.Forms.Menu.Menu menu = null;
                     // The top page may be this app's NavContainer or the library's NavCtr; both

@@ -45,11 +45,11 @@ namespace ObdeVo
 			}
 			Login login=base.MainPage as Login;
 			Bravatec.Xamarin.Forms.Menu.Menu m_Menu=null;
-			// Only when the signed-in container is the top modal over Login is there a menu whose
-			// DataManager can handle push information.
-			if(login!=null&&login.Navigation.ModalStack.Count>0)
+			// Only when the signed-in container is the main page (NavCtr takes MainPage's place
+			// once pushed) is there a menu whose DataManager can handle push information.
+			if(base.MainPage!=null)
 			{
-				Page page=login.Navigation.ModalStack[login.Navigation.ModalStack.Count-1];
+				Page page=base.MainPage;
 				if(page is NavContainer)
 				{
 					m_Menu=((NavContainer)page).m_Menu;

@@ -60,13 +60,13 @@ namespace PrireLin
 				var login = this.MainPage as Bravatec.Xamarin.Shell.Login;
 				Bravatec.Xamarin.Forms.Menu.Menu menu = null;
 
-				if (login != null)
+				if (this.MainPage != null)
 				{
-					// After login the menu container sits on top of the login page's modal stack.
-					// With no modal page there is no menu and nothing to handle.
-					if (login.Navigation.ModalStack.Count > 0)
+					// After login the menu container is the main page (NavCtr takes MainPage's
+					// place once pushed). Any other page has no menu and nothing to handle.
+					if (this.MainPage is NavigationPage)
 					{
-						Page p = login.Navigation.ModalStack[login.Navigation.ModalStack.Count - 1];
+						Page p = this.MainPage;
 						if (p is NavContainer)
 						{
 							menu = ((NavContainer)p).m_Menu;

@@ -33,8 +33,8 @@ namespace NorleVo
         {
             if ((DateTime.Now - dt_Sleep).TotalMinutes > 55)
                 Launch();
-            // Signed in, the menu container is the top modal page.
-            else if (MainPage.Navigation.ModalStack.LastOrDefault() is NavCtr)
+            // Signed in, the menu container (NavCtr) is the main page.
+            else if (MainPage is NavCtr)
                 ((DataManager)Bravatec.Xamarin.Forms.Menu.Menu.DataManager).HandlePushNotificationSuppliedInfo();
         }
 

@@ -51,17 +51,17 @@ namespace JallaDor
 			}
 			else
 			{
-				// Push info is handled only when the root is a Login whose topmost modal is a
-				// NavContainer or NavCtr carrying a menu; any other state skips it silently.
+				// Push info is handled only when the main page is a NavContainer or NavCtr carrying
+				// a menu (NavCtr takes MainPage's place once pushed); any other state skips it.
 				var login = MainPage as Login;
 
 				Bravatec.Xamarin.Forms.Menu.Menu menu = null;
 
-				if (login != null)
+				if (MainPage != null)
 				{
-					if (login.Navigation.ModalStack.Count > 0)
+					if (MainPage is NavigationPage)
 					{
-						var modal = login.Navigation.ModalStack[login.Navigation.ModalStack.Count - 1];
+						var modal = MainPage;
 
 						if (modal is NavContainer)
 						{

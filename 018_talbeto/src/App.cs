@@ -60,11 +60,11 @@ namespace talbeto
 			//MENU LOGIN
 			Login l = MainPage as Login;
 			Bravatec.Xamarin.Forms.Menu.Menu m = null;
-			// The menu is looked for only when MainPage is still a Login whose modal stack is
-			// non-empty. The top modal page is the one pushed after sign-in.
-			if (l != null && l.Navigation.ModalStack.Count > 0)
+			// The menu is looked for on the main page: the container pushed after sign-in (NavCtr)
+			// takes MainPage's place.
+			if (MainPage != null)
 			{
-				Page pg = l.Navigation.ModalStack[l.Navigation.ModalStack.Count - 1];
+				Page pg = MainPage;
 
 				//CREATE PUSH NOTIFICAITONS ALERT IF REQUIRED
 				if (pg is NavContainer) m = ((NavContainer)pg).m_Menu;

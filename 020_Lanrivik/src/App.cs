@@ -45,14 +45,14 @@ namespace Lanrivik
 			}
 			else
 			{
-				// Push data is only handled when the sign-in page is the root and a menu container
-				// sits on top of its modal stack.
+				// Push data is only handled when a menu container is the main page (NavCtr takes
+				// MainPage's place once pushed).
 				Login l = MainPage as Login;
 				Bravatec.Xamarin.Forms.Menu.Menu foundMenu = null;
 
-				if (l != null && l.Navigation.ModalStack.Count > 0)
+				if (MainPage != null)
 				{
-					Page pgAtTopOfStack = l.Navigation.ModalStack[l.Navigation.ModalStack.Count - 1];
+					Page pgAtTopOfStack = MainPage;
 
 					if (pgAtTopOfStack is NavContainer)
 						foundMenu = ((NavContainer)pgAtTopOfStack).m_Menu;

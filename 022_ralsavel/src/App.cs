@@ -47,14 +47,14 @@ namespace ralsavel
             {
                 Launch();
             }
-            else if (this.MainPage is Login)
+            else if (this.MainPage != null)
             {
-                // The signed-in menu lives on the topmost modal page over Login, so it is found
-                // there rather than on MainPage.
+                // The signed-in menu container is the main page (NavCtr takes MainPage's place
+                // once pushed).
                 Bravatec.Xamarin.Forms.Menu.Menu menu = null;
-                if (((Login)this.MainPage).Navigation.ModalStack != null && ((Login)this.MainPage).Navigation.ModalStack.Count > 0)
+                if (this.MainPage is NavigationPage)
                 {
-                    Page p = ((Login)this.MainPage).Navigation.ModalStack[((Login)this.MainPage).Navigation.ModalStack.Count - 1];
+                    Page p = this.MainPage;
                     if (p is NavContainer) { menu = ((NavContainer)p).m_Menu; }
                     else if (p is NavCtr) { menu = ((NavCtr)p).m_Menu; }
                 }

@@ -55,12 +55,11 @@ namespace welmenix
 			{
 				Launch ();
 			} else {
-				// Only when a modal sits on top of Login, as the signed-in shell pushed on sign-in
-				// does, are pending push ids handed on. Otherwise nothing happens on resume.
-				if (this.MainPage is Bravatec.Xamarin.Shell.Login
-					&& (this.MainPage as Bravatec.Xamarin.Shell.Login).Navigation.ModalStack.Count > 0) {
+				// Only when the signed-in shell pushed on sign-in (NavCtr) has taken MainPage's place
+				// are pending push ids handed on. Otherwise nothing happens on resume.
+				if (this.MainPage != null) {
 
-					Xamarin.Forms.Page p = (this.MainPage as Bravatec.Xamarin.Shell.Login).Navigation.ModalStack [(this.MainPage as Bravatec.Xamarin.Shell.Login).Navigation.ModalStack.Count - 1];
+					Xamarin.Forms.Page p = this.MainPage;
 
 					Menu d = null;
 

@@ -243,12 +243,12 @@ namespace TeltaNor
             {
                 Launch();
             }
-            else if ((MainPage as Bravatec.Xamarin.Shell.Login) != null && (MainPage as Bravatec.Xamarin.Shell.Login).Navigation.ModalStack.Count > 0)
+            else if (MainPage != null)
             {
-                Bravatec.Xamarin.Shell.Login lMenu = (MainPage as Bravatec.Xamarin.Shell.Login);
-                // The topmost modal page is the one in front, and only a NavContainer or NavCtr
-                // there carries a menu. Any other page leaves m_Menu null and skips push handling.
-                Page lastOnModalPageStack = lMenu.Navigation.ModalStack[lMenu.Navigation.ModalStack.Count - 1];
+                // The main page is the one in front (NavCtr takes its place once pushed), and only
+                // a NavContainer or NavCtr there carries a menu. Any other page leaves m_Menu null
+                // and skips push handling.
+                Page lastOnModalPageStack = MainPage;
 
                 Bravatec.Xamarin.Forms.Menu.Menu m_Menu = null;
 
