@@ -1,13 +1,18 @@
 using Android.App;
+using Android.Content;
+using Android.Content.PM;
 using Android.OS;
+using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Helpers;
+using Xamarin.Forms;
 
 namespace PrireLin.Droid
 {
     /// <summary>
     /// The app's landing activity, started by SplashActivity: sets up Xamarin.Forms and shows the PrireLin app.
+    /// An opened push notification brings it back (single top) with the message's data as extras.
     /// </summary>
-    [Activity(Label = "PrireLin", Theme = "@style/MainTheme")]
+    [Activity(Label = "PrireLin", Theme = "@style/MainTheme", LaunchMode = LaunchMode.SingleTop)]
     public class MainActivity : global::Xamarin.Forms.Platform.Android.FormsAppCompatActivity
     {
         /// <summary>The notification channel the push notifications are posted to.</summary>
@@ -21,7 +26,25 @@ namespace PrireLin.Droid
         {
             base.OnCreate(savedInstanceState);
             global::Xamarin.Forms.Forms.Init(this, savedInstanceState);
+            SavePushData(Intent);
             LoadApplication(new App());
+        }
+
+        protected override void OnNewIntent(Intent intent)
+        {
+            base.OnNewIntent(intent);
+            SavePushData(intent);
+        }
+
+        /// <summary>
+        /// Keeps the push keys the intent carries, for the app to open their message, news post or upload when it
+        /// resumes (DataManager.HandlePushNotificationSuppliedInfo).
+        /// </summary>
+        static void SavePushData(Intent intent)
+        {
+            foreach (var key in new[] { "BravatecMobileConsolePushMessageIdToLaunch", "BravatecMobileConsolePushNewsIdToLaunch", "BravatecMobileConsolePushUserUploadIdSubmitted", "BravatecMobileConsolePushUserUploadIdApproved" })
+                if (intent?.GetStringExtra(key) is string value)
+                    DependencyService.Get<ISettingsManager>().Save(key, value);
         }
     }
 }

@@ -63,6 +63,9 @@ namespace Bravatec.Stubs
                     });
                 else if (words[0] == "token")
                     Invoke(() => Android.App.DeviceEvents.TokenRefresh(rest));
+                else if (words[0] == "open")
+                    // The user opens the latest notification the device shows (a tap in the notification shade)
+                    Invoke(() => { if (!Android.App.DeviceEvents.OpenNotification()) throw new Refused("no notification to open"); });
                 else if (words[0] == "wait")
                     Thread.Sleep(TimeSpan.FromSeconds(double.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out double seconds) ? seconds : throw new Refused("wait how many seconds?")));
                 else
@@ -129,8 +132,10 @@ namespace Bravatec.Stubs
                     var top = app.MainPage.Navigation.ModalStack.LastOrDefault() ?? app.MainPage;
                     return () => { if (!top.SendBackButtonPressed()) Note("back leaves the app"); };
                 case "sleep":
+                    Android.App.DeviceEvents.InBackground = true;
                     return app.SendSleep;
                 case "resume":
+                    Android.App.DeviceEvents.InBackground = false;
                     return app.SendResume;
                 case "answer":
                     return Answer(rest);

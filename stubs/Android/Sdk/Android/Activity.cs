@@ -1,9 +1,10 @@
 // Stand-in for Android.App.Activity, Service, Application, the manifest attributes, Android.Content.Context and
 // Intent, and Android.OS.Bundle (Mono.Android): no device is rebuilt here.
 // An activity is created and its OnCreate called; StartActivity creates the next one the same way, handing it the intent
-// (and its extras).
+// (and its extras). An intent for the activity in front whose launch mode is single-top goes to its OnNewIntent instead.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace Android.OS
 {
@@ -28,6 +29,13 @@ namespace Android.App
         {
         }
 
+        protected virtual void OnNewIntent(Android.Content.Intent intent)
+        {
+        }
+
+        /// <summary>The activity in front: the one started last.</summary>
+        internal static Activity Top { get; private set; }
+
         /// <summary>Creates the activity of the given type and runs its OnCreate, as the OS does.</summary>
         public static Activity Start(Type activityType, Android.OS.Bundle bundle = null)
         {
@@ -36,8 +44,15 @@ namespace Android.App
 
         internal static Activity Start(Android.Content.Intent intent, Android.OS.Bundle bundle = null)
         {
+            if (Top?.GetType() == intent.ComponentType
+                && Top.GetType().GetCustomAttribute<ActivityAttribute>()?.LaunchMode == Android.Content.PM.LaunchMode.SingleTop)
+            {
+                Top.OnNewIntent(intent);
+                return Top;
+            }
             var activity = (Activity)Activator.CreateInstance(intent.ComponentType);
             activity.Intent = intent;
+            Top = activity;
             activity.OnCreate(bundle);
             return activity;
         }
@@ -66,6 +81,7 @@ namespace Android.App
         public string Theme { get; set; }
         public bool MainLauncher { get; set; }
         public bool NoHistory { get; set; }
+        public Android.Content.PM.LaunchMode LaunchMode { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -82,6 +98,17 @@ namespace Android.App
         }
 
         public string[] Actions { get; }
+    }
+}
+
+namespace Android.Content.PM
+{
+    public enum LaunchMode
+    {
+        Multiple = 0,
+        SingleTop = 1,
+        SingleTask = 2,
+        SingleInstance = 3,
     }
 }
 
