@@ -18,6 +18,8 @@ namespace Tests
     public static class AppHost
     {
         public static readonly string Url;
+        /// <summary>The server stand-in's data, for a test that sets up what an administrator would.</summary>
+        public static readonly Bravatec.Stubs.Server.Store Store;
 
         static AppHost()
         {
@@ -28,7 +30,7 @@ namespace Tests
             Environment.SetEnvironmentVariable("BRAVATEC_API_URL", Url);
             Environment.SetEnvironmentVariable("BRAVATEC_SITE_URL", Url);
             Environment.SetEnvironmentVariable("BRAVATEC_DEVICE_DIR", Path.Combine(Path.GetTempPath(), "bravatec-tests-" + Guid.NewGuid().ToString("N")));
-            Bravatec.Stubs.Server.ServerHost.Start(Url);
+            Store = (Bravatec.Stubs.Server.Store)Bravatec.Stubs.Server.ServerHost.Start(Url).Services.GetService(typeof(Bravatec.Stubs.Server.Store));
             Screen.Invoke(() => Forms.Init(new FormsAppCompatActivity(), null));
         }
 

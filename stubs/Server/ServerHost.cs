@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
@@ -11,13 +12,14 @@ namespace Bravatec.Stubs.Server
 {
     public static class ServerHost
     {
-        /// <summary>Starts the server on url (e.g. http://127.0.0.1:5080) and returns it running; dispose to stop.</summary>
+        /// <summary>Starts the server on url (e.g. http://127.0.0.1:5080) and returns it running (its Store among its services); dispose to stop.</summary>
         public static WebApplication Start(string url, string seedPath = null)
         {
             var store = new Store(seedPath ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
             builder.WebHost.UseUrls(url);
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
+            builder.Services.AddSingleton(store);
             var app = builder.Build();
             AccountSite.Map(app, store);
             ApiRoutes.Map(app, store);
