@@ -45,7 +45,7 @@ namespace Bravatec.Stubs.Server
         {
             ["MultiUserId"] = u["MultiUserId"], ["MultiId"] = u["MultiId"], ["Title"] = u["Title"], ["Firstname"] = u["Firstname"], ["Surname"] = u["Surname"],
             ["Position"] = c.Store.Row("positions", "PositionId", u["PositionId"])?["Description"], ["PositionId"] = u["PositionId"],
-            ["SiteName"] = c.Store.Row("sites", "SiteId", u["SiteId"])?["Description"], ["SiteId"] = u["SiteId"], ["Active"] = u["Active"],
+            ["SiteName"] = c.Store.Row("sites", "SiteId", u["SiteId"])?["Description"], ["SiteId"] = u["SiteId"], ["DivisionId"] = u["DivisionId"], ["Active"] = u["Active"],
         };
 
         /// <summary>Inbox (Inbox=true: messages to the caller not archived) or sent box, newest first, as GetMultiUserMessagesResult.</summary>

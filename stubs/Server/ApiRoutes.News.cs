@@ -1,7 +1,10 @@
 // Stand-in for the Bravatec API, news: the company feed, read marks, likes and comments (NewsWithReadFlag,
-// NewsLikes_View, TaggedNewsComment), from the seed's news tables and the calls made since start.
+// NewsLikes_View, TaggedNewsComment), posts created for an audience (NewsViewWithRecipients) and who may post to
+// whom (RestrictPosts), from the seed's news tables and the calls made since start.
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using Microsoft.AspNetCore.Http;
 using Newtonsoft.Json.Linq;
 
 namespace Bravatec.Stubs.Server
@@ -23,9 +26,45 @@ namespace Bravatec.Stubs.Server
             ("PATCH", "/v2/news/{id}/commentandtag/{commentId}", false, EditComment),
             ("POST", "/v1/news/Comment", false, c => new JObject { ["Id"] = AddComment(c, c.Body["NewsId"], c.Body["Comments"], null) }),
             ("PATCH", "/v1/news/Comment", false, SetComment),
+            ("POST", "/v1/news/Create", false, CreateNews),
+            ("GET", "/v1/misc/RestrictPosts", false, PostRestriction),
             ("GET", "/v1/profile/Profile", false, c => new JObject(c.Http.Request.Query["Id"].Distinct().Where(id => c.Store.User(int.Parse(id)) != null)
                 .Select(id => new JProperty(id, c.Store.User(int.Parse(id))["ProfileUrl"])))),
         };
+
+        /// <summary>The caller's posting restriction (a GenericLink of postRestrictions whose Object_Id is the user; Link_Id 13884: to their own
+        /// staff only, which the app's recipient lists then keep to); null when they may post to anyone.</summary>
+        static JToken PostRestriction(Call c) => c.Store.Rows("postRestrictions").FirstOrDefault(r => (int)r["Object_Id"] == c.MultiUserId);
+
+        /// <summary>?SendToAllDescendants=n&amp;NotJustDescendants=0|1 with a NewsViewWithRecipients: a news admin's post to everyone (no
+        /// l_Recipients) or to the listed users (Type User), sites (Site: the poster's staff there, or everyone there with NotJustDescendants=1),
+        /// divisions, positions and the poster's staff (MyStaff, or SendToAllDescendants &gt; 0). A media post
+        /// (Active 0) goes live when its upload ends (EndNewsUpload). Answers CreateNewsResult; TotalRecipients 0 for the whole feed.</summary>
+        static JToken CreateNews(Call c)
+        {
+            if ((int?)c.User["Admin"] != 1 || !(c.Body is JObject b))
+                return Answer(Results.StatusCode(StatusCodes.Status403Forbidden));
+            var recipients = b["l_Recipients"]?.Children<JObject>().Select(r => ((string)r["Type"], r["Id"].ToString())).ToList() ?? new List<(string, string)>();
+            bool Has(string type, JToken id) => recipients.Contains((type, id?.ToString()));
+            bool toStaff = c.QInt("SendToAllDescendants", 0) > 0 || recipients.Any(r => r.Item1 == "MyStaff");
+            var audience = Colleagues(c).Where(u => Has("User", u["MultiUserId"])
+                || Has("Site", u["SiteId"]) && (c.Q("NotJustDescendants") == "1" || IsBelow(c, u, c.MultiUserId))
+                || Has("Division", u["DivisionId"]) || Has("Position", u["PositionId"]) || toStaff && IsBelow(c, u, c.MultiUserId))
+                .Select(u => (int)u["MultiUserId"]).ToList();
+            bool global = recipients.Count == 0 && !toStaff;
+            if (!global && audience.Count == 0)
+                return Answer(Results.StatusCode(StatusCodes.Status400BadRequest));
+            var id = c.Store.NextId("news", "NewsId");
+            c.Store.Table("news").Add(new JObject
+            {
+                ["NewsId"] = id, ["MultiId"] = c.User["MultiId"], ["CreateId"] = c.MultiUserId, ["NewsTitle"] = b["NewsTitle"], ["Caption"] = b["Caption"] ?? "",
+                ["NewsContent"] = b["NewsContent"] ?? "", ["NewsType"] = b["NewsType"], ["CreateDate"] = DateTime.Now, ["Active"] = (int?)b["Active"] ?? 0,
+                ["AllowComments"] = (int?)b["AllowComments"] ?? 1, ["GlobalNews"] = global ? 1 : 0, ["Priority"] = 0, ["ImageUrls"] = new JArray(),
+                ["Tags"] = new JArray(b["Tags"]?.Children<JObject>().Select(t => { var tag = (JObject)t.DeepClone(); tag["Object_Id"] = id; return tag; }) ?? Enumerable.Empty<JObject>()),
+                ["Audience"] = new JArray(audience),
+            });
+            return new JObject { ["NewsId"] = id, ["TotalRecipients"] = global ? 0 : audience.Count };
+        }
 
         /// <summary>Dates come as "yyyy-MM-dd..." (the app adds a malformed time); the day is what counts.</summary>
         static DateTime? Day(string value) => value.Length >= 10 && DateTime.TryParse(value.Substring(0, 10), out var d) ? d : null;
@@ -38,6 +77,7 @@ namespace Bravatec.Stubs.Server
             int page = c.QInt("Page", 1), size = c.QInt("PageSize", 10);
             return new JArray(c.Store.Rows("news")
                 .Where(n => (int)n["Active"] == 1 && n["MultiId"].ToString() == c.User["MultiId"].ToString())
+                .Where(n => (int?)n["GlobalNews"] == 1 || (int)n["CreateId"] == c.MultiUserId || n["Audience"]?.Any(u => (int)u == c.MultiUserId) == true)
                 .Where(n => (DateTime)(n["Live_Start_Date"] ?? n["CreateDate"]) >= from && (DateTime)(n["Live_Start_Date"] ?? n["CreateDate"]) < to)
                 .OrderByDescending(n => (DateTime)n["CreateDate"]).Skip((page - 1) * size).Take(size).Select(n => NewsItem(c, n)));
         }
@@ -57,6 +97,10 @@ namespace Bravatec.Stubs.Server
             o["HasRead"] = read == null ? 0 : 1;
             o["ReadDate"] = read?["ReadDate"];
             o.Remove("Tags");
+            o.Remove("Audience");
+            // A media post's content is the name its file was uploaded under; the feed shows the file.
+            if ((string)n["NewsType"] != "Text" && !((string)n["NewsContent"] ?? "").StartsWith("http"))
+                o["NewsContent"] = StorageUrl(c, "newsmedia", id + "_" + n["NewsContent"]);
             return o;
         }
 

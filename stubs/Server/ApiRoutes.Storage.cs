@@ -196,14 +196,17 @@ namespace Bravatec.Stubs.Server
             return url;
         }
 
-        /// <summary>Payload News_View: the media file "{NewsId}_{NewsContent}" of the caller's news item is finished and becomes its content.</summary>
+        /// <summary>Payload News_View: the media file "{NewsId}_{NewsContent}" of the caller's news item is finished and becomes its content; the item goes live.</summary>
         static JToken EndNewsUpload(Call c)
         {
             var news = c.Store.Row("news", "NewsId", c.Body?["NewsId"]);
             string content = (string)c.Body?["NewsContent"];
             var url = news == null || (int)news["CreateId"] != c.MultiUserId ? null : EndUpload(c, "newsmedia", n => n == news["NewsId"] + "_" + content);
             if (url != null)
+            {
                 news["NewsContent"] = content;
+                news["Active"] = 1;
+            }
             return url;
         }
 

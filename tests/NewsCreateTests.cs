@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using Bravatec.Stubs;
+using Xunit;
+using static Tests.ScreenText;
+
+namespace Tests
+{
+    public class NewsCreateTests
+    {
+        /// <summary>A real 2 x 2 PNG for the phone's gallery.</summary>
+        static readonly byte[] Photo = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAEElEQVR4nGM4oaEBRAwQCgAhLgRhHuBtwgAAAABJRU5ErkJggg==");
+
+        [Fact]
+        public void An_image_post_for_a_picked_colleague_reaches_her_feed_and_no_one_elses()
+        {
+            string headline = "Window display " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            File.WriteAllBytes(Path.Combine(Device.GalleryFolder, "display.png"), Photo);
+            var screen = SignInTests.SignIn("manager", "manager-pass");
+            screen = Tap(screen, "label \"News\"", after: "Keep up-to-date");
+            screen = Tap(screen, "label \"Start an Article\"");
+            screen = Tap(screen, "label \"Image\"");
+            screen = Tap(screen, "label \"Custom selection\"");
+            screen = Tap(screen, "button \"Select Recipients\"");
+            // Each step of the picker narrows the next: division, site, position, then people.
+            foreach (var pick in new[] { "Sales", "Leeds Store", "Sales Assistant", "Alice Archer" })
+            {
+                screen = Tap(screen, $"label \"{pick}\"");
+                screen = Tap(screen, "button \"Next\"");
+            }
+            screen = Tap(screen, "button \"Select Image\"");
+            screen = Screen.Do("answer Gallery");
+            screen = Type(screen, "editor (Headline)", headline);
+            screen = Tap(screen, "button \"Publish\"");
+            Assert.Contains("-- alert \"News Published\" \"News published to selected recipients\"", screen);
+            Screen.Do("answer OK");
+
+            screen = SignInTests.SignIn("alice", "alice-pass");
+            screen = Tap(screen, "label \"News\"", after: "Keep up-to-date");
+            Assert.Matches($"label \"{headline}\"(\\n.*){{0,3}}image {AppHost.Url}/storage/newsmedia/\\d+_.+\\.png", screen);
+
+            screen = SignInTests.SignIn("bob", "bob-pass");
+            screen = Tap(screen, "label \"News\"", after: "Keep up-to-date");
+            Assert.Contains("(NewsPage)", screen);
+            Assert.DoesNotContain(headline, screen);
+        }
+    }
+}
