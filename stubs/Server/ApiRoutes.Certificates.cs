@@ -15,7 +15,7 @@ namespace Bravatec.Stubs.Server
             ("GET", "/v1/stats/MultiUserCertificates", false, c => new JArray(Certificates(c).Where(p => (int)p["MultiUserId"] == c.QInt("MultiUserId", c.MultiUserId)))),
             ("GET", "/v1/stats/Descendants", false, c => new JArray(Certificates(c).Where(p => p["MultiUserId"].ToString() != c.MultiUserId.ToString()))),
             ("POST", "/v1/stats/DescendantsCertsByProduct", false, c => new JArray(Certificates(c).Where(p => p["ProductId"].ToString() == c.Q("ProductId")
-                && c.Body.Children<JObject>().Any(u => u["MultiUserId"]?.ToString() == p["MultiUserId"].ToString())))),
+                && c.Body is JArray staff && staff.Any(u => u.ToString() == p["MultiUserId"].ToString())))),
             ("POST", "/v1/stats/DownloadCertificate", false, DownloadCertificate),
             ("GET", "/v1/misc/Descendants", false, c => new JArray(c.Store.Rows("users").Where(u => IsBelow(c, u, c.MultiUserId)).Select(u => Summary(c, u)))),
         };
