@@ -19,5 +19,17 @@ namespace Tests
             screen = Tap(screen, "label \"Stats\"", after: "Monitor your individual progress");
             Assert.Matches("Last course accessed\"(\\n.*){0,3}label \"Food Hygiene Level 2\"", screen);
         }
+
+        [Fact]
+        public void A_courses_answers_tab_lists_the_users_answers()
+        {
+            var screen = SignInTests.SignIn("alice", "alice-pass");
+            screen = Tap(screen, "label \"Stats\"", after: "Monitor your individual progress");
+            screen = Tap(screen, "label \"Fire Safety Awareness\"");
+            screen = Tap(screen, "label \"Answers\"");
+
+            Assert.Contains("label \"Q2 - Which extinguisher is safe on electrical fires?\"", screen);
+            Assert.DoesNotContain("Where should you hold a load", screen);
+        }
     }
 }

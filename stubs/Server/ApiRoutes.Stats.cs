@@ -1,4 +1,4 @@
-// Stand-in for the Bravatec API, stats: a user's course summary and per-course figures, a manager's team
+// Stand-in for the Bravatec API, stats: a user's course summary, per-course figures and answers, a manager's team
 // (everyone below them) summary and per-course statuses, and resetting a failed course, all computed from the
 // seed's courseAssigns / products / users tables and the calls made since start (launches, resets, sign-ins).
 using System;
@@ -19,6 +19,8 @@ namespace Bravatec.Stubs.Server
                 ? new JArray(Descendants(c, c.QInt("CurrentMultiUserId", c.MultiUserId)).Prepend(c.Store.User(c.QInt("CurrentMultiUserId", c.MultiUserId))).Select(HierarchyUser)) : new JArray()),
             ("GET", "/v1/stats/CombinedStatsProductsQuery", false, CombinedStats),
             ("DELETE,PUT,POST", "/v1/stats/ResetFailedCourse", false, ResetFailedCourse),
+            ("GET", "/v1/stats/MultiUserCourseAnswers", false, c => new JArray(c.Store.Rows("courseAnswers")
+                .Where(a => (int)a["MultiUserId"] == c.MultiUserId && a["ProductId"].ToString() == c.Q("ProductId")))),
         };
 
         /// <summary>Everyone below a user in the reporting line (ManagerMultiUserId), at any depth.</summary>
