@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.EventArguments;
 using Bravatec.Xamarin.Shell.Controllers;
@@ -106,15 +107,225 @@ namespace Bravatec.Xamarin.Shell
             Title = incident == null ? "New Incident" : "Incident " + incident.IncidentId;
             BackgroundColor = dataManager.Options.PageBackground;
 
-            t_Tabs = new TabView();
-            Content = t_Tabs;
+            t_Tabs = new TabView { VerticalOptions = LayoutOptions.FillAndExpand };
+            btn_Save = new Button
+            {
+                Text = "Save",
+                FontFamily = dataManager.Options.TextFamily,
+                FontSize = dataManager.Options.PrimaryTextSize,
+                FontAttributes = FontAttributes.Bold,
+                BackgroundColor = dataManager.Options.ButtonBackground,
+                TextColor = dataManager.Options.ButtonText,
+                AutomationId = "sts_IncidentAddEdit_SaveBtn"
+            };
+            btn_Save.Clicked += btn_Save_Clicked;
+            Content = new StackLayout { Spacing = 0, Children = { t_Tabs, btn_Save } };
             BuildTabs(Tabs.General);
 
             if (incident != null)
             {
+                IncidentToForm(incident);
                 GetDocs();
             }
         }
+
+        /// <summary>
+        /// Saves the fields the chosen type shows to the site's incidents, once a type is chosen. A
+        /// new incident's form is then cleared for the next entry; an edited one closes.
+        /// </summary>
+        async void btn_Save_Clicked(object sender, EventArgs e)
+        {
+            if (cbo_TypeOfIncident.SelectedIndex <= 0)
+            {
+                t_Tabs.SelectTab("General");
+                await DisplayAlert("Required Field", "Please select 'Type of Incident'", "OK");
+                return;
+            }
+
+            btn_Save.IsEnabled = false;
+            var incident = new Incidents();
+            if (i_Incident != null)
+            {
+                foreach (var field in typeof(Incidents).GetFields())
+                {
+                    field.SetValue(incident, field.GetValue(i_Incident));
+                }
+            }
+            IncidentFromForm(incident);
+            var (success, incidentId) = await DataManager.api.CallApiAsync<int>($"/v1/misc/Incidents?SiteId={s_Site.SiteId}", RequestMethod.POST, incident);
+            if (!success || incidentId <= 0)
+            {
+                btn_Save.IsEnabled = true;
+                DataManager.APIFaultMessage("Misc/Incidents");
+                return;
+            }
+
+            if (i_Incident != null)
+            {
+                await DisplayAlert("Success", "Incident saved successfully", "OK");
+                await Navigation.PopAsync();
+                return;
+            }
+            ResetAddEditIncidentForm();
+            await DisplayAlert("Success", "Incident saved successfully", "OK");
+        }
+
+        /// <summary>
+        /// Writes the form into the incident: the general, parties, injuries, witnesses and other
+        /// tabs, and the description and details the chosen type shows.
+        /// </summary>
+        void IncidentFromForm(Incidents i)
+        {
+            i.Telephone = Text(txt_Telephone);
+            i.IncidentDate = dtp_IncidentDate.Date;
+            i.IncidentTime = cbo_IncidentTime.Time.ToString(@"hh\:mm");
+            i.TypeOfIncident = Answer(cbo_TypeOfIncident, txt_TypeOfIncidentOther);
+            if (Shown(sl_DescType))
+            {
+                i.IncidentLocation = Answer(cbo_Location, txt_LocationOther);
+            }
+            i.IncidentDescription = Text(DescriptionEditors().FirstOrDefault(Shown) ?? txt_AccidentDescription);
+            if (Shown(sl_Crime))
+            {
+                i.IncidentType = Answer(cbo_IncidentSecurityType, null);
+                i.Police = (byte?)YesNo(rb_Police);
+                i.CrimeReference = Text(txt_CrimeRef);
+            }
+            if (Shown(sl_Fire))
+            {
+                i.IncidentType = Answer(cbo_IncidentOccurrence, txt_IncidentOccurrenceOther);
+            }
+            if (Shown(cbo_FireCause))
+            {
+                i.FireCause = Answer(cbo_FireCause, txt_IncidentFireCauseOther);
+                i.FireBrigade = (byte?)YesNo(rb_FireBrigade);
+            }
+
+            i.InjuredPartyName = Text(txt_IPName);
+            i.InjuredPartyAddress = Text(txt_IPAddress);
+            i.InjuredPartyGender = Answer(rb_IPSex, null);
+            i.InjuredPartyAge = int.TryParse(txt_IPAge.Text, out var ipAge) ? ipAge : (int?)null;
+            i.InjuredPartyRelationship = Answer(cbo_IPRelationship, txt_IPRelationshipOther);
+            i.OffendingPartyName = Text(txt_OPName);
+            i.OffendingPartyAddress = Text(txt_OPAddress);
+            i.OffendingPartyGender = Answer(rb_OPSex, null);
+            i.OffendingPartyAge = int.TryParse(txt_OPAge.Text, out var opAge) ? opAge : (int?)null;
+            i.OffendingPartyRelationship = Answer(cbo_OPRelationship, txt_OPRelationshipOther);
+
+            i.Injury = Answer(cbo_InjuryOccurred, txt_InjuryOccurredOther);
+            i.BodyPartInjured = Answer(acb_BodyPartInjured, txt_BodyPartInjuredOther);
+            i.TreatmentGiven = Answer(cbo_TreatmentGiven, null);
+            i.TreatmentDetails = Text(txt_TreatmentDetails);
+            i.Unconscious = YesNo(rb_IPUnconscious);
+            i.Rescuscitation = YesNo(rb_IPResuscitation);
+            i.HospitalOver24H = YesNo(rb_IPHospital24);
+            i.Witnesses = YesNo(rb_Witnesses);
+            i.WitnessDetails = Text(txt_WitnessDetails);
+            i.OtherComments = Text(txt_OtherInformation);
+        }
+
+        /// <summary>
+        /// Shows a saved incident in the form: its type first, which shows the type's fields.
+        /// </summary>
+        void IncidentToForm(Incidents i)
+        {
+            txt_Telephone.Text = i.Telephone;
+            if (i.IncidentDate.HasValue)
+            {
+                dtp_IncidentDate.Date = i.IncidentDate.Value.Date;
+            }
+            if (TimeSpan.TryParse(i.IncidentTime, out var time))
+            {
+                cbo_IncidentTime.Time = time;
+            }
+            Answer(cbo_TypeOfIncident, txt_TypeOfIncidentOther, i.TypeOfIncident);
+            if (Shown(sl_DescType))
+            {
+                Answer(cbo_Location, txt_LocationOther, i.IncidentLocation);
+            }
+            (DescriptionEditors().FirstOrDefault(Shown) ?? txt_AccidentDescription).Text = i.IncidentDescription;
+            if (Shown(sl_Crime))
+            {
+                Answer(cbo_IncidentSecurityType, null, i.IncidentType);
+                YesNo(rb_Police, i.Police);
+                txt_CrimeRef.Text = i.CrimeReference;
+            }
+            if (Shown(sl_Fire))
+            {
+                Answer(cbo_IncidentOccurrence, txt_IncidentOccurrenceOther, i.IncidentType);
+                Answer(cbo_FireCause, txt_IncidentFireCauseOther, i.FireCause);
+                YesNo(rb_FireBrigade, i.FireBrigade);
+            }
+
+            txt_IPName.Text = i.InjuredPartyName;
+            txt_IPAddress.Text = i.InjuredPartyAddress;
+            Answer(rb_IPSex, null, i.InjuredPartyGender);
+            txt_IPAge.Text = i.InjuredPartyAge?.ToString();
+            Answer(cbo_IPRelationship, txt_IPRelationshipOther, i.InjuredPartyRelationship);
+            txt_OPName.Text = i.OffendingPartyName;
+            txt_OPAddress.Text = i.OffendingPartyAddress;
+            Answer(rb_OPSex, null, i.OffendingPartyGender);
+            txt_OPAge.Text = i.OffendingPartyAge?.ToString();
+            Answer(cbo_OPRelationship, txt_OPRelationshipOther, i.OffendingPartyRelationship);
+
+            Answer(cbo_InjuryOccurred, txt_InjuryOccurredOther, i.Injury);
+            Answer(acb_BodyPartInjured, txt_BodyPartInjuredOther, i.BodyPartInjured);
+            Answer(cbo_TreatmentGiven, null, i.TreatmentGiven);
+            txt_TreatmentDetails.Text = i.TreatmentDetails;
+            YesNo(rb_IPUnconscious, i.Unconscious);
+            YesNo(rb_IPResuscitation, i.Rescuscitation);
+            YesNo(rb_IPHospital24, i.HospitalOver24H);
+            YesNo(rb_Witnesses, i.Witnesses);
+            txt_WitnessDetails.Text = i.WitnessDetails;
+            txt_OtherInformation.Text = i.OtherComments;
+        }
+
+        Editor[] DescriptionEditors() => new Editor[] { txt_AccidentDescription, txt_FireDescription, txt_SecurityDescription, txt_ClosureDescription, txt_FoodPoisoningDescription, txt_ForeignBodyComplaint };
+
+        /// <summary>
+        /// Whether the form shows the field for the chosen type: it and the sections holding it on its tab are visible.
+        /// </summary>
+        static bool Shown(VisualElement view)
+        {
+            for (; view != null && !(view.Parent is ScrollView); view = view.Parent as VisualElement)
+            {
+                if (!view.IsVisible)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        static string Text(InputView field) => string.IsNullOrWhiteSpace(field.Text) ? null : field.Text;
+
+        /// <summary>
+        /// The picker's answer: its item, the entry's text where that is "Other (please specify)",
+        /// null while the placeholder is chosen.
+        /// </summary>
+        static string Answer(Picker picker, Entry other) => picker.SelectedIndex <= 0 ? null
+            : other != null && ((string)picker.SelectedItem).StartsWith("Other", StringComparison.Ordinal) ? Text(other) : (string)picker.SelectedItem;
+
+        /// <summary>
+        /// Chooses a saved answer: its item, else "Other" with the answer in the entry; the placeholder when there is none.
+        /// </summary>
+        static void Answer(Picker picker, Entry other, string value)
+        {
+            int at = string.IsNullOrEmpty(value) ? 0 : picker.Items.IndexOf(value);
+            if (at < 0 && other != null)
+            {
+                at = picker.Items.ToList().FindIndex(s => s.StartsWith("Other", StringComparison.Ordinal));
+                other.Text = value;
+            }
+            picker.SelectedIndex = Math.Max(at, 0);
+        }
+
+        /// <summary>
+        /// A Yes/No picker's answer: 1 for Yes, 0 for No, null while the placeholder is chosen.
+        /// </summary>
+        static int? YesNo(Picker picker) => picker.SelectedIndex == 1 ? 1 : picker.SelectedIndex == 2 ? 0 : (int?)null;
+
+        static void YesNo(Picker picker, int? value) => picker.SelectedIndex = value == 1 ? 1 : value == 0 ? 2 : 0;
 
         void cbo_TypeOfIncident_SelectionChanged(object sender, EventArgs e)
         {

@@ -308,7 +308,7 @@ namespace Bravatec.Xamarin.Shell
                 this.lbl_IncidentDescription.Text = "Incident Description:";
                 // The injury question wording differs by type: Accident asks about any injury,
                 // Security about an employee.
-                this.lbl_InjurySustained.Text = "Was an injury sustained?";
+                if (this.lbl_InjurySustained != null) { this.lbl_InjurySustained.Text = "Was an injury sustained?"; }
             }
             else if (s_IncidentType == "Fire")
             {
@@ -325,7 +325,7 @@ namespace Bravatec.Xamarin.Shell
                 if (this.lbl_InjurySustained != null) { this.lbl_InjurySustained.IsVisible = true; }
                 if (this.rb_InjurySustained != null) { this.rb_InjurySustained.IsVisible = true; }
                 this.lbl_IncidentDescription.Text = "Describe what happened:";
-                this.lbl_InjurySustained.Text = "Was an employee injured?";
+                if (this.lbl_InjurySustained != null) { this.lbl_InjurySustained.Text = "Was an employee injured?"; }
             }
         }
     }

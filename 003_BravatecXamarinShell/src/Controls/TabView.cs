@@ -47,6 +47,8 @@ namespace Bravatec.Xamarin.Shell.Controls
             }
 
             cv_Body.Content = view;
+            // A panel is built hidden (in its scroller) until its tab is shown.
+            (view is ScrollView scroller && scroller.Content != null ? scroller.Content : view).IsVisible = true;
             foreach (var button in sl_Strip.Children.OfType<Button>())
             {
                 button.FontAttributes = button.Text == title ? FontAttributes.Bold : FontAttributes.None;
