@@ -27,6 +27,7 @@ namespace Bravatec.Stubs
         static readonly List<string> Notes = new List<string>();
         static readonly List<object> Dialogs = new List<object>();
         static readonly ConditionalWeakTable<Cell, object> AppearedCells = new ConditionalWeakTable<Cell, object>();
+        static readonly ConditionalWeakTable<ListView, object> WatchedLists = new ConditionalWeakTable<ListView, object>();
         static List<Page> _shown = new List<Page>();
         static List<object> _targets = new List<object>();
 
@@ -219,6 +220,24 @@ namespace Bravatec.Stubs
             return close;
         }
 
+        /// <summary>A list on the screen shows the rows its new items make at once, as a phone's next layout pass does, not when the screen is next painted.</summary>
+        static void Watch(ListView list)
+        {
+            if (WatchedLists.TryGetValue(list, out _))
+                return;
+            WatchedLists.Add(list, null);
+            ((System.Collections.Specialized.INotifyCollectionChanged)((ITemplatedItemsView<Cell>)list).TemplatedItems).CollectionChanged += (s, e) => Ui.Post(_ =>
+            {
+                if (!list.IsVisible)
+                    return;
+                foreach (var cell in ((IEnumerable<Cell>)((ITemplatedItemsView<Cell>)list).TemplatedItems).ToList().Where(c => !AppearedCells.TryGetValue(c, out _)))
+                {
+                    AppearedCells.Add(cell, null);
+                    ((IListViewController)list).SendCellAppearing(cell);
+                }
+            }, null);
+        }
+
         static bool Taps(IList<IGestureRecognizer> gestures) => gestures.OfType<TapGestureRecognizer>().Any();
 
         /// <summary>Waits until the app is idle, shows the page (which may start work: appearing, loads), until it stays put.</summary>
@@ -360,6 +379,7 @@ namespace Bravatec.Stubs
                 switch (element)
                 {
                     case ListView list:
+                        Watch(list);
                         var cells = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
                         for (int i = 0; i < cells.Count; i++)
                         {
