@@ -61,15 +61,21 @@ namespace Bravatec.Stubs.Server
             var company = c.Store.Rows("userUploads").Select(u => Upload(c, (int)u["Id"])).Where(u => u != null && (int?)u["Rejected"] != 1).ToList();
             var from = c.QInt("TimeFrame", 0) > 0 ? DateTime.Now.AddDays(-c.QInt("TimeFrame", 0)) : DateTime.MinValue;
             int page = c.QInt("CurrentPage", 1);
+            var live = company.Where(u => Published(u) && (DateTime)u["UploadEndDate"] >= from).OrderByDescending(u => (DateTime)u["UploadEndDate"]).Skip((page - 1) * 20).Take(20).ToList();
+            var pending = company.Where(u => !Published(u) && ((int?)c.User["Admin"] == 1 || (int)u["MultiUserId"] == c.MultiUserId)).ToList();
             return new JObject
             {
-                ["l_UserUploads"] = new JArray(company.Where(u => Published(u) && (DateTime)u["UploadEndDate"] >= from).OrderByDescending(u => (DateTime)u["UploadEndDate"])
-                    .Skip((page - 1) * 20).Take(20).Select(u => UploadItem(c, u))),
-                ["l_Pending"] = new JArray(company.Where(u => !Published(u) && ((int?)c.User["Admin"] == 1 || (int)u["MultiUserId"] == c.MultiUserId)).Select(u => UploadItem(c, u))),
-                ["l_UploadImages"] = new JObject(),
-                ["l_PendingUploadImages"] = new JObject(),
+                ["l_UserUploads"] = new JArray(live.Select(u => UploadItem(c, u))),
+                ["l_Pending"] = new JArray(pending.Select(u => UploadItem(c, u))),
+                ["l_UploadImages"] = UploadFiles(c, live),
+                ["l_PendingUploadImages"] = UploadFiles(c, pending),
             };
         }
+
+        /// <summary>The posts' stored files, {"{Id}.{FileType}": address}.</summary>
+        static JObject UploadFiles(Call c, System.Collections.Generic.IEnumerable<JObject> posts) => new JObject(posts
+            .Select(u => u["Id"] + "." + u["FileType"]).Where(f => !f.EndsWith(".text") && StoredFile(c.Store, "social", f) != null)
+            .Select(f => new JProperty(f, StorageUrl(c, "social", f))));
 
         /// <summary>Payload UserUploads: a new post (Id 0) by the caller, awaiting approval unless key 222 is set, or an edit of one's own
         /// (or, for a moderator, any) post's title, category, tags and description. Answers the post's id, 0 when refused.</summary>
@@ -200,10 +206,12 @@ namespace Bravatec.Stubs.Server
             if (u == null || !Published(u) || string.IsNullOrWhiteSpace(c.Q("Comment")))
                 return null;
             var id = c.Store.NextId("userUploadComments", "Id");
+            // A comment is amended when made: its amend date is its create date until it is changed.
+            var now = DateTime.Now;
             c.Store.Table("userUploadComments").Add(new JObject
             {
-                ["Id"] = id, ["UserUploadId"] = u["Id"], ["Comment"] = c.Q("Comment"), ["Active"] = true, ["Create_Id"] = c.MultiUserId, ["Create_Date"] = DateTime.Now,
-                ["Amend_Id"] = null, ["Amend_Date"] = null, ["Flagged_Id"] = null, ["Flagged_Date"] = null,
+                ["Id"] = id, ["UserUploadId"] = u["Id"], ["Comment"] = c.Q("Comment"), ["Active"] = true, ["Create_Id"] = c.MultiUserId, ["Create_Date"] = now,
+                ["Amend_Id"] = c.MultiUserId, ["Amend_Date"] = now, ["Flagged_Id"] = null, ["Flagged_Date"] = null,
             });
             return new JArray(new JObject { ["Id"] = id });
         }
