@@ -1,5 +1,6 @@
 // Stand-in for the Bravatec API, user profile: a user's profile data (Profile: the user, position, sites,
-// bio) and the generic configuration values the profile saves (the bio is key 221 of table 2).
+// bio), the generic configuration values the profile saves (the bio is key 221 of table 2), the user's badges, and the
+// company's pathways with the user's progress through a pathway's stages.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -15,8 +16,29 @@ namespace Bravatec.Stubs.Server
             ("GET", "/v1/profile/ProfileData", false, ProfileData),
             ("PUT", "/v1/misc/GenericConfig", false, SetGenericConfig),
             ("GET", "/v1/profile/AuditTrail", false, c => new JArray(c.Store.Rows("auditTrail").Where(a => (int)a["MultiUserId"] == c.MultiUserId).OrderBy(a => (DateTime)a["ChangeDate"]))),
-            ("GET", "/v1/profile/BadgeData", false, c => new JArray(c.Store.Rows("badges").Where(b => b["MultiUserId"].ToString() == c.Q("MultiUserId")))),
+            ("GET", "/v1/profile/BadgeData", false, c => new JArray(c.Store.Rows("badges").Where(b => b["MultiUserId"].ToString() == c.Q("MultiUserId"))
+                .Select(b => { var o = (JObject)b.DeepClone(); o["IconURL"] = b["Icon"] == null ? null : StorageUrl(c, "badges", (string)b["Icon"]); return o; }))),
+            ("GET", "/v1/pathway/pathways", false, c => new JObject
+            {
+                ["pathways"] = new JArray(c.Store.Rows("pathways").Where(p => p["MultiId"].ToString() == c.Q("MultiId") && c.Q("MultiId") == c.User["MultiId"].ToString())),
+            }),
+            ("GET", "/v1/campus/widget/user/status/pathway/{id}", false, PathwayStatus),
         };
+
+        /// <summary>The caller's progress (Status) through a pathway of their company: each stage's percentage, in order, and their average.</summary>
+        static JToken PathwayStatus(Call c)
+        {
+            var pathway = c.Store.Row("pathways", "id", c.Route("id"));
+            if (pathway == null || pathway["MultiId"].ToString() != c.User["MultiId"].ToString())
+                return null;
+            var stages = c.Store.Rows("pathwayProgress").Where(p => p["PathwayId"].ToString() == pathway["id"].ToString() && (int)p["MultiUserId"] == c.MultiUserId).ToList();
+            return new JObject
+            {
+                ["ref"] = pathway["description"],
+                ["percentage"] = stages.Select(p => (decimal)p["Percentage"]).DefaultIfEmpty(0).Average(),
+                ["breakdown"] = new JArray(stages.Select(p => new JObject { ["ref"] = p["Stage"], ["percentage"] = p["Percentage"], ["breakdown"] = new JArray() })),
+            };
+        }
 
         /// <summary>A colleague's profile (Profile): the user without password, position, the company's sites and the bio.</summary>
         static JToken ProfileData(Call c)
