@@ -36,6 +36,14 @@ namespace Tests
 
         public static void Init() { }
 
+        /// <summary>Puts a real 2 x 2 PNG in the phone's gallery under the name, as its newest picture; returns its bytes.</summary>
+        public static byte[] PutInGallery(string name)
+        {
+            var png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAEElEQVR4nGM4oaEBRAwQCgAhLgRhHuBtwgAAAABJRU5ErkJggg==");
+            File.WriteAllBytes(Path.Combine(Bravatec.Stubs.Device.GalleryFolder, name), png);
+            return png;
+        }
+
         /// <summary>Starts an app as the launcher does and returns the first screen.</summary>
         public static string Start(Func<Application> app)
         {

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Bravatec.Stubs;
 using Xunit;
 using static Tests.ScreenText;
@@ -8,14 +7,11 @@ namespace Tests
 {
     public class DocumentsTests
     {
-        /// <summary>A real 2 x 2 PNG for the phone's gallery.</summary>
-        static readonly byte[] Photo = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAEElEQVR4nGM4oaEBRAwQCgAhLgRhHuBtwgAAAABJRU5ErkJggg==");
-
         [Fact]
         public void A_document_added_from_the_gallery_is_listed_among_my_documents()
         {
             string photo = "payslip-" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            File.WriteAllBytes(Path.Combine(Device.GalleryFolder, photo + ".png"), Photo);
+            AppHost.PutInGallery(photo + ".png");
             var screen = SignInTests.SignIn("alice", "alice-pass", () => new PrireLin.App());
             screen = Tap(screen, "label \"Stats\"", after: "Monitor your individual progress");
             screen = Tap(screen, "button \"Documents\"");

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Bravatec.Stubs;
 using Xunit;
 using static Tests.ScreenText;
@@ -8,14 +7,11 @@ namespace Tests
 {
     public class NewsCreateTests
     {
-        /// <summary>A real 2 x 2 PNG for the phone's gallery.</summary>
-        static readonly byte[] Photo = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAEElEQVR4nGM4oaEBRAwQCgAhLgRhHuBtwgAAAABJRU5ErkJggg==");
-
         [Fact]
         public void An_image_post_for_a_picked_colleague_reaches_her_feed_and_no_one_elses()
         {
             string headline = "Window display " + Guid.NewGuid().ToString("N").Substring(0, 8);
-            File.WriteAllBytes(Path.Combine(Device.GalleryFolder, "display.png"), Photo);
+            AppHost.PutInGallery("display.png");
             var screen = SignInTests.SignIn("manager", "manager-pass");
             screen = Tap(screen, "label \"News\"", after: "Keep up-to-date");
             screen = Tap(screen, "label \"Start an Article\"");

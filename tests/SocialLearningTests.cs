@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using Bravatec.Stubs;
@@ -10,9 +9,6 @@ namespace Tests
 {
     public class SocialLearningTests
     {
-        /// <summary>A real 2 x 2 PNG for the phone's gallery.</summary>
-        static readonly byte[] Photo = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAEElEQVR4nGM4oaEBRAwQCgAhLgRhHuBtwgAAAABJRU5ErkJggg==");
-
         static string SocialLearning(string username, string password)
         {
             var screen = SignInTests.SignIn(username, password, () => new ObdeVo.App());
@@ -25,7 +21,7 @@ namespace Tests
         {
             string title = "Spill kit drill " + Guid.NewGuid().ToString("N").Substring(0, 6);
             var screen = SocialLearning("alice", "alice-pass");
-            File.WriteAllBytes(Path.Combine(Device.GalleryFolder, title.Replace(' ', '-') + ".png"), Photo);
+            AppHost.PutInGallery(title.Replace(' ', '-') + ".png");
             screen = Tap(screen, "button \"Post Item\"");
             screen = Type(screen, "entry (Title)", title);
             screen = Screen.Do($"pick {Number(screen, "picker \"Category\"")} Health and Safety");

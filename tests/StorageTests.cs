@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using Bravatec.Stubs;
@@ -10,14 +9,11 @@ namespace Tests
 {
     public class StorageTests
     {
-        /// <summary>A real 2 x 2 PNG for the phone's gallery.</summary>
-        static readonly byte[] Photo = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAEElEQVR4nGM4oaEBRAwQCgAhLgRhHuBtwgAAAABJRU5ErkJggg==");
-
         [Fact]
         public void A_photo_saved_with_a_staff_members_training_record_is_listed_and_opens_when_the_record_is_reopened()
         {
             string photo = "evidence-" + Guid.NewGuid().ToString("N").Substring(0, 8), record = "Fire marshal course " + photo;
-            File.WriteAllBytes(Path.Combine(Device.GalleryFolder, photo + ".png"), Photo);
+            var picture = AppHost.PutInGallery(photo + ".png");
             var screen = SignInTests.SignIn("manager", "manager-pass");
             screen = Tap(screen, "label \"Stats\"");
             screen = Tap(screen, "label \"Descendants\"");
@@ -44,7 +40,7 @@ namespace Tests
             Assert.Contains($"label \"{photo}.png\"", screen);
             screen = Tap(screen, "(tap)", after: $"label \"{photo}.png\"");
             var url = Regex.Match(screen, @"web (\S+/storage/documents/\d+_" + photo + @"\.png)").Groups[1].Value;
-            Assert.Equal(Photo, new HttpClient().GetByteArrayAsync(url).Result);
+            Assert.Equal(picture, new HttpClient().GetByteArrayAsync(url).Result);
         }
 
         [Fact]
