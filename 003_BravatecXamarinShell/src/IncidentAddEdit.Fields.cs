@@ -184,6 +184,10 @@ namespace Bravatec.Xamarin.Shell
             {
                 i.IncidentLocation = Answer(cbo_Location, txt_LocationOther);
             }
+            if (Shown(cbo_ClosurePremises))
+            {
+                i.IncidentLocation = Answer(cbo_ClosurePremises, txt_ClosurePremisesOther);
+            }
             i.IncidentDescription = Text(DescriptionEditors().FirstOrDefault(Shown) ?? txt_AccidentDescription);
             if (Shown(sl_Crime))
             {
@@ -199,6 +203,8 @@ namespace Bravatec.Xamarin.Shell
             {
                 i.FireCause = Answer(cbo_FireCause, txt_IncidentFireCauseOther);
                 i.FireBrigade = (byte?)YesNo(rb_FireBrigade);
+                i.PubClosure = (byte?)YesNo(rb_PubClosed);
+                i.ClosureDuration = Text(txt_FireExpectedClosure);
             }
 
             i.InjuredPartyName = Text(txt_IPName);
@@ -243,6 +249,10 @@ namespace Bravatec.Xamarin.Shell
             {
                 Answer(cbo_Location, txt_LocationOther, i.IncidentLocation);
             }
+            if (Shown(cbo_ClosurePremises))
+            {
+                Answer(cbo_ClosurePremises, txt_ClosurePremisesOther, i.IncidentLocation);
+            }
             (DescriptionEditors().FirstOrDefault(Shown) ?? txt_AccidentDescription).Text = i.IncidentDescription;
             if (Shown(sl_Crime))
             {
@@ -255,6 +265,8 @@ namespace Bravatec.Xamarin.Shell
                 Answer(cbo_IncidentOccurrence, txt_IncidentOccurrenceOther, i.IncidentType);
                 Answer(cbo_FireCause, txt_IncidentFireCauseOther, i.FireCause);
                 YesNo(rb_FireBrigade, i.FireBrigade);
+                YesNo(rb_PubClosed, i.PubClosure);
+                txt_FireExpectedClosure.Text = i.ClosureDuration;
             }
 
             txt_IPName.Text = i.InjuredPartyName;
