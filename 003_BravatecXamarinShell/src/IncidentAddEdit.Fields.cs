@@ -184,7 +184,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 i.IncidentLocation = Answer(cbo_Location, txt_LocationOther);
             }
-            if (Shown(cbo_ClosurePremises))
+            else if (Shown(cbo_ClosurePremises))
             {
                 i.IncidentLocation = Answer(cbo_ClosurePremises, txt_ClosurePremisesOther);
             }
@@ -249,7 +249,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 Answer(cbo_Location, txt_LocationOther, i.IncidentLocation);
             }
-            if (Shown(cbo_ClosurePremises))
+            else if (Shown(cbo_ClosurePremises))
             {
                 Answer(cbo_ClosurePremises, txt_ClosurePremisesOther, i.IncidentLocation);
             }
