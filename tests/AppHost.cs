@@ -48,7 +48,7 @@ namespace Tests
         public static string Start(Func<Application> app)
         {
             Init();
-            Screen.Invoke(() => new FormsAppCompatActivity().LoadApplication(app()));
+            Screen.Invoke(() => ((FormsAppCompatActivity)Android.App.Activity.Start(typeof(Bravatec.Xamarin.Shell.Droid.ShellActivity))).LoadApplication(app()));
             return Screen.Render();
         }
     }

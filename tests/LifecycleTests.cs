@@ -8,11 +8,16 @@ namespace Tests
     /// <summary>Around a session: a push notification opened from the background, the terms on first sign-in, the version gate.</summary>
     public class LifecycleTests
     {
-        [Fact]
-        public void A_push_opened_after_sleep_shows_its_message_on_resume()
+        [Theory]
+        [InlineData("PrireLin")] // its own head: SplashActivity, then MainActivity
+        [InlineData("IxviRa")] // no head activity: started as the launcher starts it
+        public void A_push_opened_after_sleep_shows_its_message_on_resume(string brand)
         {
             AppHost.Init();
-            Screen.Invoke(() => Android.App.Activity.Start(typeof(PrireLin.Droid.SplashActivity)));
+            if (brand == "PrireLin")
+                Screen.Invoke(() => Android.App.Activity.Start(typeof(PrireLin.Droid.SplashActivity)));
+            else
+                AppHost.Start(() => new IxviRa.App());
             var screen = Tap(Screen.Render(), "button \"Sign In\"");
             screen = Type(screen, "field Username", "alice");
             screen = Type(screen, "field Password", "alice-pass");

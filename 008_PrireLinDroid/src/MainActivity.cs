@@ -2,9 +2,7 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
-using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Helpers;
-using Xamarin.Forms;
 
 namespace PrireLin.Droid
 {
@@ -26,25 +24,14 @@ namespace PrireLin.Droid
         {
             base.OnCreate(savedInstanceState);
             global::Xamarin.Forms.Forms.Init(this, savedInstanceState);
-            SavePushData(Intent);
+            Bravatec.Xamarin.Shell.Droid.ShellActivity.SavePushData(Intent);
             LoadApplication(new App());
         }
 
         protected override void OnNewIntent(Intent intent)
         {
             base.OnNewIntent(intent);
-            SavePushData(intent);
-        }
-
-        /// <summary>
-        /// Keeps the push keys the intent carries, for the app to open their message, news post or upload when it
-        /// resumes (DataManager.HandlePushNotificationSuppliedInfo).
-        /// </summary>
-        static void SavePushData(Intent intent)
-        {
-            foreach (var key in new[] { "BravatecMobileConsolePushMessageIdToLaunch", "BravatecMobileConsolePushNewsIdToLaunch", "BravatecMobileConsolePushUserUploadIdSubmitted", "BravatecMobileConsolePushUserUploadIdApproved" })
-                if (intent?.GetStringExtra(key) is string value)
-                    DependencyService.Get<ISettingsManager>().Save(key, value);
+            Bravatec.Xamarin.Shell.Droid.ShellActivity.SavePushData(intent);
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Launcher
             else if (app != null)
                 Screen.Invoke(() =>
                 {
-                    var activity = new FormsAppCompatActivity();
+                    var activity = (FormsAppCompatActivity)Android.App.Activity.Start(typeof(Bravatec.Xamarin.Shell.Droid.ShellActivity));
                     Forms.Init(activity, null);
                     // Some brands' App takes an optional app link (App(Uri url = null)): the host starts it without one.
                     var ctor = app.GetConstructors().First(c => c.GetParameters().All(p => p.IsOptional));
