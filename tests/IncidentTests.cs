@@ -24,6 +24,8 @@ namespace Tests
             screen = Type(screen, "editor", "Water came in under the cellar door overnight.");
             screen = Tap(screen, "button \"Injured Party\"");
             screen = Type(screen, "entry", "Sam Cook");
+            screen = Tap(screen, "button \"Follow-Up\"");
+            screen = Screen.Do($"pick {Number(Section(screen, "captured on CCTV", "photographs"), "picker")} Yes");
             screen = Tap(screen, "button \"Save\"");
             Assert.Contains("-- alert \"Success\" \"Incident saved successfully\"", screen);
             Screen.Do("answer OK");
@@ -39,6 +41,8 @@ namespace Tests
             Assert.Contains("editor \"Water came in under the cellar door overnight.\"", screen);
             screen = Tap(screen, "button \"Injured Party\"");
             Assert.Contains("entry \"Sam Cook\"", screen);
+            screen = Tap(screen, "button \"Follow-Up\"");
+            Assert.Contains("= \"Yes\"", Section(screen, "captured on CCTV", "photographs"));
         }
     }
 }

@@ -171,8 +171,9 @@ namespace Bravatec.Xamarin.Shell
         }
 
         /// <summary>
-        /// Writes the form into the incident: the general, parties, injuries, witnesses and other
-        /// tabs, and the description and details the chosen type shows.
+        /// Writes the form into the incident: the general, parties, injuries, witnesses, other,
+        /// visit details, complaint, guest, pub and follow-up tabs, and the description and details
+        /// the chosen type shows.
         /// </summary>
         void IncidentFromForm(Incidents i)
         {
@@ -225,9 +226,47 @@ namespace Bravatec.Xamarin.Shell
             i.Unconscious = YesNo(rb_IPUnconscious);
             i.Rescuscitation = YesNo(rb_IPResuscitation);
             i.HospitalOver24H = YesNo(rb_IPHospital24);
-            i.Witnesses = YesNo(rb_Witnesses);
+            i.Witnesses = YesNo(rb_Witnesses) ?? YesNo(rb_WitnessStatement);
             i.WitnessDetails = Text(txt_WitnessDetails);
             i.OtherComments = Text(txt_OtherInformation);
+
+            i.EOName = Text(txt_VisitorName);
+            i.EOTelephone = Text(txt_VisitorTelephone);
+            i.EOEmail = Text(txt_VisitorEmail);
+            i.EOIssuesRaised = Text(txt_VisitorIssues);
+            i.EOReportIssued = (byte?)YesNo(rb_Issues);
+            i.EORatingGiven = (byte?)YesNo(rb_HygieneScore);
+            i.EORatingScore = Answer(cbo_HygieneRating, null);
+            i.ProductName = Text(txt_FoodDrinkName);
+            i.ProductCode = Text(txt_FoodDrinkCode);
+            i.ProductDistributor = Answer(cbo_SupplierOptions, null);
+            i.ProductBatchCode = Text(txt_BatchCodeUseBy);
+            i.ProductUseByDate = dtp_BatchCodeUseBy.Date;
+            i.ProductDeliveryDate = dtp_FoodDrinkDelivery.Date;
+            i.ProductQuantityAffected = Text(txt_FoodDrinkQuantity);
+            i.ProductReachGuest = (byte?)YesNo(rb_ReachGuest);
+            i.GoodwillGesture = (byte?)YesNo(rb_Goodwill);
+            i.InjuredPartyTitle = Answer(rb_GuestTitle, null);
+            i.InjuredPartyTelephone = Text(txt_GuestTelephone);
+            i.InjuredPartyEmail = Text(txt_GuestEmail);
+            i.GuestContacted = (byte?)YesNo(rb_GuestContacted);
+            i.IllAdults = Number(txt_GuestIllAdult);
+            i.IllChildren = Number(txt_GuestIllChild);
+            i.PartyAdults = Number(txt_GuestPartyAdult);
+            i.PartyChildren = Number(txt_GuestPartyChild);
+            i.Symptoms = Text(txt_GuestSymptoms);
+            i.GP = (byte?)YesNo(rb_GuestVisitGP);
+            i.GPSample = (byte?)YesNo(rb_GPSample);
+            i.PubTeamIllness = (byte?)YesNo(rb_Illness);
+            i.PubTeamIllnessDesc = Text(txt_Illness);
+            i.MealsSold = Number(txt_SimilarMeals);
+            i.EHInvolvement = (byte?)YesNo(rb_EHO);
+            i.EHInvolvementDesc = Text(txt_EHO);
+            i.CCTVRetained = YesNo(rb_IncidentCaptured);
+            i.PhotoProof = (byte?)YesNo(rb_Photographs);
+            i.AlarmActivated = (byte?)YesNo(rb_SkyGuard);
+            i.FuturePrevention = Text(txt_FollowUpDescription);
+            i.RiskAssessment = (byte?)YesNo(rb_RiskAssessment);
         }
 
         /// <summary>
@@ -290,6 +329,51 @@ namespace Bravatec.Xamarin.Shell
             YesNo(rb_Witnesses, i.Witnesses);
             txt_WitnessDetails.Text = i.WitnessDetails;
             txt_OtherInformation.Text = i.OtherComments;
+
+            txt_VisitorName.Text = i.EOName;
+            txt_VisitorTelephone.Text = i.EOTelephone;
+            txt_VisitorEmail.Text = i.EOEmail;
+            txt_VisitorIssues.Text = i.EOIssuesRaised;
+            YesNo(rb_Issues, i.EOReportIssued);
+            YesNo(rb_HygieneScore, i.EORatingGiven);
+            Answer(cbo_HygieneRating, null, i.EORatingScore);
+            txt_FoodDrinkName.Text = i.ProductName;
+            txt_FoodDrinkCode.Text = i.ProductCode;
+            Answer(cbo_SupplierOptions, null, i.ProductDistributor);
+            txt_BatchCodeUseBy.Text = i.ProductBatchCode;
+            if (i.ProductUseByDate.HasValue)
+            {
+                dtp_BatchCodeUseBy.Date = i.ProductUseByDate.Value.Date;
+            }
+            if (i.ProductDeliveryDate.HasValue)
+            {
+                dtp_FoodDrinkDelivery.Date = i.ProductDeliveryDate.Value.Date;
+            }
+            txt_FoodDrinkQuantity.Text = i.ProductQuantityAffected;
+            YesNo(rb_ReachGuest, i.ProductReachGuest);
+            YesNo(rb_Goodwill, i.GoodwillGesture);
+            Answer(rb_GuestTitle, null, i.InjuredPartyTitle);
+            txt_GuestTelephone.Text = i.InjuredPartyTelephone;
+            txt_GuestEmail.Text = i.InjuredPartyEmail;
+            YesNo(rb_GuestContacted, i.GuestContacted);
+            txt_GuestIllAdult.Text = i.IllAdults?.ToString();
+            txt_GuestIllChild.Text = i.IllChildren?.ToString();
+            txt_GuestPartyAdult.Text = i.PartyAdults?.ToString();
+            txt_GuestPartyChild.Text = i.PartyChildren?.ToString();
+            txt_GuestSymptoms.Text = i.Symptoms;
+            YesNo(rb_GuestVisitGP, i.GP);
+            YesNo(rb_GPSample, i.GPSample);
+            YesNo(rb_Illness, i.PubTeamIllness);
+            txt_Illness.Text = i.PubTeamIllnessDesc;
+            txt_SimilarMeals.Text = i.MealsSold?.ToString();
+            YesNo(rb_EHO, i.EHInvolvement);
+            txt_EHO.Text = i.EHInvolvementDesc;
+            YesNo(rb_IncidentCaptured, i.CCTVRetained);
+            YesNo(rb_Photographs, i.PhotoProof);
+            YesNo(rb_SkyGuard, i.AlarmActivated);
+            txt_FollowUpDescription.Text = i.FuturePrevention;
+            YesNo(rb_WitnessStatement, i.Witnesses);
+            YesNo(rb_RiskAssessment, i.RiskAssessment);
         }
 
         Editor[] DescriptionEditors() => new Editor[] { txt_AccidentDescription, txt_FireDescription, txt_SecurityDescription, txt_ClosureDescription, txt_FoodPoisoningDescription, txt_ForeignBodyComplaint };
@@ -310,6 +394,8 @@ namespace Bravatec.Xamarin.Shell
         }
 
         static string Text(InputView field) => string.IsNullOrWhiteSpace(field.Text) ? null : field.Text;
+
+        static int? Number(Entry field) => int.TryParse(field.Text, out var n) ? n : (int?)null;
 
         /// <summary>
         /// The picker's answer: its item, the entry's text where that is "Other (please specify)",
