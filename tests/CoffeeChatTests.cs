@@ -15,7 +15,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A_coffee_chat_requested_reaches_the_colleague_who_accepts_it()
+        public void A_coffee_chat_requested_reaches_the_colleague()
         {
             var screen = Tap(CoffeeChats("alice", "alice-pass"), "toolbar \"New\"");
             // The form's rows open their pickers' dialogs.
@@ -41,9 +41,6 @@ namespace Tests
             Assert.Contains("- Invited\"", Section(screen, "row \"Project catch-up\"", "\n"));
             screen = Tap(screen, "row \"Project catch-up\"");
             Assert.Contains("Requested by Alice Archer", screen);
-            screen = Tap(screen, "button \"Accept\"");
-
-            Assert.Contains("Status: Accepted", screen);
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Bravatec API, coffee chats: the topics, the colleagues a chat may be requested with, a chat
 // requested (refused while another chat of its people overlaps it, unless forced), the caller's chats with each one's
-// state, an invited colleague's answer (accept or decline), and a chat's attachments, from the seed's coffeeChatTopics /
-// coffeeChats / coffeeChatInvites tables and the calls made since start.
+// state, and a chat's attachments, from the seed's coffeeChatTopics / coffeeChats / coffeeChatInvites tables and the
+// calls made since start.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,7 +24,6 @@ namespace Bravatec.Stubs.Server
             ("GET", "/v1/coffeechat/validrecipients/{query}", false, c => ValidRecipients(c, c.Route("query"))),
             ("POST", "/v1/coffeechat", false, RequestChat),
             ("GET", "/v1/coffeechat/{id:long}", false, c => c.Store.Row("coffeeChats", "Id", c.Route("id")) is JObject ch && IsParty(c, ch) ? Chat(c, ch) : null),
-            ("PUT", "/v1/coffeechat/{id:long}", false, AnswerChat),
             ("GET", "/v1/coffeechat/{id:long}/attachments", false, c => c.Store.Row("coffeeChats", "Id", c.Route("id")) is JObject ch && IsParty(c, ch)
                 ? new JArray(c.Store.Rows("documents").Where(d => (string)d["DocumentType"] == "CoffeeChat" && d["ItemId"]?.ToString() == ch["Id"].ToString())) : new JArray()),
         };
@@ -100,17 +99,6 @@ namespace Bravatec.Stubs.Server
             c.Store.Table("coffeeChats").Add(chat);
             foreach (var id in to)
                 c.Store.Table("coffeeChatInvites").Add(new JObject { ["ChatId"] = chat["Id"], ["MultiUserId"] = id, ["Status"] = ChatInvited });
-            return Chat(c, chat);
-        }
-
-        /// <summary>An invited colleague accepts or declines (status = the state's code) a chat still open to them; answers the chat.</summary>
-        static JToken AnswerChat(Call c)
-        {
-            var chat = c.Store.Row("coffeeChats", "Id", c.Route("id"));
-            var invite = chat == null ? null : Invites(c, chat["Id"]).FirstOrDefault(i => (int)i["MultiUserId"] == c.MultiUserId);
-            if (invite == null || ChatStatus(c, chat) != ChatInvited || c.QInt("status", 0) is not (ChatAccepted or ChatDeclined))
-                throw new ArgumentException("The coffee chat cannot be answered.");
-            invite["Status"] = c.QInt("status", 0);
             return Chat(c, chat);
         }
     }

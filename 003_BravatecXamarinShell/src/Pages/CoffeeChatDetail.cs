@@ -1,13 +1,11 @@
 using System.Linq;
-using ChatStatus = Bravatec.Core.Enums.Api.CoffeeChat.Status;
 using Bravatec.Xamarin.Forms;
 using Xamarin.Forms;
 
 namespace Bravatec.Xamarin.Shell.Pages
 {
     /// <summary>
-    /// One coffee chat's details (/v1/coffeechat/{id}) with a way to its attachments; an invited
-    /// colleague accepts or declines it here.
+    /// One coffee chat's details (/v1/coffeechat/{id}) with a way to its attachments.
     /// </summary>
     public class CoffeeChatDetail : CorePage
     {
@@ -51,29 +49,6 @@ namespace Bravatec.Xamarin.Shell.Pages
             sl_Details.Children.Add(new Label { Text = chat.Note, TextColor = DataManager.Options.DarkText });
             sl_Details.Children.Add(new Label { Text = $"Requested by {chat.Requester?.Firstname} {chat.Requester?.Surname}", TextColor = DataManager.Options.DarkText });
             sl_Details.Children.Add(new Label { Text = $"Status: {chat.Status}", TextColor = DataManager.Options.DarkText });
-
-            // An invited colleague answers the request here.
-            if (chat.Status == ChatStatus.Invited && chat.Recipients.Any(r => r.MultiUserId == DataManager.MultiUser.MultiUserId))
-            {
-                sl_Details.Children.Add(AnswerButton("Accept", ChatStatus.Accepted));
-                sl_Details.Children.Add(AnswerButton("Decline", ChatStatus.Declined));
-            }
-        }
-
-        Button AnswerButton(string text, ChatStatus answer)
-        {
-            var button = new Button { Text = text, BackgroundColor = DataManager.Options.ButtonBackground, TextColor = DataManager.Options.ButtonText };
-            button.Clicked += async (sender, e) =>
-            {
-                var (success, _) = await DataManager.api.CallApiAsync<CoffeeChat>($"/v1/coffeechat/{l_ChatId}?status={(int)answer}", RequestMethod.PUT);
-                if (!success)
-                {
-                    DataManager.APIFaultMessage("CoffeeChat");
-                    return;
-                }
-                Refresh();
-            };
-            return button;
         }
     }
 }
