@@ -111,7 +111,8 @@ namespace Bravatec.Stubs.Server
                     ["na"] = a["NA"],
                     ["nadate"] = a["NADate"],
                     ["status"] = a["NA"].Value<int>() == 1 ? "Not Applicable" : a["SelfAuthDate"]?.Type == JTokenType.Date ? "Awaiting Manager"
-                        : c.Store.Rows("authComments").Any(m => m["authorisationassignid"].ToString() == a["AuthorisationAssignId"].ToString()) ? "Started" : "Not Started",
+                        : c.Store.Rows("authComments").Any(m => m["authorisationassignid"].ToString() == a["AuthorisationAssignId"].ToString())
+                        || AuthEvidence(c, muid).Any(l => l["Object_Id"].ToString() == a["AuthorisationAssignId"].ToString() && (int?)l["Create_Id"] == muid) ? "Started" : "Not Started",
                     ["allowComments"] = (int?)item["Allowcomments"] switch { 1 => "managercomments", 2 => "usercomments", 3 => "bothcomments", _ => "nocomments" },
                     ["employeeEvidenceRequired"] = evidence.Any(v => v == "1" || v == "3"),
                     ["managerEvidenceRequired"] = evidence.Any(v => v == "2" || v == "3"),

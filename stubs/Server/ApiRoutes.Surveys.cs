@@ -1,7 +1,7 @@
 // Stand-in for the Bravatec API, surveys: the company's surveys with their sections and questions, the
 // users' assignments (a status computed from the answers given and the submit date) and their answers,
 // from the seed's surveys / surveySections / surveyQuestions / surveyAssigns / surveyAnswers tables and
-// the calls made; also the generic links (e.g. event information linked to a survey assignment).
+// the calls made; also the generic links (e.g. event information linked to a survey assignment) and those the app posts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,7 +36,25 @@ namespace Bravatec.Stubs.Server
             ("GET", "/v1/misc/GenericLink", false, c => new JArray(c.Store.Rows("genericLinks").Where(l => LinkMatches(c, l, "keyId", "Generic_Configuration_Key_Id")
                 && LinkMatches(c, l, "objectTableId", "Object_Generic_Configuration_Table_Id") && LinkMatches(c, l, "linkTableId", "Link_Generic_Configuration_Table_Id")
                 && LinkMatches(c, l, "objectIds", "Object_Id") && LinkMatches(c, l, "linkIds", "Link_Id")))),
+            ("POST", "/v1/misc/GenericLink", false, AddGenericLink),
         };
+
+        /// <summary>Payload GenericLink: links an object to another (e.g. checklist evidence, a document of table 74 linked to an assignment
+        /// of table 76), made by the caller now; a document's link is described by its file name. Answers {Id}.</summary>
+        static JToken AddGenericLink(Call c)
+        {
+            if (!(c.Body is JObject b))
+                return null;
+            var id = c.Store.NextId("genericLinks", "Id");
+            var doc = (int?)b["Link_Generic_Configuration_Table_Id"] == 74 ? c.Store.Row("documents", "DocumentId", b["Link_Id"]) : null;
+            c.Store.Table("genericLinks").Add(new JObject
+            {
+                ["Id"] = id, ["Object_Id"] = b["Object_Id"], ["Object_Generic_Configuration_Table_Id"] = b["Object_Generic_Configuration_Table_Id"], ["Generic_Configuration_Key_Id"] = b["Generic_Configuration_Key_Id"],
+                ["Link_Id"] = b["Link_Id"], ["Link_Generic_Configuration_Table_Id"] = b["Link_Generic_Configuration_Table_Id"],
+                ["Link_Description"] = (string)b["Link_Description"] ?? (string)doc?["FileName"], ["Link_Additional"] = b["Link_Additional"], ["Create_Id"] = c.MultiUserId, ["Create_Date"] = DateTime.Now,
+            });
+            return new JObject { ["Id"] = id };
+        }
 
         /// <summary>A generic link passes a query filter (a comma list of values) that is absent or holds the link's value.</summary>
         static bool LinkMatches(Call c, JObject link, string filter, string column) =>
