@@ -86,7 +86,7 @@ namespace Bravatec.Stubs.Server
                     ["PassPercent"] = 80,
                     ["Attempts"] = a["Attempts"],
                     ["CourseTime"] = a["MinutesSpent"],
-                    ["ActionDate"] = Date(a["CompletedDate"] ?? a["LastAccessed"]),
+                    ["ActionDate"] = Date(a["CompletedDate"]) ?? Date(a["LastAccessed"]),
                     ["FirstTransactionDate"] = Date(a["FirstAccessed"]),
                     ["LastQuestionDate"] = Date(a["LastAccessed"]),
                     ["DaysSinceOnline"] = a["LastAccessed"]?.Type == JTokenType.Date ? (int)(DateTime.Today - ((DateTime)a["LastAccessed"]).Date).TotalDays : 0,
