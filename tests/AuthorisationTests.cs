@@ -25,5 +25,25 @@ namespace Tests
             screen = OpenHealthAndSafety("alice", "alice-pass");
             Assert.Contains("checkbox on", Section(screen, "label \"0 Folders", "Fire safety briefing"));
         }
+
+        [Fact]
+        public void Uploaded_evidence_stays_after_re_entering_the_item()
+        {
+            string OpenGreetingCustomers()
+            {
+                var s = Tap(SignInTests.SignIn("alice", "alice-pass"), "label \"Authorisations\"", after: "Track your performance");
+                s = Tap(s, "label \"Customer Service\"");
+                return Tap(s, "area (tap)", after: "label \"0 Folders");
+            }
+            AppHost.PutInGallery("evidence.png");
+            Tap(OpenGreetingCustomers(), "label \"Upload Evidence\"");
+            Screen.Do("answer Photos");
+            Assert.Contains("\"Evidence has been uploaded\"", Screen.Do("answer Gallery"));
+            Screen.Do("answer OK");
+
+            var screen = OpenGreetingCustomers();
+            Assert.Contains("label \"Started\"", screen);
+            Assert.Contains("label \"Alice Archer uploaded evidence\"", screen);
+        }
     }
 }
