@@ -123,7 +123,7 @@ namespace Bravatec.Stubs.Server
                     })),
                     ["uploaded"] = new JArray(AuthEvidence(c, muid).Children<JObject>().Where(l => l["Object_Id"].ToString() == a["AuthorisationAssignId"].ToString()).Select(l => new JObject
                     {
-                        ["id"] = l["Link_Id"], ["description"] = l["Link_Description"], ["filename"] = l["Link_Description"], ["createid"] = l["Create_Id"],
+                        ["id"] = l["Link_Id"], ["description"] = l["Link_Description"], ["filename"] = l["Link_Id"] + "_" + l["Link_Description"], ["createid"] = l["Create_Id"],
                     })),
                     ["chain"] = new JArray(new JObject { ["id"] = a["AuthorisationGroupId"], ["name"] = a["AuthorisationGroup"], ["level"] = 1 }),
                     ["active"] = true,
