@@ -111,7 +111,8 @@ namespace Bravatec.Stubs.Server
                     ["na"] = a["NA"],
                     ["nadate"] = a["NADate"],
                     ["status"] = a["NA"].Value<int>() == 1 ? "Not Applicable" : a["SelfAuthDate"]?.Type == JTokenType.Date ? "Awaiting Manager"
-                        : c.Store.Rows("authComments").Any(m => m["authorisationassignid"].ToString() == a["AuthorisationAssignId"].ToString()) ? "Started" : "Not Started",
+                        : c.Store.Rows("authComments").Any(m => m["authorisationassignid"].ToString() == a["AuthorisationAssignId"].ToString())
+                        || AuthEvidence(c, muid).Any(l => l["Object_Id"].ToString() == a["AuthorisationAssignId"].ToString() && (int?)l["Create_Id"] == muid) ? "Started" : "Not Started",
                     ["allowComments"] = (int?)item["Allowcomments"] switch { 1 => "managercomments", 2 => "usercomments", 3 => "bothcomments", _ => "nocomments" },
                     ["employeeEvidenceRequired"] = evidence.Any(v => v == "1" || v == "3"),
                     ["managerEvidenceRequired"] = evidence.Any(v => v == "2" || v == "3"),
@@ -122,7 +123,7 @@ namespace Bravatec.Stubs.Server
                     })),
                     ["uploaded"] = new JArray(AuthEvidence(c, muid).Children<JObject>().Where(l => l["Object_Id"].ToString() == a["AuthorisationAssignId"].ToString()).Select(l => new JObject
                     {
-                        ["id"] = l["Link_Id"], ["description"] = l["Link_Description"], ["filename"] = l["Link_Description"], ["createid"] = l["Create_Id"],
+                        ["id"] = l["Link_Id"], ["description"] = l["Link_Description"], ["filename"] = l["Link_Id"] + "_" + l["Link_Description"], ["createid"] = l["Create_Id"],
                     })),
                     ["chain"] = new JArray(new JObject { ["id"] = a["AuthorisationGroupId"], ["name"] = a["AuthorisationGroup"], ["level"] = 1 }),
                     ["active"] = true,
