@@ -156,11 +156,13 @@ namespace Bravatec.Stubs.Server
         }
 
         /// <summary>Live documents of the caller's company (Documents, newest first) of a user (MultiUserId; -1: anyone's), with DocumentType
-        /// Container and attached to ItemId (0: to nothing), each when given. A user's documents are those they hold and those attached to their items.</summary>
+        /// Container and attached to ItemId (0: to nothing), each when given. A user's documents are those they hold and those attached to their items;
+        /// a document no user holds (an event's) is the company's of whoever added it.</summary>
         static JToken Documents(Call c)
         {
             int user = c.QInt("MultiUserId", c.MultiUserId);
-            return new JArray(c.Store.Rows("documents").Where(d => (int?)d["Active"] == 1 && c.Store.User((int?)d["MultiUserId"] ?? 0)?["MultiId"].ToString() == c.User["MultiId"].ToString())
+            return new JArray(c.Store.Rows("documents").Where(d => (int?)d["Active"] == 1
+                    && c.Store.User((int?)d["MultiUserId"] ?? (int?)d["CreateId"] ?? 0)?["MultiId"].ToString() == c.User["MultiId"].ToString())
                 .Where(d => c.Q("Container") == "" || string.Equals((string)d["DocumentType"], c.Q("Container"), StringComparison.OrdinalIgnoreCase))
                 .Where(d => c.Q("ItemId") == "" || d["ItemId"].ToString() == c.Q("ItemId"))
                 .Where(d => user == -1 || (int?)d["MultiUserId"] == user || DocumentItems.TryGetValue((string)d["DocumentType"] ?? "", out var item)
