@@ -49,7 +49,8 @@ namespace Bravatec.Stubs.Server
         static System.Collections.Generic.IEnumerable<JObject> ResourceViews(Call c, JToken resourceId) =>
             c.Store.Rows("resourceViews").Where(v => v["resourceid"].ToString() == resourceId.ToString());
 
-        /// <summary>A resource with its view counts (all time, last day, 7, 30 and 365 days) and, when asked, its storage URL.</summary>
+        /// <summary>A resource with its view counts (all time, last day, 7, 30 and 365 days) and, when asked, its storage URL (a link's own address,
+        /// which the Library's list opens as it is).</summary>
         static JObject ResourceWithViews(Call c, JObject r, bool azureUrl = false)
         {
             var o = (JObject)r.DeepClone();
@@ -59,7 +60,8 @@ namespace Bravatec.Stubs.Server
             foreach (var (name, days) in new[] { ("last1day", 1), ("last7days", 7), ("last30days", 30), ("last365days", 365) })
                 o[name] = views.Count(d => d >= DateTime.Now.AddDays(-days));
             if (azureUrl)
-                o["azureurl"] = StorageUrl(c, "resources", r["resourceid"] + "_" + r["filename"]);
+                o["azureurl"] = Uri.TryCreate((string)r["filename"], UriKind.Absolute, out var link) && link.Scheme.StartsWith("http")
+                    ? (string)r["filename"] : StorageUrl(c, "resources", r["resourceid"] + "_" + r["filename"]);
             return o;
         }
 
