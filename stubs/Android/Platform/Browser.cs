@@ -4,7 +4,8 @@
 // with a Navigating for each, and raises Navigated.
 // The page is shown as its text, images, form fields and submit buttons, a PDF as its text, and a video or audio element
 // (or file) as its player, which loads the file and plays it; a URL it cannot load raises Navigating only. An address
-// the app opens in the phone's own browser shows its text under the "opened" note when it is a page of this machine.
+// the app opens in the phone's own browser shows its text and images under the "opened" note when it is a page of this
+// machine, a PDF as its text and a picture as its image.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,6 +16,7 @@ using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using HtmlAgilityPack;
 using Xamarin.Forms;
 
@@ -159,11 +161,7 @@ namespace Bravatec.Stubs
                 url = location.IsAbsoluteUri ? location.OriginalString : new Uri(new Uri(url), location).AbsoluteUri;
                 form = null;
             }
-            string type = response.Content.Headers.ContentType?.MediaType ?? "";
-            string html = type == "application/pdf" ? PdfText(await response.Content.ReadAsByteArrayAsync())
-                : type.StartsWith("image/") ? $"<img src=\"{WebUtility.HtmlEncode(url)}\">"
-                : type.StartsWith("video/") || type.StartsWith("audio/") ? $"<{type.Split('/')[0]} src=\"{WebUtility.HtmlEncode(url)}\" autoplay controls></{type.Split('/')[0]}>"
-                : await response.Content.ReadAsStringAsync();
+            string html = await Page(response, url);
             if (navigation != page.Navigation)
                 return;
             Show(view, url, html);
@@ -182,9 +180,11 @@ namespace Bravatec.Stubs
             try
             {
                 var page = new HtmlDocument();
-                page.LoadHtml(await Shown.GetStringAsync(site));
-                foreach (var node in page.DocumentNode.Descendants().Where(n => n.NodeType == HtmlNodeType.Text && !n.Ancestors().Any(a => a.Name is "script" or "style" or "head")))
-                    if (Regex.Replace(HtmlEntity.DeEntitize(node.InnerText), @"\s+", " ").Trim() is { Length: > 0 } text)
+                page.LoadHtml(await Page((await Shown.GetAsync(site)).EnsureSuccessStatusCode(), url));
+                foreach (var node in page.DocumentNode.Descendants().Where(n => !n.Ancestors().Any(a => a.Name is "script" or "style" or "head")))
+                    if (node.Name == "img")
+                        Screen.Note("  image " + Screen.Q(HtmlEntity.DeEntitize(node.GetAttributeValue("src", ""))));
+                    else if (node.NodeType == HtmlNodeType.Text && Regex.Replace(HtmlEntity.DeEntitize(node.InnerText), @"\s+", " ").Trim() is { Length: > 0 } text)
                         Screen.Note("  text " + Screen.Q(text));
             }
             catch (HttpRequestException e)
@@ -194,6 +194,16 @@ namespace Bravatec.Stubs
         }
 
         static readonly HttpClient Shown = new HttpClient();
+
+        /// <summary>The page an answer from url shows: a PDF as its text, a picture as its image, a video or audio file as its player, else the page itself.</summary>
+        static async Task<string> Page(HttpResponseMessage response, string url)
+        {
+            string type = response.Content.Headers.ContentType?.MediaType ?? "";
+            return type == "application/pdf" ? PdfText(await response.Content.ReadAsByteArrayAsync())
+                : type.StartsWith("image/") ? $"<img src=\"{WebUtility.HtmlEncode(url)}\">"
+                : type.StartsWith("video/") || type.StartsWith("audio/") ? $"<{type.Split('/')[0]} src=\"{WebUtility.HtmlEncode(url)}\" autoplay controls></{type.Split('/')[0]}>"
+                : await response.Content.ReadAsStringAsync();
+        }
 
         /// <summary>A documents viewer on the internet (…/viewer or …/gview?url=&lt;document&gt;) shows the document its url
         /// parameter names, so that document is what is loaded; any other address is loaded itself.</summary>
