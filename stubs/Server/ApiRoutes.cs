@@ -253,9 +253,9 @@ namespace Bravatec.Stubs.Server
         /// <summary>The menu tokens of the areas whose names differ from the seed's activity areas.</summary>
         static readonly Dictionary<string, string> TileTokens = new() { ["Messages"] = "Inbox", ["Authorisations"] = "Checklists" };
 
-        /// <summary>Unseen activity counted per menu tile (a bubble's Description holds the tile's token).</summary>
-        static JToken Bubbles(Call c) => new JArray(Activities(c).Where(a => !(bool)a["Seen"]).GroupBy(a => TileTokens.GetValueOrDefault((string)a["Tile"], (string)a["Tile"]))
-            .Select(g => new JObject { ["Description"] = g.Key, ["Counted"] = g.Count() }));
+        /// <summary>Unseen activity counted per menu tile that has activity, 0 once all of it is seen (a bubble's Description holds the tile's token).</summary>
+        static JToken Bubbles(Call c) => new JArray(Activities(c).GroupBy(a => TileTokens.GetValueOrDefault((string)a["Tile"], (string)a["Tile"]))
+            .Select(g => new JObject { ["Description"] = g.Key, ["Counted"] = g.Count(a => !(bool)a["Seen"]) }));
 
         static JToken DirectDescendants(Call c)
         {
