@@ -14,6 +14,7 @@ namespace Bravatec.Stubs.Server
         static readonly (string Verbs, string Path, bool Open, Func<Call, JToken> Answer)[] NewsRest =
         {
             ("GET", "/v1/News/All", false, NewsAll),
+            ("GET", "/v1/News/Id", false, c => VisibleNews(c).FirstOrDefault(n => n["NewsId"].ToString() == c.Q("id")) is JObject n ? NewsItem(c, n) : null),
             ("GET", "/v2/news/admin", false, c => (int?)c.User["Admin"] == 1),
             ("GET", "/v1/news/ConfigAccess", false, c => (int?)c.User["Admin"] == 1),
             ("POST", "/v1/news/MarkAsRead", false, MarkNewsRead),
@@ -75,12 +76,15 @@ namespace Bravatec.Stubs.Server
             var from = Day(c.Q("From")) ?? DateTime.MinValue;
             var to = Day(c.Q("To"))?.AddDays(1) ?? DateTime.MaxValue;
             int page = c.QInt("Page", 1), size = c.QInt("PageSize", 10);
-            return new JArray(c.Store.Rows("news")
-                .Where(n => (int)n["Active"] == 1 && n["MultiId"].ToString() == c.User["MultiId"].ToString())
-                .Where(n => (int?)n["GlobalNews"] == 1 || (int)n["CreateId"] == c.MultiUserId || n["Audience"]?.Any(u => (int)u == c.MultiUserId) == true)
+            return new JArray(VisibleNews(c)
                 .Where(n => (DateTime)(n["Live_Start_Date"] ?? n["CreateDate"]) >= from && (DateTime)(n["Live_Start_Date"] ?? n["CreateDate"]) < to)
                 .OrderByDescending(n => (DateTime)n["CreateDate"]).Skip((page - 1) * size).Take(size).Select(n => NewsItem(c, n)));
         }
+
+        /// <summary>Live news of the user's company sent to everyone, by the user, or to the user.</summary>
+        static IEnumerable<JObject> VisibleNews(Call c) => c.Store.Rows("news")
+            .Where(n => (int)n["Active"] == 1 && n["MultiId"].ToString() == c.User["MultiId"].ToString())
+            .Where(n => (int?)n["GlobalNews"] == 1 || (int)n["CreateId"] == c.MultiUserId || n["Audience"]?.Any(u => (int)u == c.MultiUserId) == true);
 
         static JObject NewsItem(Call c, JObject n)
         {
