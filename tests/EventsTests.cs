@@ -55,15 +55,39 @@ namespace Tests
         }
 
         [Fact]
-        public void A_video_meeting_opens_from_its_event()
+        public void The_manager_makes_a_video_meeting_from_the_events_page_and_each_invitee_opens_it()
         {
-            var screen = OpenEvents("alice", "alice-pass", 1);
-            Assert.Contains("label \"Video Call\"", Section(screen, "Team Check-in", "row"));
+            var day = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd");
+            var screen = Tap(OpenEvents("manager", "manager-pass", 1), "button \"New Video Call\"");
+            Assert.Contains("== New call == (VideoMeeting)", screen);
 
-            screen = Tap(screen, "label \"Team Check-in\"");
+            screen = Type(screen, "entry (Video Title)", "Quarterly Review");
+            // The start's date and time, then the end's (an image between them).
+            int start = int.Parse(Number(screen, "date "));
+            Screen.Do($"date {start} {day}");
+            Screen.Do($"time {start + 1} 10:00");
+            Screen.Do($"date {start + 3} {day}");
+            screen = Screen.Do($"time {start + 4} 09:30");
+            foreach (var name in new[] { "Alice Archer", "Bob Baker" })
+                screen = Tap(Type(screen, "entry (Start typing", name.Substring(0, 3)), $"row \"{name}");
 
-            Assert.Contains("== Team Check-in == (VideoMeeting)", screen);
-            Assert.Contains("label \"Maria Manning (Meeting creator)\"", screen);
+            screen = Tap(screen, "button \"Send Invite\"");
+            Assert.Contains("-- alert \"Time\" \"End time must be set after the Start time\"", screen);
+            Screen.Do("answer OK");
+            screen = Tap(Screen.Do($"time {start + 4} 11:00"), "button \"Send Invite\"");
+            Assert.Contains("-- alert \"Success\" \"Your call has been created successfully\"", screen);
+            Screen.Do("answer OK");
+
+            foreach (var (user, password) in new[] { ("alice", "alice-pass"), ("bob", "bob-pass") })
+            {
+                screen = OpenEvents(user, password, 1);
+                Assert.Contains("label \"Video Call\"", Section(screen, "Quarterly Review", "row"));
+
+                screen = Tap(screen, "label \"Quarterly Review\"");
+                Assert.Contains("== Quarterly Review == (VideoMeeting)", screen);
+                Assert.Contains("label \"Maria Manning (Meeting creator)\"", screen);
+                Assert.Contains("label \"Bob Baker\"", screen);
+            }
         }
     }
 }

@@ -59,7 +59,7 @@ namespace Bravatec.Xamarin.Shell
 
         bool ShowEventsWithDate = true;
 
-        Button btn_CreateVideoCall = new Button();
+        Button btn_CreateVideoCall = new Button { Text = "New Video Call" };
 
         internal BackgroundButton btn_ApplyFilters;
 
@@ -324,6 +324,9 @@ namespace Bravatec.Xamarin.Shell
             });
 
             sl_Options.Children.Add(lbl_Requests);
+
+            btn_CreateVideoCall.Clicked += Btn_CreateVideoCall_Clicked;
+            sl_Options.Children.Add(btn_CreateVideoCall);
 
             sl_PendingApprovals = new StackLayout { Padding = 5, Spacing = 0 };
             var sv_PendingApprovals = new ScrollView { Padding = 0, Margin = 0 };
