@@ -1,4 +1,4 @@
-// Stand-in for the Bravatec API, stats: a user's course summary, per-course figures and answers, a manager's team
+// Stand-in for the Bravatec API, stats: a user's course summary, per-course figures, minutes and answers, a manager's team
 // (everyone below them) summary and per-course statuses, and resetting a failed course, all computed from the
 // seed's courseAssigns / products / users tables and the calls made since start (launches, resets, sign-ins).
 using System;
@@ -19,6 +19,7 @@ namespace Bravatec.Stubs.Server
                 ? new JArray(Descendants(c, c.QInt("CurrentMultiUserId", c.MultiUserId)).Prepend(c.Store.User(c.QInt("CurrentMultiUserId", c.MultiUserId))).Select(HierarchyUser)) : new JArray()),
             ("GET", "/v1/stats/CombinedStatsProductsQuery", false, CombinedStats),
             ("DELETE,PUT,POST", "/v1/stats/ResetFailedCourse", false, ResetFailedCourse),
+            ("GET", "/v1/stats/CourseSummary", false, c => new JArray(CourseSummary(c, c.QInt("ProductId", 0)))),
             ("GET", "/v1/stats/MultiUserCourseAnswers", false, c => new JArray(c.Store.Rows("courseAnswers")
                 .Where(a => (int)a["MultiUserId"] == c.MultiUserId && a["ProductId"].ToString() == c.Q("ProductId")))),
         };
@@ -61,6 +62,21 @@ namespace Bravatec.Stubs.Server
                 ["AverageCompletionTime"] = done.Count == 0 ? 0 : Math.Round(done.Average(a => (double)a["MinutesSpent"]), 1),
                 ["LastLogin"] = login?.ToLocalTime().ToString("dd/MM/yyyy HH:mm"),
                 ["LastCourseAccessed"] = last == null ? null : Product(c, last)?["Title"],
+            };
+        }
+
+        /// <summary>HTMLConsoleStatsSummary of a course: the caller's course and exam minutes, and the averages (over those who spent any) in their company and everywhere.</summary>
+        static JObject CourseSummary(Call c, int productId)
+        {
+            var rows = c.Store.Rows("courseAssigns").Where(a => (int)a["ProductId"] == productId).ToList();
+            var company = rows.Where(a => (int?)c.Store.User((int)a["MultiUserId"])?["MultiId"] == (int)c.Store.User(c.MultiUserId)["MultiId"]).ToList();
+            double Minutes(IEnumerable<JObject> of, string field) => Math.Round(of.Select(a => (double?)a[field] ?? 0).Where(m => m > 0).DefaultIfEmpty(0).Average(), 2);
+            var mine = rows.Where(a => (int)a["MultiUserId"] == c.MultiUserId).ToList();
+            return new JObject
+            {
+                ["CourseTime"] = Minutes(mine, "MinutesSpent"), ["ExamTime"] = Minutes(mine, "ExamMinutesSpent"),
+                ["CompanyCourseTime"] = Minutes(company, "MinutesSpent"), ["CompanyExamTime"] = Minutes(company, "ExamMinutesSpent"),
+                ["BravatecCourseTime"] = Minutes(rows, "MinutesSpent"), ["BravatecExamTime"] = Minutes(rows, "ExamMinutesSpent"),
             };
         }
 
