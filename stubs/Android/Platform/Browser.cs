@@ -5,7 +5,7 @@
 // The page is shown as its text, images, form fields and submit buttons, a PDF as its text, and a video or audio element
 // (or file) as its player, which loads the file and plays it; a URL it cannot load raises Navigating only. An address
 // the app opens in the phone's own browser shows its text and images under the "opened" note when it is a page of this
-// machine, a PDF as its text and a picture as its image.
+// machine, a PDF as its text and a picture as its image. An iframe shows the page it loads in its place.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -88,6 +88,7 @@ namespace Bravatec.Stubs
                 Pages.GetOrCreateValue(view).Navigation++;
                 Show(view, html.BaseUrl ?? "about:blank", html.Html);
                 Play(view);
+                Frames(view);
                 ((IWebViewController)view).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, html, html.BaseUrl, WebNavigationResult.Success));
             }
         }
@@ -166,6 +167,7 @@ namespace Bravatec.Stubs
                 return;
             Show(view, url, html);
             Play(view);
+            Frames(view);
             var result = response.IsSuccessStatusCode ? WebNavigationResult.Success : WebNavigationResult.Failure;
             ((IWebViewController)view).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url, result));
         }
@@ -253,6 +255,30 @@ namespace Bravatec.Stubs
                 if (navigation != page.Navigation)
                     return;
                 page.Playing[media] = state;
+            }
+        }
+
+        /// <summary>Loads the page of each iframe of the page, as the web view does, and shows it in the frame's place.</summary>
+        static async void Frames(WebView view)
+        {
+            var page = Pages.GetOrCreateValue(view);
+            int navigation = page.Navigation;
+            foreach (var frame in page.Document.DocumentNode.Descendants("iframe").Where(f => f.GetAttributeValue("src", "") != "").ToList())
+            {
+                string src = new Uri(new Uri(page.Url.StartsWith("http") ? page.Url : "http://localhost/"), HtmlEntity.DeEntitize(frame.GetAttributeValue("src", ""))).AbsoluteUri, html;
+                try
+                {
+                    html = await Page(await Http.GetAsync(Device.ToSite(src)), src);
+                }
+                catch (HttpRequestException e)
+                {
+                    html = $"<p>Web page not available: {WebUtility.HtmlEncode(e.Message)}</p>";
+                }
+                if (navigation != page.Navigation)
+                    return;
+                var shown = new HtmlDocument();
+                shown.LoadHtml(html);
+                frame.AppendChildren(shown.DocumentNode.ChildNodes);
             }
         }
 
