@@ -23,6 +23,7 @@ namespace Bravatec.Stubs.Server
             var app = builder.Build();
             AccountSite.Map(app, store);
             SsoSite.Map(app, store);
+            MeetingSite.Map(app, store);
             ApiRoutes.Map(app, store);
             app.StartAsync().GetAwaiter().GetResult();
             return app;
