@@ -251,11 +251,12 @@ namespace Bravatec.Stubs.Server
         static JObject Summary(JArray activities) => new JObject { ["Unseen_Count"] = activities.Count(a => !(bool)a["Seen"]) };
 
         /// <summary>The menu tokens of the areas whose names differ from the seed's activity areas.</summary>
-        static readonly Dictionary<string, string> TileTokens = new() { ["Messages"] = "Inbox", ["Authorisations"] = "Checklists" };
+        static readonly Dictionary<string, string> TileTokens = new() { ["Authorisations"] = "Checklists" };
 
-        /// <summary>Unseen activity counted per menu tile that has activity, 0 once all of it is seen (a bubble's Description holds the tile's token).</summary>
-        static JToken Bubbles(Call c) => new JArray(Activities(c).GroupBy(a => TileTokens.GetValueOrDefault((string)a["Tile"], (string)a["Tile"]))
-            .Select(g => new JObject { ["Description"] = g.Key, ["Counted"] = g.Count(a => !(bool)a["Seen"]) }));
+        /// <summary>Unseen activity counted per menu tile that has activity, 0 once all of it is seen, and the Inbox's unread messages (a bubble's Description holds the tile's token).</summary>
+        static JToken Bubbles(Call c) => new JArray(Activities(c).Where(a => (string)a["Tile"] != "Messages").GroupBy(a => TileTokens.GetValueOrDefault((string)a["Tile"], (string)a["Tile"]))
+            .Select(g => new JObject { ["Description"] = g.Key, ["Counted"] = g.Count(a => !(bool)a["Seen"]) })
+            .Append(new JObject { ["Description"] = "Inbox", ["Counted"] = Mailbox(c).Count(m => (int)m["HasRead"] == 0) }));
 
         static JToken DirectDescendants(Call c)
         {
