@@ -25,8 +25,9 @@ namespace Bravatec.Stubs.Server
                 .Where(u => c.Q("Site") == "" || u["SiteId"].ToString() == c.Q("Site"))
                 .Where(u => c.Q("DescendantsBased") != "true" && c.Q("DescendantsBased") != "True" || IsBelow(c, u, c.QInt("MultiUserId", c.MultiUserId))).Select(u => Summary(c, u)))),
             ("GET", "/v1/misc/Positions", false, c => new JArray(c.Store.Rows("positions").Where(p => p["MultiId"].ToString() == c.User["MultiId"].ToString()))),
-            // Site_View names the site SiteName; the seed's Description is sent under both names.
+            // The company's sites (with MultiUserId, that user's); Site_View names the site SiteName; the seed's Description is sent under both names.
             ("GET", "/v1/misc/Sites", false, c => new JArray(c.Store.Rows("sites").Where(p => p["MultiId"].ToString() == c.User["MultiId"].ToString())
+                .Where(p => c.Q("MultiUserId") == "" || p["SiteId"].ToString() == c.Store.User(c.QInt("MultiUserId", 0))?["SiteId"]?.ToString())
                 .Select(p => { var site = (JObject)p.DeepClone(); site["SiteName"] = p["Description"]; return site; }))),
             ("GET", "/v1/misc/Divisions", false, c => new JArray(c.Store.Rows("divisions").Where(p => p["MultiId"].ToString() == c.User["MultiId"].ToString()))),
             ("GET", "/v1/misc/Roles", false, c => new JArray(c.Store.Rows("userGroups").Select(g => new JObject { ["RoleId"] = g["id"], ["Description"] = g["description"] }))),
