@@ -20,18 +20,18 @@ namespace Tests
         [Fact]
         public void A_gift_of_miles_shows_in_the_colleagues_balance()
         {
-            int before = Balance(Miles("bob", "bob-pass"));
+            int before = Balance(Miles("carol", "carol-pass"));
 
             var screen = Tap(Miles("alice", "alice-pass"), "button \"SEND GIFT\"");
             Assert.Contains("(PointsGift)", screen);
-            screen = Screen.Do($"pick {Number(screen, "picker \"Pick User\"")} Bob Baker");
+            screen = Screen.Do($"pick {Number(screen, "picker \"Pick User\"")} Carol Cooper");
             screen = Screen.Do($"pick {Number(screen, "picker \"Pick Reason\"")} Great Customer Service");
             screen = Tap(screen, "button \"SEND GIFT\"");
-            Assert.Contains("You are about to award Bob Baker with 50 Miles", screen);
+            Assert.Contains("You are about to award Carol Cooper with 50 Miles", screen);
             Assert.Contains("Your gift has been received", Screen.Do("answer OK"));
             Screen.Do("answer OK");
 
-            Assert.Equal(before + 50, Balance(Miles("bob", "bob-pass")));
+            Assert.Equal(before + 50, Balance(Miles("carol", "carol-pass")));
         }
     }
 }

@@ -20,9 +20,9 @@ namespace Bravatec.Stubs.Server
                 .Select(a => c.Store.User((int)a["MultiUserId"])).Select(u => new JObject { ["MultiUserId"] = u["MultiUserId"], ["FirstName"] = u["Firstname"], ["Surname"] = u["Surname"] }))),
             ("POST", "/v1/messages/Send", false, SendMessage),
             ("GET", "/v1/misc/Search/MultiUsers", false, c => new JArray(Colleagues(c).Where(u => (u["Firstname"] + " " + u["Surname"]).Contains(c.Q("SearchTerm"), StringComparison.OrdinalIgnoreCase)).Select(u => Summary(c, u)))),
-            // The company's users, the caller included (the video meeting and the recipient picker look themselves up in it), at Site when given.
+            // The company's users, the caller included (the video meeting and the recipient picker look themselves up in it), at Site (or SiteId) when given.
             ("GET", "/v1/misc/Users", false, c => new JArray(CompanyUsers(c).Where(u => c.Q("PositionId") == "" || u["PositionId"].ToString() == c.Q("PositionId"))
-                .Where(u => c.Q("Site") == "" || u["SiteId"].ToString() == c.Q("Site"))
+                .Where(u => new[] { c.Q("Site"), c.Q("SiteId") }.All(s => s == "" || u["SiteId"].ToString() == s))
                 .Where(u => c.Q("DescendantsBased") != "true" && c.Q("DescendantsBased") != "True" || IsBelow(c, u, c.QInt("MultiUserId", c.MultiUserId))).Select(u => Summary(c, u)))),
             ("GET", "/v1/misc/Positions", false, c => new JArray(c.Store.Rows("positions").Where(p => p["MultiId"].ToString() == c.User["MultiId"].ToString()))),
             // The company's sites (with MultiUserId, that user's); Site_View names the site SiteName; the seed's Description is sent under both names.
