@@ -192,7 +192,8 @@ namespace Bravatec.Xamarin.Shell
                         HeaderColour = dataManager.Options.DarkText,
                         EntryHeading = evAddedBy + " uploaded evidence",
                         EntryInitials = initials,
-                        EntryId = gl.Link_Id
+                        EntryId = gl.Link_Id,
+                        Create_Id = gl.Create_Id ?? 0
                     });
                 }
 
@@ -226,7 +227,8 @@ namespace Bravatec.Xamarin.Shell
                         HeaderColour = dataManager.Options.DarkText,
                         EntryHeading = evAddedBy + " uploaded evidence",
                         EntryInitials = initials,
-                        EntryId = gl.Link_Id
+                        EntryId = gl.Link_Id,
+                        Create_Id = gl.Create_Id ?? 0
                     });
                 }
             }

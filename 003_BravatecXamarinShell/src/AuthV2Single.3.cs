@@ -234,7 +234,7 @@ namespace Bravatec.Xamarin.Shell
                 }
 
                 // Evidence shows a file card spanning the middle and right columns of row 1: an
-                // icon, the file name, and a "more" button that opens the file.
+                // icon, the file name, and a "more" button; either offers the file's actions.
                 if (Entry.Type == EntryType.Evidence)
                 {
                     var denseMatrixGridLayout = new Grid
@@ -304,19 +304,10 @@ namespace Bravatec.Xamarin.Shell
                     };
                     denseMatrixGridLayout.Children.Add(more, 2, 0);
 
-                    more.GestureRecognizers.Add(new TapGestureRecognizer
-                    {
-                        Command = new Command(async () =>
-                        {
-                            // Requests a storage URL for whichever item was last clicked, using
-                            // r_ClickedResource if set and otherwise gl_Clicked. The result
-                            // arrives in GetAzureStorageUrlCompleted, not here.
-                            if (r_ClickedResource != null)
-                                await dataManager.MultiUser.GetAzureStorageUrlAsync(r_ClickedResource.ResourceId, this, GetAzureStorageUrlCompleted);
-                            else
-                                await dataManager.MultiUser.GetAzureStorageUrlAsync(Convert.ToInt32(gl_Clicked.Link_Id), this, GetAzureStorageUrlCompleted);
-                        })
-                    });
+                    // Tap_OpenEvidence_Tapped acts on the Entry field: it is set to this entry first.
+                    var openEvidence = new Command(() => { this.Entry = Entry; Tap_OpenEvidence_Tapped(denseMatrixGridLayout, EventArgs.Empty); });
+                    more.GestureRecognizers.Add(new TapGestureRecognizer { Command = openEvidence });
+                    denseMatrixGridLayout.GestureRecognizers.Add(new TapGestureRecognizer { Command = openEvidence });
                     g_ActivityEntry.Children.Add(denseMatrixGridLayout, 1, 3, 1, 2);
                 }
 
