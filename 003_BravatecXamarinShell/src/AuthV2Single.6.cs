@@ -220,12 +220,13 @@ namespace Bravatec.Xamarin.Shell
                 var gl_upload = await dataManager.api.CallApiAsync<IdObj>("/v1/misc/GenericLink", RequestMethod.POST, gl_doc);
 
 
-                // This is a separate local copy of the posted link. It adds the date, tag and
-                // display name that the evidence lists show, so those lists update without a
-                // reload.
+                // This is a separate local copy of the posted link. It adds the date, tag,
+                // display name and assignment id that the evidence lists show and match, so
+                // those lists update without a reload.
                 var up_gl = new GenericLink
                 {
                     Object_Id = System.Convert.ToInt32(currentAuthAssign.AuthorisationAssignId),
+                    Authorisation_Assign_Id = System.Convert.ToInt32(currentAuthAssign.AuthorisationAssignId),
                     Object_Generic_Configuration_Table_Id = 76,
                     Generic_Configuration_Key_Id = 454,
                     Link_Id = docid_result.Id,
