@@ -199,9 +199,10 @@ namespace Bravatec.Stubs.Server
             return o;
         }
 
-        /// <summary>Evidence uploaded for a user's assignments: generic links whose object is an assignment (table 76).</summary>
+        /// <summary>Evidence uploaded for a user's assignments: generic links whose object is an assignment (table 76), but for a document (table 74) no longer live.</summary>
         static JArray AuthEvidence(Call c, int multiUserId) => new JArray(c.Store.Rows("genericLinks").Where(l => (int?)l["Object_Generic_Configuration_Table_Id"] == 76
-            && (int?)c.Store.Row("authAssigns", "AuthorisationAssignId", l["Object_Id"])?["MultiUserId"] == multiUserId).Select(l => new JObject(l) { ["Authorisation_Assign_Id"] = l["Object_Id"] }));
+            && (int?)c.Store.Row("authAssigns", "AuthorisationAssignId", l["Object_Id"])?["MultiUserId"] == multiUserId
+            && ((int?)l["Link_Generic_Configuration_Table_Id"] != 74 || (int?)c.Store.Row("documents", "DocumentId", l["Link_Id"])?["Active"] == 1)).Select(l => new JObject(l) { ["Authorisation_Assign_Id"] = l["Object_Id"] }));
 
         /// <summary>Changes the assignment named by AuthorisationAssignId: its own user (self) or the user's manager (not self) only.</summary>
         static JToken SetAuthAssign(Call c, bool self, Action<JObject> change)

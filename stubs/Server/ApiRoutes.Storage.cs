@@ -1,7 +1,7 @@
 // Stand-in for the Bravatec API's file storage (its blob containers) and the calls around it: stored files by
 // container and name, served at /storage/{container}/{file} from the seed's files (storage/{container}/{file} beside
 // seed.json) and from uploads (UploadFile; a file's chunks are added to it until the caller's End... call finishes it:
-// documents, news media, social posts, profile pictures); the documents list; and the certificate document
+// documents, news media, social posts, profile pictures); the documents list and their removal; and the certificate document
 // (Certificate.ashx) made from a certificate viewer session.
 using System;
 using System.Collections.Generic;
@@ -26,6 +26,7 @@ namespace Bravatec.Stubs.Server
             ("POST", "/v1/misc/InsertDocument", false, InsertDocument),
             ("DELETE", "/v1/misc/EndDocumentUpload", false, EndDocumentUpload),
             ("GET", "/v1/misc/Documents", false, Documents),
+            ("PUT,POST,PATCH", "/v1/misc/DeactivateDocument", false, DeactivateDocument),
             ("GET,POST", "/v1/profile/CreateUpload", false, CreateUpload),
             ("POST,PUT", "/v1/profile/EndUpload", false, EndProfileUpload),
             ("PUT", "/v1/news/EndNewsUpload", false, EndNewsUpload),
@@ -169,6 +170,17 @@ namespace Bravatec.Stubs.Server
                     && (int?)c.Store.Row(item.Table, item.Key, d["ItemId"])?[item.Owner] == user)
                 .OrderByDescending(d => (DateTime?)d["UploadDate"])
                 .Select(d => { var o = (JObject)d.DeepClone(); o["AzureUrl"] = StorageUrl(c, "documents", d["DocumentId"] + "_" + d["FileName"]); return o; }));
+        }
+
+        /// <summary>Deactivates the caller's live document DocumentId: it is no longer listed (Documents, checklist evidence). Answers [{Id}],
+        /// 404 when the caller has no such document.</summary>
+        static JToken DeactivateDocument(Call c)
+        {
+            var doc = c.Store.Rows("documents").FirstOrDefault(d => d["DocumentId"]?.ToString() == c.Q("DocumentId") && (int?)d["CreateId"] == c.MultiUserId && (int?)d["Active"] == 1);
+            if (doc == null)
+                return Answer(Results.StatusCode(StatusCodes.Status404NotFound));
+            doc["Active"] = 0;
+            return new JArray(new JObject { ["Id"] = doc["DocumentId"] });
         }
 
         /// <summary>Starts a picture upload for a record (ParentId) of a table (TableId): 2 the caller's own profile, 17 a team. Answers {Id}, the
