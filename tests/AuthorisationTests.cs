@@ -41,9 +41,21 @@ namespace Tests
             Assert.Contains("\"Evidence has been uploaded\"", Screen.Do("answer Gallery"));
             Screen.Do("answer OK");
 
-            var screen = OpenGreetingCustomers();
+            // Back to the list and into the item again: the evidence is there and opens.
+            var screen = Tap(Screen.Do("back"), "area (tap)", after: "label \"0 Folders");
+            Assert.Contains("label \"Started\"", screen);
+            Tap(screen, "label \"MobileUpload.png\"");
+            Assert.Matches("image \".*/documents/[0-9]+_MobileUpload.png\"", Screen.Do("answer Open"));
+
+            screen = OpenGreetingCustomers();
             Assert.Contains("label \"Started\"", screen);
             Assert.Contains("label \"Alice Archer uploaded evidence\"", screen);
+
+            // Deleted, it is gone from the item and stays gone.
+            Tap(screen, "label \"MobileUpload.png\"");
+            Screen.Do("answer Delete");
+            Assert.DoesNotContain("MobileUpload.png", Screen.Do("answer Delete"));
+            Assert.DoesNotContain("MobileUpload.png", OpenGreetingCustomers());
         }
     }
 }
