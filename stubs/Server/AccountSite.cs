@@ -30,14 +30,14 @@ namespace Bravatec.Stubs.Server
                 var form = await http.Request.ReadFormAsync();
                 lock (store)
                 {
-                    var user = store.Rows("users").FirstOrDefault(u =>
+                    var user = store.Rows("users").Concat(store.Rows("singles")).FirstOrDefault(u =>
                         string.Equals((string)u["UserName"], form["Username"], StringComparison.OrdinalIgnoreCase)
                         && (string)u["Password"] == form["Password"] && (int?)u["Active"] != 0);
                     if (user == null)
                         return Form(http, "Invalid username or password.");
                     var token = Store.NewId();
                     var persistent = form["RememberMe"] == "true";
-                    store.Tokens[token] = ((int)user["MultiUserId"], persistent);
+                    store.Tokens[token] = (user, persistent);
                     http.Response.Cookies.Append(Cookie, token);
                     return Back(http, token, persistent);
                 }
@@ -67,7 +67,7 @@ namespace Bravatec.Stubs.Server
                 {
                     if (!store.Tokens.TryGetValue(http.Request.Query["Token"].ToString(), out var t))
                         return Security(http, store, null);
-                    var user = store.User(t.MultiUserId);
+                    var user = t.User;
                     if ((string)user["Password"] != form["CurrentPassword"])
                         return Security(http, store, "The current password is not correct.");
                     if (string.IsNullOrEmpty(form["NewPassword"]) || form["NewPassword"] != form["ConfirmPassword"])
@@ -81,7 +81,7 @@ namespace Bravatec.Stubs.Server
             {
                 lock (store)
                     if (store.Tokens.TryGetValue(http.Request.Cookies[Cookie] ?? "", out var t))
-                        return Page("Account", $"<p>Signed in as {WebUtility.HtmlEncode((string)store.User(t.MultiUserId)["UserName"])}.</p><p><a href=\"/Account/Logoff\">Log off</a></p>");
+                        return Page("Account", $"<p>Signed in as {WebUtility.HtmlEncode((string)t.User["UserName"])}.</p><p><a href=\"/Account/Logoff\">Log off</a></p>");
                 return Results.Redirect("/Account/Login?ReturnUrl=%2F");
             });
         }
@@ -104,7 +104,7 @@ namespace Bravatec.Stubs.Server
         {
             if (!store.Tokens.TryGetValue(http.Request.Query["Token"].ToString(), out var t))
                 return Page("Security", "<p class=\"error\">Your session has expired. Please sign in again.</p>");
-            var user = store.User(t.MultiUserId);
+            var user = t.User;
             return Page("Security",
                 $"<p>Signed in as {WebUtility.HtmlEncode((string)user["UserName"])} ({WebUtility.HtmlEncode(user["Firstname"] + " " + user["Surname"])}).</p>" +
                 (message == null ? "" : $"<p class=\"message\">{WebUtility.HtmlEncode(message)}</p>") +

@@ -86,7 +86,7 @@ namespace Bravatec.Stubs.Server
                     lock (store)
                     {
                         if (store.Tokens.TryGetValue(call.Token, out var t))
-                            call.User = store.User(t.MultiUserId);
+                            call.User = t.User;
                         else if (!open)
                             return Results.StatusCode(StatusCodes.Status401Unauthorized);
                         // An answer may carry its own result (a refusal's status, a page that is not JSON).

@@ -25,11 +25,11 @@ namespace Bravatec.Stubs.Server
                             (site, user) = ((string)store.Row("ssoSites", "SiteId", issued["SiteId"])["Name"], store.User((int)issued["MultiUserId"]));
                         else if (store.Row("ssoKeys", "Key", key) is JObject launch)
                             (site, user) = ("Course: " + ((int)launch["CustomCourseId"] > 0 ? store.Row("products", "CustomCourseId", launch["CustomCourseId"])
-                                : store.Row("products", "ProductId", launch["ProductId"]))?["Title"], store.User((int)launch["MultiUserId"]));
+                                : store.Row("products", "ProductId", launch["ProductId"]))?["Title"], store.UserOf(launch));
                 if (HttpMethods.IsGet(http.Request.Method) && http.Request.Query["providerid"].ToString() is { Length: > 0 } providerId)
                     lock (store)
                         if (store.Row("ssoSites", "ProviderId", providerId) is JObject provider && store.Tokens.TryGetValue(http.Request.Query["Token"].ToString(), out var signedIn))
-                            (site, user) = ((string)provider["Name"], store.User(signedIn.MultiUserId));
+                            (site, user) = ((string)provider["Name"], signedIn.User);
                 if (user == null)
                 {
                     await next(http);

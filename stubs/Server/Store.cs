@@ -15,8 +15,8 @@ namespace Bravatec.Stubs.Server
         public const int ApplicationsTable = 79, MultiTable = 1, MultiUserTable = 17;
 
         public readonly JObject Data;
-        /// <summary>Sign-in token -> the user it belongs to and whether "remember me" was ticked.</summary>
-        public readonly Dictionary<string, (int MultiUserId, bool Persistent)> Tokens = new();
+        /// <summary>Sign-in token -> the user it belongs to (a users row, or a singles row for an individual account) and whether "remember me" was ticked.</summary>
+        public readonly Dictionary<string, (JObject User, bool Persistent)> Tokens = new();
         /// <summary>App session id -> what opened it (SessionActions or the Authenticate web method).</summary>
         public readonly Dictionary<string, JObject> Sessions = new();
 
@@ -45,6 +45,9 @@ namespace Bravatec.Stubs.Server
         public JObject Row(string table, string key, object value) => Rows(table).FirstOrDefault(r => r[key]?.ToString() == value?.ToString());
 
         public JObject User(int multiUserId) => Row("users", "MultiUserId", multiUserId);
+
+        /// <summary>The user a row (a course key, a certificate) names: its individual account when it has a SingleId, else its multi-user.</summary>
+        public JObject UserOf(JObject row) => row["SingleId"]?.Type == JTokenType.Integer ? Row("singles", "SingleId", row["SingleId"]) : User((int)row["MultiUserId"]);
 
         public string FullName(JToken multiUserId) => User((int)multiUserId) is JObject u ? u["Firstname"] + " " + u["Surname"] : null;
 
