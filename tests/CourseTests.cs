@@ -21,6 +21,18 @@ namespace Tests
         }
 
         [Fact]
+        public void An_individual_account_signs_in_and_its_courses_lists_its_own_courses()
+        {
+            var screen = SignInTests.SignIn("ivy", "ivy-pass");
+            screen = Tap(screen, "label \"Courses\"", after: "Take your courses");
+
+            Assert.Contains("(Courses)", screen);
+            Assert.Contains("label \"Fire Warden Training\"", screen);
+            Assert.Contains("label \"First Aid at Work\"", screen);
+            Assert.DoesNotContain("Fire Safety Awareness", screen);
+        }
+
+        [Fact]
         public void A_courses_answers_tab_lists_the_users_answers()
         {
             var screen = SignInTests.SignIn("alice", "alice-pass");

@@ -1,6 +1,6 @@
 // Stand-in for the Bravatec API, certificates: a certificate for each completed course assignment
-// (GetMultiUserPassDatesResult) of a user, of the caller's staff or of staff on one product, and the
-// viewer session that a certificate download opens.
+// (GetMultiUserPassDatesResult) of a user, of the caller's staff or of staff on one product, or of an
+// individual account (GetSingleUserPassDatesResult), and the viewer session that a certificate download opens.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +16,7 @@ namespace Bravatec.Stubs.Server
             ("GET", "/v1/stats/Descendants", false, c => new JArray(Certificates(c).Where(p => p["MultiUserId"].ToString() != c.MultiUserId.ToString()))),
             ("POST", "/v1/stats/DescendantsCertsByProduct", false, c => new JArray(Certificates(c).Where(p => p["ProductId"].ToString() == c.Q("ProductId")
                 && c.Body is JArray staff && staff.Any(u => u.ToString() == p["MultiUserId"].ToString())))),
+            ("GET", "/v1/stats/SingleUserPassDates", false, c => new JArray(SinglePassDates(c))),
             ("POST", "/v1/stats/DownloadCertificate", false, DownloadCertificate),
             ("GET", "/v1/misc/Descendants", false, c => new JArray(c.Store.Rows("users").Where(u => IsBelow(c, u, c.MultiUserId)).Select(u => Summary(c, u)))),
         };
@@ -30,10 +31,16 @@ namespace Bravatec.Stubs.Server
                 ["EventCourseId"] = 0, ["FakedPass"] = x.a["FakedPass"] ?? 0, ["PassDate"] = x.a["CompletedDate"],
             });
 
-        /// <summary>Opens a viewer session for one of the caller's visible certificates (CertsListView); answers its id, the SessionId of Certificate.ashx.</summary>
+        /// <summary>An individual account's certificates (GetSingleUserPassDatesResult): one per course it passed.</summary>
+        static IEnumerable<JObject> SinglePassDates(Call c) => SingleAssigns(c).Where(a => Passed(a) && a["CompletedDate"]?.Type == JTokenType.Date)
+            .Select(a => new JObject { ["SingleId"] = a["SingleId"], ["ProductId"] = a["ProductId"], ["PassDate"] = a["CompletedDate"] });
+
+        /// <summary>Opens a viewer session for one of the caller's visible certificates (CertsListView, an individual account's by SingleId and ProductId); answers its id, the SessionId of Certificate.ashx.</summary>
         static JToken DownloadCertificate(Call c)
         {
-            var cert = Certificates(c).FirstOrDefault(p => p["CertId"].ToString() == c.Body?["CertId"]?.ToString() && p["MultiUserId"].ToString() == c.Body?["MultiUserId"]?.ToString());
+            var cert = (int?)c.Body?["SingleId"] > 0
+                ? SinglePassDates(c).FirstOrDefault(p => p["SingleId"].ToString() == c.Body["SingleId"].ToString() && p["ProductId"].ToString() == c.Body["ProductId"]?.ToString())
+                : Certificates(c).FirstOrDefault(p => p["CertId"].ToString() == c.Body?["CertId"]?.ToString() && p["MultiUserId"].ToString() == c.Body?["MultiUserId"]?.ToString());
             if (cert == null)
                 return null;
             var id = Store.NewId();

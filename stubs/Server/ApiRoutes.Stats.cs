@@ -1,6 +1,6 @@
-// Stand-in for the Bravatec API, stats: a user's course summary, per-course figures and answers, a manager's team
+// Stand-in for the Bravatec API, stats: a user's (or an individual account's) course summary, per-course figures and answers, a manager's team
 // (everyone below them) summary and per-course statuses, and resetting a failed course, all computed from the
-// seed's courseAssigns / products / users tables and the calls made since start (launches, resets, sign-ins).
+// seed's courseAssigns / singleCourseAssigns / products / users tables and the calls made since start (launches, resets, sign-ins).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +14,7 @@ namespace Bravatec.Stubs.Server
         {
             ("GET", "/v1/stats/IndividualStatsSummary", false, c => MayView(c, c.QInt("CurrentMultiUserId", c.MultiUserId)) ? new JArray(StatsSummary(c, c.QInt("CurrentMultiUserId", c.MultiUserId))) : new JArray()),
             ("GET", "/v1/stats/MultiUserStatsIndividual", false, StatsIndividual),
+            ("GET", "/v1/stats/SingleStatsSummary", false, SingleStats),
             ("GET", "/v1/stats/StatsSummary", false, c => new JArray(TeamSummary(c))),
             ("GET", "/v1/stats/HierarchyInfo", false, c => MayView(c, c.QInt("CurrentMultiUserId", c.MultiUserId))
                 ? new JArray(Descendants(c, c.QInt("CurrentMultiUserId", c.MultiUserId)).Prepend(c.Store.User(c.QInt("CurrentMultiUserId", c.MultiUserId))).Select(HierarchyUser)) : new JArray()),
@@ -97,6 +98,27 @@ namespace Bravatec.Stubs.Server
                 })),
                 ["l_GroupedCourses"] = new JArray(c.Store.Rows("courseLinks")),
             };
+        }
+
+        /// <summary>SingleStatsSummary: an individual account's per-course figures (MIRIVOSingleUserStatsResult), as MultiUserStatsIndividual's.</summary>
+        static JToken SingleStats(Call c)
+        {
+            string Date(JToken d) => d?.Type == JTokenType.Date ? ((DateTime)d).ToString("dd/MM/yyyy HH:mm") : null;
+            return new JArray(SingleAssigns(c).Where(a => Product(c, a) != null).Select(a => new JObject
+            {
+                ["SingleId"] = a["SingleId"],
+                ["ProductId"] = a["ProductId"],
+                ["Description"] = Product(c, a)["Title"],
+                ["PercentPagesComplete"] = a["PercentageComplete"],
+                ["PercentQuestionsCorrect"] = a["Score"],
+                ["PassPercent"] = 80,
+                ["Attempts"] = a["Attempts"],
+                ["CourseTime"] = a["MinutesSpent"],
+                ["ActionDate"] = Date(a["CompletedDate"]) ?? Date(a["LastAccessed"]),
+                ["FirstTransactionDate"] = Date(a["FirstAccessed"]),
+                ["LastQuestionDate"] = Date(a["LastAccessed"]),
+                ["DaysSinceOnline"] = a["LastAccessed"]?.Type == JTokenType.Date ? (int)(DateTime.Today - ((DateTime)a["LastAccessed"]).Date).TotalDays : 0,
+            }));
         }
 
         /// <summary>MIRIVONextGenDescendantSummary over the caller's team: share fully compliant, share not started anything, courses not started, most and least launched.</summary>

@@ -60,7 +60,7 @@ namespace Bravatec.Stubs.Server
                     var cert = store.Row("certificateSessions", "SessionId", http.Request.Query["SessionId"].ToString());
                     if (cert == null)
                         return Results.Content("<!DOCTYPE html><html><body><p>This certificate is not available.</p></body></html>", "text/html", null, StatusCodes.Status404NotFound);
-                    var user = store.User((int)cert["MultiUserId"]);
+                    var user = store.UserOf(cert);
                     var course = (int)cert["ProductId"] > 0 ? store.Row("products", "ProductId", cert["ProductId"]) : store.Row("products", "CustomCourseId", cert["CustomCourseId"]);
                     var company = store.Row("companies", "MultiId", user["MultiId"]);
                     return Results.Bytes(Pdf("Certificate of Completion", "This is to certify that", $"{user["Firstname"]} {user["Surname"]}", "has successfully completed",

@@ -184,7 +184,7 @@ namespace Bravatec.Stubs.Server
             var id = Store.NewId();
             var session = (JObject)c.Body.DeepClone();
             session["Token"] = c.Token;
-            session["MultiUserId"] = c.MultiUserId;
+            session["MultiUserId"] = c.User["MultiUserId"];
             session["Created"] = DateTime.UtcNow;
             c.Store.Sessions[id] = session;
             return id;
@@ -196,6 +196,13 @@ namespace Bravatec.Stubs.Server
             // Value is "versions~message~store id"; the first piece lists the disallowed versions, comma separated.
             var gate = c.Store.GenericConfiguration(Store.ApplicationsTable, c.Q("ApplicationId"), key)
                 .FirstOrDefault(r => ((string)r["Value"]).Split('~')[0].Split(',').Select(v => v.Trim()).Contains(c.Q("currentVersion")));
+            // An individual (single) account has no company user, so none of its activity, settings or position.
+            if (c.User["SingleId"] != null)
+            {
+                var su = (JObject)c.User.DeepClone();
+                su.Remove("Password");
+                return new JObject { ["mu_MultiUser"] = null, ["su_Single"] = su, ["l_UserActivity"] = new JArray(), ["av_Summary"] = Summary(new JArray()), ["versionNotSupported"] = gate };
+            }
             var activity = Activities(c);
             var mu = (JObject)c.User.DeepClone();
             mu.Remove("Password");
