@@ -88,26 +88,15 @@ namespace Bravatec.Stubs.Server
             if (!MayView(c, id))
                 return null;
             var assigns = CourseAssigns(c, id).Where(a => Product(c, a) != null).ToList();
-            string Date(JToken d) => d?.Type == JTokenType.Date ? ((DateTime)d).ToString("dd/MM/yyyy HH:mm") : null;
             return new JObject
             {
-                ["l_QueryResult"] = new JArray(assigns.Select(a => new JObject
+                ["l_QueryResult"] = new JArray(assigns.Select(a => CourseFigures(c, a, new JObject
                 {
                     ["MultiUserId"] = id,
                     ["RecordType"] = (int)a["CustomCourseId"] > 0 ? "Custom" : "Course",
                     ["ProductId"] = (int)a["CustomCourseId"] > 0 ? a["CustomCourseId"] : a["ProductId"],
-                    ["Description"] = Product(c, a)["Title"],
                     ["CurrentStatus"] = a["CurrentStatus"],
-                    ["PercentPagesComplete"] = a["PercentageComplete"],
-                    ["PercentQuestionsCorrect"] = a["Score"],
-                    ["PassPercent"] = 80,
-                    ["Attempts"] = a["Attempts"],
-                    ["CourseTime"] = a["MinutesSpent"],
-                    ["ActionDate"] = Date(a["CompletedDate"]) ?? Date(a["LastAccessed"]),
-                    ["FirstTransactionDate"] = Date(a["FirstAccessed"]),
-                    ["LastQuestionDate"] = Date(a["LastAccessed"]),
-                    ["DaysSinceOnline"] = a["LastAccessed"]?.Type == JTokenType.Date ? (int)(DateTime.Today - ((DateTime)a["LastAccessed"]).Date).TotalDays : 0,
-                })),
+                }))),
                 ["l_UserValidProducts"] = new JArray(assigns.Select(a => new JObject
                 {
                     ["ProductId"] = a["ProductId"], ["CustomCourseId"] = a["CustomCourseId"], ["CurrentStatus"] = a["CurrentStatus"], ["PercentageComplete"] = a["PercentageComplete"],
@@ -117,24 +106,24 @@ namespace Bravatec.Stubs.Server
         }
 
         /// <summary>SingleStatsSummary: an individual account's per-course figures (MIRIVOSingleUserStatsResult), as MultiUserStatsIndividual's.</summary>
-        static JToken SingleStats(Call c)
+        static JToken SingleStats(Call c) => new JArray(SingleAssigns(c).Where(a => Product(c, a) != null)
+            .Select(a => CourseFigures(c, a, new JObject { ["SingleId"] = a["SingleId"], ["ProductId"] = a["ProductId"] })));
+
+        /// <summary>Adds a course assignment's figures to a stats row (MIRIVOMultiUserStatsResult, MIRIVOSingleUserStatsResult).</summary>
+        static JObject CourseFigures(Call c, JObject a, JObject row)
         {
             string Date(JToken d) => d?.Type == JTokenType.Date ? ((DateTime)d).ToString("dd/MM/yyyy HH:mm") : null;
-            return new JArray(SingleAssigns(c).Where(a => Product(c, a) != null).Select(a => new JObject
-            {
-                ["SingleId"] = a["SingleId"],
-                ["ProductId"] = a["ProductId"],
-                ["Description"] = Product(c, a)["Title"],
-                ["PercentPagesComplete"] = a["PercentageComplete"],
-                ["PercentQuestionsCorrect"] = a["Score"],
-                ["PassPercent"] = 80,
-                ["Attempts"] = a["Attempts"],
-                ["CourseTime"] = a["MinutesSpent"],
-                ["ActionDate"] = Date(a["CompletedDate"]) ?? Date(a["LastAccessed"]),
-                ["FirstTransactionDate"] = Date(a["FirstAccessed"]),
-                ["LastQuestionDate"] = Date(a["LastAccessed"]),
-                ["DaysSinceOnline"] = a["LastAccessed"]?.Type == JTokenType.Date ? (int)(DateTime.Today - ((DateTime)a["LastAccessed"]).Date).TotalDays : 0,
-            }));
+            row["Description"] = Product(c, a)["Title"];
+            row["PercentPagesComplete"] = a["PercentageComplete"];
+            row["PercentQuestionsCorrect"] = a["Score"];
+            row["PassPercent"] = 80;
+            row["Attempts"] = a["Attempts"];
+            row["CourseTime"] = a["MinutesSpent"];
+            row["ActionDate"] = Date(a["CompletedDate"]) ?? Date(a["LastAccessed"]);
+            row["FirstTransactionDate"] = Date(a["FirstAccessed"]);
+            row["LastQuestionDate"] = Date(a["LastAccessed"]);
+            row["DaysSinceOnline"] = a["LastAccessed"]?.Type == JTokenType.Date ? (int)(DateTime.Today - ((DateTime)a["LastAccessed"]).Date).TotalDays : 0;
+            return row;
         }
 
         /// <summary>MIRIVONextGenDescendantSummary over the caller's team: share fully compliant, share not started anything, courses not started, most and least launched.</summary>
