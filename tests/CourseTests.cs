@@ -1,3 +1,4 @@
+using Bravatec.Stubs;
 using Xunit;
 using static Tests.ScreenText;
 
@@ -24,7 +25,11 @@ namespace Tests
         public void An_individual_account_signs_in_and_its_courses_lists_its_own_courses()
         {
             var screen = SignInTests.SignIn("ivy", "ivy-pass");
-            screen = Tap(screen, "label \"Courses\"", after: "Take your courses");
+            // With no company user, her inbox is empty rather than failing on the server.
+            screen = Tap(screen, "label \"Messages\"", after: "Interact with the team");
+            Assert.Contains("label \"No messages\"", screen);
+
+            screen = Tap(Screen.Do("back"), "label \"Courses\"", after: "Take your courses");
 
             Assert.Contains("(Courses)", screen);
             Assert.Contains("label \"Fire Warden Training\"", screen);
@@ -38,6 +43,7 @@ namespace Tests
             var screen = SignInTests.SignIn("alice", "alice-pass");
             screen = Tap(screen, "label \"Stats\"", after: "Monitor your individual progress");
             screen = Tap(screen, "label \"Fire Safety Awareness\"");
+            Assert.Matches("label \"Exam Time\"\\n.*\\n.*label \"8 minutes\"", screen);
             screen = Tap(screen, "label \"Answers\"");
 
             Assert.Contains("label \"Q2 - Which extinguisher is safe on electrical fires?\"", screen);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Bravatec.Stubs;
@@ -69,7 +70,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Log_out_returns_to_the_landing_page()
+        public void Log_out_returns_to_the_landing_page_and_the_manager_still_sees_the_last_sign_in()
         {
             var screen = SignIn("alice", "alice-pass");
             screen = Tap(screen, "toolbar \"Menu\"");
@@ -78,6 +79,16 @@ namespace Tests
 
             Assert.Contains("(Landing)", screen);
             Assert.Contains("button \"Sign In\"", screen);
+
+            // Her sessions from other sign-ins end as well.
+            lock (AppHost.Store)
+                foreach (var id in AppHost.Store.Sessions.Where(s => (int?)s.Value["MultiUserId"] == 2002).Select(s => s.Key).ToList())
+                    AppHost.Store.Sessions.Remove(id);
+            screen = SignIn("manager", "manager-pass");
+            screen = Tap(screen, "label \"Stats\"");
+            screen = Tap(screen, "label \"Descendants\"");
+            screen = Tap(screen, "label \"Alice Archer\"");
+            Assert.Matches("label \"Last log in\"\\n\\d+ label \"\\d+ \\w+\\\\n\\d{4}\"", screen);
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Bravatec.Stubs.Server
             ("POST", "/v1/campus/widget/activity", false, c => new JArray(WidgetPage(c, Activities(c).Children<JObject>()).Select(a => CampusListItem(a["Id"],
                 new[] { ("text", a["Text"]), ("detail", a["Detail"] ?? ""), ("date", a["UTC_Create_Date"]) }, a["Path"])))),
             ("POST", "/v1/campus/widget/news", false, c => new JArray(WidgetPage(c, c.Store.Rows("news")
-                .Where(n => (int)n["Active"] == 1 && n["MultiId"].ToString() == c.User["MultiId"].ToString()).OrderByDescending(n => (DateTime)n["CreateDate"]))
+                .Where(n => (int)n["Active"] == 1 && n["MultiId"].ToString() == c.User["MultiId"]?.ToString()).OrderByDescending(n => (DateTime)n["CreateDate"]))
                 .Select(n => CampusListItem(n["NewsId"], new[] { ("text", n["NewsTitle"]), ("date", n["CreateDate"]) }, n["ImageUrls"]?.FirstOrDefault())))),
 
             ("GET", "/v1/campus/widget/discover/foryou", false, c => DiscoverFeeds(c, c.User).Any(f => (bool?)f["AllowShare"] == true)),
@@ -129,7 +129,7 @@ namespace Bravatec.Stubs.Server
         static IEnumerable<JObject> DiscoverFeeds(Call c, JObject user)
         {
             var groups = user["UserGroupIds"]?.Select(g => g.ToString()).ToList() ?? new List<string>();
-            return c.Store.Rows("discoverFeeds").Where(f => f["MultiId"].ToString() == user["MultiId"].ToString()
+            return c.Store.Rows("discoverFeeds").Where(f => f["MultiId"].ToString() == user["MultiId"]?.ToString()
                 && (f["UserGroupIds"] == null || f["UserGroupIds"].Any(g => groups.Contains(g.ToString()))));
         }
 

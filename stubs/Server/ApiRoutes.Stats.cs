@@ -46,13 +46,13 @@ namespace Bravatec.Stubs.Server
 
         static bool Passed(JObject a) => (string)a["CurrentStatus"] is "Complete" or "Pass";
 
-        /// <summary>MIRIVONextGenStatsSummary: the user's courses by state, average minutes to complete, last sign-in and last course opened.</summary>
+        /// <summary>MIRIVONextGenStatsSummary: the user's courses by state, average minutes to complete, last sign-in (kept after sign-out) and last course opened.</summary>
         static JObject StatsSummary(Call c, int multiUserId)
         {
             var assigns = CourseAssigns(c, multiUserId).ToList();
             var done = assigns.Where(Passed).ToList();
             var last = assigns.Where(a => a["LastAccessed"]?.Type == JTokenType.Date).OrderByDescending(a => (DateTime)a["LastAccessed"]).FirstOrDefault();
-            var login = c.Store.Sessions.Values.Where(s => (int?)s["MultiUserId"] == multiUserId).Select(s => (DateTime?)s["Created"]).Max();
+            var login = (DateTime?)c.Store.User(multiUserId)?["LastSignIn"];
             return new JObject
             {
                 ["ProductId"] = 0,
@@ -119,6 +119,7 @@ namespace Bravatec.Stubs.Server
             row["PassPercent"] = 80;
             row["Attempts"] = a["Attempts"];
             row["CourseTime"] = a["MinutesSpent"];
+            row["ExamTime"] = a["ExamMinutesSpent"];
             row["ActionDate"] = Date(a["CompletedDate"]) ?? Date(a["LastAccessed"]);
             row["FirstTransactionDate"] = Date(a["FirstAccessed"]);
             row["LastQuestionDate"] = Date(a["LastAccessed"]);

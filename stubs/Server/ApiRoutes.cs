@@ -25,7 +25,8 @@ namespace Bravatec.Stubs.Server
         public string Q(string name) => Http.Request.Query[name].ToString();
         public int QInt(string name, int otherwise) => int.TryParse(Q(name), out var v) ? v : otherwise;
         public string Route(string name) => Http.GetRouteValue(name)?.ToString();
-        public int MultiUserId => (int)User["MultiUserId"];
+        /// <summary>The caller's company user; 0, which no row holds, for an individual account (none).</summary>
+        public int MultiUserId => (int?)User["MultiUserId"] ?? 0;
     }
 
     public static partial class ApiRoutes
@@ -187,6 +188,7 @@ namespace Bravatec.Stubs.Server
             session["MultiUserId"] = c.User["MultiUserId"];
             session["Created"] = DateTime.UtcNow;
             c.Store.Sessions[id] = session;
+            c.User["LastSignIn"] = session["Created"];
             return id;
         }
 
