@@ -31,6 +31,25 @@ namespace Tests
         }
 
         [Fact]
+        public void Evidence_the_manager_uploads_twice_is_listed_in_one_block()
+        {
+            var screen = SignInTests.SignIn("manager", "manager-pass");
+            screen = Tap(screen, "label \"Authorisations\"", after: "Track your performance");
+            screen = Tap(screen, "label \"Staff Authorisations\"");
+            screen = Tap(screen, "label \"Bob Baker\"");
+            foreach (var file in new[] { "refund-till.png", "refund-receipt.png" })
+            {
+                AppHost.PutInGallery(file);
+                Tap(screen, "Upload Evidence", after: "label \"Handling a refund\"");
+                Assert.Contains("\"Evidence has been uploaded\"", Screen.Do("answer Files"));
+                screen = Screen.Do("answer OK");
+            }
+
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(screen, "label \"Evidence Uploaded\""));
+            Assert.Matches("label \"Evidence Uploaded\"(\\n.*)+_refund-till.png.*(\\n.*)+_refund-receipt.png", screen);
+        }
+
+        [Fact]
         public void An_appraisal_the_manager_assigns_is_in_the_staff_members_list()
         {
             var screen = SignInTests.SignIn("manager", "manager-pass", () => new ObdeVo.App());

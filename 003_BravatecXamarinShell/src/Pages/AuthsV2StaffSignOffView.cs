@@ -509,15 +509,16 @@ namespace Bravatec.Xamarin.Shell.Pages
                                                 }
                                                 assignment.EvidenceUploaded.Add(evidence);
                                                 await global::Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Success", "Evidence has been uploaded", "OK");
-                                                // DrawEvidence replaces the shared g_evidenceItems
-                                                // field with a new stack. The old child is removed
-                                                // if it is still present, and the new one is placed
+                                                // The old stack, where this row shows one, is
+                                                // removed while g_evidenceItems still points at it
+                                                // (null until a row draws evidence); DrawEvidence
+                                                // then replaces the field with a new stack, placed
                                                 // in row 1.
-                                                DrawEvidence(d_aav2);
-                                                if (g_Evidence.Children.Contains(g_evidenceItems))
+                                                if (g_evidenceItems != null && g_Evidence.Children.Contains(g_evidenceItems))
                                                 {
                                                     g_Evidence.Children.Remove(g_evidenceItems);
                                                 }
+                                                DrawEvidence(d_aav2);
                                                 g_Evidence.Children.Add(g_evidenceItems, 1, 1);
                                             }
                                         }
