@@ -7,13 +7,17 @@ namespace Tests
     /// <summary>The manager's side of checklists and appraisals, and what the staff member then sees.</summary>
     public class ManagerTests
     {
+        /// <summary>The manager's sign-off view of Bob Baker's checklist items.</summary>
+        static string OpenBobsSignOff()
+        {
+            var screen = Tap(SignInTests.SignIn("manager", "manager-pass"), "label \"Authorisations\"", after: "Track your performance");
+            return Tap(Tap(screen, "label \"Staff Authorisations\""), "label \"Bob Baker\"");
+        }
+
         [Fact]
         public void A_checklist_item_the_manager_signs_off_is_authorised_for_the_staff_member()
         {
-            var screen = SignInTests.SignIn("manager", "manager-pass");
-            screen = Tap(screen, "label \"Authorisations\"", after: "Track your performance");
-            screen = Tap(screen, "label \"Staff Authorisations\"");
-            screen = Tap(screen, "label \"Bob Baker\"");
+            var screen = OpenBobsSignOff();
             Assert.Contains("(AuthsV2StaffSignOffView)", screen);
             // The sign-off image above the item's name.
             screen = Tap(screen, "label \"Fire safety briefing\"");
@@ -33,10 +37,7 @@ namespace Tests
         [Fact]
         public void Evidence_the_manager_uploads_twice_is_listed_in_one_block()
         {
-            var screen = SignInTests.SignIn("manager", "manager-pass");
-            screen = Tap(screen, "label \"Authorisations\"", after: "Track your performance");
-            screen = Tap(screen, "label \"Staff Authorisations\"");
-            screen = Tap(screen, "label \"Bob Baker\"");
+            var screen = OpenBobsSignOff();
             foreach (var file in new[] { "refund-till.png", "refund-receipt.png" })
             {
                 AppHost.PutInGallery(file);
