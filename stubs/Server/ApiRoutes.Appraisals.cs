@@ -197,7 +197,7 @@ namespace Bravatec.Stubs.Server
         /// <summary>An appraisal's visibility configuration (Appraisal_Config_Visibility), each row with the appraisal's title and its group's name and size.</summary>
         static IEnumerable<JObject> AppraisalConfigs(Call c, object appraisalId) =>
             c.Store.Rows("appraisalConfigVisibility").Where(v => v["appraisalid"].ToString() == appraisalId?.ToString()
-                && c.Store.Row("appraisals", "AppraisalId", v["appraisalid"])?["MultiId"]?.ToString() == c.User["MultiId"]?.ToString()).Select(v =>
+                && c.Store.Row("appraisals", "AppraisalId", v["appraisalid"])?["MultiId"]?.ToString() == c.MultiId).Select(v =>
             {
                 var o = (JObject)v.DeepClone();
                 o["title"] = c.Store.Row("appraisals", "AppraisalId", v["appraisalid"])?["Title"];
@@ -214,7 +214,7 @@ namespace Bravatec.Stubs.Server
 
         /// <summary>The open appraisals of the caller's company in which the user takes the given part, one row (Appraisal_Config_Visibility) each.</summary>
         static JArray VisibleAppraisals(Call c, int configType, int multiUserId, Func<JObject, bool> more = null) =>
-            new JArray(c.Store.Rows("appraisals").Where(a => a["MultiId"]?.ToString() == c.User["MultiId"]?.ToString()
+            new JArray(c.Store.Rows("appraisals").Where(a => a["MultiId"]?.ToString() == c.MultiId
                     && !(a["EndDate"]?.Type == JTokenType.Date && (DateTime)a["EndDate"] < DateTime.Today)
                     && InConfigType(c, a["AppraisalId"], configType, multiUserId) && (more == null || more(a)))
                 .Select(a => new JObject

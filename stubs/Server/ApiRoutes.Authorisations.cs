@@ -45,7 +45,7 @@ namespace Bravatec.Stubs.Server
                 ["siteId"] = u["SiteId"], ["sitename"] = c.Store.Row("sites", "SiteId", u["SiteId"])?["Description"],
                 ["psoitionId"] = u["PositionId"], ["position"] = c.Store.Row("positions", "PositionId", u["PositionId"])?["Description"], ["email"] = u["Email"],
             }, "Bravatec.Core.Models.Api.Authorisation.Descendant, Bravatec.Core")))),
-            ("POST", "/v2/site/users", false, c => ResultsetOf(c.Body?.Values<int>().Distinct().Select(id => c.Store.Row("sites", "SiteId", id)).Where(s => s != null && s["MultiId"].ToString() == c.User["MultiId"].ToString())
+            ("POST", "/v2/site/users", false, c => ResultsetOf(c.Body?.Values<int>().Distinct().Select(id => c.Store.Row("sites", "SiteId", id)).Where(s => s != null && s["MultiId"].ToString() == c.MultiId)
                 .Select(s => TypedItem(new JObject { ["MultiId"] = s["MultiId"], ["SiteId"] = s["SiteId"], ["SiteName"] = s["Description"], ["Name"] = s["Description"] }, "Bravatec.Xamarin.Forms.Site_View, Bravatec.Xamarin.Forms"))
                 ?? Enumerable.Empty<JObject>())),
             ("POST", "/v2/authorisations/assigns/site/9r{siteId}/hierarchy-counts/multiusers", false, c => ResultsetOf(c.Body?.Children<JObject>().Select(h => (int?)h["MultiUserId"] ?? 0)
@@ -140,7 +140,7 @@ namespace Bravatec.Stubs.Server
         /// </summary>
         static IEnumerable<JObject> AuthEvidenceConfig(Call c, int multiUserId, bool all) => c.Store.Rows("authEvidenceConfig").Where(g =>
             c.Store.Row("authorisations", "AuthorisationId", g["Parent_Id"]) is JObject item
-            && c.Store.Row("authGroups", "AuthorisationGroupId", item["AuthorisationGroupId"])?["MultiId"]?.ToString() == c.User["MultiId"]?.ToString()
+            && c.Store.Row("authGroups", "AuthorisationGroupId", item["AuthorisationGroupId"])?["MultiId"]?.ToString() == c.MultiId
             && (all || c.Store.Rows("authAssigns").Any(a => (int)a["MultiUserId"] == multiUserId && a["AuthorisationId"].ToString() == g["Parent_Id"].ToString())));
 
         /// <summary>Whether the user reports to the caller, directly or further down.</summary>

@@ -33,7 +33,7 @@ namespace Bravatec.Stubs.Server
             ("POST", "/v1/campus/widget/activity", false, c => new JArray(WidgetPage(c, Activities(c).Children<JObject>()).Select(a => CampusListItem(a["Id"],
                 new[] { ("text", a["Text"]), ("detail", a["Detail"] ?? ""), ("date", a["UTC_Create_Date"]) }, a["Path"])))),
             ("POST", "/v1/campus/widget/news", false, c => new JArray(WidgetPage(c, c.Store.Rows("news")
-                .Where(n => (int)n["Active"] == 1 && n["MultiId"].ToString() == c.User["MultiId"]?.ToString()).OrderByDescending(n => (DateTime)n["CreateDate"]))
+                .Where(n => (int)n["Active"] == 1 && n["MultiId"].ToString() == c.MultiId).OrderByDescending(n => (DateTime)n["CreateDate"]))
                 .Select(n => CampusListItem(n["NewsId"], new[] { ("text", n["NewsTitle"]), ("date", n["CreateDate"]) }, n["ImageUrls"]?.FirstOrDefault())))),
 
             ("GET", "/v1/campus/widget/discover/foryou", false, c => DiscoverFeeds(c, c.User).Any(f => (bool?)f["AllowShare"] == true)),
@@ -65,7 +65,7 @@ namespace Bravatec.Stubs.Server
             ("POST", "/v1/Journey/User/allocation/{id}", false, JourneyAllocation),
             // A journey's course step (and a campus "products" tile) looks its course up before launching it.
             ("GET", "/v1/courses/ProductTiles", false, c => new JArray(c.Store.Rows("products")
-                .Where(p => p["MultiId"].ToString() == c.User["MultiId"].ToString() && p["MultiId"].ToString() == c.Q("MultiId") && (bool)p["Active"] && (c.Q("ProductId") == "" || p["ProductId"].ToString() == c.Q("ProductId")))
+                .Where(p => p["MultiId"].ToString() == c.MultiId && p["MultiId"].ToString() == c.Q("MultiId") && (bool)p["Active"] && (c.Q("ProductId") == "" || p["ProductId"].ToString() == c.Q("ProductId")))
                 .Select(p => new JObject
                 {
                     ["producttileid"] = p["ProductId"], ["productid"] = p["ProductId"], ["titlefront"] = p["Title"], ["colour"] = p["Colour"], ["iconurl"] = p["IconUrl"],
@@ -266,7 +266,7 @@ namespace Bravatec.Stubs.Server
 
         /// <summary>Whether an item of the feed may be shared with a user: an active colleague of the caller who can see the feed.</summary>
         static bool MayShareWith(Call c, string feedId, JObject user) =>
-            (int)user["Active"] == 1 && (int)user["MultiUserId"] != c.MultiUserId && user["MultiId"].ToString() == c.User["MultiId"].ToString()
+            (int)user["Active"] == 1 && (int)user["MultiUserId"] != c.MultiUserId && user["MultiId"].ToString() == c.MultiId
             && DiscoverFeeds(c, user).Any(f => f["Id"].ToString() == feedId && (bool?)f["AllowShare"] == true);
 
         /// <summary>
@@ -375,7 +375,7 @@ namespace Bravatec.Stubs.Server
             {
                 var custom = type == "CustomCourses";
                 var product = c.Store.Rows("products").FirstOrDefault(p => p[custom ? "CustomCourseId" : "ProductId"].ToString() == id && (int)p[custom ? "ProductId" : "CustomCourseId"] == 0
-                    && (bool)p["Active"] && p["MultiId"].ToString() == c.User["MultiId"].ToString());
+                    && (bool)p["Active"] && p["MultiId"].ToString() == c.MultiId);
                 if (product == null)
                     return refused;
                 if (!CourseAssigns(c, c.MultiUserId).Any(a => a["ProductId"].ToString() == product["ProductId"].ToString() && a["CustomCourseId"].ToString() == product["CustomCourseId"].ToString()))
@@ -411,7 +411,7 @@ namespace Bravatec.Stubs.Server
         static JToken CampusSearchSuggestions(Call c)
         {
             var history = CampusSearchHistory(c).OrderByDescending(h => (DateTime)h["Date"]).Select(h => (string)h["Term"]).Distinct(StringComparer.OrdinalIgnoreCase).Take(10);
-            var popular = c.Store.Rows("searchHistory").Where(h => c.Store.User((int)h["MultiUserId"])?["MultiId"].ToString() == c.User["MultiId"].ToString())
+            var popular = c.Store.Rows("searchHistory").Where(h => c.Store.User((int)h["MultiUserId"])?["MultiId"].ToString() == c.MultiId)
                 .GroupBy(h => ((string)h["Term"]).ToLowerInvariant()).OrderByDescending(g => g.Count()).ThenBy(g => g.Key).Take(5).Select(g => g.Key);
             return new JArray(
                 CampusSearchChannel(1, "History", history.Select((t, n) => CampusSearchResult(n + 1, t, null, null, n + 1))),
@@ -432,7 +432,7 @@ namespace Bravatec.Stubs.Server
             seen["Archived"] = false;
 
             bool Holds(JToken text) => ((string)text ?? "").Contains(term, StringComparison.OrdinalIgnoreCase);
-            var company = c.User["MultiId"].ToString();
+            var company = c.MultiId;
             var results = new List<JObject>();
             results.AddRange(c.Store.Rows("products").Where(p => p["MultiId"].ToString() == company && (bool)p["Active"] && Holds(p["Title"]))
                 .Select(p => (int)p["CustomCourseId"] > 0 ? CampusSearchResult(p["CustomCourseId"], (string)p["Title"], (string)p["IconUrl"], "eLearning", 0, "CustomCourse")

@@ -13,7 +13,7 @@ namespace Bravatec.Stubs.Server
         static readonly (string Verbs, string Path, bool Open, Func<Call, JToken> Answer)[] CoursesRest =
         {
             // A company user's are the company's; an individual (single) account's are those it is assigned.
-            ("GET", "/v1/courses/AllProducts", false, c => new JArray(c.Store.Rows("products").Where(p => p["MultiId"].ToString() == c.User["MultiId"]?.ToString()
+            ("GET", "/v1/courses/AllProducts", false, c => new JArray(c.Store.Rows("products").Where(p => p["MultiId"].ToString() == c.MultiId
                 || SingleAssigns(c).Any(a => (int)a["ProductId"] == (int)p["ProductId"])))),
             ("GET", "/v1/courses/MultiUserAssignedCourses", false, c => new JObject
             {
@@ -54,7 +54,7 @@ namespace Bravatec.Stubs.Server
 
         /// <summary>The company's most launched courses over the last 30 days (MIRIVOTrendingCourses; a custom course's id goes in ProductId).</summary>
         static JArray TrendingCourses(Call c) => new JArray(c.Store.Rows("courseLaunches")
-            .Where(l => (DateTime)l["Date"] >= DateTime.Now.AddDays(-30) && c.Store.User((int)l["MultiUserId"])?["MultiId"].ToString() == c.User["MultiId"].ToString())
+            .Where(l => (DateTime)l["Date"] >= DateTime.Now.AddDays(-30) && c.Store.User((int)l["MultiUserId"])?["MultiId"].ToString() == c.MultiId)
             .GroupBy(l => ((int)l["ProductId"], (int)l["CustomCourseId"])).OrderByDescending(g => g.Count()).Take(5)
             .Select(g => new JObject { ["CourseType"] = g.Key.Item2 > 0 ? "CustomCourse" : "Course", ["ProductId"] = g.Key.Item2 > 0 ? g.Key.Item2 : g.Key.Item1 }));
 

@@ -40,12 +40,12 @@ namespace Bravatec.Stubs.Server
             ("POST", "/v1/events/ApproveEventBookingPending", false, c => IsStaffOf(c, c.QInt("EmployeeMuid", 0)) ? Request(c, c.QInt("EmployeeMuid", 0), c.MultiUserId, true) : null),
             ("POST", "/v1/events/EventBookingPending/Employee", false, c => Request(c, c.MultiUserId, c.QInt("ManagerMuid", 0), false)),
             ("GET", "/v1/events/LineManagerPositionLinks", false, c => CompanyRows(c, "eventLineManagerPositions")),
-            ("GET", "/v1/events/MultiUserSummary", false, c => c.Store.User(c.QInt("MuId", c.MultiUserId)) is JObject u && u["MultiId"].ToString() == c.User["MultiId"].ToString() ? EventsPerson(c, u) : null),
+            ("GET", "/v1/events/MultiUserSummary", false, c => c.Store.User(c.QInt("MuId", c.MultiUserId)) is JObject u && u["MultiId"].ToString() == c.MultiId ? EventsPerson(c, u) : null),
             ("GET", "/v1/events/EventBookingByCourse", false, c => new JArray(CompanyEvents(c).Any(e => e["Id"].ToString() == c.Q("EventCourseId"))
                 ? Bookings(c.Store, c.Q("EventCourseId")).Where(b => b["CancelledDate"]?.Type != JTokenType.Date) : Enumerable.Empty<JObject>())),
             ("POST", "/v1/events/InsertEventBooking", false, StaffBooking),
             ("GET", "/v1/events/MultiUsersByDescendantLevels", false, c => new JArray(Managers(c, c.User).Select(u => EventsPerson(c, u)))),
-            ("GET", "/v1/events/SearchMultiUsersDescendants", false, c => new JArray(c.Store.Rows("users").Where(u => u["MultiId"].ToString() == c.User["MultiId"].ToString() && (int)u["Active"] == 1)
+            ("GET", "/v1/events/SearchMultiUsersDescendants", false, c => new JArray(c.Store.Rows("users").Where(u => u["MultiId"].ToString() == c.MultiId && (int)u["Active"] == 1)
                 .Where(u => (u["Firstname"] + " " + u["Surname"]).Contains(c.Q("SearchTerm"), StringComparison.OrdinalIgnoreCase))
                 .Where(u => c.Q("HasDescendants") != "1" || c.Store.Rows("users").Any(d => (int?)d["ManagerMultiUserId"] == (int)u["MultiUserId"]))
                 .Where(u => c.Q("MultiUserId") == "" || Managers(c, c.Store.User(c.QInt("MultiUserId", 0))).Contains(u)).Select(u => EventsPerson(c, u)))),
@@ -74,7 +74,7 @@ namespace Bravatec.Stubs.Server
         #region Events and places
         /// <summary>The active event courses of the caller's company.</summary>
         static IEnumerable<JObject> CompanyEvents(Call c) =>
-            c.Store.Rows("events").Where(e => e["MultiId"].ToString() == c.User["MultiId"].ToString() && (bool?)e["Active"] != false);
+            c.Store.Rows("events").Where(e => e["MultiId"].ToString() == c.MultiId && (bool?)e["Active"] != false);
 
         /// <summary>An event's start or end: its day (Date) and the time from that day's start ("HH:mm", or "d.HH:mm" for a later day); an undated event has none.</summary>
         static DateTime? EventTime(JObject row, string time) =>
@@ -163,7 +163,7 @@ namespace Bravatec.Stubs.Server
             var requests = c.Store.Rows("eventBookingPending").Where(p => (int)p["MultiUserId"] == c.MultiUserId || (int?)p["ManagerMultiUserId"] == c.MultiUserId || IsStaffOf(c, (int)p["MultiUserId"])).ToList();
             return new JObject
             {
-                ["BookingType"] = c.Store.Row("eventSetup", "MultiId", c.User["MultiId"])?["BookingType"],
+                ["BookingType"] = c.Store.Row("eventSetup", "MultiId", c.MultiId)?["BookingType"],
                 ["l_EventBookings"] = new JArray(c.Store.Rows("eventBookings").Where(b => (int)b["MultiUserId"] == c.MultiUserId)),
                 ["l_EventBookingPending"] = new JArray(requests.Where(p => p["ManagerApprovedDate"]?.Type != JTokenType.Date).Select(p => PendingBooking(c, p))),
                 ["l_ManagerApprovedEvents"] = new JArray(requests.Where(p => (int?)p["ManagerMultiUserId"] == c.MultiUserId && p["ManagerApprovedDate"]?.Type == JTokenType.Date).Select(p => new JObject
@@ -213,7 +213,7 @@ namespace Bravatec.Stubs.Server
             if (ev == null)
                 return Answer(false, "This event is no longer available");
             if ((bool?)c.Body["BookMyStaff"] == true || (int?)c.Body["bookingPendingSystem"] > 0)
-                return Answer(false, "Book Staff", new JArray(c.Store.Rows("users").Where(u => u["MultiId"].ToString() == c.User["MultiId"].ToString()
+                return Answer(false, "Book Staff", new JArray(c.Store.Rows("users").Where(u => u["MultiId"].ToString() == c.MultiId
                     && c.Store.Rows("users").Any(d => (int?)d["ManagerMultiUserId"] == (int)u["MultiUserId"])).Select(u => EventsPerson(c, u))));
             var mine = c.Store.Rows("eventBookings").Where(b => (int)b["MultiUserId"] == c.MultiUserId && b["CancelledDate"]?.Type != JTokenType.Date)
                 .Select(b => c.Store.Row("events", "Id", b["EventCourseId"])).Where(e => e != null && e["Id"].ToString() != ev["Id"].ToString()).ToList();
@@ -371,7 +371,7 @@ namespace Bravatec.Stubs.Server
 
         #region Video calls
         /// <summary>The video calls of the caller's company that meet every filter (VideoCallType): type 2 a user who made or is invited to it, type 189 the call's id.</summary>
-        static IEnumerable<JObject> VideoCalls(Call c, JArray filters) => c.Store.Rows("videoCalls").Where(v => v["MultiId"].ToString() == c.User["MultiId"].ToString()
+        static IEnumerable<JObject> VideoCalls(Call c, JArray filters) => c.Store.Rows("videoCalls").Where(v => v["MultiId"].ToString() == c.MultiId
             && (filters ?? new JArray()).All(f => (int?)f["Type"] switch
             {
                 2 => (int)v["Created_By_Id"] == (int?)f["Id"] || VideoCallInvitees(c, v).Contains((int?)f["Id"] ?? 0),
@@ -395,7 +395,7 @@ namespace Bravatec.Stubs.Server
         static JToken SaveVideoMeeting(Call c)
         {
             DateTime? start = c.Body?["Start_Date"]?.Type == JTokenType.Date ? (DateTime)c.Body["Start_Date"] : null, end = c.Body?["End_Date"]?.Type == JTokenType.Date ? (DateTime)c.Body["End_Date"] : null;
-            var attendees = (c.Body?["l_Attendees"] as JArray)?.Select(a => (int)a).Where(a => c.Store.User(a)?["MultiId"].ToString() == c.User["MultiId"].ToString()).Distinct().ToList();
+            var attendees = (c.Body?["l_Attendees"] as JArray)?.Select(a => (int)a).Where(a => c.Store.User(a)?["MultiId"].ToString() == c.MultiId).Distinct().ToList();
             if (string.IsNullOrWhiteSpace((string)c.Body?["Title"]) || start == null || end == null || end <= start || attendees == null || attendees.Count == 0)
                 return false;
             JObject call;

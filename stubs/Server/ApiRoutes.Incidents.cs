@@ -10,7 +10,7 @@ namespace Bravatec.Stubs.Server
     {
         static readonly (string Verbs, string Path, bool Open, Func<Call, JToken> Answer)[] IncidentsRest =
         {
-            ("GET", "/v1/misc/IncidentSites", false, c => new JArray(c.Store.Rows("sites").Where(s => s["MultiId"].ToString() == c.User["MultiId"].ToString()).Select(s => new JObject
+            ("GET", "/v1/misc/IncidentSites", false, c => new JArray(c.Store.Rows("sites").Where(s => s["MultiId"].ToString() == c.MultiId).Select(s => new JObject
             {
                 ["MultiId"] = s["MultiId"],
                 ["SiteId"] = s["SiteId"],
@@ -19,7 +19,7 @@ namespace Bravatec.Stubs.Server
                 ["Description"] = s["Description"],
             }))),
             ("GET", "/v1/misc/Incidents", false, c => new JArray(c.Store.Rows("incidents").Where(i => i["SiteId"].ToString() == c.Q("SiteId")
-                && c.Store.Row("sites", "SiteId", i["SiteId"])?["MultiId"].ToString() == c.User["MultiId"].ToString()))),
+                && c.Store.Row("sites", "SiteId", i["SiteId"])?["MultiId"].ToString() == c.MultiId))),
             ("POST", "/v1/misc/Incidents", false, SaveIncident),
         };
 
@@ -31,7 +31,7 @@ namespace Bravatec.Stubs.Server
         static JToken SaveIncident(Call c)
         {
             var site = c.Store.Row("sites", "SiteId", c.Q("SiteId"));
-            if (!(c.Body is JObject b) || site == null || site["MultiId"].ToString() != c.User["MultiId"].ToString())
+            if (!(c.Body is JObject b) || site == null || site["MultiId"].ToString() != c.MultiId)
                 return 0;
             var incident = (int?)b["IncidentId"] > 0 ? c.Store.Rows("incidents").FirstOrDefault(i => i["IncidentId"].ToString() == b["IncidentId"].ToString() && i["SiteId"].ToString() == site["SiteId"].ToString()) : null;
             if (incident == null)
@@ -54,7 +54,7 @@ namespace Bravatec.Stubs.Server
         static JToken IncidentDocuments(Call c)
         {
             var incident = c.Store.Row("incidents", "IncidentId", c.Body?["IncidentId"]);
-            if (c.User == null || incident == null || c.Store.Row("sites", "SiteId", incident["SiteId"])?["MultiId"].ToString() != c.User["MultiId"].ToString())
+            if (c.User == null || incident == null || c.Store.Row("sites", "SiteId", incident["SiteId"])?["MultiId"].ToString() != c.MultiId)
                 return new JArray();
             return new JArray(c.Store.Rows("documents").Where(d => (string)d["DocumentType"] == "Incident" && d["ItemId"]?.ToString() == incident["IncidentId"].ToString() && (int?)d["Active"] != 0)
                 .Select(d => { var o = (JObject)d.DeepClone(); o["AzureUrl"] = StorageUrl(c, "documents", d["DocumentId"] + "_" + d["FileName"]); return o; }));

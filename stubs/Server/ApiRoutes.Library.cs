@@ -28,7 +28,7 @@ namespace Bravatec.Stubs.Server
         static System.Collections.Generic.IEnumerable<JObject> VisibleResources(Call c)
         {
             var groups = c.User["UserGroupIds"]?.Select(g => g.ToString()).ToList() ?? new System.Collections.Generic.List<string>();
-            return c.Store.Rows("resources").Where(r => r["multiid"].ToString() == c.User["MultiId"].ToString() && (int?)r["active"] == 1
+            return c.Store.Rows("resources").Where(r => r["multiid"].ToString() == c.MultiId && (int?)r["active"] == 1
                 && (r["usergroupids"] == null || r["usergroupids"].Any(g => groups.Contains(g.ToString()))));
         }
 
@@ -36,7 +36,7 @@ namespace Bravatec.Stubs.Server
         static JToken ResourceCategories(Call c)
         {
             var resources = VisibleResources(c).ToList();
-            var categories = c.Store.Rows("resourceCategories").Where(rc => rc["multiid"].ToString() == c.User["MultiId"].ToString() && (int)rc["active"] == 1).ToList();
+            var categories = c.Store.Rows("resourceCategories").Where(rc => rc["multiid"].ToString() == c.MultiId && (int)rc["active"] == 1).ToList();
             return new JArray(categories.Select(rc =>
             {
                 var o = (JObject)rc.DeepClone();

@@ -24,17 +24,17 @@ namespace Bravatec.Stubs.Server
             ("GET", "/v1/misc/Users", false, c => new JArray(CompanyUsers(c).Where(u => c.Q("PositionId") == "" || u["PositionId"].ToString() == c.Q("PositionId"))
                 .Where(u => new[] { c.Q("Site"), c.Q("SiteId") }.All(s => s == "" || u["SiteId"].ToString() == s))
                 .Where(u => c.Q("DescendantsBased") != "true" && c.Q("DescendantsBased") != "True" || IsBelow(c, u, c.QInt("MultiUserId", c.MultiUserId))).Select(u => Summary(c, u)))),
-            ("GET", "/v1/misc/Positions", false, c => new JArray(c.Store.Rows("positions").Where(p => p["MultiId"].ToString() == c.User["MultiId"].ToString()))),
+            ("GET", "/v1/misc/Positions", false, c => new JArray(c.Store.Rows("positions").Where(p => p["MultiId"].ToString() == c.MultiId))),
             // The company's sites (with MultiUserId, that user's); Site_View names the site SiteName; the seed's Description is sent under both names.
-            ("GET", "/v1/misc/Sites", false, c => new JArray(c.Store.Rows("sites").Where(p => p["MultiId"].ToString() == c.User["MultiId"].ToString())
+            ("GET", "/v1/misc/Sites", false, c => new JArray(c.Store.Rows("sites").Where(p => p["MultiId"].ToString() == c.MultiId)
                 .Where(p => c.Q("MultiUserId") == "" || p["SiteId"].ToString() == c.Store.User(c.QInt("MultiUserId", 0))?["SiteId"]?.ToString())
                 .Select(p => { var site = (JObject)p.DeepClone(); site["SiteName"] = p["Description"]; return site; }))),
-            ("GET", "/v1/misc/Divisions", false, c => new JArray(c.Store.Rows("divisions").Where(p => p["MultiId"].ToString() == c.User["MultiId"].ToString()))),
+            ("GET", "/v1/misc/Divisions", false, c => new JArray(c.Store.Rows("divisions").Where(p => p["MultiId"].ToString() == c.MultiId))),
             ("GET", "/v1/misc/Roles", false, c => new JArray(c.Store.Rows("userGroups").Select(g => new JObject { ["RoleId"] = g["id"], ["Description"] = g["description"] }))),
         };
 
         /// <summary>Active users of the caller's company other than the caller.</summary>
-        static IEnumerable<JObject> Colleagues(Call c) => c.Store.Rows("users").Where(u => u["MultiId"].ToString() == c.User["MultiId"].ToString() && (int)u["Active"] == 1 && (int)u["MultiUserId"] != c.MultiUserId);
+        static IEnumerable<JObject> Colleagues(Call c) => c.Store.Rows("users").Where(u => u["MultiId"].ToString() == c.MultiId && (int)u["Active"] == 1 && (int)u["MultiUserId"] != c.MultiUserId);
 
         static bool IsBelow(Call c, JObject u, int managerId)
         {

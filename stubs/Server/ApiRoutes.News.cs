@@ -83,7 +83,7 @@ namespace Bravatec.Stubs.Server
 
         /// <summary>Live news of the user's company sent to everyone, by the user, or to the user.</summary>
         static IEnumerable<JObject> VisibleNews(Call c) => c.Store.Rows("news")
-            .Where(n => (int)n["Active"] == 1 && n["MultiId"].ToString() == c.User["MultiId"]?.ToString())
+            .Where(n => (int)n["Active"] == 1 && n["MultiId"].ToString() == c.MultiId)
             .Where(n => (int?)n["GlobalNews"] == 1 || (int)n["CreateId"] == c.MultiUserId || n["Audience"]?.Any(u => (int)u == c.MultiUserId) == true);
 
         static JObject NewsItem(Call c, JObject n)

@@ -45,7 +45,7 @@ namespace Bravatec.Stubs.Server
         /// <summary>The gift period is the calendar month; its id is yyyyMM.</summary>
         static int PeriodId() => DateTime.Today.Year * 100 + DateTime.Today.Month;
 
-        static IEnumerable<JObject> CompanyUsers(Call c) => c.Store.Rows("users").Where(u => u["MultiId"].ToString() == c.User["MultiId"].ToString() && (int)u["Active"] == 1);
+        static IEnumerable<JObject> CompanyUsers(Call c) => c.Store.Rows("users").Where(u => u["MultiId"].ToString() == c.MultiId && (int)u["Active"] == 1);
 
         static IEnumerable<JObject> Points(Call c, JToken multiUserId) => c.Store.Rows("leaguePoints").Where(p => p["MultiUserId"].ToString() == multiUserId.ToString());
 
@@ -55,7 +55,7 @@ namespace Bravatec.Stubs.Server
         static IEnumerable<JObject> GivenThisPeriod(Call c) => c.Store.Rows("leaguePoints")
             .Where(p => (int)p["Generic_Configuration_Table_Id"] == GiftPoints && (int)p["Create_Id"] == c.MultiUserId && (int)p["Parent_Id"] == PeriodId());
 
-        static IEnumerable<JObject> GiftReasons(Call c) => c.Store.GenericConfiguration(Store.MultiTable, c.User["MultiId"], GiftReasonKey);
+        static IEnumerable<JObject> GiftReasons(Call c) => c.Store.GenericConfiguration(Store.MultiTable, c.MultiId, GiftReasonKey);
 
         /// <summary>Gifts go by position when the company's points scheme says so.</summary>
         static JToken GiftByPosition(Call c) => (bool?)CompanyRows(c, "pointSchemes").FirstOrDefault()?["GiftByPosition"] == true;
@@ -81,7 +81,7 @@ namespace Bravatec.Stubs.Server
         static JToken AssignPeriodPoints(Call c)
         {
             var to = Colleagues(c).FirstOrDefault(u => u["MultiUserId"].ToString() == c.Q("User"));
-            int allowance = int.TryParse((string)c.Store.GenericConfiguration(Store.MultiTable, c.User["MultiId"], GiftAllowanceKey).FirstOrDefault()?["Value"], out var a) ? a : 0;
+            int allowance = int.TryParse((string)c.Store.GenericConfiguration(Store.MultiTable, c.MultiId, GiftAllowanceKey).FirstOrDefault()?["Value"], out var a) ? a : 0;
             if (to == null || !int.TryParse(c.Q("Value"), out var value) || value <= 0 || c.QInt("ParentId", 0) != PeriodId()
                 || GivenThisPeriod(c).Sum(p => (int)p["Value"]) + value > allowance)
                 return new JObject { ["Id"] = 0 };
@@ -115,7 +115,7 @@ namespace Bravatec.Stubs.Server
         static JToken SiteActivity(Call c)
         {
             var ids = c.Body?.Values<int>().ToHashSet() ?? new HashSet<int>();
-            return new JArray(c.Store.Rows("leaguePoints").Where(p => ids.Contains((int)p["MultiUserId"]) && p["MultiId"].ToString() == c.User["MultiId"].ToString())
+            return new JArray(c.Store.Rows("leaguePoints").Where(p => ids.Contains((int)p["MultiUserId"]) && p["MultiId"].ToString() == c.MultiId)
                 .OrderByDescending(p => (DateTime)p["Create_Date"]).Select(p => new JObject
                 {
                     ["Create_Date"] = p["Create_Date"], ["MultiUserId"] = p["MultiUserId"], ["Notes"] = p["Notes"], ["Parent_Id"] = p["Parent_Id"],

@@ -20,7 +20,7 @@ namespace Bravatec.Stubs.Server
                 .Select(b => { var o = (JObject)b.DeepClone(); o["IconURL"] = b["Icon"] == null ? null : StorageUrl(c, "badges", (string)b["Icon"]); return o; }))),
             ("GET", "/v1/pathway/pathways", false, c => new JObject
             {
-                ["pathways"] = new JArray(c.Store.Rows("pathways").Where(p => p["MultiId"].ToString() == c.Q("MultiId") && c.Q("MultiId") == c.User["MultiId"].ToString())),
+                ["pathways"] = new JArray(c.Store.Rows("pathways").Where(p => p["MultiId"].ToString() == c.Q("MultiId") && c.Q("MultiId") == c.MultiId)),
             }),
             ("GET", "/v1/campus/widget/user/status/pathway/{id}", false, PathwayStatus),
         };
@@ -29,7 +29,7 @@ namespace Bravatec.Stubs.Server
         static JToken PathwayStatus(Call c)
         {
             var pathway = c.Store.Row("pathways", "id", c.Route("id"));
-            if (pathway == null || pathway["MultiId"].ToString() != c.User["MultiId"].ToString())
+            if (pathway == null || pathway["MultiId"].ToString() != c.MultiId)
                 return null;
             var stages = c.Store.Rows("pathwayProgress").Where(p => p["PathwayId"].ToString() == pathway["id"].ToString() && (int)p["MultiUserId"] == c.MultiUserId).ToList();
             return new JObject
@@ -44,7 +44,7 @@ namespace Bravatec.Stubs.Server
         static JToken ProfileData(Call c)
         {
             var user = c.Store.User(c.QInt("MultiUserId", c.MultiUserId));
-            if (user == null || user["MultiId"].ToString() != c.User["MultiId"].ToString())
+            if (user == null || user["MultiId"].ToString() != c.MultiId)
                 return null;
             var mu = (JObject)user.DeepClone();
             mu.Remove("Password");

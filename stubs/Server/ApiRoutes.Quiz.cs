@@ -30,7 +30,7 @@ namespace Bravatec.Stubs.Server
                 ["l_Lookup"] = new JArray(c.Store.Rows("quizFeedback").Select(f => new JObject { ["Id"] = f["Id"], ["Description"] = f["Description"] })),
                 ["l_AllFeedback"] = new JArray(c.Store.Rows("quizFeedback").SelectMany(f => f["Feedback"].Select(text => new JObject { ["Parent_Id"] = f["Id"], ["Value"] = text }))),
                 ["l_ConfigDuration"] = new JArray(c.Store.Rows("quizDurations").Where(d => (int)d["Generic_Configuration_Table_Id"] == QuizTable
-                    ? Quizzes(c).Any(q => q["Id"].ToString() == d["Parent_Id"].ToString()) : d["Parent_Id"].ToString() == c.User["MultiId"].ToString())),
+                    ? Quizzes(c).Any(q => q["Id"].ToString() == d["Parent_Id"].ToString()) : d["Parent_Id"].ToString() == c.MultiId)),
             }),
             ("POST", "/v1/quiz/InsertQuizAnswer", false, InsertQuizAnswer),
             ("GET", "/v1/quiz/LeaguePoints", false, c => new JArray(QuizPoints(c).Where(p => p["MultiUserId"].ToString() == c.Q("MuId")
@@ -44,8 +44,8 @@ namespace Bravatec.Stubs.Server
                 : PointsTotals(c, QuizPoints(c), "MultiId")),
             ("GET", "/v1/quiz/SiteDetails", false, c => new JObject
             {
-                ["l_Multi"] = new JArray(c.Store.Rows("companies").Where(m => m["MultiId"].ToString() == c.User["MultiId"].ToString())),
-                ["l_Sites"] = new JArray(c.Store.Rows("sites").Where(s => s["MultiId"].ToString() == c.User["MultiId"].ToString())
+                ["l_Multi"] = new JArray(c.Store.Rows("companies").Where(m => m["MultiId"].ToString() == c.MultiId)),
+                ["l_Sites"] = new JArray(c.Store.Rows("sites").Where(s => s["MultiId"].ToString() == c.MultiId)
                     .Select(s => new JObject { ["MultiId"] = s["MultiId"], ["SiteId"] = s["SiteId"], ["SiteName"] = s["Description"], ["Name"] = s["Description"] })),
             }),
             ("GET", "/v1/quiz/TeamSiteInformation", false, c => new JArray(Teams(c).Select(t => c.Store.User((int)t["Create_Id"])).Where(u => u != null).Distinct()
@@ -74,7 +74,7 @@ namespace Bravatec.Stubs.Server
                 var members = Teams(c).Where(t => t["Id"].ToString() == c.Q("TeamId")).SelectMany(t => TeamMembers(c, t["Id"])).Select(l => c.Store.User((int)l["Link_Id"])).Where(u => u != null).ToList();
                 return new JObject
                 {
-                    ["l_AllPositions"] = new JArray(c.Store.Rows("positions").Where(p => p["MultiId"].ToString() == c.User["MultiId"].ToString())
+                    ["l_AllPositions"] = new JArray(c.Store.Rows("positions").Where(p => p["MultiId"].ToString() == c.MultiId)
                         .Select(p => new JObject { ["multiId"] = p["MultiId"], ["positionid"] = p["PositionId"], ["description"] = p["Description"], ["activeCompanyPosition"] = true })),
                     ["l_Team"] = new JArray(members.Select(u => new JObject
                     {
@@ -99,17 +99,17 @@ namespace Bravatec.Stubs.Server
                 .Where(u => u?["ProfileUrl"]?.Type == JTokenType.String).Select(u => new JObject { ["MultiUserId"] = u["MultiUserId"], ["ProfilePic"] = u["ProfileUrl"] }))),
             ("GET", "/v1/quiz/TeamLeader", false, c => Colleagues(c).Prepend(c.User).Where(u => u["MultiUserId"].ToString() == c.Q("MultiUserId"))
                 .Select(u => { var mu = (JObject)u.DeepClone(); mu.Remove("Password"); return mu; }).FirstOrDefault()),
-            ("POST", "/v1/quiz/Guidelines", false, c => c.Store.Rows("quizGuidelines").Where(g => g["MultiId"].ToString() == c.User["MultiId"].ToString())
+            ("POST", "/v1/quiz/Guidelines", false, c => c.Store.Rows("quizGuidelines").Where(g => g["MultiId"].ToString() == c.MultiId)
                 .Select(g => new JObject { ["gn_Current"] = new JObject { ["Note"] = g["Note"] }, ["l_Documents"] = new JArray(), ["l_AzureUrls"] = new JArray() }).FirstOrDefault()),
         };
 
         static IEnumerable<JObject> Quizzes(Call c) =>
-            c.Store.Rows("quizzes").Where(q => q["MultiId"].ToString() == c.User["MultiId"].ToString() && (bool?)q["Active"] == true);
+            c.Store.Rows("quizzes").Where(q => q["MultiId"].ToString() == c.MultiId && (bool?)q["Active"] == true);
 
         static IEnumerable<JObject> Rounds(Call c) =>
             c.Store.Rows("quizRounds").Where(r => Quizzes(c).Any(q => q["Id"].ToString() == r["SurveyId"].ToString()));
 
-        static IEnumerable<JObject> Teams(Call c) => c.Store.Rows("quizTeams").Where(t => t["Parent_Id"].ToString() == c.User["MultiId"].ToString());
+        static IEnumerable<JObject> Teams(Call c) => c.Store.Rows("quizTeams").Where(t => t["Parent_Id"].ToString() == c.MultiId);
 
         static IEnumerable<JObject> TeamMembers(Call c, JToken teamId) => c.Store.Rows("genericLinks").Where(l => (int)l["Generic_Configuration_Key_Id"] == TeamMembersKey
             && (int)l["Object_Generic_Configuration_Table_Id"] == TeamTable && l["Object_Id"].ToString() == teamId.ToString());
@@ -117,7 +117,7 @@ namespace Bravatec.Stubs.Server
         /// <summary>The company team the user plays in, if any.</summary>
         static JObject TeamOf(Call c, int multiUserId) => Teams(c).FirstOrDefault(t => TeamMembers(c, t["Id"]).Any(l => (int)l["Link_Id"] == multiUserId));
 
-        static IEnumerable<JObject> QuizPoints(Call c) => c.Store.Rows("quizPoints").Where(p => p["MultiId"].ToString() == c.User["MultiId"].ToString());
+        static IEnumerable<JObject> QuizPoints(Call c) => c.Store.Rows("quizPoints").Where(p => p["MultiId"].ToString() == c.MultiId);
 
         /// <summary>Points summed per player, team or company (the key column) as PointsTotal; a player's row names them and their site.</summary>
         static JArray PointsTotals(Call c, IEnumerable<JObject> points, string key) => new JArray(points.Where(p => p[key]?.Type == JTokenType.Integer)

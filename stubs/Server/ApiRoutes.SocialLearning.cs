@@ -29,7 +29,7 @@ namespace Bravatec.Stubs.Server
         };
 
         static JObject Upload(Call c, int id) => c.Store.Row("userUploads", "Id", id) is JObject u && (bool)u["Active"]
-            && c.Store.User((int)u["MultiUserId"])?["MultiId"].ToString() == c.User["MultiId"].ToString() ? u : null;
+            && c.Store.User((int)u["MultiUserId"])?["MultiId"].ToString() == c.MultiId ? u : null;
 
         static bool Published(JObject u) => (int?)u["Approved"] == 1;
 
@@ -93,7 +93,7 @@ namespace Bravatec.Stubs.Server
             }
             if (string.IsNullOrWhiteSpace((string)b?["Title"]) || string.IsNullOrWhiteSpace((string)b["Category"]))
                 return 0;
-            var auto = c.Store.GenericConfiguration(Store.MultiTable, c.User["MultiId"], SocialNoApprovalKey)
+            var auto = c.Store.GenericConfiguration(Store.MultiTable, c.MultiId, SocialNoApprovalKey)
                 .Concat(c.Store.GenericConfiguration(Store.MultiUserTable, c.MultiUserId, SocialNoApprovalKey)).Any(r => (string)r["Value"] == "1");
             var id = c.Store.NextId("userUploads", "Id");
             c.Store.Table("userUploads").Add(new JObject

@@ -38,7 +38,7 @@ namespace Bravatec.Stubs.Server
             if (site == null)
                 return null;
             var key = Store.NewId();
-            c.Store.Table("ssoSiteKeys").Add(new JObject { ["Key"] = key, ["SiteId"] = site["SiteId"], ["MultiUserId"] = c.MultiUserId, ["Created"] = DateTime.UtcNow });
+            c.Store.Table("ssoSiteKeys").Add(new JObject { ["Key"] = key, ["SiteId"] = site["SiteId"], ["MultiUserId"] = c.User["MultiUserId"], ["SingleId"] = c.User["SingleId"], ["Created"] = DateTime.UtcNow });
             return new JValue(key);
         }
     }

@@ -12,7 +12,7 @@ namespace Bravatec.Stubs.Server
     {
         static readonly (string Verbs, string Path, bool Open, Func<Call, JToken> Answer)[] StatsRest =
         {
-            ("GET", "/v1/stats/IndividualStatsSummary", false, c => MayView(c, c.QInt("CurrentMultiUserId", c.MultiUserId)) ? new JArray(StatsSummary(c, c.QInt("CurrentMultiUserId", c.MultiUserId))) : new JArray()),
+            ("GET", "/v1/stats/IndividualStatsSummary", false, c => MayView(c, c.QInt("CurrentMultiUserId", c.MultiUserId)) && c.Store.User(c.QInt("CurrentMultiUserId", c.MultiUserId)) != null ? new JArray(StatsSummary(c, c.QInt("CurrentMultiUserId", c.MultiUserId))) : new JArray()),
             ("GET", "/v1/stats/MultiUserStatsIndividual", false, StatsIndividual),
             ("GET", "/v1/stats/SingleStatsSummary", false, SingleStats),
             ("GET", "/v1/stats/StatsSummary", false, c => new JArray(TeamSummary(c))),

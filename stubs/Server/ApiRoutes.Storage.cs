@@ -163,7 +163,7 @@ namespace Bravatec.Stubs.Server
         {
             int user = c.QInt("MultiUserId", c.MultiUserId);
             return new JArray(c.Store.Rows("documents").Where(d => (int?)d["Active"] == 1
-                    && c.Store.User((int?)d["MultiUserId"] ?? (int?)d["CreateId"] ?? 0)?["MultiId"].ToString() == c.User["MultiId"].ToString())
+                    && c.Store.User((int?)d["MultiUserId"] ?? (int?)d["CreateId"] ?? 0)?["MultiId"].ToString() == c.MultiId)
                 .Where(d => c.Q("Container") == "" || string.Equals((string)d["DocumentType"], c.Q("Container"), StringComparison.OrdinalIgnoreCase))
                 .Where(d => c.Q("ItemId") == "" || d["ItemId"].ToString() == c.Q("ItemId"))
                 .Where(d => user == -1 || (int?)d["MultiUserId"] == user || DocumentItems.TryGetValue((string)d["DocumentType"] ?? "", out var item)

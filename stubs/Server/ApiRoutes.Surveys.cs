@@ -61,7 +61,7 @@ namespace Bravatec.Stubs.Server
             c.Q(filter) == "" || c.Q(filter).Split(',').Contains(link[column]?.ToString());
 
         static IEnumerable<JObject> CompanySurveys(Call c) =>
-            c.Store.Rows("surveys").Where(s => s["MultiId"]?.ToString() == c.User["MultiId"].ToString() && (bool?)s["Active"] == true);
+            c.Store.Rows("surveys").Where(s => s["MultiId"]?.ToString() == c.MultiId && (bool?)s["Active"] == true);
 
         static IEnumerable<JObject> MySurveyAssigns(Call c) =>
             c.Store.Rows("surveyAssigns").Where(a => (int)a["MultiUserId"] == c.MultiUserId && (bool?)a["Active"] != false);

@@ -22,6 +22,6 @@ namespace Bravatec.Stubs.Server
         };
 
         static System.Collections.Generic.IEnumerable<JObject> CompanyPlaylists(Call c) =>
-            c.Store.Rows("playlists").Where(p => p["MultiId"].ToString() == c.User["MultiId"].ToString() && (int?)p["Active"] == 1);
+            c.Store.Rows("playlists").Where(p => p["MultiId"].ToString() == c.MultiId && (int?)p["Active"] == 1);
     }
 }

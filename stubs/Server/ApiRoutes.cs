@@ -27,6 +27,8 @@ namespace Bravatec.Stubs.Server
         public string Route(string name) => Http.GetRouteValue(name)?.ToString();
         /// <summary>The caller's company user; 0, which no row holds, for an individual account (none).</summary>
         public int MultiUserId => (int?)User["MultiUserId"] ?? 0;
+        /// <summary>The caller's company id; "0", which no row holds, for an individual account (none).</summary>
+        public string MultiId => User["MultiId"]?.ToString() ?? "0";
     }
 
     public static partial class ApiRoutes
@@ -130,7 +132,7 @@ namespace Bravatec.Stubs.Server
 
         /// <summary>The rows of a seed table that belong to the caller's company (none when the seed has no such table).</summary>
         static JArray CompanyRows(Call c, string table) =>
-            new JArray(c.Store.Rows(table).Where(r => r["MultiId"]?.ToString() == c.User["MultiId"]?.ToString()));
+            new JArray(c.Store.Rows(table).Where(r => r["MultiId"]?.ToString() == c.MultiId));
 
         static IResult Json(JToken value) => Results.Text((value ?? JValue.CreateNull()).ToString(Formatting.None), "application/json");
 
@@ -163,7 +165,7 @@ namespace Bravatec.Stubs.Server
         {
             var groups = c.User["UserGroupIds"]?.Select(g => g.ToString()).ToList() ?? new List<string>();
             var position = c.Store.Row("positions", "PositionId", c.User["PositionId"]);
-            var company = c.Store.Row("companies", "MultiId", c.User["MultiId"]);
+            var company = c.Store.Row("companies", "MultiId", c.MultiId);
             return new JObject
             {
                 ["id"] = c.User["User_Id"],
@@ -210,7 +212,7 @@ namespace Bravatec.Stubs.Server
             mu.Remove("Password");
             mu["HasDescendants"] = c.Store.Rows("users").Any(u => (int?)u["ManagerMultiUserId"] == c.MultiUserId);
             // The settings of the user's company, of the user, and of the app they sign in to.
-            mu["GenericConfigMultiLevel"] = new JArray(c.Store.GenericConfiguration(Store.MultiTable, c.User["MultiId"])
+            mu["GenericConfigMultiLevel"] = new JArray(c.Store.GenericConfiguration(Store.MultiTable, c.MultiId)
                 .Concat(c.Store.GenericConfiguration(Store.MultiUserTable, c.MultiUserId)).Concat(c.Store.GenericConfiguration(Store.ApplicationsTable, c.Q("ApplicationId"))));
             return new JObject
             {

@@ -22,7 +22,7 @@ namespace Bravatec.Stubs.Server
                 if (HttpMethods.IsGet(http.Request.Method) && http.Request.Query["SSO"].ToString() is { Length: > 0 } key)
                     lock (store)
                         if (store.Row("ssoSiteKeys", "Key", key) is JObject issued)
-                            (site, user) = ((string)store.Row("ssoSites", "SiteId", issued["SiteId"])["Name"], store.User((int)issued["MultiUserId"]));
+                            (site, user) = ((string)store.Row("ssoSites", "SiteId", issued["SiteId"])["Name"], store.UserOf(issued));
                         else if (store.Row("ssoKeys", "Key", key) is JObject launch)
                             (site, user) = ("Course: " + ((int)launch["CustomCourseId"] > 0 ? store.Row("products", "CustomCourseId", launch["CustomCourseId"])
                                 : store.Row("products", "ProductId", launch["ProductId"]))?["Title"], store.UserOf(launch));
