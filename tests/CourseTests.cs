@@ -35,6 +35,18 @@ namespace Tests
             Assert.Contains("label \"Fire Warden Training\"", screen);
             Assert.Contains("label \"First Aid at Work\"", screen);
             Assert.DoesNotContain("Fire Safety Awareness", screen);
+
+            // Her stats list her courses, with no summary ring for a company user she does not have.
+            screen = Tap(Screen.Do("back"), "label \"Stats\"", after: "Monitor your individual progress");
+            Assert.Contains("label \"Fire Warden Training\"", screen);
+            Assert.DoesNotContain("complete\"", screen);
+
+            // ObdeVo's Learning channel: with no company, the quiz has no team for her, and a site's sign-on key names her.
+            screen = Tap(SignInTests.SignIn("ivy", "ivy-pass", () => new ObdeVo.App()), "label \"Learning\"");
+            screen = Tap(screen, "label \"Quiz\"");
+            Assert.Contains("label \"You are not in a team yet\"", screen);
+            screen = Tap(Screen.Do("back"), "label \"Career Pathway\"");
+            Assert.Contains("Signed in as Ivy Irving (ivy).", screen);
         }
 
         [Fact]

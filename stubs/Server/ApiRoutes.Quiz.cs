@@ -53,7 +53,7 @@ namespace Bravatec.Stubs.Server
             ("GET", "/v1/quiz/TeamLeaders", false, c => new JArray(Teams(c))),
             ("GET", "/v1/quiz/TeamMemberPoints", false, c => new JObject
             {
-                ["l_Summary"] = new JArray(Colleagues(c).Prepend(c.User).Select(u => new JObject
+                ["l_Summary"] = new JArray(Colleagues(c).Prepend(c.Store.User(c.MultiUserId)).Where(u => u != null).Select(u => new JObject
                 {
                     ["MultiUserId"] = u["MultiUserId"], ["Firstname"] = u["Firstname"], ["Surname"] = u["Surname"], ["PositionId"] = u["PositionId"],
                     ["Position"] = c.Store.Row("positions", "PositionId", u["PositionId"])?["Description"], ["ProfileUrl"] = u["ProfileUrl"],

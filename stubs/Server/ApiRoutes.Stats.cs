@@ -70,7 +70,7 @@ namespace Bravatec.Stubs.Server
         static JObject CourseSummary(Call c, int productId)
         {
             var rows = c.Store.Rows("courseAssigns").Where(a => (int)a["ProductId"] == productId).ToList();
-            var company = rows.Where(a => (int?)c.Store.User((int)a["MultiUserId"])?["MultiId"] == (int)c.Store.User(c.MultiUserId)["MultiId"]).ToList();
+            var company = rows.Where(a => c.Store.User((int)a["MultiUserId"])?["MultiId"]?.ToString() == c.MultiId).ToList();
             double Minutes(IEnumerable<JObject> of, string field) => Math.Round(of.Select(a => (double?)a[field] ?? 0).Where(m => m > 0).DefaultIfEmpty(0).Average(), 2);
             var mine = rows.Where(a => (int)a["MultiUserId"] == c.MultiUserId).ToList();
             return new JObject
