@@ -79,10 +79,10 @@ namespace Bravatec.Core.Models.Api.Event
             set { _organiser = value; OnPropertyChanged( nameof(Organiser) ); }
         }
         /// <summary>
-        /// Because Active is a plain bool with Ignore, false is its default and is never written,
-        /// so an explicit false cannot be sent; on read, an absent field leaves it false.
+        /// Active is always written, so a false value also reaches the JSON; on read, an absent
+        /// field leaves it false.
         /// </summary>
-        [JsonProperty("active", DefaultValueHandling = DefaultValueHandling.Ignore)]
+        [JsonProperty("active", DefaultValueHandling = DefaultValueHandling.Include)]
         public bool Active
         {
             get { return _active; }

@@ -37,9 +37,9 @@ namespace Bravatec.Core.Models.Api.Event
             set { _reference = value; OnPropertyChanged( nameof( Reference ) ); }
         }
         /// <summary>
-        /// Active false equals the bool default, so with Ignore it never reaches the JSON.
+        /// Active is always written, so a false value also reaches the JSON.
         /// </summary>
-        [JsonProperty("active", DefaultValueHandling = DefaultValueHandling.Ignore)]
+        [JsonProperty("active", DefaultValueHandling = DefaultValueHandling.Include)]
         public bool Active
         {
             get { return _active; }
