@@ -5,8 +5,7 @@ using System.Collections.Generic;
 namespace Bravatec.Core.Models.Api.Event
 {
     /// <summary>
-    /// A venue; nulls are left out of the JSON, and Active false is left out as well because false
-    /// is the default for bool.
+    /// A venue; nulls are left out of the JSON, while Active is always written, false included.
     /// </summary>
     public class Venue : NotifyChangedProperty, Interfaces.Api.IItem
     {
@@ -35,7 +34,7 @@ namespace Bravatec.Core.Models.Api.Event
             get { return _reference; }
             set { _reference = value; OnPropertyChanged( nameof( Reference ) ); }
         }
-        [JsonProperty("active", DefaultValueHandling = DefaultValueHandling.Ignore)]
+        [JsonProperty("active")]
         public bool Active
         {
             get { return _active; }
