@@ -491,7 +491,7 @@ namespace Bravatec.Core.Models.Api.Modules
         /// Serialised as "objectivetitle", while the private field is just _title.
         /// </summary>
         [JsonProperty("objectivetitle", NullValueHandling = NullValueHandling.Ignore)]
-        public string ObjectiveTitle { get { return _title; } set { _title = value; OnPropertyChanged("objectivetitle"); } }
+        public string ObjectiveTitle { get { return _title; } set { _title = value; OnPropertyChanged("ObjectiveTitle"); } }
         private string _description;
         [JsonProperty("objectivedescription", NullValueHandling = NullValueHandling.Ignore)]
         public string ObjectiveDescription { get { return _description; } set { _description = value; OnPropertyChanged("ObjectiveDescription"); } }
