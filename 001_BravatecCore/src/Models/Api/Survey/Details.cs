@@ -54,7 +54,7 @@ namespace Bravatec.Core.Models.Api.Survey
             set { _endDate = value; OnPropertyChanged(nameof(EndDate)); }
         }
 
-        [JsonProperty("title", NullValueHandling = NullValueHandling.Include)]
+        [JsonProperty("active", NullValueHandling = NullValueHandling.Include)]
         public bool Active
         {
             get { return _active; }
