@@ -48,6 +48,8 @@ namespace Bravatec.Xamarin.Forms.Menu
 
             RegisterEventHandlers();
 
+            OnPreRender(SidebarEventArgs);
+
             MenuOrientations = MenuOrientation.BottomToTop;
             BackgroundColor = Menu.DataManager.Options.SidebarBG;
             BackgroundViewColor = Color.Transparent;
@@ -106,6 +108,8 @@ namespace Bravatec.Xamarin.Forms.Menu
 
             // Add the layout to the view.
             this.Content = wrapper;
+
+            OnRender(SidebarEventArgs);
         }
 
         private void RegisterEventHandlers()
@@ -171,9 +175,9 @@ namespace Bravatec.Xamarin.Forms.Menu
 
             if (this.sidebarData.View != null)
             {
-                // The custom view and the list share the same single container row, so the list is
-                // drawn over the view.
+                // The custom view takes the first container row; the list gets a row of its own below.
                 this.menuNavigationContainer.Children.Add(this.sidebarData.View, 0, this.menuNavigationContainer.RowDefinitions.Count - 1);
+                this.menuNavigationContainer.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) });
             }
 
             this.menuListView = new ListView
