@@ -126,7 +126,7 @@ namespace Bravatec.Xamarin.Shell
 			try
 			{
 				var (success, result) = await dataManager.api.CallApiAsync<List<AchievementItem>>("/v1/misc/GetAchievements");
-				if (success)
+				if (success && result != null)
 				{
 					GetAchievementsCompleted(result);
 				}
