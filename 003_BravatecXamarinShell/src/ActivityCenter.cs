@@ -132,7 +132,9 @@ namespace Bravatec.Xamarin.Shell
                     // The row shown is a separate ActivityListItem, so the matching source event
                     // is flagged too. That keeps the bubble calculation and later redraws from
                     // treating it as unseen.
-                    l_ActivityEvents.Where(l => l.Id == av.Id).LastOrDefault().Seen = true;
+                    ActivityView avSource = l_ActivityEvents.Where(l => l.Id == av.Id).LastOrDefault();
+                    if (avSource != null)
+                        avSource.Seen = true;
 
                     // The shared unseen counter is decremented but never taken below zero.
                     if (dm.av_SummaryCount.Unseen_Count > 0)
@@ -140,20 +142,20 @@ namespace Bravatec.Xamarin.Shell
 
                 }
 
-                // Paging check: i_Skip counts pages already drawn, so after page N the list holds
-                // N*i_Take events only if every page came back full. A short page means the end
-                // was reached and no further request is made.
+                // Paging check: i_Skip counts pages requested after the first, so after page N the
+                // list holds (i_Skip + 1)*i_Take events only if every page came back full. A short
+                // page means the end was reached and no further request is made.
                 if (l_Activity.Last() == av)
                 {
                     //Time to load more data
-                    i_Skip = i_Skip + 1;
                     // Example: with i_Take 25, reaching the last row after the first page gives
-                    // i_Skip 1 and ilc_count 25, so page 2 loads only when exactly 25 events are
+                    // ilc_count 25, so page 2 loads only when exactly 25 events are
                     // held.
-                    int ilc_count = (i_Skip * i_Take);
+                    int ilc_count = ((i_Skip + 1) * i_Take);
 
                     if (l_ActivityEvents.Count == ilc_count)
                     {
+                        i_Skip = i_Skip + 1;
                         i_Page = i_Page + 1;
                         GetActivity();
                     }
@@ -234,9 +236,9 @@ namespace Bravatec.Xamarin.Shell
 
                 g_Page.Content = lv_List;
 
-                // Events without text are dropped before paging, and the same Skip/Take window as
-                // the request is used. That way each call draws only the newest page's slice.
-                foreach (ActivityView av in l_ActivityEvents.Where(w => w.Text != null).Skip(iSkip * i_Take).Take(i_Take))
+                // The same Skip/Take window as the request is used, and events without text are
+                // dropped from that slice. That way each call draws only the newest page's slice.
+                foreach (ActivityView av in l_ActivityEvents.Skip(iSkip * i_Take).Take(i_Take).Where(w => w.Text != null))
                 {
                     // A day header is added the first time a date appears. Comparison is on the
                     // UTC date part, so events are grouped by UTC day rather than local day.
@@ -442,6 +444,10 @@ namespace Bravatec.Xamarin.Shell
                                 catch (Exception ex)
                                 {
                                     dm.APIFaultMessage("Bookshelf/MultiUserResources");
+                                    if (OverlayController != null)
+                                    {
+                                        OverlayController.HideOverlay();
+                                    }
                                 }
 
                             }
