@@ -114,18 +114,25 @@ namespace Bravatec.Xamarin.Shell
                         LineManagerMultiUserId = aav.LineManagerMultiUserId
                     };
 
-                    // The call runs on a worker thread and .Result blocks the UI thread until the
-                    // server answers, so the loader does not animate meanwhile. Item1 is the bool
-                    // result from the server.
-                    var edit = Task.Run(async () => { return await dm.api.CallApiAsync<bool>("/v1/appraisals/ManagerMultiUserId", RequestMethod.POST, aav_Pass, null, false); }).Result.Item1;
+                    // The call is awaited so the UI thread stays free and the loader keeps
+                    // animating. Item1 is the bool result from the server; a failed call counts
+                    // as false.
+                    var edit = (await dm.api.CallApiAsync<bool>("/v1/appraisals/ManagerMultiUserId", RequestMethod.POST, aav_Pass, null, false)).Item1;
 
-                    // When the result is false, no message is shown and the button stays disabled.
+                    // When the result is false, a message is shown and the button is enabled again.
                     if(edit)
                     {
                         await DisplayAlert("Meeting Agreed", "Set for " + dt_Meet.ToString("dd/MM HH:mm") + " at " + e_Location.Text, "OK");
                         // The page returns to the root page only after the user dismisses the
                         // confirmation.
                         await Navigation.PopToRootAsync();
+                    }
+                    else
+                    {
+                        ai_Loader.IsRunning = false;
+                        ai_Loader.IsVisible = false;
+                        btn.IsEnabled = true;
+                        await DisplayAlert("Agree Meeting", "The meeting could not be agreed. Please try again.", "OK");
                     }
                 }
             };
