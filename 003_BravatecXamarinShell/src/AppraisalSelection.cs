@@ -672,6 +672,8 @@ namespace Bravatec.Xamarin.Shell
             // the latest typed term, so fast typing sends one request instead of one per key.
             Device.StartTimer(TimeSpan.FromMilliseconds(200), () =>
             {
+                Device.BeginInvokeOnMainThread(async () =>
+                {
                 try
                 {
                     if (query == s_SearchTerm)
@@ -679,9 +681,9 @@ namespace Bravatec.Xamarin.Shell
                         ai_Recipient.IsRunning = true;
                         ai_Recipient.IsVisible = true;
 
-                        // .Result blocks inside the timer callback until the search returns. Any
+                        // The search is awaited without blocking the main thread. Any
                         // failure, including a null result, lands in the catch below.
-                        var result = System.Threading.Tasks.Task.Run(async () => await api.CallApiAsync<List<Core.Models.Api.Admin.SearchResultEmployee>>($"/v2/appraisals/Start/Search/{Appraisal_Id}?TypeId={Mode_Id}&searchTerm={s_SearchTerm}")).Result;
+                        var result = await api.CallApiAsync<List<Core.Models.Api.Admin.SearchResultEmployee>>($"/v2/appraisals/Start/Search/{Appraisal_Id}?TypeId={Mode_Id}&searchTerm={s_SearchTerm}");
 
 
                         bool success = result.Item1;
@@ -756,6 +758,7 @@ namespace Bravatec.Xamarin.Shell
 
                     DisplayAlert("Oops", "Unable to retrieve users", "OK");
                 }
+                });
 
                 return false;
             });
@@ -850,8 +853,7 @@ namespace Bravatec.Xamarin.Shell
 
         /// <summary>
         /// This reads the assignment, overwrites only the ids that are passed in, and sends it back
-        /// with PUT. It returns true whenever no exception is thrown, including when no allocation
-        /// is found. The PUT response is not inspected.
+        /// with PUT. It returns true only when an allocation is found and the PUT succeeds.
         /// </summary>
         private bool ChangeManagers(int Id, int AssignId, int? NewManagerMuid = null, int? NewLineManagerMuid = null)
         {
@@ -876,12 +878,12 @@ namespace Bravatec.Xamarin.Shell
                         allocations.Add(allo);
                         var resppost = System.Threading.Tasks.Task.Run(async () => await api.CallApiAsync<Resultset>($"/v2/appraisals/{Id}/allocation", RequestMethod.PUT, allocations)).Result;
 
-                        return true;
+                        return resppost.Item1;
                     }
 
-                    else return true;
+                    else return false;
                 }
-                return true;
+                return false;
             }
             catch (Exception ex)
             {
