@@ -98,8 +98,8 @@ namespace Bravatec.Xamarin.Shell
                         {
                             // A cell named bv_TalentC_R stays fully opaque only when neither
                             // answer falls in its dimmed set; otherwise it is faded to 0.3. From
-                            // the sets below, column 0 keeps X "0" or "1" (except bv_Talent0_3,
-                            // which keeps only "1"), and columns 1, 2 and 3 keep X "2", "3" and
+                            // the sets below, column 0 keeps X "0" or "1",
+                            // and columns 1, 2 and 3 keep X "2", "3" and
                             // "4". Row 0 keeps Y "0", and rows 1, 2 and 3 keep Y "2", "3" and "4".
                             // For example, X = "3" and Y = "2" leaves only bv_Talent2_1 opaque.
                             foreach (BoxView child in g_Talent.Children.Where((View w) => w is BoxView))
@@ -168,7 +168,7 @@ namespace Bravatec.Xamarin.Shell
                                 }
                                 else if (child.ClassId == "bv_Talent0_3")
                                 {
-                                    child.Opacity = ((new String[] { "0", "2", "3", "4" }.Contains(s_CurrentValue_X)) || (new String[] { "1", "2", "3" }.Contains(s_CurrentValue_Y))) ? 0.3 : 1;
+                                    child.Opacity = ((new String[] { "2", "3", "4" }.Contains(s_CurrentValue_X)) || (new String[] { "1", "2", "3" }.Contains(s_CurrentValue_Y))) ? 0.3 : 1;
                                 }
                             }
                         }
