@@ -126,7 +126,7 @@ namespace Bravatec.Xamarin.Shell
                         {
                             foreach (Grid o in sl.Children.Where(c => c is Grid && c.ClassId.Contains("grid_0")))
                             {
-                                if (g_SpiritTalentRating.ClassId.Length > 8 && aqps.AppraisalQuestionId.ToString() == g_SpiritTalentRating.ClassId.Substring(9))
+                                if ((o.ClassId != null) && (o.ClassId.Length > 8) && (aqps.AppraisalQuestionId.ToString() == o.ClassId.Substring(9)))
                                 {
                                     g_SpiritTalentRating = (Grid)o.Children.First(c => c is Grid);
                                     break;
@@ -381,8 +381,11 @@ namespace Bravatec.Xamarin.Shell
                             // question targets the manager.
                             aas_UnsavedAnswers = new AppraisalAnswers { AppraisalAnswerId = 0, AppraisalAssignId = aav_Assign.AppraisalAssignId, AppraisalQuestionId = aq_RatingQuestion.AppraisalQuestionId, MultiUserId = aav_Assign.ManagerAnswerMuid, Comments = "", AnswerOveridden = 0 };
                         }
-                        aas_UnsavedAnswers.AnswerValue = s_Value;
-                        AddToUpdateAppraisalAnswersList(aas_UnsavedAnswers);
+                        if (aas_UnsavedAnswers != null)
+                        {
+                            aas_UnsavedAnswers.AnswerValue = s_Value;
+                            AddToUpdateAppraisalAnswersList(aas_UnsavedAnswers);
+                        }
                     }
                     if (b_EmployeeEdit && aq_RatingQuestion.Target.Contains("Employee"))
                     {
