@@ -156,15 +156,15 @@ namespace Bravatec.Xamarin.Shell
 
 				if (l_AppraisalQuestions.Count(c => c.QuestionType.Contains("StarRatingAveragePercentage") && c.AppraisalSectionId == i_Section) > 0)
 				{
-					AppraisalQuestions StarAvgPerc = l_AppraisalQuestions.First(f => f.QuestionType.Contains("StarRatingAveragePercentage"));
+					AppraisalQuestions StarAvgPerc = l_AppraisalQuestions.First(f => f.QuestionType.Contains("StarRatingAveragePercentage") && f.AppraisalSectionId == i_Section);
 					UpdateStarRatingAveragePercentage(StarAvgPerc, aa_Employee, aa_Manager);
 				}
 
-				// Contains also matches "StarRatingAveragePercentage" types, so this check is true
-				// whenever the one above is.
-				if (l_AppraisalQuestions.Count(c => c.QuestionType.Contains("StarRatingAverage") && c.AppraisalSectionId == i_Section) > 0)
+				// "StarRatingAveragePercentage" types are excluded here, as the check above
+				// handles them.
+				if (l_AppraisalQuestions.Count(c => c.QuestionType.Contains("StarRatingAverage") && !c.QuestionType.Contains("StarRatingAveragePercentage") && c.AppraisalSectionId == i_Section) > 0)
 				{
-					AppraisalQuestions StarAvg = l_AppraisalQuestions.First(f => f.QuestionType.Contains("StarRatingAverage"));
+					AppraisalQuestions StarAvg = l_AppraisalQuestions.First(f => f.QuestionType.Contains("StarRatingAverage") && !f.QuestionType.Contains("StarRatingAveragePercentage") && f.AppraisalSectionId == i_Section);
 					UpdateStarRatingAverage(StarAvg, aa_Employee, aa_Manager);
 				}
 
