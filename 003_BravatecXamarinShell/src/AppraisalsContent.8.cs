@@ -51,13 +51,14 @@ namespace Bravatec.Xamarin.Shell
                 // from left to right.
                 for (int num = 1; num <= Convert.ToInt32(_ratingParameters[0]); num++)
                 {
-                    // When num is above 3, no branch matches and NumberDescription keeps the text
-                    // from the previous pass.
-                    if (num == 1)
+                    // When the button number is above 3, no branch matches and NumberDescription
+                    // keeps the text from the previous pass.
+                    int btnNum = (Convert.ToInt32(_ratingParameters[0]) - num) + 1;
+                    if (btnNum == 1)
                         NumberDescription = "1 - " + _ratingParameters[4];
-                    else if (num == 2)
+                    else if (btnNum == 2)
                         NumberDescription = "2 - " + _ratingParameters[3];
-                    else if (num == 3)
+                    else if (btnNum == 3)
                         NumberDescription = "3 - " + _ratingParameters[2];
                     // Each button gets the colour of the rating string that created it. A question
                     // with several rating strings therefore puts every group of buttons in the
@@ -197,6 +198,8 @@ namespace Bravatec.Xamarin.Shell
         private async void Switch_Toggled(object sender, ToggledEventArgs e)
         {
             Switch sw = (Switch)sender;
+            if (!e.Value)
+                return;
             // The prompt text comes from sa_Parameters[1]. Any answer other than "Yes", including
             // a dismissed sheet, falls through to switching the toggle back off.
             string result = await this.DisplayActionSheet(sa_Parameters[1], null, null, new string[] { "Yes", "No" });
@@ -304,9 +307,10 @@ namespace Bravatec.Xamarin.Shell
                     // by serializing that field and reading it back as a list of IdObj.
                     JsonResponse result = JsonConvert.DeserializeObject<JsonResponse>(responseMessage);
                     string docid_json = JsonConvert.SerializeObject(result.data);
-                    var docid_result = JsonConvert.DeserializeObject<List<IdObj>>(docid_json).FirstOrDefault();
+                    var docid_result = JsonConvert.DeserializeObject<List<IdObj>>(docid_json)?.FirstOrDefault();
                     // The view and the list change on the main thread, because the code after the
                     // awaits may run on another thread.
+                    if (result.result && docid_result != null)
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         AddGridToSL(sl, new Documents { DocumentId = docid_result.Id, DocumentName = fileUpload.FileName + "." + fileUpload.FileExtention });
