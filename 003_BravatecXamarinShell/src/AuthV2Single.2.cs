@@ -114,8 +114,8 @@ namespace Bravatec.Xamarin.Shell
                 else
                 {
                     // One initial is taken per space-separated word. "Ann Marie Lee" gives "AML".
-                    // A double space yields an empty word, and indexing it with [0] throws.
-                    String[] splits = aav.Authoriser_Full_Name.Split(' ');
+                    // Empty words from double, leading or trailing spaces are skipped.
+                    String[] splits = aav.Authoriser_Full_Name.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     var fullname = aav.Authoriser_Full_Name;
 
                     foreach (String first in splits)

@@ -386,9 +386,9 @@ namespace Bravatec.Xamarin.Shell
                     // step with the change.
                     mu_AuthSummary.aat_Count.Number_of_outstanding_authorisation_assigns -= 1;
                     // Takes the first letter of each space-separated part of the name. For
-                    // example, "Ann Marie Lee" gives "AML". Two spaces in a row would leave an
-                    // empty part, and indexing it throws.
-                    string[] ar_Name = aa_Existing.Authoriser_Full_Name.Split(' ');
+                    // example, "Ann Marie Lee" gives "AML". Empty parts from double, leading or
+                    // trailing spaces are skipped.
+                    string[] ar_Name = aa_Existing.Authoriser_Full_Name.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     string s_Initials = "";
                     foreach (string s_Name in ar_Name)
                         s_Initials += s_Name[0].ToString().ToUpper();
