@@ -215,6 +215,7 @@ namespace Bravatec.Xamarin.Shell
                             g_ActivityEntry.Children.Add(deleteComment, 2, 1);
                             deleteComment.GestureRecognizers.Add(new TapGestureRecognizer
                             {
+                                CommandParameter = Entry,
                                 Command = new Command((p) =>
                                     {
                                         // The cast relies on the tap's command parameter being the
@@ -278,7 +279,7 @@ namespace Bravatec.Xamarin.Shell
                     denseMatrixGridLayout.Children.Add(
                         new SvgCachedImage
                         {
-                            Source = SvgImageSource.FromResource("Bravatec.Xamarin.Shell.Images." + ResourceIcon(Entry.EntryContent.Substring(Entry.EntryContent.LastIndexOf('.'))) + ".svg"),
+                            Source = SvgImageSource.FromResource("Bravatec.Xamarin.Shell.Images." + ResourceIcon(FileExtension(Entry.EntryContent)) + ".svg"),
                             HorizontalOptions = LayoutOptions.Center,
                             VerticalOptions = LayoutOptions.Center,
                             Margin = new Thickness(5, 5),
@@ -375,6 +376,16 @@ namespace Bravatec.Xamarin.Shell
         }
                 
         /// <summary>
+        /// Returns the extension of a file name including the dot, or an empty string if the
+        /// name has no dot.
+        /// </summary>
+        private static string FileExtension(string name)
+        {
+            int dot = name == null ? -1 : name.LastIndexOf('.');
+            return dot < 0 ? string.Empty : name.Substring(dot);
+        }
+
+        /// <summary>
         /// Records the document as viewed once per DocumentId, then shows it. Images go to an
         /// embedded HTML page, Android non-video files go to the system opener, and everything else
         /// goes to an in-app WebView.
@@ -397,9 +408,9 @@ namespace Bravatec.Xamarin.Shell
                 }
             }
 
-            // Compares the whole Description against the extensions. A description such as
-            // "photo.png" does not match; only a value of exactly ".png" or ".jpg" does.
-            if (new string[] { ".png", ".jpg" }.Contains(Description))
+            // Compares the extension of Description against the extensions. A description such
+            // as "photo.png" matches.
+            if (new string[] { ".png", ".jpg" }.Contains(FileExtension(Description)))
             {
                 ContentPage viewPage = new ContentPage { Title = Description, BackgroundColor = dataManager.Options.PageBackground };
                 CustomWKWebView viewer = new Forms.CustomWKWebView { BackgroundColor = dataManager.Options.PageBackground };
@@ -416,7 +427,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 // On Android, non-video files are handed to the system, which picks an app by URL.
                 // Videos and every file on other platforms stay in-app.
-                if (Device.RuntimePlatform == Device.Android && !new string[] { ".mov", ".wmv", ".mp4" }.Contains(Description))
+                if (Device.RuntimePlatform == Device.Android && !new string[] { ".mov", ".wmv", ".mp4" }.Contains(FileExtension(Description)))
                 {
                     Device.OpenUri(new Uri(Url, UriKind.Absolute));
                 }
