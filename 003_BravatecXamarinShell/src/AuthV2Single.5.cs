@@ -32,7 +32,9 @@ namespace Bravatec.Xamarin.Shell
                 if (currentAuthAssign.Manager_Only == true)
                 {
                     await Application.Current.MainPage.DisplayAlert("Unable to Change", "This checklist item is manager only sign off", "OK");
+                    sw.OnCheckChanged -= SelfAuthToggled;
                     sw.IsChecked = !sw.IsChecked;
+                    Device.StartTimer(TimeSpan.FromMilliseconds(500), () => { sw.OnCheckChanged += SelfAuthToggled; return false; });
                     return;
                 }
 
@@ -60,7 +62,9 @@ namespace Bravatec.Xamarin.Shell
                     // An ordinary item can't change once any final sign-off in its group has been
                     // self-authorised.
                     await Application.Current.MainPage.DisplayAlert("Unable to Change", "The final sign off has been signed off", "OK");
+                    sw.OnCheckChanged -= SelfAuthToggled;
                     sw.IsChecked = !sw.IsChecked;
+                    Device.StartTimer(TimeSpan.FromMilliseconds(500), () => { sw.OnCheckChanged += SelfAuthToggled; return false; });
                     return;
                 }
 
@@ -119,9 +123,10 @@ namespace Bravatec.Xamarin.Shell
                     List<Generic_Dependency> l_DependentOnItems = l_DependencyItems.Where(w => w.Object_Id == pi_Dep?.Id).ToList();
                     if (l_DependentOnItems.Count(c => c.Dependency_Generic_Configuration_Table_Id == (int)GenericConfigurationTableType.PathwayItem) > 0)
                     {
-                        // Only the first dependency in the list is checked. The lock applies while
-                        // that pathway item is not complete.
-                        PathwayItem PathwayDep = dataManager.l_PathwayItems.FirstOrDefault(f => f.Id == l_DependentOnItems[0].Dependency_Value && !f.ItemComplete);
+                        // Only the first pathway item dependency in the list is checked. The lock
+                        // applies while that pathway item is not complete.
+                        Generic_Dependency gd_PathwayDep = l_DependentOnItems.First(c => c.Dependency_Generic_Configuration_Table_Id == (int)GenericConfigurationTableType.PathwayItem);
+                        PathwayItem PathwayDep = dataManager.l_PathwayItems.FirstOrDefault(f => f.Id == gd_PathwayDep.Dependency_Value && !f.ItemComplete);
                         if (PathwayDep != null)
                         {
                             // The handler is detached before the untick so the reset doesn't run
@@ -151,16 +156,24 @@ namespace Bravatec.Xamarin.Shell
                         sw_NAAuth.FireCheckChange();
                     }
                 }
+				bool b_Saved;
 				if (sw.IsChecked == true)
 				{
-					// The local record and the activity log below are updated whether or not these
-					// calls succeed. The status display is only refreshed when the call returns
-					// true.
-					if (await dataManager.api.CallApiNoContentAsync($"/v1/authorisations/SelfAuth?AuthorisationAssignId={Convert.ToInt32(currentAuthAssign.AuthorisationAssignId)}", RequestMethod.POST)) { SelfAuthorisationCompleted(); }
+					// The local record, the activity log and the status display below are only
+					// updated when these calls return true. Otherwise the checkbox is put back.
+					b_Saved = await dataManager.api.CallApiNoContentAsync($"/v1/authorisations/SelfAuth?AuthorisationAssignId={Convert.ToInt32(currentAuthAssign.AuthorisationAssignId)}", RequestMethod.POST);
 				}
 				else
 				{
-					if (await dataManager.api.CallApiNoContentAsync($"/v1/authorisations/CancelSelfAuth?AuthorisationAssignId={Convert.ToInt32(currentAuthAssign.AuthorisationAssignId)}", RequestMethod.POST)) { SelfAuthorisationCompleted(); }
+					b_Saved = await dataManager.api.CallApiNoContentAsync($"/v1/authorisations/CancelSelfAuth?AuthorisationAssignId={Convert.ToInt32(currentAuthAssign.AuthorisationAssignId)}", RequestMethod.POST);
+				}
+				if (b_Saved) { SelfAuthorisationCompleted(); }
+				else
+				{
+					sw.OnCheckChanged -= SelfAuthToggled;
+					sw.IsChecked = !sw.IsChecked;
+					Device.StartTimer(TimeSpan.FromMilliseconds(500), () => { sw.OnCheckChanged += SelfAuthToggled; return false; });
+					return;
 				}
 
                 AuthorisationAssignV2 aa_Existing = l_DrawnAuthorisationsList.FirstOrDefault(f => f.AuthorisationAssignId == currentAuthAssign.AuthorisationAssignId);
@@ -229,7 +242,7 @@ namespace Bravatec.Xamarin.Shell
         /// <summary>
         /// Sets the status label and colours. The checks run in priority order: not applicable,
         /// authorised, awaiting manager, not started, started. It runs on the main thread because
-        /// it is also called from the Task.Run in ManagerAuthToggled.
+        /// it is also called after the awaited server call in ManagerAuthToggled.
         /// </summary>
         private void SelfAuthorisationCompleted()
         {
@@ -308,7 +321,7 @@ namespace Bravatec.Xamarin.Shell
         /// Handles the manager's countersign checkbox. Alerts here are not awaited, so the checkbox
         /// is reset while the alert is still showing.
         /// </summary>
-        void ManagerAuthToggled(object sender, EventArgs e)
+        async void ManagerAuthToggled(object sender, EventArgs e)
         {
 
             Checkbox sw = (Checkbox)sender;
@@ -350,26 +363,40 @@ namespace Bravatec.Xamarin.Shell
             if (l_DrawnAuthorisationsList.Any(a => a.AuthorisationGroupID == currentAuthAssign.AuthorisationGroupID && a.Allowcomments != null && a.Allowcomments == (int)SignOffAllowedComments.IsFinalSignOff && a.SelfAuthDate != null && a.AuthorisationAssignId != aa_Toggled.AuthorisationAssignId))
             {
                 Application.Current.MainPage.DisplayAlert("Unable to Change", "The final sign off has been signed off", "OK");
+                sw.OnCheckChanged -= ManagerAuthToggled;
                 sw.IsChecked = !sw.IsChecked;
+                Device.StartTimer(TimeSpan.FromMilliseconds(500), () => { sw.OnCheckChanged += ManagerAuthToggled; return false; });
                 return;
             }
 
-            // Runs in the background without being awaited. The local changes below are applied
-            // before the server answers, and the result of the call is not checked.
-            Task.Run(async () => {
+            // The call is awaited and its result checked. The local changes below are only
+            // applied once the server has recorded the change; otherwise the checkbox is put back.
+            bool b_Saved = false;
+            try
+            {
                 if (sw.IsChecked == true)
                 {
-                    await dataManager.api.CallApiAsync<bool>($"/v1/authorisations/ManagerSignOff?AuthorisationAssignId={Convert.ToInt32(currentAuthAssign.AuthorisationAssignId)}&ManagerMultiUserId={dataManager.MultiUser.MultiUserId}", RequestMethod.POST);
-                    SelfAuthorisationCompleted();
+                    b_Saved = (await dataManager.api.CallApiAsync<bool>($"/v1/authorisations/ManagerSignOff?AuthorisationAssignId={Convert.ToInt32(currentAuthAssign.AuthorisationAssignId)}&ManagerMultiUserId={dataManager.MultiUser.MultiUserId}", RequestMethod.POST)).Response;
                 }
                 else
                 {
-                    await dataManager.api.CallApiAsync<bool>($"/v1/authorisations/CancelManagerSignOff?AuthorisationAssignId={Convert.ToInt32(currentAuthAssign.AuthorisationAssignId)}&ManagerMultiUserId={dataManager.MultiUser.MultiUserId}", RequestMethod.POST);
-                    SelfAuthorisationCompleted();
+                    b_Saved = (await dataManager.api.CallApiAsync<bool>($"/v1/authorisations/CancelManagerSignOff?AuthorisationAssignId={Convert.ToInt32(currentAuthAssign.AuthorisationAssignId)}&ManagerMultiUserId={dataManager.MultiUser.MultiUserId}", RequestMethod.POST)).Response;
                 }
-            });
-            // Set before the server call finishes, so a second toggle on this screen is never
-            // blocked by the fully-signed-off check.
+            }
+            catch (Exception ex)
+            {
+                dataManager.GenericFaultHandling(ex);
+            }
+            if (!b_Saved)
+            {
+                sw.OnCheckChanged -= ManagerAuthToggled;
+                sw.IsChecked = !sw.IsChecked;
+                Device.StartTimer(TimeSpan.FromMilliseconds(500), () => { sw.OnCheckChanged += ManagerAuthToggled; return false; });
+                return;
+            }
+            SelfAuthorisationCompleted();
+            // Set once the server has recorded the change, so a second toggle on this screen is
+            // never blocked by the fully-signed-off check.
             b_AuthorisedSinceCall = true;
 
             AuthorisationAssignV2 aa_Existing = l_DrawnAuthorisationsList.FirstOrDefault(f => f.AuthorisationAssignId == aa_Toggled.AuthorisationAssignId);

@@ -305,7 +305,7 @@ namespace Bravatec.Xamarin.Shell
             return btn_Status;
         }
 
-        private void ManagerAuthToggled(object sender, EventArgs e)
+        private async void ManagerAuthToggled(object sender, EventArgs e)
         {
             Checkbox sw = (Checkbox)sender;
             Grid g_outer = (Grid)sw.Parent;
@@ -359,28 +359,28 @@ namespace Bravatec.Xamarin.Shell
                 return;
             }
 
-            //FIRE MANAGER SIGN TO API IN BACKGROUND
-            Task.Run(async () =>
+            //FIRE MANAGER SIGN TO API
+            bool b_Saved;
+            if (sw.IsChecked)
             {
-                // IsChecked is read inside the background task, so a second tap before the task
-                // starts changes which endpoint is called.
-                if (sw.IsChecked)
-                {
-                    var (success, s_Final) = await DataManager.api.CallApiAsync<bool>($"/v1/authorisations/ManagerSignOff?AuthorisationAssignId={Convert.ToInt32(aa_Toggled.AuthorisationAssignId)}&ManagerMultiUserId={DataManager.MultiUser.MultiUserId}");
-                    if (success)
-                    {
-                        ManagerAuthorisationCompleted();
-                    }
-                }
-                else
-                {
-                    var (success, s_Final) = await DataManager.api.CallApiAsync<bool>($"/v1/authorisations/CancelManagerSignOff?AuthorisationAssignId={Convert.ToInt32(aa_Toggled.AuthorisationAssignId)}&ManagerMultiUserId={DataManager.MultiUser.MultiUserId}");
-                    if (success)
-                    {
-                        ManagerAuthorisationCompleted();
-                    }
-                }
-            });
+                var (success, s_Final) = await DataManager.api.CallApiAsync<bool>($"/v1/authorisations/ManagerSignOff?AuthorisationAssignId={Convert.ToInt32(aa_Toggled.AuthorisationAssignId)}&ManagerMultiUserId={DataManager.MultiUser.MultiUserId}");
+                b_Saved = success && s_Final;
+            }
+            else
+            {
+                var (success, s_Final) = await DataManager.api.CallApiAsync<bool>($"/v1/authorisations/CancelManagerSignOff?AuthorisationAssignId={Convert.ToInt32(aa_Toggled.AuthorisationAssignId)}&ManagerMultiUserId={DataManager.MultiUser.MultiUserId}");
+                b_Saved = success && s_Final;
+            }
+            // The local status below is only changed once the server has recorded the change;
+            // otherwise the checkbox is put back.
+            if (!b_Saved)
+            {
+                sw.OnCheckChanged -= ManagerAuthToggled;
+                sw.IsChecked = !sw.IsChecked;
+                Device.StartTimer(TimeSpan.FromMilliseconds(500), () => { sw.OnCheckChanged += ManagerAuthToggled; return false; });
+                return;
+            }
+            ManagerAuthorisationCompleted();
 
             //CHANGE STATUS OF AUTHORISATION ASSIGN LOCALLY
             AuthorisationAssignV2 aa_Existing = l_DescendantAssigns.FirstOrDefault(f => f.AuthorisationAssignId == aa_Toggled.AuthorisationAssignId);

@@ -2059,25 +2059,29 @@ namespace Bravatec.Xamarin.Shell
                         }
                     }
 
+                    bool b;
                     if (sw.IsChecked)
                     {
-                        bool b = await dm.api.CallApiNoContentAsync(string.Format("/v1/authorisations/SelfAuth?AuthorisationAssignId={0}",
+                        b = await dm.api.CallApiNoContentAsync(string.Format("/v1/authorisations/SelfAuth?AuthorisationAssignId={0}",
                             Convert.ToInt32(aa_Toggled.AuthorisationAssignId)), RequestMethod.POST);
-                        // The badge is only refreshed when the API reports success. The local copy
-                        // below is updated either way.
-                        if (b == true)
-                        {
-                            SelfAuthorisationCompleted();
-                        }
                     }
                     else
                     {
-                        bool b = await dm.api.CallApiNoContentAsync(string.Format("/v1/authorisations/CancelSelfAuth?AuthorisationAssignId={0}",
+                        b = await dm.api.CallApiNoContentAsync(string.Format("/v1/authorisations/CancelSelfAuth?AuthorisationAssignId={0}",
                             Convert.ToInt32(aa_Toggled.AuthorisationAssignId)), RequestMethod.POST);
-                        if (b == true)
-                        {
-                            SelfAuthorisationCompleted();
-                        }
+                    }
+                    // The badge and the local copy below are only updated when the API reports
+                    // success. Otherwise the checkbox is put back.
+                    if (b == true)
+                    {
+                        SelfAuthorisationCompleted();
+                    }
+                    else
+                    {
+                        sw.OnCheckChanged -= SelfAuthToggled;
+                        sw.IsChecked = !sw.IsChecked;
+                        Device.StartTimer(TimeSpan.FromMilliseconds(500), () => { sw.OnCheckChanged += SelfAuthToggled; return false; });
+                        return;
                     }
                 }
                 else if (aa_Toggled.Manager_Only == false && aa_Toggled.AuthorisedDate != null)
