@@ -151,7 +151,10 @@ namespace Bravatec.Xamarin.Shell
                     // original layout.
                     g_Parent.RowDefinitions.RemoveAt(2);
                     editComment.IsVisible = true;
-                    img_Delete.IsVisible = true;
+                    if (img_Delete != null)
+                    {
+                        img_Delete.IsVisible = true;
+                    }
                 };
 
                 // Save Changes
@@ -159,8 +162,21 @@ namespace Bravatec.Xamarin.Shell
                 {
                     // Archived=0 keeps the comment active. Non-ASCII characters are encoded before
                     // the text goes into the query string.
-                    var response = Task.Run(async () => await dataManager.api.CallApiAsync<IdObj>($"/v1/authorisations/UpdateAuthAssignComment?AssignId={System.Convert.ToInt32(currentAuthAssign.AuthorisationAssignId)}&Comment={e_Edit.Text.EncodeNonAsciiCharacters()}&Id={Entry.EntryId}&Archived=0", RequestMethod.POST));
-                    response.Result.ToString();
+                    var response = await dataManager.api.CallApiAsync<IdObj>($"/v1/authorisations/UpdateAuthAssignComment?AssignId={System.Convert.ToInt32(currentAuthAssign.AuthorisationAssignId)}&Comment={Uri.EscapeDataString(e_Edit.Text.EncodeNonAsciiCharacters())}&Id={Entry.EntryId}&Archived=0", RequestMethod.POST);
+                    if (response.Item1)
+                    {
+                        lbl_Child.Text = e_Edit.Text;
+                        Entry.EntryContent = e_Edit.Text;
+                        g_Parent.Children.Remove(btn_Cancel);
+                        g_Parent.Children.Remove(btn_SaveChanges);
+                        g_Parent.Children.Remove(e_Edit);
+                        g_Parent.RowDefinitions.RemoveAt(2);
+                        editComment.IsVisible = true;
+                        if (img_Delete != null)
+                        {
+                            img_Delete.IsVisible = true;
+                        }
+                    }
                 };
 
             }
@@ -175,7 +191,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     // Deleting uses the same endpoint as editing, with Archived=1, and resends the
                     // current content unchanged.
-                    var response = Task.Run(async () => await dataManager.api.CallApiAsync<IdObj>($"/v1/authorisations/UpdateAuthAssignComment?AssignId={System.Convert.ToInt32(currentAuthAssign.AuthorisationAssignId)}&Comment={Entry.EntryContent.EncodeNonAsciiCharacters()}&Id={Entry.EntryId}&Archived=1",
+                    var response = Task.Run(async () => await dataManager.api.CallApiAsync<IdObj>($"/v1/authorisations/UpdateAuthAssignComment?AssignId={System.Convert.ToInt32(currentAuthAssign.AuthorisationAssignId)}&Comment={Uri.EscapeDataString(Entry.EntryContent.EncodeNonAsciiCharacters())}&Id={Entry.EntryId}&Archived=1",
                         RequestMethod.POST));
                     // The local lists change only when the call reports success in Item1.
                     if (response.Result.Item1)

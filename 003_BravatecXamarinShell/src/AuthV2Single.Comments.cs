@@ -22,7 +22,7 @@ namespace Bravatec.Xamarin.Shell
 
             button.IsEnabled = false;
             ai_CommentSaving.IsVisible = ai_CommentSaving.IsRunning = true;
-            var (ok, id) = await dataManager.api.CallApiAsync<IdObj>($"/v1/authorisations/CreateAuthAssignComment?AssignId={Convert.ToInt32(currentAuthAssign.AuthorisationAssignId)}&Comment={comment.EncodeNonAsciiCharacters()}&Archived=0", RequestMethod.POST);
+            var (ok, id) = await dataManager.api.CallApiAsync<IdObj>($"/v1/authorisations/CreateAuthAssignComment?AssignId={Convert.ToInt32(currentAuthAssign.AuthorisationAssignId)}&Comment={Uri.EscapeDataString(comment.EncodeNonAsciiCharacters())}&Archived=0", RequestMethod.POST);
             button.IsEnabled = true;
             if (!ok || id == null)
             {

@@ -64,7 +64,7 @@ namespace Bravatec.Xamarin.Shell
                 return;
             }
 
-            var (ok, _) = await DataManager.api.CallApiAsync<IdObj>($"/v1/authorisations/UpdateAuthAssignComment?AssignId={System.Convert.ToInt32(aav_Current.AuthorisationAssignId)}&Comment={e_Comment.Text.EncodeNonAsciiCharacters()}&Id={entry.EntryId}&Archived=0", RequestMethod.PUT);
+            var (ok, _) = await DataManager.api.CallApiAsync<IdObj>($"/v1/authorisations/UpdateAuthAssignComment?AssignId={System.Convert.ToInt32(aav_Current.AuthorisationAssignId)}&Comment={System.Uri.EscapeDataString(e_Comment.Text.EncodeNonAsciiCharacters())}&Id={entry.EntryId}&Archived=0", RequestMethod.PUT);
             if (!ok)
             {
                 DataManager.APIFaultMessage("Authorisations/UpdateAuthAssignComment");

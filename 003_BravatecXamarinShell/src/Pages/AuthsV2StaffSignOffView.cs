@@ -619,7 +619,7 @@ namespace Bravatec.Xamarin.Shell.Pages
                                         // The text is encoded for non-ASCII characters and placed
                                         // in the query string. The call blocks the UI thread until
                                         // it completes.
-                                        var (success, result) = Task.Run(async () => await dm.api.CallApiAsync<IdObj>($"/v1/authorisations/CreateAuthAssignComment?AssignId={Convert.ToInt32(d_aav2.Id)}&Comment={StringExtentions.EncodeNonAsciiCharacters(e_Comment.Text)}&Archived=0", RequestMethod.Post)).Result;
+                                        var (success, result) = Task.Run(async () => await dm.api.CallApiAsync<IdObj>($"/v1/authorisations/CreateAuthAssignComment?AssignId={Convert.ToInt32(d_aav2.Id)}&Comment={Uri.EscapeDataString(StringExtentions.EncodeNonAsciiCharacters(e_Comment.Text))}&Archived=0", RequestMethod.Post)).Result;
                                         if (success && result != null)
                                         {
                                             if (d_aav2.Comments == null)
@@ -1218,7 +1218,7 @@ namespace Bravatec.Xamarin.Shell.Pages
                                         bool save = await DisplayAlert("Save Changes?", "Are you sure?", "Yes", "Cancel");
                                         if (save == true)
                                         {
-                                            var (success, result) = Task.Run(async () => await dm.api.CallApiAsync<IdObj>($"/v1/authorisations/UpdateAuthAssignComment?AssignId={Convert.ToInt32(d_aav2.Id)}&Comment={StringExtentions.EncodeNonAsciiCharacters(e_Edit.Text)}&Id={comment.Id}&Archived=0", RequestMethod.Patch)).Result;
+                                            var (success, result) = Task.Run(async () => await dm.api.CallApiAsync<IdObj>($"/v1/authorisations/UpdateAuthAssignComment?AssignId={Convert.ToInt32(d_aav2.Id)}&Comment={Uri.EscapeDataString(StringExtentions.EncodeNonAsciiCharacters(e_Edit.Text))}&Id={comment.Id}&Archived=0", RequestMethod.Patch)).Result;
                                             if (success)
                                             {
                                                 lbl_Comment.Text = e_Edit.Text;
@@ -1266,7 +1266,7 @@ namespace Bravatec.Xamarin.Shell.Pages
                                     // Deletion is a soft delete: the comment is re-sent with
                                     // Archived=1. Locally it is marked archived so DrawComments
                                     // skips it from then on.
-                                    var (success, result) = Task.Run(async () => await dm.api.CallApiAsync<IdObj>($"/v1/authorisations/UpdateAuthAssignComment?AssignId={Convert.ToInt32(d_aav2.Id)}&Comment={StringExtentions.EncodeNonAsciiCharacters(lbl_Comment.Text)}&Id={comment.Id}&Archived=1", RequestMethod.Patch)).Result;
+                                    var (success, result) = Task.Run(async () => await dm.api.CallApiAsync<IdObj>($"/v1/authorisations/UpdateAuthAssignComment?AssignId={Convert.ToInt32(d_aav2.Id)}&Comment={Uri.EscapeDataString(StringExtentions.EncodeNonAsciiCharacters(lbl_Comment.Text))}&Id={comment.Id}&Archived=1", RequestMethod.Patch)).Result;
                                     if(success)
                                     {
                                         (del_tapped.CommandParameter as StackLayout).Children.Remove(g_Comment);
