@@ -37,7 +37,7 @@ namespace Bravatec.Xamarin.Shell
                     // is always sent as 0.
                     return await this.dataManager.api.CallApiAsync<IdObj>
                         (path: string.Format("/v1/authorisations/UpdateAuthAssignComment?AssignId={0}&Comment={1}&Id={2}&Archived=0",
-                         Convert.ToInt32(currentAuthAssign.AuthorisationAssignId), e_Edit.Text.EncodeNonAsciiCharacters(),
+                         Convert.ToInt32(currentAuthAssign.AuthorisationAssignId), Uri.EscapeDataString(e_Edit.Text.EncodeNonAsciiCharacters()),
                          Entry.EntryId), requestMethod: RequestMethod.PUT);
                 };
                 // Blocks the UI thread until the PUT completes.
