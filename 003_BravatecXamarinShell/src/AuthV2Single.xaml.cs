@@ -206,6 +206,11 @@ namespace Bravatec.Xamarin.Shell
 					// time.
 					l_ResourceIds.Remove(Convert.ToInt32(result.ResourceId));
 				}
+				else if (l_ResourceIds.Any())
+				{
+					// A failed fetch skips that id so the next call moves on to the following one.
+					l_ResourceIds.Remove(l_ResourceIds.First());
+				}
 
 				// Status is recalculated after each fetch because the Not Started check depends on
 				// which configured resources have been viewed.
@@ -214,9 +219,9 @@ namespace Bravatec.Xamarin.Shell
 				});
 
 				// Recurses once per remaining resource, so five resources give five nested calls.
-				// If a fetch returns null nothing is added and no id is removed, so the same id is
-				// requested again and the recursion does not end on its own.
-				if (l_ResourcesConfig.Count < i_ResourceCount)
+				// If a fetch returns null nothing is added and that id is skipped, so the recursion
+				// ends once no ids remain.
+				if (l_ResourcesConfig.Count < i_ResourceCount && l_ResourceIds.Any())
 				{
 					var task = Task.Run(async () =>
 					{
