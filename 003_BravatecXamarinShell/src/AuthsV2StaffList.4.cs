@@ -34,10 +34,9 @@ namespace Bravatec.Xamarin.Shell
 				ai_Loading.IsRunning = false;
 				try
 				{
-					// Drops "virtual" users and the signed-in user. If any first name is null,
-					// ToLower throws, the catch swallows it and the whole unfiltered list is
-					// drawn.
-					l_StaffNames = l_StaffNames.Where(w => w.Firstname.ToLower() != "virtual" && w.MultiUserId != DataManager.MultiUser.MultiUserId).ToList();
+					// Drops "virtual" users and the signed-in user. A null first name counts as
+					// not virtual.
+					l_StaffNames = l_StaffNames.Where(w => w.Firstname?.ToLower() != "virtual" && w.MultiUserId != DataManager.MultiUser.MultiUserId).ToList();
 				}
 				catch (Exception)
 				{
