@@ -33,9 +33,10 @@ namespace Bravatec.Xamarin.Shell
             {
                 foreach (var a in l_AuthorisationsList)
                 {
-                    // A group id that appears exactly once in l_MultiAuthGroups is listed under
-                    // its own id; otherwise the chain is walked up to its top-level ancestor.
-                    if (DataManager.l_MultiAuthGroups.Count(c => c.AuthorisationGroupId == a.AuthorisationGroupID) == 1)
+                    // A top-level group id that appears exactly once in l_MultiAuthGroups is listed
+                    // under its own id; otherwise the chain is walked up to its top-level ancestor.
+                    if (DataManager.l_MultiAuthGroups.Count(c => c.AuthorisationGroupId == a.AuthorisationGroupID) == 1
+                        && DataManager.l_MultiAuthGroups.First(c => c.AuthorisationGroupId == a.AuthorisationGroupID).ParentGroupId == 0)
                     {
                         if (l_Filteredlist.Count(c => c.AuthorisationGroupID == a.AuthorisationGroupID) == 0)
                         {
