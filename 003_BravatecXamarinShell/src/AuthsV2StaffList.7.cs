@@ -70,8 +70,8 @@ namespace Bravatec.Xamarin.Shell
         }
         public void refreshDescendants()
         {
-            s_ParentPage.OverlayController.ChangeOverlayText("Loading Checklists");
-            s_ParentPage.OverlayController.ShowOverlay();
+            s_ParentPage.OverlayController?.ChangeOverlayText("Loading Checklists");
+            s_ParentPage.OverlayController?.ShowOverlay();
 
             // The parent list is emptied before loading, so it stays empty if the assigns call
             // fails.

@@ -319,7 +319,7 @@ namespace Bravatec.Xamarin.Shell
             ai_Loading.IsRunning = false;
             // Clears the navigation guard and loading overlay only after the list has been built.
             isNavigating = false;
-            s_ParentPage.OverlayController.HideOverlay();
+            s_ParentPage.OverlayController?.HideOverlay();
 
         }
     }

@@ -11,7 +11,7 @@ namespace Bravatec.Xamarin.Shell
 {
     public partial class AuthsV2StaffList : MenuContainerPage
     {
-        private void b_TickAllReroute(object sender, EventArgs e)
+        private async void b_TickAllReroute(object sender, EventArgs e)
         {
             var s = (global::Xamarin.Forms.Button)sender; //Ticks or unticks all
             int i_GroupId = 0;
@@ -44,16 +44,16 @@ namespace Bravatec.Xamarin.Shell
             var c = false;
             try
             {
-                // Task.Run(...).Result blocks the UI thread until the API call returns; the
-                // overlay shown just above may not repaint until then. Only Item1 of the result is
-                // read, so c is never checked.
-                c = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/authorisations/MultipleSignOffs?Unauthorise={b_Unauthorise}",
-                    Bravatec.Xamarin.Forms.RequestMethod.POST, l_AssignIds)).Result.Item1;
+                // The API call is awaited, so the overlay shown just above can repaint while it
+                // runs. Only Item1 of the result is read, so c is never checked.
+                c = (await DataManager.api.CallApiAsync<bool>($"/v1/authorisations/MultipleSignOffs?Unauthorise={b_Unauthorise}",
+                    Bravatec.Xamarin.Forms.RequestMethod.POST, l_AssignIds)).Item1;
             }
             catch (Exception)
             {
-                // The alert is not awaited and the return skips HideOverlay below, so the overlay
-                // shown above stays up after an error.
+                // The alert is not awaited; the overlay is hidden here because the return skips
+                // HideOverlay below.
+                s_ParentPage.OverlayController?.HideOverlay();
                 DisplayAlert("Oops", "Error. Please back out and try again", "Cancel");
                 return;
             }
@@ -113,7 +113,7 @@ namespace Bravatec.Xamarin.Shell
 
             // This is reached only on success and runs even if the overlay was already visible
             // before this handler.
-            s_ParentPage.OverlayController.HideOverlay();
+            s_ParentPage.OverlayController?.HideOverlay();
         }
     }
 }

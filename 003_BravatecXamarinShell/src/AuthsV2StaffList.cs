@@ -289,7 +289,7 @@ namespace Bravatec.Xamarin.Shell
                 // load started just above is not awaited, so the overlay can close before the data
                 // has arrived.
                 Task.Delay(1500).Wait();
-                s_ParentPage.OverlayController.HideOverlay();
+                s_ParentPage.OverlayController?.HideOverlay();
             }
             else
             {
@@ -409,8 +409,8 @@ namespace Bravatec.Xamarin.Shell
                 // groups already held by DataManager.
                 if (DataManager.l_MultiAuthGroups == null || (DataManager.l_MultiAuthGroups != null && DataManager.l_MultiAuthGroups.Count == 0))
                 {
-                    s_ParentPage.OverlayController.ChangeOverlayText("Loading Checklists");
-                    s_ParentPage.OverlayController.ShowOverlay();
+                    s_ParentPage.OverlayController?.ChangeOverlayText("Loading Checklists");
+                    s_ParentPage.OverlayController?.ShowOverlay();
                     DataManager.GetAuthorisationAssignStaffGroups();
                     // Waits until the group list is set or an API fault is flagged. The loop has
                     // no delay and no timeout, so it relies on GetAuthorisationAssignStaffGroups
@@ -505,7 +505,7 @@ namespace Bravatec.Xamarin.Shell
                             // named.
                             if (l_SiteInfo.Count == l_Sites.Count)
                             {
-                                s_ParentPage.OverlayController.ChangeOverlayText($"Getting Sites {l_SiteInfo.Count}/{l_Sites.Count}");
+                                s_ParentPage.OverlayController?.ChangeOverlayText($"Getting Sites {l_SiteInfo.Count}/{l_Sites.Count}");
                             }
                         }
                         else
@@ -571,7 +571,7 @@ namespace Bravatec.Xamarin.Shell
                             // user sent.
                             if (l_OutstandingDescendants.Count == l_Descendants.Count)
                             {
-                                s_ParentPage.OverlayController.ChangeOverlayText($"Getting Descendants {l_Descendants.Count}/{l_Descendants.Count}");
+                                s_ParentPage.OverlayController?.ChangeOverlayText($"Getting Descendants {l_Descendants.Count}/{l_Descendants.Count}");
                             }
                         }
                         else
@@ -623,7 +623,7 @@ namespace Bravatec.Xamarin.Shell
                 // that mode, their assignments and evidence are loaded into this page instead.
                 if (!b_AllDescendants)
                 {
-                    s_ParentPage.OverlayController.HideOverlay();
+                    s_ParentPage.OverlayController?.HideOverlay();
                     b_SkipOnAppearing = false;
                     redraw = true;
                     Navigation.PushAsync(new Bravatec.Xamarin.Shell.Pages.AuthsV2StaffSignOffView(DataManager, i_StaffMuid, s_StaffName, this));
