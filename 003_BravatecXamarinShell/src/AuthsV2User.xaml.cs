@@ -245,24 +245,23 @@ namespace Bravatec.Xamarin.Shell
                     {
                         l_TempAssigns = l_UserAssigns.Where(w => w.AuthorisationGroupID == i_AuthGroupId).ToList();
                         var b_MoreChildGroups = true;
-                        var ParentGroupId = i_AuthGroupId;
+                        var l_ParentGroupIds = new List<int> { i_AuthGroupId };
                         // An exception inside the walk is swallowed, so any assignments gathered
                         // so far are still drawn.
                         try
                         {
-                            // Each pass adds assignments from every child of the current group,
-                            // but it descends only into the first child. Grandchildren under the
-                            // other children are not collected. The loop ends when a group has no
-                            // children.
+                            // Each pass adds assignments from every child of the current groups,
+                            // then descends into all of those children. The loop ends when none
+                            // of the current groups has children.
                             while (b_MoreChildGroups)
                             {
-                                if (DataManager.l_MultiAuthGroups.Any(t => t.ParentGroupId == ParentGroupId))
+                                if (DataManager.l_MultiAuthGroups.Any(t => l_ParentGroupIds.Any(p => t.ParentGroupId == p)))
                                 {
-                                    foreach (var ag in DataManager.l_MultiAuthGroups.Where(w => w.ParentGroupId == ParentGroupId))
+                                    foreach (var ag in DataManager.l_MultiAuthGroups.Where(w => l_ParentGroupIds.Any(p => w.ParentGroupId == p)))
                                     {
                                         l_TempAssigns.AddRange(l_UserAssigns.Where(w => w.AuthorisationGroupID == ag.AuthorisationGroupId));
                                     }
-                                    ParentGroupId = (int)DataManager.l_MultiAuthGroups.Where(w => w.ParentGroupId == ParentGroupId).First().AuthorisationGroupId;
+                                    l_ParentGroupIds = DataManager.l_MultiAuthGroups.Where(w => l_ParentGroupIds.Any(p => w.ParentGroupId == p)).Select(s => (int)s.AuthorisationGroupId).ToList();
                                 }
                                 else
                                 {
@@ -395,7 +394,7 @@ namespace Bravatec.Xamarin.Shell
                                 // multi-level configuration has key 271 with the value "1". This
                                 // filtering happens before any drawing, so every later list
                                 // (l_TempAssigns, the pushed list) already excludes them.
-                                if (!DataManager.MultiUser.GenericConfigMultiLevel.Any(t => t.Generic_Configuration_Key_Id == 271 && t.Value == "1"))
+                                if (DataManager.MultiUser?.GenericConfigMultiLevel.Any(t => t.Generic_Configuration_Key_Id == 271 && t.Value == "1") != true)
                                 {
                                     l_UserAssigns = l_UserAssigns.Where(t => !t.Manager_Only).ToList();
                                 }
