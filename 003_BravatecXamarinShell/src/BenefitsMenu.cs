@@ -107,9 +107,9 @@ namespace Bravatec.Xamarin.Shell
             catch (Exception ex)
             {
                 // A failed load of a subfolder shows the parent tile's alternative content
-                // instead. parentTile is null on the initial load, so a failure there throws again
-                // from this handler.
-                Navigation.PushAsync(new BenefitsContent(dataManager, parentTile.l_AlternativeTileContent.FirstOrDefault(), parentTile.l_Images));
+                // instead. parentTile is null on the initial load, so nothing is shown then.
+                if (parentTile != null)
+                    Navigation.PushAsync(new BenefitsContent(dataManager, parentTile.l_AlternativeTileContent.FirstOrDefault(), parentTile.l_Images));
                 return;
             }
         }
@@ -122,7 +122,7 @@ namespace Bravatec.Xamarin.Shell
         {
             // Starts at -1 so the first row added, back link or tile, becomes row 0.
             int i_Row = -1;
-            if (Parent_Id > 0)
+            if (Parent_Id > 0 && l_ParentFolders.LastOrDefault() != Parent_Id)
             {
                 // Pushed before the UI work runs, so the back handler always finds this id on the
                 // stack.
@@ -443,9 +443,10 @@ namespace Bravatec.Xamarin.Shell
                 if(s_split.Length > 1)
                 {
                     // Blocks the UI thread on the API call; a failed call with a null Response
-                    // throws from .Values here.
+                    // opens nothing.
                     var getResults = Task.Run(async () => await dataManager.api.CallApiAsync<Dictionary<string, string>>("/v1/news/AzureUrl?ContainerName=resources&Filename=" + s_split[1])).Result.Response;
-                    GetAzureStorageUrlCompleted(getResults.Values.ToList());
+                    if (getResults != null)
+                        GetAzureStorageUrlCompleted(getResults.Values.ToList());
                 }
             }
         }
