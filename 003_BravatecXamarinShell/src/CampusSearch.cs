@@ -238,7 +238,7 @@ namespace Bravatec.Xamarin.Shell
             l_AllFilters = l_AllFilters.Distinct().ToList();
 
             // Default to all checked
-            l_ActiveFilters.AddRange(l_AllFilters);
+            l_ActiveFilters.AddRange(l_AllFilters.Except(l_ActiveFilters));
 
             // The channels are stored before drawing, because both draw methods read l_Channels
             // rather than taking a parameter.
@@ -695,9 +695,8 @@ namespace Bravatec.Xamarin.Shell
                 {
                     if (sw_State.IsChecked)
                     {
-                        // Adding does not check for an existing entry, but Remove deletes only one
-                        // copy. Re-checking a filter that was already present can leave
-                        // duplicates, so one later uncheck does not hide that category.
+                        // The box is checked only while its entry is in the list, so checking
+                        // adds the one entry and unchecking removes it.
                         l_ActiveFilters.Add(s);
                     }
                     else
@@ -828,8 +827,8 @@ namespace Bravatec.Xamarin.Shell
                     IDevice device = DependencyService.Get<IDevice>();
                     if (device != null)
                     {
-                        // On older Android API levels the only step is a storage permission check
-                        // with an alert if it is denied. The file is not opened on that path.
+                        // On older Android API levels a storage permission check runs first, with
+                        // an alert if it is denied. Once granted, the file opens through the system.
                         if (device.OldAPILevel())
                         {
                             try
@@ -840,6 +839,10 @@ namespace Bravatec.Xamarin.Shell
                                     if (st != PermissionStatus.Granted)
                                     {
                                         await DisplayAlert(HelperMethods.GetTranslationText("Need Access", dataManager), HelperMethods.GetTranslationText("This app requires access to storage in order to download files", dataManager), "OK");
+                                    }
+                                    else
+                                    {
+                                        Device.OpenUri(new Uri(Url));
                                     }
                                 });
                             }

@@ -1496,6 +1496,10 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                                     {
                                         await Application.Current.MainPage.DisplayAlert(HelperMethods.GetTranslationText("Need Access", dataManager), HelperMethods.GetTranslationText("This app requires access to storage in order to download files", dataManager), "OK");
                                     }
+                                    else
+                                    {
+                                        Device.OpenUri(new System.Uri(Url));
+                                    }
                                 });
                             }
                             catch { }
