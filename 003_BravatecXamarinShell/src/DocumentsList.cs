@@ -110,7 +110,7 @@ namespace Bravatec.Xamarin.Shell
                 {                    
                     // The stored blob name is the document id and file name joined by an
                     // underscore. For example, id 42 with "report.pdf" gives "42_report.pdf".
-                    var urlResult = await DataManager.api.CallApiAsync<Dictionary<string, string>>($"/v1/news/AzureUrl?ContainerName=documents&Filename={doc.DocId}_{doc.FileName}");
+                    var urlResult = await DataManager.api.CallApiAsync<Dictionary<string, string>>($"/v1/news/AzureUrl?ContainerName=documents&Filename={Uri.EscapeDataString($"{doc.DocId}_{doc.FileName}")}");
                     return urlResult.Item2;
                 }).Result;
 

@@ -379,7 +379,7 @@ namespace Bravatec.Xamarin.Shell.Controllers
             }
 
             //return if the action is cancel
-            if (mediaType == HelperMethods.GetTranslationText("Cancel", dataManager ))
+            if (mediaType == null || mediaType == HelperMethods.GetTranslationText("Cancel", dataManager ))
             {
                 return (ContentType.None, null);
             }
@@ -714,9 +714,9 @@ namespace Bravatec.Xamarin.Shell.Controllers
                 await dataManager.api.UploadFile($"/v1/misc/UploadFile?Container={Container}", RequestMethod.POST, fileUpload.BytesToUpload.ToArray(), docid_result.Id.ToString(), $"{docid_result.Id}_{fileUpload.FileName}.{fileUpload.FileExtention.Replace(".", "")}");
 
 
-                // FileName and FileExtension go into the query string unescaped, so a name
-                // containing '&', '=' or '#' changes how the server reads the parameters.
-                await dataManager.api.CallApiAsync<string>($"/v1/misc/EndDocumentUpload?Id={docid_result.Id}&FileName={fileUpload.FileName}&FileExtension={fileUpload.FileExtention.Replace(".", "")}", RequestMethod.DELETE);
+                // FileName and FileExtension are escaped for the query string, so a name
+                // containing '&', '=' or '#' stays part of its parameter value.
+                await dataManager.api.CallApiAsync<string>($"/v1/misc/EndDocumentUpload?Id={docid_result.Id}&FileName={Uri.EscapeDataString(fileUpload.FileName)}&FileExtension={Uri.EscapeDataString(fileUpload.FileExtention.Replace(".", ""))}", RequestMethod.DELETE);
 
 
                 return docid_result;
