@@ -1080,7 +1080,7 @@ namespace Bravatec.Xamarin.Shell
                 // Without any categories, items are filtered by a case-insensitive substring of
                 // the description. An empty term matches every item.
                 string s_SearchTerms = string.IsNullOrWhiteSpace(e_Search.Text) ? "" : e_Search.Text.ToLower();
-                l = l.Where(w => w.Description.ToLower().Contains(s_SearchTerms)).ToList();
+                l = l.Where(w => (w.Description ?? "").ToLower().Contains(s_SearchTerms)).ToList();
             }
             List<Resources> l_OrderByItems = new List<Resources>();
             foreach (Resources res in l.Where(c => c.ResourceType != "Thumbnail" && c.ResourceType != "Category" && c.DisplayOrder.HasValue).OrderBy(a => a.DisplayOrder.Value))
@@ -1388,6 +1388,10 @@ namespace Bravatec.Xamarin.Shell
                 {
                     ItemClickedProgress(rc);
                 }
+                else
+                {
+                    Interlocked.Exchange(ref _isNavigating, 0);
+                }
             }
             else
             {
@@ -1439,6 +1443,7 @@ namespace Bravatec.Xamarin.Shell
                     catch (Exception ex)
                     {
                         DataManager.APIFaultMessage("News/AzureUrl");
+                        Interlocked.Exchange(ref _isNavigating, 0);
                     }
                 }
                 else
@@ -1482,6 +1487,7 @@ namespace Bravatec.Xamarin.Shell
                         catch (Exception ex)
                         {
                             DataManager.APIFaultMessage("News/AzureUrl");
+                            Interlocked.Exchange(ref _isNavigating, 0);
                         }
                     }
                 }
@@ -1783,7 +1789,7 @@ namespace Bravatec.Xamarin.Shell
                             {
                                 continue;
                             }
-                            var res_Assigned = DataManager.l_ResourceCategories.FirstOrDefault(f => f.ResourceCategoryId == r.ResourceCategoryId.Value);
+                            var res_Assigned = DataManager.l_ResourceCategories.FirstOrDefault(f => f.ResourceCategoryId == r.ResourceCategoryId);
                             if (res_Assigned != null && res_Assigned.ParentCategoryId != 0)
                             {
                                 // Walks up the parents until reaching 0. If a parent is missing

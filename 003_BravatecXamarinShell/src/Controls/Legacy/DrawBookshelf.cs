@@ -951,9 +951,9 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
             else
             {
                 // Without any categories, every item is matched on its description. An empty
-                // search term matches all items, but an item with a null Description throws here.
+                // search term matches all items, and a null Description is treated as empty.
                 string s_SearchTerms = string.IsNullOrWhiteSpace(e_Search.Text) ? "" : e_Search.Text.ToLower();
-                l_Items = l_Items.Where(w => w.Description.ToLower().Contains(s_SearchTerms)).ToList();
+                l_Items = l_Items.Where(w => (w.Description ?? "").ToLower().Contains(s_SearchTerms)).ToList();
             }
 
             List<Bravatec.Core.Models.Sql.Tables.Resources> l_Sorted = new List<Bravatec.Core.Models.Sql.Tables.Resources>();
@@ -1332,6 +1332,10 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                 {
                     ItemClickedProgress(rc_Sel);
                 }
+                else
+                {
+                    Interlocked.Exchange(ref _isNavigating, 0);
+                }
             }
             else
             {
@@ -1407,6 +1411,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                     catch
                     {
                         DataManager.APIFaultMessage("News/AzureUrl");
+                        Interlocked.Exchange(ref _isNavigating, 0);
                     }
                 }
                 else
@@ -1458,6 +1463,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                         catch
                         {
                             DataManager.APIFaultMessage("News/AzureUrl");
+                            Interlocked.Exchange(ref _isNavigating, 0);
                         }
 
                     }
@@ -1468,8 +1474,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
         }
 
         /// <summary>
-        /// Plays the first returned URL. If it is blank, nothing happens and the guard is not
-        /// released here.
+        /// Plays the first returned URL. If it is blank, nothing is played and the guard is
+        /// released.
         /// </summary>
         private void GetAzureStorageUrlVideoCompleted(List<string> result)
         {
@@ -1488,6 +1494,10 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                         Interlocked.Exchange(ref _isNavigating, 0);
                     });
                 }
+                else
+                {
+                    Interlocked.Exchange(ref _isNavigating, 0);
+                }
 
             }
             catch (Exception e)
@@ -1502,13 +1512,14 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
             {
                 string Url = result.FirstOrDefault();
 
-                // An empty result shows an alert, and the guard is not released on this path.
+                // An empty result shows an alert and releases the guard.
                 if (string.IsNullOrWhiteSpace(Url))
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         parentPage.DisplayAlert("Oops!", "No Url found", "OK");
                     });
+                    Interlocked.Exchange(ref _isNavigating, 0);
                 }
                 else
                 {
@@ -1837,10 +1848,9 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                             // the way is missing.
                             if (r.ResourceCategoryId == null || r.ResourceCategoryId == 0 || (r.ResourceCategoryId != null && DataManager.l_ResourceCategories.Count(c => c.ResourceCategoryId == r.ResourceCategoryId.Value) == 1))
                             {
-                                // A result with a null ResourceCategoryId throws here. The
-                                // exception is caught below, and the remaining results are not
-                                // merged.
-                                ResourceCategories res_Assigned = DataManager.l_ResourceCategories.FirstOrDefault(f => f.ResourceCategoryId == r.ResourceCategoryId.Value);
+                                // A result with a null ResourceCategoryId matches no category
+                                // here and is added below.
+                                ResourceCategories res_Assigned = DataManager.l_ResourceCategories.FirstOrDefault(f => f.ResourceCategoryId == r.ResourceCategoryId);
 
                                 if (res_Assigned != null && res_Assigned.ParentCategoryId != 0)
                                 {
