@@ -422,8 +422,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
 
         public async void GetValidCombinedProducts()
         {
-            // b_GettingValidProds blocks concurrent reloads. It is cleared only in the completion
-            // handlers, so a failed or invalid response leaves reloads blocked.
+            // b_GettingValidProds blocks concurrent reloads. It is cleared in the completion
+            // handlers, or by StopReload when the response is invalid or the request fails.
             if (!b_GettingValidProds)
             {
                 b_GettingValidProds = true;
@@ -441,10 +441,12 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                         {
                             GetMultiUserValidProductsCombinedCompleted(results);
                         }
+                        else StopReload();
                     }
                     catch (Exception ex)
                     {
                         DataManager.APIFaultMessage("Courses/MultiUserAssignedCourses");
+                        StopReload();
                     }
                 }
                 else if (DataManager.SingleUser != null)
@@ -456,13 +458,27 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                         {
                             GetSingleUserValidProductsCompleted(results);
                         }
+                        else StopReload();
                     }
                     catch
                     {
                         DataManager.APIFaultMessage("Courses/SingleUserAssignedCourses");
+                        StopReload();
                     }
                 }
             }
+        }
+
+        private void StopReload()
+        {
+            b_GettingValidProds = false;
+
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                ai_Loading.IsRunning = false;
+
+                ai_Loading.IsVisible = false;
+            });
         }
 
         private void GetMultiUserValidProductsCombinedCompleted(MultiUserAssignedCourses mac_Return)
@@ -1241,8 +1257,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                     return;
                 }
 
-                // On this path _isNavigating stays true, so later course taps return early at the
-                // start of the tap command.
+                // On this path _isNavigating is cleared, so later course taps are handled.
+                _isNavigating = false;
                 DataManager.APIFaultMessage("Courses/SSO");
             }
         }
