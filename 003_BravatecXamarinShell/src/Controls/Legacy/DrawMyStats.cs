@@ -224,6 +224,15 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
 
             if (dataManager.MultiUser != null)
             {
+                if (dataManager.Options.ShowStatsDocumentButton)
+                {
+                    gDocs.Children.Add(btnDocs, 0, 0);
+                }
+                if (btn_Incidents != null)
+                {
+                    gDocs.Children.Add(btn_Incidents, 1, 0);
+                }
+
                 if (gDocs.Children.Count > 0)
                 {
                     g_Main.Children.Add(gDocs, 0, 3);
@@ -251,8 +260,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
             if (DataManager.l_ProductsUsed.Count == 0)
             {
                
-                // After a fresh product fetch, GetProductsUsedCompleted loads stats only when a
-                // specific multi user id was given.
+                // After a fresh product fetch, GetProductsUsedCompleted loads stats for the given
+                // multi user id, or for the logged-in user when none was given.
                 var result3 = await DataManager.api.CallApiAsync<List<ProductsUsed>>("/v1/courses/AllProducts", RequestMethod.GET);
                 var success = result3.Item1;
                 var achievements = result3.Item2;
@@ -360,6 +369,13 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                         LoadStats(0, i_MultiUserIdToLoad, s_NameToLoad, s_PositionToLoad);
                     });
                     
+                }
+                else
+                {
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        LoadLoggedInUserStats();
+                    });
                 }
             }
             catch (Exception ex)
