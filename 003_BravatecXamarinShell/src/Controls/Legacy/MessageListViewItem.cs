@@ -46,11 +46,15 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
         #region Equality Operators
         /// <summary>
         /// Equality compares MessageId only, so two rows for the same message are equal even when
-        /// their text, colours or commands differ. Either operand being null throws
-        /// NullReferenceException, since MessageId is read without a null check.
+        /// their text, colours or commands differ. Two null operands are equal; a single null
+        /// operand is not equal to any item.
         /// </summary>
         public static bool operator ==(MessageListViewItem message1, MessageListViewItem message2)
         {
+            if (ReferenceEquals(message1, message2))
+                return true;
+            if (ReferenceEquals(message1, null) || ReferenceEquals(message2, null))
+                return false;
             if (message1.MessageId == message2.MessageId)
                 return true;
             else
