@@ -377,7 +377,7 @@ namespace Bravatec.Xamarin.Shell.Controls
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void UpdateLikes(object sender, EventArgs e)
+		private async void UpdateLikes(object sender, EventArgs e)
 		{
 			// This expects the sender to be the like-image grid whose first child is the
 			// SvgCachedImage, and whose grandparent is the emotions stack carrying the NewsId in
@@ -412,10 +412,9 @@ namespace Bravatec.Xamarin.Shell.Controls
 
 				try
 				{
-					// .Result blocks the UI thread until the server replies.
-					var result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/news/Like?NewsId={nlvi.NewsItemId}&MultiUserId={DataManager.MultiUser.MultiUserId}", Bravatec.Xamarin.Forms.RequestMethod.POST));
+					var result = await DataManager.api.CallApiAsync<bool>($"/v1/news/Like?NewsId={nlvi.NewsItemId}&MultiUserId={DataManager.MultiUser.MultiUserId}", Bravatec.Xamarin.Forms.RequestMethod.POST);
 
-					if (result.Result.Result) // If the api call was successful
+					if (result.Result) // If the api call was successful
 					{
 						nlvi.Navigating = false;
 					}
@@ -423,6 +422,10 @@ namespace Bravatec.Xamarin.Shell.Controls
 				catch
 				{
 					DataManager.APIFaultMessage($"News/Like");
+				}
+				finally
+				{
+					nlvi.Navigating = false;
 				}
 			}
 			else //If it is liked (Is 1)
@@ -437,9 +440,9 @@ namespace Bravatec.Xamarin.Shell.Controls
 
 				try
 				{
-					var result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/news/Like?NewsId={nlvi.NewsItemId}&MultiUserId={DataManager.MultiUser.MultiUserId}", Bravatec.Xamarin.Forms.RequestMethod.DELETE));
+					var result = await DataManager.api.CallApiAsync<bool>($"/v1/news/Like?NewsId={nlvi.NewsItemId}&MultiUserId={DataManager.MultiUser.MultiUserId}", Bravatec.Xamarin.Forms.RequestMethod.DELETE);
 
-					if (result.Result.Result) // If the api call was successful
+					if (result.Result) // If the api call was successful
 					{
 						nlvi.Navigating = false;
 					}
@@ -447,6 +450,10 @@ namespace Bravatec.Xamarin.Shell.Controls
 				catch
 				{
 					DataManager.APIFaultMessage($"News/Unlike");
+				}
+				finally
+				{
+					nlvi.Navigating = false;
 				}
 			}
 		}

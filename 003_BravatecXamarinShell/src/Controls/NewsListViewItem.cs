@@ -526,7 +526,7 @@ namespace Bravatec.Xamarin.Shell.Controls
             }
         }
 
-        void ExecuteLikeItem()
+        async void ExecuteLikeItem()
         {
             if (Navigating)
                 return;
@@ -548,7 +548,7 @@ namespace Bravatec.Xamarin.Shell.Controls
 
                 try
                 {
-                    if (Task.Run(async () => await _api.CallApiAsync<bool>(string.Format("/v1/news/Like?NewsId={0}&MultiUserId={1}", NewsItemId, ((MultiUser)DataManager.MultiUser).MultiUserId), RequestMethod.Post)).Result.Item1)
+                    if ((await _api.CallApiAsync<bool>(string.Format("/v1/news/Like?NewsId={0}&MultiUserId={1}", NewsItemId, ((MultiUser)DataManager.MultiUser).MultiUserId), RequestMethod.Post)).Item1)
                     {
                         Navigating = false;
                     }
@@ -556,6 +556,10 @@ namespace Bravatec.Xamarin.Shell.Controls
                 catch
                 {
                     DataManager.APIFaultMessage("News/Like");
+                }
+                finally
+                {
+                    Navigating = false;
                 }
             }
             else
@@ -572,7 +576,7 @@ namespace Bravatec.Xamarin.Shell.Controls
 
                 try
                 {
-                    if (Task.Run(async () => await _api.CallApiAsync<bool>(string.Format("/v1/news/Like?NewsId={0}&MultiUserId={1}", NewsItemId, ((MultiUser)DataManager.MultiUser).MultiUserId), RequestMethod.Unlike)).Result.Item1)
+                    if ((await _api.CallApiAsync<bool>(string.Format("/v1/news/Like?NewsId={0}&MultiUserId={1}", NewsItemId, ((MultiUser)DataManager.MultiUser).MultiUserId), RequestMethod.Unlike)).Item1)
                     {
                         Navigating = false;
                     }
@@ -580,6 +584,10 @@ namespace Bravatec.Xamarin.Shell.Controls
                 catch
                 {
                     DataManager.APIFaultMessage("News/Unlike");
+                }
+                finally
+                {
+                    Navigating = false;
                 }
             }
         }
@@ -674,7 +682,7 @@ namespace Bravatec.Xamarin.Shell.Controls
                 {
                     var r = await Application.Current.MainPage.DisplayActionSheet(HelperMethods.GetTranslationText("Links", DataManager), HelperMethods.GetTranslationText("Cancel", DataManager), null, linkList.ToArray());
 
-                    if (r != null && r != "Cancel")
+                    if (r != null && linkList.Contains(r))
                         r.OpenLinkInNewPage();
                 }
             }
@@ -737,7 +745,7 @@ namespace Bravatec.Xamarin.Shell.Controls
                 {
                     var r = await Application.Current.MainPage.DisplayActionSheet(HelperMethods.GetTranslationText("Links", DataManager), HelperMethods.GetTranslationText("Cancel", DataManager), null, linkList.ToArray());
 
-                    if (r != null && r != "Cancel")
+                    if (r != null && linkList.Contains(r))
                     {
                         if ((r.ToLower().Contains("/xconsole/documents/") || r.ToLower().Contains("/xconsole/resources/")))
                         {
@@ -819,7 +827,7 @@ namespace Bravatec.Xamarin.Shell.Controls
                     if (links.Count > 1)
                     {
                         var choice = await Application.Current.MainPage.DisplayActionSheet(HelperMethods.GetTranslationText("Links", DataManager), HelperMethods.GetTranslationText("Cancel", DataManager), null, links.Select(c => c.Key).ToArray());
-                        link = choice != "Cancel" && choice != null ? links[choice] : null;
+                        link = choice != null && links.TryGetValue(choice, out var chosenLink) ? chosenLink : null;
                     }
 
                     if (link != null)
@@ -1205,7 +1213,7 @@ namespace Bravatec.Xamarin.Shell.Controls
 
                 try
                 {
-                    if (Task.Run(async () => await _api.CallApiAsync<bool>("/v1/news/NewsId", RequestMethod.Delete, newsItem)).Result.Item1)
+                    if ((await _api.CallApiAsync<bool>("/v1/news/NewsId", RequestMethod.Delete, newsItem)).Item1)
                     {
                         Active = 0;
                         OnPropertyChanged("ShowPost");
@@ -1222,6 +1230,10 @@ namespace Bravatec.Xamarin.Shell.Controls
                 catch
                 {
                     DataManager.APIFaultMessage("News/NewsId");
+                }
+                finally
+                {
+                    Navigating = false;
                 }
             });
         }
