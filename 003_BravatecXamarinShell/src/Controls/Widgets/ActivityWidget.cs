@@ -58,7 +58,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                 l_MenuActivities = result.Item2;
                 // The grid is built on the main thread because the await may resume on another
                 // thread, and Xamarin.Forms views must be changed on the UI thread.
-                Device.BeginInvokeOnMainThread(() => { DrawActivityFrame(); });
+                Device.BeginInvokeOnMainThread(() => { try { DrawActivityFrame(); } catch (Exception) { } });
 
             }
             catch (Exception)
@@ -155,8 +155,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                     };
                     // Only the first media entry is used. A URL ending in ".svg" goes to the SVG
                     // loader and anything else to the plain image loader. Empty Media, or a value
-                    // that is not an absolute URI, throws here, and the exception reaches the
-                    // catch in GetData, so the card is never drawn.
+                    // that is not an absolute URI, throws here, and the exception is caught
+                    // around the main-thread draw call, so the card is never drawn.
                     if (menuItem.Media.First().Value.ToString().ToLower().EndsWith(".svg"))
                         img.Source = SvgImageSource.FromUri(new Uri(menuItem.Media.First().Value.ToString()), 0, 0, true);
                     else
