@@ -72,8 +72,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 
         /// <summary>
         /// Fire-and-forget: nothing awaits this method, so any exception thrown inside escapes
-        /// unobserved. On a failed call nothing happens, and the spinner stays in row 1 with no
-        /// empty-state note.
+        /// unobserved. On a failed call the spinner is removed and the empty-state note is shown.
         /// </summary>
         private async void CallDiscounts()
         {
@@ -88,6 +87,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                 if (b_Success)
                 {
                     l_Discounts = response;
+                }
+                {
                     // The list is fetched on a pool thread, but grid children may only be changed
                     // on the UI thread, so removing the spinner and drawing run here.
                     Device.BeginInvokeOnMainThread(() =>
