@@ -420,7 +420,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                         {
                             #region Breadcrumbs
 
-                            Grid g_Breadcrumbs = new Grid { BackgroundColor = Color.White };
+                            Grid g_Breadcrumbs = new Grid { BackgroundColor = Color.White, StyleId = "Breadcrumbs" };
                             g_Breadcrumbs.RowDefinitions.Add(new RowDefinition { Height = new GridLength(50, GridUnitType.Absolute) });
                             g_Breadcrumbs.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50, GridUnitType.Absolute) });
                             g_Breadcrumbs.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
@@ -448,9 +448,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                                         // are left. An empty trail makes Last() throw, and the
                                         // empty catch ignores it.
                                         l_DiscoverBreadcrumbs.Remove(l_DiscoverBreadcrumbs.Last().Key);
-                                        // The cast to short truncates group ids above 32767, and
-                                        // the same cast is used when entering a group.
-                                        i_ParentGroupId = l_DiscoverBreadcrumbs.Count > 0 ? (short)l_DiscoverBreadcrumbs.Last().Key : 0;
+                                        // The same cast to int is used when entering a group.
+                                        i_ParentGroupId = l_DiscoverBreadcrumbs.Count > 0 ? (int)l_DiscoverBreadcrumbs.Last().Key : 0;
                                         DrawDiscover(true);
 
                                         #endregion
@@ -635,10 +634,9 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
             }
             var Height = SelectedIsAll ? 380 : 350;
 
-            // A new row starts whenever the child count is a multiple of the column count. With 2
-            // columns and a breadcrumb bar already present (1 child), the first tile gets column 1
-            // beside it rather than a fresh row.
-            if (g_Tiles.Children.Count % g_Tiles.ColumnDefinitions.Count == 0)
+            // A new row starts whenever the count of children other than the breadcrumb bar is a
+            // multiple of the column count.
+            if (g_Tiles.Children.Count(c => c.StyleId != "Breadcrumbs") % g_Tiles.ColumnDefinitions.Count == 0)
             {
                 g_Tiles.RowDefinitions.Add(new RowDefinition { Height = new GridLength(Height, GridUnitType.Auto) });
                 i_Column = 0;
@@ -719,8 +717,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                     }
 
                     // Every 2 seconds the visible cover fades out and the next index fades in,
-                    // going back to 0 after the last. Returning true keeps the timer running for
-                    // the life of the app, even after the tile is removed.
+                    // going back to 0 after the last. The timer keeps running while the tile's card
+                    // is in the tiles grid and stops once it has been removed.
                     Device.StartTimer(TimeSpan.FromSeconds(2), () =>
                     {
                         CachedImage lastImg = (CachedImage)g_Tile.Children.FirstOrDefault(f => f is CachedImage && f.Opacity != 0);
@@ -730,7 +728,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                         i_CoverCounter++;
                         var nextClassId = lastImg.ClassId.Substring(0, lastImg.ClassId.IndexOf("|") + 1) + i_CoverCounter;
 
-                        var newImage = (CachedImage)g_Tile.Children.FirstOrDefault(f => f is Image && f.ClassId == nextClassId);
+                        var newImage = (CachedImage)g_Tile.Children.FirstOrDefault(f => f is CachedImage && f.ClassId == nextClassId);
 
                         if (newImage == null)
                         {
@@ -748,7 +746,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                             newImage.FadeTo(1, 250);
                         }
 
-                        return true;
+                        return g_Tile.Parent?.Parent == g_Tiles || g_Tile.Parent?.Parent?.Parent == g_Tiles;
                     });
                     #endregion
                 }
@@ -1463,7 +1461,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                             // in the trail, and Name.Value throws if the item has no text content.
                             l_DiscoverBreadcrumbs.Add(item.Id.Value, Name.Value.ToString());
 
-                            i_ParentGroupId = (short)item.Id;
+                            i_ParentGroupId = (int)item.Id;
                             DrawDiscover(true);
                         }
                         break;
