@@ -149,7 +149,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                         var configuration_Active = uj_Config.Properties.FirstOrDefault(w => w.Ref == "active");
                         // Only the value "false", in any case, hides the tile. Any other value
                         // shows it.
-                        var _active_string = configuration_Active.Value.ToString().ToLower();
+                        var _active_string = configuration_Active?.Value?.ToString().ToLower();
                         if (_active_string != "false")
                         {
                             // This configuration's type-2 progress row. Without one, the tile
@@ -900,6 +900,11 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
             var headerData = await dataManager.api.CallApiAsync<Core.Models.Api.LearningJourney.UserJourney>($"/v1/Journey/user/{JourneyId}", RequestMethod.GET, null);
 
             var newJourney = headerData.Item2;
+            if (newJourney == null)
+            {
+                HideOverlay();
+                return;
+            }
             
             // Reverse() buffers the stack first, so removing pages during this loop doesn't break
             // enumeration. The walk goes from top to bottom and stops at the first Menu page.
