@@ -418,6 +418,10 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                     {
                         var item = (Bravatec.Core.Models.Api.LearningJourney.Item)_contentSectionSub_Item;
 
+                        //Check the item isn't in active
+                        if (item.Properties?.Find(f => f.Ref.ToLower() == "active" && f.Value.ToString().ToLower() == "false" ? true : false) != null)
+                            continue;
+
                         // Items inside a subsection pass the subsection as their parent. Their
                         // last-child margin and timeline end are therefore judged against the
                         // subsection's children.
@@ -759,9 +763,10 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
             // The card takes the row added at the start of this method.
             g_SectionsModal.Children.Add(g_ContentModal, 0, g_SectionsModal.RowDefinitions.Count - 1);
 
-            // Every drawn item adds the section grid to the page stack, which is why sections
+            // The first drawn item adds the section grid to the page stack, which is why sections
             // without drawn items never appear.
-            sl_JourneysModal.Children.Add(g_SectionsModal);
+            if (!sl_JourneysModal.Children.Contains(g_SectionsModal))
+                sl_JourneysModal.Children.Add(g_SectionsModal);
 
 
 
