@@ -93,6 +93,11 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                     // With exactly one journey, the list is fetched again without paging and its
                     // first entry is used for the section view.
                     var (singleSuccess, singleResult) = await dataManager.api.CallApiAsync<List<UserJourney>>("/v1/Journey/user", Bravatec.Xamarin.Forms.RequestMethod.Get);
+                    if (!singleSuccess || singleResult == null || singleResult.Count == 0)
+                    {
+                        dataManager.APIFaultMessage("journey/user");
+                        return;
+                    }
                     UserJourney lj = singleResult[0];
                     Bravatec.Xamarin.Forms.Classes.ConfigurationExtended ce = new Bravatec.Xamarin.Forms.Classes.ConfigurationExtended(lj.Configuration, lj.Progress, false);
                     Device.BeginInvokeOnMainThread(() => DrawSectionList(lj, ce));
@@ -191,6 +196,12 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                         {
                             g_JourneyRow.IsEnabled = false;
                             var (fullSuccess, fullJourney) = await dataManager.api.CallApiAsync<UserJourney>($"/v1/Journey/user/{userJourney.Id}", Bravatec.Xamarin.Forms.RequestMethod.Get);
+                            if (!fullSuccess || fullJourney == null)
+                            {
+                                dataManager.APIFaultMessage("journey/user");
+                                g_JourneyRow.IsEnabled = true;
+                                return;
+                            }
                             Bravatec.Xamarin.Forms.Classes.ConfigurationExtended ce = new Bravatec.Xamarin.Forms.Classes.ConfigurationExtended(fullJourney.Configuration, fullJourney.Progress, false);
                             try
                             {
