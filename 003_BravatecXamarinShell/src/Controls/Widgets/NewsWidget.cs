@@ -55,8 +55,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 
         /// <summary>
         /// This is async void, so nothing awaits it and the constructor returns while the spinner
-        /// shows. Any failure in the call is swallowed in the catch, and the spinner then keeps
-        /// running.
+        /// shows. Any failure in the call is caught, and the frame is then drawn with whatever
+        /// items are already held.
         /// </summary>
         async void GetData(string ApiCall)
         {
@@ -86,6 +86,10 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
             catch (Exception e)
             {
                 String s = e.ToString();
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    DrawCompanyNewsFrame();
+                });
             }
 
         }
@@ -160,8 +164,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                     g_SingleNewsItem.AutomationId = "Campus News Widget Item " + i_GridRow.ToString();
                     // Items with media get an image column of 70 with the title beside it. Items
                     // without media get a text layout. Both branches read Content[0] as the title
-                    // and Content[1] as the date string, so each item needs at least two content
-                    // entries.
+                    // and Content[1] as the date string, and a missing entry leaves that label
+                    // empty.
                     if (news.Media.Count > 0)
                     {
                         // With media dev to align image to top left under title and date with whitespace to right of it
@@ -202,7 +206,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 
                         g_SingleNewsItem.Children.Add(new FontLabel()
                         {
-                            Text = news.Content[0].Value.ToString(),
+                            Text = news.Content.ElementAtOrDefault(0)?.Value.ToString(),
                             HorizontalTextAlignment = TextAlignment.Start,
                             VerticalTextAlignment = TextAlignment.Center,
                             TextColor = dataManager.Options.DarkerGrey,
@@ -215,7 +219,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                         // right of the title.
                         g_SingleNewsItem.Children.Add(new FontLabel()
                         {
-                            Text = TimeCreated(news.Content[1].Value.ToString()),
+                            Text = TimeCreated(news.Content.ElementAtOrDefault(1)?.Value.ToString()),
                             HorizontalTextAlignment = TextAlignment.Start,
                             VerticalTextAlignment = TextAlignment.Center,
                             TextColor = dataManager.Options.DarkGrey,
@@ -236,7 +240,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 
                         g_SingleNewsItem.Children.Add(new FontLabel()
                         {
-                            Text = TimeCreated(news.Content[1].Value.ToString()),
+                            Text = TimeCreated(news.Content.ElementAtOrDefault(1)?.Value.ToString()),
                             HorizontalTextAlignment = TextAlignment.Start,
                             TextColor = dataManager.Options.DarkGrey,
                             FontFamily = dataManager.Options.TextFamilyLight,
@@ -246,7 +250,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 
                         g_SingleNewsItem.Children.Add(new FontLabel()
                         {
-                            Text = news.Content[0].Value.ToString(),
+                            Text = news.Content.ElementAtOrDefault(0)?.Value.ToString(),
                             HorizontalTextAlignment = TextAlignment.Start,
                             TextColor = dataManager.Options.DarkerGrey,
                             FontFamily = dataManager.Options.TextFamilyBold,
@@ -372,9 +376,11 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
         /// </summary>
         string TimeCreated(string date)
         {
-            // DateTime.Parse uses the current culture and throws on text it cannot read. This
-            // method has no catch, so the error leaves DrawCompanyNewsFrame.
-            DateTime d = DateTime.Parse(date);
+            // DateTime.TryParse uses the current culture. Text it cannot read gives an empty
+            // label.
+            DateTime d;
+            if (!DateTime.TryParse(date, out d))
+                return "";
             string output = "";
 
             // The year check runs first, so a date from 31 December seen on 1 January shows as "31
