@@ -129,9 +129,9 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
             };
 
             // A blank or whitespace value keeps the bundled placeholder; a value that is not an
-            // absolute URI makes the Uri constructor throw.
-            if (!string.IsNullOrWhiteSpace(p_result.ProfilePicValue))
-                img_ProfilePic.Source = ImageSource.FromUri(new Uri(p_result.ProfilePicValue));
+            // absolute URI keeps it too.
+            if (!string.IsNullOrWhiteSpace(p_result.ProfilePicValue) && Uri.TryCreate(p_result.ProfilePicValue, UriKind.Absolute, out var profilePicUri))
+                img_ProfilePic.Source = ImageSource.FromUri(profilePicUri);
 
             img_ProfilePic.GestureRecognizers.Add(new TapGestureRecognizer()
             {
