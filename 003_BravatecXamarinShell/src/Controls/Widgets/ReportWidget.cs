@@ -202,7 +202,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 				// to the widget name. The Ref comparison ignores case.
 				titleBar.Children.Add(new Label()
 				{
-					Text = widget.Content == null || !widget.Content.Any(a => a.Ref.ToLower() == "text") ? widget.Name : widget.Content.Where(w => w.Ref.ToLower() == "text").FirstOrDefault().Value.ToString(),
+					Text = widget.Content == null || !widget.Content.Any(a => a.Ref != null && a.Ref.ToLower() == "text") ? widget.Name : widget.Content.Where(w => w.Ref != null && w.Ref.ToLower() == "text").FirstOrDefault().Value.ToString(),
 					TextColor = dataManager.Options.DarkText,
 					FontFamily = dataManager.Options.TextFamilyBold,
 					FontSize = dataManager.Options.LargeTextSize,
@@ -216,7 +216,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 				{
 					// The info icon and a transparent tap target share the 60-unit cell, so a tap
 					// anywhere in that cell opens the info text in an alert.
-					if (widget.Content.Any(a => a.Ref.ToLower() == "info"))
+					if (widget.Content.Any(a => a.Ref != null && a.Ref.ToLower() == "info"))
 					{
 						titleBar.Children.Add(new CachedImageExtended()
 						{
@@ -238,7 +238,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 						{
 							Command = new Command(() =>
 							{
-								var infoString = widget.Content.Where(w => w.Ref.ToLower() == "info").FirstOrDefault().Value.ToString();
+								var infoString = widget.Content.Where(w => w.Ref != null && w.Ref.ToLower() == "info").FirstOrDefault().Value.ToString();
 								Application.Current.MainPage.DisplayAlert("Info", infoString, "OK");
 							})
 						} }
@@ -321,7 +321,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 
 					// The "label" content value is appended directly with no separator, so a label
 					// of "%" turns 95 into "95%".
-					if (widget.Content.Any(a => a.Ref != null && a.Ref.ToLower() == "label"))
+					if (widget.Content != null && widget.Content.Any(a => a.Ref != null && a.Ref.ToLower() == "label"))
 					{
 						itemText += widget.Content.Where(a => a.Ref != null && a.Ref.ToLower() == "label").FirstOrDefault().Value.ToString();
 					}
@@ -335,7 +335,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 					numberItemText.TextColor = dataManager.Options.DarkerGrey;
 					string itemText = data.ToString();
 
-					if (widget.Content.Any(a => a.Ref != null && a.Ref.ToLower() == "label"))
+					if (widget.Content != null && widget.Content.Any(a => a.Ref != null && a.Ref.ToLower() == "label"))
 					{
 						itemText += widget.Content.Where(a => a.Ref != null && a.Ref.ToLower() == "label").FirstOrDefault().Value.ToString();
 					}
