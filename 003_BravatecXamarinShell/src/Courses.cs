@@ -382,8 +382,8 @@ namespace Bravatec.Xamarin.Shell
 
         public async void GetValidCombinedProducts()
         {
-            // b_GettingValidProds is cleared only in the completion handlers, so a failed or
-            // unsuccessful request leaves it set and stops every later refresh.
+            // b_GettingValidProds is cleared in the completion handlers, or by StopLoading when a
+            // request fails or is unsuccessful.
             if (!b_GettingValidProds)
             {
                 b_GettingValidProds = true;
@@ -403,9 +403,14 @@ namespace Bravatec.Xamarin.Shell
                         {
                             GetMultiUserValidProductsCombinedCompleted(multiUserAssignedCourses);
                         }
+                        else
+                        {
+                            StopLoading();
+                        }
                     }
                     catch (Exception)
                     {
+                        StopLoading();
                         DataManager.APIFaultMessage("No courses found.");
                     }
                 }
@@ -421,13 +426,25 @@ namespace Bravatec.Xamarin.Shell
                         {
                             GetSingleUserValidProductsCompleted(singleUserValidUsers);
                         }
+                        else
+                        {
+                            StopLoading();
+                        }
                     }
                     catch
                     {
+                        StopLoading();
                         DataManager.APIFaultMessage("Courses/SingleUserAssignedCourses");
                     }
                 }
             }
+        }
+
+        private void StopLoading()
+        {
+            b_GettingValidProds = false;
+            ai_Loading.IsRunning = false;
+            ai_Loading.IsVisible = false;
         }
 
         private void GetMultiUserValidProductsCombinedCompleted(MultiUserAssignedCourses mac_Return)
@@ -441,7 +458,7 @@ namespace Bravatec.Xamarin.Shell
                     l_UnlockingGroups = mac_Return?.l_UnlockingGroups;
                     // An unlock-group list that is null turns grouping off without failing the
                     // rest of the update.
-                    ShowUnlockingCategories = mac_Return != null && mac_Return.l_UnlockingGroups.Any();
+                    ShowUnlockingCategories = mac_Return?.l_UnlockingGroups != null && mac_Return.l_UnlockingGroups.Any();
                 }
                 catch { }
                 // Entries with the same product and custom course pair are kept once; the first
@@ -631,6 +648,7 @@ namespace Bravatec.Xamarin.Shell
                         catch (Exception)
                         {
                             DataManager.APIFaultMessage("Pathway/Items");
+                            LoopThroughAndDrawCourses(products, Filter, sl_Current);
                         }
                     }
                     else
@@ -950,9 +968,9 @@ namespace Bravatec.Xamarin.Shell
                 if (l_products.Any(a => a.ProductId == ProductId))
                 {
                     ProductsUsed pu = DataManager.l_ProductsUsed.FirstOrDefault(f => f.ProductId == ProductId && f.CustomCourseId == 0);
-                    // Assumes a ProductsUsed row exists for this product; without one pu is null
-                    // and this line throws.
-                    LaunchCourse(ProductId.Value, 0, "", string.IsNullOrWhiteSpace(pu.ScormLaunchUrl) ? false : true);
+                    // Without a ProductsUsed row for this product the launch is treated as
+                    // non-SCORM.
+                    LaunchCourse(ProductId.Value, 0, "", string.IsNullOrWhiteSpace(pu?.ScormLaunchUrl) ? false : true);
                     ProductId = null;
                 }
                 else
@@ -1156,7 +1174,7 @@ namespace Bravatec.Xamarin.Shell
             // Returning false leaves the default back navigation in place.
             return false;
         }
-        public void LaunchCourse(int ProductId, int CustomCourseId, string Title, bool Scorm)
+        public async void LaunchCourse(int ProductId, int CustomCourseId, string Title, bool Scorm)
         {
             DataManager.RecordActivity(34, "Courses - Launch ProductId:" + ProductId);
             DataManager.CurrentCourseId = CustomCourseId;
@@ -1209,10 +1227,8 @@ namespace Bravatec.Xamarin.Shell
                 s_Endpoint += $"appendSSOToReturn={(Scorm ? "false" : "true")}";
                 s_Endpoint += $"&returnUrl=cplapps{DataManager.Options.ApplicationId}://{DependencyService.Get<Bravatec.Xamarin.Forms.Classes.Interfaces.IDeviceInfo>().GetBundleIdentifier().ToLower()}";
 
-                // Blocks the calling thread until the launch request returns; a tap or the popup's
-                // Continue button reaches here on the UI thread, so the page cannot respond during
-                // the call.
-                var result = Task.Run(async () => await DataManager.api.CallApiAsync<returnURL>(s_Endpoint, RequestMethod.GET)).Result;
+                // The launch request is awaited, so the page stays responsive during the call.
+                var result = await DataManager.api.CallApiAsync<returnURL>(s_Endpoint, RequestMethod.GET);
                 var success = result.Item1;
                 var returnUrl = result.Item2;
                 if (success && returnUrl != null && !string.IsNullOrWhiteSpace(returnUrl.Url))
@@ -1236,9 +1252,9 @@ namespace Bravatec.Xamarin.Shell
                 }
                 else
                 {
-                    // _isNavigating is not reset on this path, so further course taps are ignored
-                    // until something else clears it.
+                    // _isNavigating is reset on this path too, so later course taps still work.
                     DataManager.APIFaultMessage("Courses/SSO");
+                    _isNavigating = false;
                 }
             }
         }

@@ -702,7 +702,7 @@ namespace Bravatec.Xamarin.Shell
             return false;
         }
 
-        private void LaunchCourse(int ProductId, int CustomCourseId, string Title, bool Scorm = false)
+        private async void LaunchCourse(int ProductId, int CustomCourseId, string Title, bool Scorm = false)
         {
             DataManager.RecordActivity(34, "Courses - Launch ProductId:" + ProductId);
 
@@ -741,7 +741,7 @@ namespace Bravatec.Xamarin.Shell
             try
             {
                 //Call the SSO method and run a course launch
-                var (ok, result) = Task.Run(async () => await DataManager.api.CallApiAsync<string>($"/v1/courses/SSO?" + s_Query, RequestMethod.POST)).Result;
+                var (ok, result) = await DataManager.api.CallApiAsync<string>($"/v1/courses/SSO?" + s_Query, RequestMethod.POST);
 
                 if (ok)
                 {
@@ -774,9 +774,9 @@ namespace Bravatec.Xamarin.Shell
                             Device.OpenUri(new Uri(url));
                         }
                     }
-
-                    _isNavigating = false;
                 }
+
+                _isNavigating = false;
             }
             catch (Exception ex)
             {

@@ -693,6 +693,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                         catch 
                         {
                             DataManager.APIFaultMessage("Pathway/Items");
+                            LoopThroughAndDrawCourses(products, Filter, sl_Current);
                         }
                     }
                     else GetPathwayCourses(products, Filter, sl_Current);
@@ -1144,8 +1145,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
 
             b_Continue.Clicked += (sender, e) =>
             {
-                // LaunchCourse runs before the overlay is removed. Because it blocks on the
-                // network, the popup stays visible until the request returns.
+                // LaunchCourse starts the request before the overlay is removed; the popup goes
+                // while the request runs.
                 LaunchCourse(ProductId, CustomCourseId, s_Title, Scorm);
                 g_Body.Children.Remove(g_PopUp);
                 _isNavigating = false;
@@ -1179,7 +1180,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
             g_Body.Children.Add(g_PopUp, 0, 1, 0, g_Body.RowDefinitions.Count);
         }
 
-        public void LaunchCourse(int ProductId, int CustomCourseId, string Title, bool Scorm)
+        public async void LaunchCourse(int ProductId, int CustomCourseId, string Title, bool Scorm)
         {
             // NOT SCORM - HTML5
 
@@ -1226,13 +1227,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
 
                 s_Endpoint += $"&returnUrl=cplapps{DataManager.Options.ApplicationId}://{DependencyService.Get<IDeviceInfo>().GetBundleIdentifier().ToLower()}";
 
-                // Blocks the calling thread until the launch-URL request finishes, so the tap
-                // handler does not return until the server answers. Any exception from the call
-                // arrives here wrapped in an AggregateException.
-                var (valid, url) = Task.Run(async () =>
-                {
-                    return await DataManager.api.CallApiAsync<Courses.returnURL>(s_Endpoint);
-                }).Result;
+                // The launch-URL request is awaited, so the page stays responsive during the call.
+                var (valid, url) = await DataManager.api.CallApiAsync<Courses.returnURL>(s_Endpoint);
 
                 if (valid && url != null && !string.IsNullOrWhiteSpace(url.Url))
                 {
@@ -1247,9 +1243,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
             }
             catch (Exception ex)
             {
-                // The check looks only at the exception's own Message text. If the call threw
-                // through Task.Run(...).Result, that text belongs to the wrapper, not the inner
-                // exception.
+                // The check looks only at the exception's own Message text.
                 if (ex.Message.Contains("User has fake passed on this course"))
                 {
                     DataManager.APIFaultMessage("You've already completed this course, so it is no longer accessible. If you need to retake it, please contact your manager.", "Unable to Navigate");
