@@ -50,12 +50,20 @@ namespace Bravatec.Xamarin.Shell
             {
                 ProfileId = dataManager.MultiUser.MultiUserId;
                 mu_CurrentUser = dataManager.MultiUser;
+                ExtraProfileInfo = new MultiUserSummary()
+                {
+                    MultiUserId = mu_CurrentUser.MultiUserId,
+                    Firstname = mu_CurrentUser.Firstname,
+                    Surname = mu_CurrentUser.Surname,
+                    Position = mu_CurrentUser.Position
+                };
             }
             else
             {
                 // From here on the page treats the subject as someone else, so the photo is
                 // fetched from the server instead of PointsHub.MyProfilePicture.
                 b_ShowLoggedInUser = false;
+                ExtraProfileInfo = mu_profile;
 
                 mu_CurrentUser = new MultiUserExtended()
                 {
@@ -69,9 +77,8 @@ namespace Bravatec.Xamarin.Shell
                 };
 
                 i_ViewedMUID = mu_CurrentUser.MultiUserId;
-                // SiteId is nullable and .Value throws InvalidOperationException here if the
-                // passed profile has no site.
-                i_ViewedSiteID = mu_CurrentUser.SiteId.Value;
+                // SiteId is nullable; a profile with no site leaves i_ViewedSiteID at 0.
+                i_ViewedSiteID = mu_CurrentUser.SiteId.GetValueOrDefault();
             }
 
             GetSummaryAndBio();
@@ -468,9 +475,9 @@ namespace Bravatec.Xamarin.Shell
 
         async void Btn_SendGift_Clicked(object sender, EventArgs e)
         {
-            // Sending is refused unless the whole monthly allowance is still unused. Example: with
-            // 500 allowed, 500 remaining passes but 499 is refused.
-            if (i_PointsRemaining < Convert.ToInt32(gc.Value))
+            // Sending is refused when no gift allowance is configured or none of it remains.
+            // Example: with 500 allowed, 499 remaining passes but 0 is refused.
+            if (gc == null || i_PointsRemaining <= 0)
             {
                 await DisplayAlert("Warning", "Unfortunately, you don't have enough miles to send a gift this month", "OK");
                 return;
