@@ -409,7 +409,7 @@ namespace Bravatec.Xamarin.Shell
                     // restriction was loaded and its Link_Id equals 13884.
                     var r = Task.Run(async () => { return await this.DataManager.api.CallApiAsync<List<Division>>($"/v1/misc/Divisions?DescendantsBased={PostRestriction?.Link_Id == 13884}", RequestMethod.GET); }).Result;
 
-                    // On failure or an exception the chain stops here. The spinner keeps running,
+                    // On failure or an exception the chain stops here. The spinner is stopped,
                     // and the later lists and the drawing are not reached.
                     if (r.Result)
                     {
@@ -424,10 +424,17 @@ namespace Bravatec.Xamarin.Shell
                             this.GetSites();
                         });
                     }
+                    else
+                    {
+                        ai_Loading.IsRunning = false;
+                        ai_Loading.IsVisible = false;
+                    }
                 }
                 catch
                 {
                     this.DataManager.APIFaultMessage("Misc/Divisions");
+                    ai_Loading.IsRunning = false;
+                    ai_Loading.IsVisible = false;
                 }
             }
             else
@@ -465,10 +472,17 @@ namespace Bravatec.Xamarin.Shell
                             this.GetPositions();
                         });
                     }
+                    else
+                    {
+                        ai_Loading.IsRunning = false;
+                        ai_Loading.IsVisible = false;
+                    }
                 }
                 catch
                 {
                     this.DataManager.APIFaultMessage("Misc/Sites");
+                    ai_Loading.IsRunning = false;
+                    ai_Loading.IsVisible = false;
                 }
             }
             else
@@ -507,10 +521,17 @@ namespace Bravatec.Xamarin.Shell
                             this.GetUsers();
                         });
                     }
+                    else
+                    {
+                        ai_Loading.IsRunning = false;
+                        ai_Loading.IsVisible = false;
+                    }
                 }
                 catch
                 {
                     this.DataManager.APIFaultMessage("Misc/Positions");
+                    ai_Loading.IsRunning = false;
+                    ai_Loading.IsVisible = false;
                 }
             }
             else
@@ -549,10 +570,17 @@ namespace Bravatec.Xamarin.Shell
                             this.DrawList();
                         });
                     }
+                    else
+                    {
+                        ai_Loading.IsRunning = false;
+                        ai_Loading.IsVisible = false;
+                    }
                 }
                 catch
                 {
                     this.DataManager.APIFaultMessage("Misc/Users");
+                    ai_Loading.IsRunning = false;
+                    ai_Loading.IsVisible = false;
                 }
             }
             else
@@ -588,7 +616,7 @@ namespace Bravatec.Xamarin.Shell
                     {
                         // Turning it on adds only the users in the current filtered view that are
                         // not already selected, so no duplicates are added.
-                        foreach (MultiUser mu in l_UsersToDraw)
+                        foreach (MultiUser mu in l_UsersToDraw.Where(w => w.PositionId != 346))
                         {
                             if (l_SelectedRecipients.Count(c => c.Type == "User" && c.Id == mu.MultiUserId) == 0)
                             {
@@ -797,7 +825,7 @@ namespace Bravatec.Xamarin.Shell
                             }
 
                             // Users holding position 346 are kept out of the drawn rows, but they
-                            // still remain in l_UsersToDraw, which "select all" adds from.
+                            // still remain in l_UsersToDraw, and "select all" skips them too.
                             if (mus.PositionId != 346)
                             {
                                 ListViewItemUser ret = new ListViewItemUser()
@@ -1111,6 +1139,9 @@ namespace Bravatec.Xamarin.Shell
                     l_FilteredSites.Clear();
                     l_FilteredPositions.Clear();
                     l_SelectedRecipients.Clear();
+                    SelectAllSites = false;
+                    SelectAllPositions = false;
+                    SelectAllUsers = false;
                     lbl_Recipeints.Text = "";
                     break;
                 case Mode.Positions:
@@ -1119,6 +1150,8 @@ namespace Bravatec.Xamarin.Shell
 
                     l_FilteredPositions.Clear();
                     l_SelectedRecipients.Clear();
+                    SelectAllPositions = false;
+                    SelectAllUsers = false;
                     lbl_Recipeints.Text = "";
                     break;
                 case Mode.Users:
@@ -1126,6 +1159,7 @@ namespace Bravatec.Xamarin.Shell
                     this.btn_Next.IsEnabled = l_FilteredPositions.Count > 0 || SelectAllPositions;
 
                     l_SelectedRecipients.Clear();
+                    SelectAllUsers = false;
                     lbl_Recipeints.Text = "";
                     break;
             }
