@@ -23,6 +23,9 @@ namespace Bravatec.Xamarin.Shell
 
 		int i_Gradient;
 
+		SKCanvasView cv_Card;
+		bool b_Shown = true, b_Ticking;
+
 		public DiscountCard (DataManager data, Core.Models.Api.Campus.Benefit.Voucher VoucherItem)
 		{
             dm = data;
@@ -83,13 +86,10 @@ namespace Bravatec.Xamarin.Shell
             g_CardTurn.Children.Add(canvasView);
 
 
-            // Returning true keeps the timer running, so the canvas is repainted every 80 ms (12.5
-            // frames per second) and the gradient steps forward once per frame.
-            Device.StartTimer(TimeSpan.FromMilliseconds(80), () =>
-            {
-                canvasView.InvalidateSurface();
-                return true;
-            });
+            // While the page is shown the canvas is repainted every 80 ms (12.5 frames per second)
+            // and the gradient steps forward once per frame.
+            cv_Card = canvasView;
+            StartRepaint();
 
             Label code = new Label()
             {
@@ -181,6 +181,35 @@ namespace Bravatec.Xamarin.Shell
             // The QR request starts as soon as the page is built, so the image may already be
             // loaded by the time the user taps the card.
             CallQR();
+        }
+
+        private void StartRepaint()
+        {
+            b_Ticking = true;
+            Device.StartTimer(TimeSpan.FromMilliseconds(80), () =>
+            {
+                if (!b_Shown)
+                {
+                    b_Ticking = false;
+                    return false;
+                }
+                cv_Card.InvalidateSurface();
+                return true;
+            });
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            b_Shown = true;
+            if (!b_Ticking)
+                StartRepaint();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            b_Shown = false;
         }
 
         async void CallQR()
