@@ -147,6 +147,7 @@ namespace Bravatec.Xamarin.Shell
                     if (item.ClassId == e.Id.ToString())
                     {
                         await DisplayAlert("Oops", "User already selected", "OK");
+                        SelectedRecipient = false;
                         return;
                     }
                 }
@@ -155,7 +156,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     // Only a true first element adds a chip. A false result or any exception tells
                     // the user they lack access and adds nothing.
-                    var Available = Task.Run(async () => await api.CallApiAsync<JValue>($"/v1/campus/discover/share/{Feed_Id}/permission?MultiUserId={e.Id}", RequestMethod.GET)).Result;
+                    var Available = await Task.Run(async () => await api.CallApiAsync<JValue>($"/v1/campus/discover/share/{Feed_Id}/permission?MultiUserId={e.Id}", RequestMethod.GET));
 
                     if (Available.Item1)
                     {
@@ -492,6 +493,8 @@ namespace Bravatec.Xamarin.Shell
         {
             Device.StartTimer(TimeSpan.FromMilliseconds(200), () =>
             {
+                Device.BeginInvokeOnMainThread(async () =>
+                {
                 try
                 {
                     if (query == s_SearchTerm && !SelectedRecipient)
@@ -500,7 +503,7 @@ namespace Bravatec.Xamarin.Shell
 
                         ai_Recipient.IsVisible = true;
 
-                        var Recipients = Task.Run(async () => await api.CallApiAsync<List<Forms.MultiUserSummary>>("/v1/misc/AutoCompleteUsers/activeusers?Searchterm=" + s_SearchTerm, RequestMethod.GET)).Result;
+                        var Recipients = await Task.Run(async () => await api.CallApiAsync<List<Forms.MultiUserSummary>>("/v1/misc/AutoCompleteUsers/activeusers?Searchterm=" + s_SearchTerm, RequestMethod.GET));
 
                         if (Recipients.Item1)
                         {
@@ -551,6 +554,7 @@ namespace Bravatec.Xamarin.Shell
 
                     DisplayAlert("Oops", "Unable to retrieve users", "OK");
                 }
+                });
 
                 return false;
             });
