@@ -224,8 +224,9 @@ namespace Bravatec.Xamarin.Shell
                             // This is infinite scroll. When the last rendered row comes into view
                             // and its id is not the id of the last loaded document, the next page
                             // is appended. The check compares ids, so it relies on document ids
-                            // being distinct.
-                            if (doc == l_DocsToRender.LastOrDefault() && doc.DocId != _documents.LastOrDefault().DocumentId)
+                            // being distinct. With no loaded documents (only uploads shown) there
+                            // is nothing to append.
+                            if (doc == l_DocsToRender.LastOrDefault() && _documents.Count > 0 && doc.DocId != _documents.LastOrDefault().DocumentId)
                             {
                                 // Page numbers start at 0, so page 1 takes items 50 to 99 and page
                                 // 2 takes items 100 to 149.
@@ -262,10 +263,10 @@ namespace Bravatec.Xamarin.Shell
 
                 lv_Documents.ItemsSource = l_DocsToRender;
 
-                // The list is added only when documents exist. The empty notice shares cell 0,0
+                // The list is always added but is visible only when documents exist. The empty notice shares cell 0,0
                 // and is visible only when the count is zero, so exactly one of the two shows.
-                if (_documents?.Count > 0)
-                    mainGrid.Children.Add(lv_Documents, 0, 0);
+                lv_Documents.IsVisible = _documents?.Count > 0;
+                mainGrid.Children.Add(lv_Documents, 0, 0);
                 
                 mainGrid.Children.Add(new Label
                 {
@@ -404,6 +405,10 @@ namespace Bravatec.Xamarin.Shell
                         });
 
                         lv_Documents.ItemsSource = l_DocsToRender;
+
+                        lv_Documents.IsVisible = true;
+                        foreach (var notice in mainGrid.Children.OfType<Label>())
+                            notice.IsVisible = false;
                     });
                 }
                 else
