@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using PCLStorage;
@@ -19,6 +20,7 @@ namespace Bravatec.Xamarin.Shell
         DataManager DataManager;
         IDownloadFile File;
         string _videoTitle;
+        readonly ConcurrentDictionary<IDownloadFile, string> _fileTitles = new ConcurrentDictionary<IDownloadFile, string>();
 
         public EventHandler<PropertyChangedEventArgs> DownloadPropertyChangedEvent;
 
@@ -61,6 +63,7 @@ namespace Bravatec.Xamarin.Shell
             await Task.Run(() =>
             {
                 File = _downloadManager.CreateDownloadFile(url);
+                _fileTitles[File] = videoTitle;
 
                 // Detaching before attaching keeps one subscription per file, so each change is
                 // handled once.
@@ -80,26 +83,26 @@ namespace Bravatec.Xamarin.Shell
                 switch (file.Status)
                 {
                     case DownloadFileStatus.RUNNING:
-                        DownloadPropertyChangedEvent.Invoke(sender, e);
+                        DownloadPropertyChangedEvent?.Invoke(sender, e);
                         break;
                     case DownloadFileStatus.COMPLETED:
                         // The gallery link is made before subscribers hear of completion, using
-                        // the path built from the latest title.
-                        DependencyService.Get<Bravatec.Xamarin.Forms.IDevice>().LinkVideoToPhotos(filePath);
-                        DownloadPropertyChangedEvent.Invoke(sender, e);
+                        // the path built from the title this file was started with.
+                        DependencyService.Get<Bravatec.Xamarin.Forms.IDevice>().LinkVideoToPhotos(_fileTitles.TryRemove(file, out var fileTitle) ? System.IO.Path.Combine(fileDownloadFolder.Path, fileTitle.Replace(" ", string.Empty)) : filePath);
+                        DownloadPropertyChangedEvent?.Invoke(sender, e);
                         break;
                     case DownloadFileStatus.FAILED:
-                        DownloadPropertyChangedEvent.Invoke(sender, e);
+                        DownloadPropertyChangedEvent?.Invoke(sender, e);
                         break;
                     case DownloadFileStatus.CANCELED:
-                        DownloadPropertyChangedEvent.Invoke(sender, e);
+                        DownloadPropertyChangedEvent?.Invoke(sender, e);
                         break;
                 }
             }
 
             if (e.PropertyName == "TotalBytesWritten" || e.PropertyName == "TotalBytesExpected")
             {
-                DownloadPropertyChangedEvent.Invoke(sender, e);
+                DownloadPropertyChangedEvent?.Invoke(sender, e);
             }
         }
 
@@ -108,7 +111,7 @@ namespace Bravatec.Xamarin.Shell
         {
             using (var client = new System.Net.Http.HttpClient())
             {
-                using (var httpResponse = client.GetAsync(url, System.Net.Http.HttpCompletionOption.ResponseHeadersRead).Result)
+                using (var httpResponse = await client.GetAsync(url, System.Net.Http.HttpCompletionOption.ResponseHeadersRead))
                 {
                     httpResponse.EnsureSuccessStatusCode();
                     var videoSize = httpResponse.Content.Headers.ContentLength;
