@@ -920,7 +920,7 @@ namespace Bravatec.Xamarin.Shell
                         sl.Children.Add(new Label
                         {
                             AutomationId = "Show",
-                            Text = "Authorised by " + aav.AuthoriserFirstname + " " + aav.AuthoriserSurname + " - " + aav.AuthorisedDate.Value.ToString("dd/MM/yyyy"),
+                            Text = "Authorised by " + aav.AuthoriserFirstname + " " + aav.AuthoriserSurname + (aav.AuthorisedDate != null ? " - " + aav.AuthorisedDate.Value.ToString("dd/MM/yyyy") : ""),
                             FontSize = 12,
                             TextColor = dm.Options.DarkText,
                             HorizontalOptions = LayoutOptions.Start,
@@ -1068,9 +1068,9 @@ namespace Bravatec.Xamarin.Shell
         private void NAToggled(object sender, EventArgs e)
         {
             Checkbox sw = (Checkbox)sender;
-            // Single throws if the row does not contain exactly one checkbox whose ClassId equals
-            // the bare id. A sign-off box that carries a lock suffix would not match.
-            Checkbox ck_Auth = (Checkbox)((Grid)sw.Parent).Children.Single(s => s is Checkbox && s.ClassId == sw.ClassId.Substring(2));
+            // Single throws if the row does not contain exactly one checkbox whose ClassId, with
+            // any lock suffixes stripped, equals the bare id.
+            Checkbox ck_Auth = (Checkbox)((Grid)sw.Parent).Children.Single(s => s is Checkbox && s.ClassId.Replace("FinalSignOffNotMet", "").Replace("ViewResourceNotMet", "") == sw.ClassId.Substring(2));
 
             if (sw.IsChecked)
             {
@@ -1284,9 +1284,8 @@ namespace Bravatec.Xamarin.Shell
                 if (aa_Toggled.AllowComments != null && new int[] { 2, 3 }.Contains(aa_Toggled.AllowComments.Value))
                 {
                     // Reads the learner's unsaved comment text so it is sent with the sign-off.
-                    // This cast chain relies on an editor being present; for another user's
-                    // assignment none is drawn, and the chain throws.
-                    ss_EmployeeComments = ((EditorAutoHeight)((StackLayout)sl.Children.FirstOrDefault(f => f is StackLayout && f.ClassId == s_ClassId)).Children.FirstOrDefault(f => f is EditorAutoHeight && f.ClassId == s_ClassId)).Text;
+                    // When no editor is drawn, as for another user's assignment, no text is read.
+                    ss_EmployeeComments = ((EditorAutoHeight)((StackLayout)sl.Children.FirstOrDefault(f => f is StackLayout && f.ClassId == s_ClassId)).Children.FirstOrDefault(f => f is EditorAutoHeight && f.ClassId == s_ClassId))?.Text;
                 }
 
                 if (sw.IsChecked)
@@ -1354,7 +1353,7 @@ namespace Bravatec.Xamarin.Shell
 
                     //all other items are complete
 
-                    Grid g_LinkedCheckBox = (Grid)((StackLayout)sl.Parent).Children.LastOrDefault(l => l is Grid);
+                    Grid g_LinkedCheckBox = (Grid)((StackLayout)sl.Parent).Children.LastOrDefault(l => l is Grid && l.ClassId == "A" + aa_FinalSignOff.AuthorisationAssignId.ToString());
 
                     if(g_LinkedCheckBox != null)
                     {
@@ -1473,6 +1472,7 @@ namespace Bravatec.Xamarin.Shell
 
                 if (documentId == null || documentId.Count == 0)
                 {
+                    Device.BeginInvokeOnMainThread(() => OverlayController?.HideOverlay());
                     return;
                 }
 
@@ -1494,11 +1494,12 @@ namespace Bravatec.Xamarin.Shell
                     if (l_RetVal != null && l_RetVal.Count > 0)
                     {
                         // The link must exist before any chunk is sent. If linking fails, nothing
-                        // is uploaded and the overlay is left showing.
+                        // is uploaded.
                         UploadNextChunk();
                     }
                     else
                     {
+                        Device.BeginInvokeOnMainThread(() => OverlayController?.HideOverlay());
                         s_ParentPage.DisplayAlert("Oops", "Something went wrong. Please try again", "OK");
                     }
                 });

@@ -2144,10 +2144,9 @@ namespace Bravatec.Xamarin.Shell
                         }
                     }
 
-                    // Assumes the final sign-off row is the last Grid in the list, which the
-                    // reordering in the constructor ensures for a single group.
+                    // The final sign-off row is found by its ClassId, the assign id.
                     Grid g_Grand = (Grid)((StackLayout)g_Parent.Parent)
-                            .Children.LastOrDefault(l => l is Grid);
+                            .Children.LastOrDefault(l => l is Grid && l.ClassId == aa_FinalSignOff.AuthorisationAssignId.ToString());
                     if (g_Grand != null)
                     {
                         Checkbox cb_FinalSignOff = (Checkbox)g_Grand.Children
