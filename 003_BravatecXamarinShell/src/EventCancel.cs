@@ -103,15 +103,14 @@ namespace Bravatec.Xamarin.Shell
                     Reason = s_reason
                 };
 
-                // The call is run on a pool thread and its Result is awaited synchronously, so the
-                // UI thread blocks until the server answers; any failure surfaces here wrapped and
-                // is swallowed by the catch below.
-                var tplResponse = Task.Run(async () =>
+                // The call is run on a pool thread and awaited, so the UI thread stays responsive
+                // while the server answers.
+                var tplResponse = await Task.Run(async () =>
                 {
                     return await DataManager.api.CallApiAsync<object>("/v1/events/NotAttendingEvent", Bravatec.Xamarin.Forms.RequestMethod.Post, notAttending, null, false);
-                }).Result;
-                // Item1 marks a successful call; when it is false nothing changes locally and no
-                // notice is shown.
+                });
+                // Item1 marks a successful call; when it is false nothing changes locally and an
+                // error is shown.
                 if (tplResponse.Item1)
                 {
                     // The flag is only set when the course already carries a "Cancelled" property;
@@ -122,6 +121,10 @@ namespace Bravatec.Xamarin.Shell
                     // Returns to the start screen rather than the previous page, so the event page
                     // holding the old state is not shown again.
                     await Navigation.PopToRootAsync();
+                }
+                else
+                {
+                    await DisplayAlert("Error", "Your reason could not be submitted. Please try again.", "OK");
                 }
             }
             catch (Exception ex)
