@@ -947,9 +947,8 @@ namespace Bravatec.Xamarin.Shell
                 GetDocumentsCompleted(dic_getDocuments);
             }
 
-            // This reads Attendees without a presence check, so an event without that property
-            // throws here, before any button state is set.
-            var NoOfAttendees = Convert.ToInt32(ev.Properties.Where(w => w.Name.ToString() == "Attendees").FirstOrDefault().Value) - Convert.ToInt32(ev.Properties.Any(w => w.Name.ToString() == "Cancelled") ? ev.Properties.Where(c => c.Name.ToString() == "Cancelled").FirstOrDefault().Value : 0);
+            // A missing Attendees property counts as 0 attendees.
+            var NoOfAttendees = Convert.ToInt32(ev.Properties.Where(w => w.Name.ToString() == "Attendees").FirstOrDefault()?.Value) - Convert.ToInt32(ev.Properties.Any(w => w.Name.ToString() == "Cancelled") ? ev.Properties.Where(c => c.Name.ToString() == "Cancelled").FirstOrDefault().Value : 0);
 
             var getAllowWaitingList = Task.Run(async () =>
             {
@@ -1190,7 +1189,7 @@ namespace Bravatec.Xamarin.Shell
                             if (!PastEvent)
                                 btn_BookEvent.IsVisible = true;
                             btn_BookEvent.Text = "Book " + DataManager.Options.EventLabelText;
-                            NoOfAttendees = Convert.ToInt32(ev.Properties.Where(w => w.Name.ToString() == "Attendees").FirstOrDefault().Value) - Convert.ToInt32(ev.Properties.Any(w => w.Name.ToString() == "Cancelled") ? ev.Properties.Where(c => c.Name.ToString() == "Cancelled").FirstOrDefault().Value : 0);
+                            NoOfAttendees = Convert.ToInt32(ev.Properties.Where(w => w.Name.ToString() == "Attendees").FirstOrDefault()?.Value) - Convert.ToInt32(ev.Properties.Any(w => w.Name.ToString() == "Cancelled") ? ev.Properties.Where(c => c.Name.ToString() == "Cancelled").FirstOrDefault().Value : 0);
                             var MaxAttendees = ev.Properties.Any(max => max.Name.ToString() == "MaxAttendees") ? Convert.ToInt32(ev.Properties.Where(w => w.Name.ToString() == "MaxAttendees").FirstOrDefault().Value) : 0;
                             if (NoOfAttendees >= MaxAttendees && MaxAttendees > 0)
                             {
@@ -1215,7 +1214,7 @@ namespace Bravatec.Xamarin.Shell
                     // start still reads "Request a Place" here, unless it was set earlier in this
                     // callback.
                     btn_BookEvent.Text = ev.Dates.FirstOrDefault().Start != null ? "Request a Place" : "Register Interest";
-                    NoOfAttendees = Convert.ToInt32(ev.Properties.Where(w => w.Name.ToString() == "Attendees").FirstOrDefault().Value) - Convert.ToInt32(ev.Properties.Any(w => w.Name.ToString() == "Cancelled") ? ev.Properties.Where(c => c.Name.ToString() == "Cancelled").FirstOrDefault().Value : 0);
+                    NoOfAttendees = Convert.ToInt32(ev.Properties.Where(w => w.Name.ToString() == "Attendees").FirstOrDefault()?.Value) - Convert.ToInt32(ev.Properties.Any(w => w.Name.ToString() == "Cancelled") ? ev.Properties.Where(c => c.Name.ToString() == "Cancelled").FirstOrDefault().Value : 0);
                     var MaxAttendeesLimit = ev.Properties.Any(max => max.Name.ToString() == "MaxAttendees") ? Convert.ToInt32(ev.Properties.Where(w => w.Name.ToString() == "MaxAttendees").FirstOrDefault().Value) : 0;
                     if (NoOfAttendees >= MaxAttendeesLimit && MaxAttendeesLimit > 0)
                     {
@@ -1262,7 +1261,7 @@ namespace Bravatec.Xamarin.Shell
                     // This overrides the enabling above, so in sample app view the button stays
                     // disabled even for future events.
                     btn_BookStaff.IsEnabled = !this.DataManager.Options.SampleAppView;
-                    var NoOfAttendees = Convert.ToInt32(ev.Properties.Where(w => w.Name.ToString() == "Attendees").FirstOrDefault().Value) - Convert.ToInt32(ev.Properties.Any(w => w.Name.ToString() == "Cancelled") ? ev.Properties.Where(c => c.Name.ToString() == "Cancelled").FirstOrDefault().Value : 0);
+                    var NoOfAttendees = Convert.ToInt32(ev.Properties.Where(w => w.Name.ToString() == "Attendees").FirstOrDefault()?.Value) - Convert.ToInt32(ev.Properties.Any(w => w.Name.ToString() == "Cancelled") ? ev.Properties.Where(c => c.Name.ToString() == "Cancelled").FirstOrDefault().Value : 0);
                     if (ev.Properties.Any(m => m.Name.ToString() == "MaxAttendees"))
                     {
                         var MaxAttendees = ev.Properties.Any(max => max.Name.ToString() == "MaxAttendees") ? Convert.ToInt32(ev.Properties.Where(w => w.Name.ToString() == "MaxAttendees").FirstOrDefault().Value) : 0;
