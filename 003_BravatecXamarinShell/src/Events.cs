@@ -680,10 +680,15 @@ namespace Bravatec.Xamarin.Shell
                         LoopThroughGetEventsPaged(5);
                     });
                 }
+                else
+                {
+                    Device.BeginInvokeOnMainThread(() => DrawEvents(true));
+                }
             }
             catch (Exception ex)
             {
                 ex.ToString();
+                Device.BeginInvokeOnMainThread(() => DrawEvents(true));
             }
         }
 
@@ -732,7 +737,7 @@ namespace Bravatec.Xamarin.Shell
         {
             // Text typed on the Requests tab filters requester names. On the other tabs it filters
             // event type names and is logged as search activity.
-            if (lbl_Requests.TextColor != DataManager.Options.Primary)
+            if (lbl_Requests.TextColor != (DataManager.Options.AltPrimary == DataManager.Options.Primary ? DataManager.Options.Primary : DataManager.Options.AltPrimary))
             {
                 DataManager.RecordActivity((int)LogActivityType.Search, "Events - Search Text Changed - " + e_Search.Text);
                 DrawEvents(ShowEventsWithDate);
@@ -793,7 +798,10 @@ namespace Bravatec.Xamarin.Shell
                             // Converts the first date to local time. Each returned course must
                             // have at least one date with a Start value, or the cast and
                             // conversion throw and the loop stops in the catch.
-                            l_AllEvent.LastOrDefault().Dates.FirstOrDefault().Start = l_AllEvent.LastOrDefault().Dates.FirstOrDefault().Start.Value.ToLocalTime();
+                            if (l_AllEvent.LastOrDefault().Dates.FirstOrDefault().Start != DateTime.MinValue)
+                            {
+                                l_AllEvent.LastOrDefault().Dates.FirstOrDefault().Start = l_AllEvent.LastOrDefault().Dates.FirstOrDefault().Start.Value.ToLocalTime();
+                            }
                             if (l_AllEvent.LastOrDefault().Dates.FirstOrDefault().End != null)
                             {
                                 l_AllEvent.LastOrDefault().Dates.FirstOrDefault().End = l_AllEvent.LastOrDefault().Dates.FirstOrDefault().End.Value.ToLocalTime();
@@ -1889,7 +1897,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     if (Convert.ToInt32(ecn.Properties.Where(w => w.Name.ToString() == "MaxAttendees").FirstOrDefault().Value) > 0)
                     {
-                        var Capacity = Convert.ToInt32(ecn.Properties.Where(w => w.Name.ToString() == "MaxAttendees").FirstOrDefault().Value) - Convert.ToInt32(ecn.Properties.Where(w => w.Name.ToString() == "Attendees").FirstOrDefault().Value);
+                        var Capacity = Convert.ToInt32(ecn.Properties.Where(w => w.Name.ToString() == "MaxAttendees").FirstOrDefault().Value) - (ecn.Properties.Any(att => att.Name.ToString() == "Attendees") ? Convert.ToInt32(ecn.Properties.Where(w => w.Name.ToString() == "Attendees").FirstOrDefault().Value) : 0);
 
                         if (Capacity < 1)
                         {
@@ -1972,6 +1980,14 @@ namespace Bravatec.Xamarin.Shell
                 {
                     HideLoaderAndReDraw();
                 }
+                else
+                {
+                    HideLoaderAndReDraw();
+                }
+            }
+            else
+            {
+                HideLoaderAndReDraw();
             }
 
             // Runs in all cases, including when nothing matched.
