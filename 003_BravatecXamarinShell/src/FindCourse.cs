@@ -196,6 +196,10 @@ namespace Bravatec.Xamarin.Shell
 						GetProducts(searchedProducts);
 					}
 				}
+				else
+				{
+					GetProducts(searchedProducts);
+				}
 			}
 			catch (Exception e)
 			{
@@ -219,7 +223,15 @@ namespace Bravatec.Xamarin.Shell
 				LoopThroughAndDrawCourses(l_SearchedProducts);
 			}
 			else
+			{
+				Device.BeginInvokeOnMainThread(() =>
+				{
+					e_Search.IsEnabled = true;
+					ai_Loading.IsRunning = false;
+					ai_Loading.IsVisible = false;
+				});
 				DisplayAlert("Oops", "Something went wrong", "OK");
+			}
 		}
 
 		private void LoopThroughAndDrawCourses(List<ProductsUsed> l_products)
