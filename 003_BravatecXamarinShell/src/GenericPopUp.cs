@@ -752,6 +752,8 @@ public class GenericPopUp : Bravatec.Xamarin.Forms.Menu.MenuContainerPage
                             }
                             else
                             {
+                                btn_Submit.IsEnabled = true;
+                                btn_Cancel.IsEnabled = true;
                                 DisplayAlert("Oops", "Something went wrong", "OK");
                             }
                         }
@@ -790,6 +792,8 @@ public class GenericPopUp : Bravatec.Xamarin.Forms.Menu.MenuContainerPage
                 }
                 else
                 {
+                    btn_Submit.IsEnabled = true;
+                    btn_Cancel.IsEnabled = true;
                     DisplayAlert("Oops", "Something went wrong", "OK");
                 }
             };
@@ -821,7 +825,7 @@ public class GenericPopUp : Bravatec.Xamarin.Forms.Menu.MenuContainerPage
 
         // lv_List exists only for types 1 and 2. The loader is shown before the position lookup
         // starts, and RemoveLoader or the pre-populate path always hides it.
-        if (lv_List != null)
+        if (lv_List != null && i_PendingType == 1)
         {
             // Holding this flag true stops the search timer from starting a query while the
             // pre-population lookup is still running.
@@ -983,6 +987,7 @@ public class GenericPopUp : Bravatec.Xamarin.Forms.Menu.MenuContainerPage
             else
             {
                 DisplayAlert("Oops", "Something went wrong", "OK");
+                btn_Cancel.IsEnabled = true;
             }
         }
         catch (Exception exception)
@@ -1252,6 +1257,7 @@ public class GenericPopUp : Bravatec.Xamarin.Forms.Menu.MenuContainerPage
                                                                             RequestMethod.GET)).Result;
 
                             if (result) DrawListViewUsers(l_Users);
+                            else RemoveLoader();
                         }
                     }
                     else
@@ -1372,7 +1378,7 @@ public class GenericPopUp : Bravatec.Xamarin.Forms.Menu.MenuContainerPage
     }
 
     /// <summary>
-    /// Sends the approval request message to kvp_Manager, clears the event pages off the stack and
+    /// Sends the approval request message to the chosen approver, clears the event pages off the stack and
     /// opens the events list. A missing or non-positive id re-enables both buttons instead.
     /// </summary>
     private void SubmitPendingEventCompleted(IdObj id)
@@ -1426,14 +1432,15 @@ public class GenericPopUp : Bravatec.Xamarin.Forms.Menu.MenuContainerPage
                                                MultiUser mu_LineManager = null;
                                                //grab the line manager details
 
-                                               mu_LineManager = ed_Parent.l_SiteManagers.FirstOrDefault(f => f.MultiUserId == kvp_Manager.Key);
-                                               if (mu_LineManager == null) mu_LineManager = ed_Parent.l_HOManagers.FirstOrDefault(f => f.MultiUserId == kvp_Manager.Key);
+                                               var i_ApproverId = mus_StaffDescendant != null ? mus_StaffDescendant.MultiUserId : kvp_Manager.Key;
+                                               mu_LineManager = ed_Parent.l_SiteManagers.FirstOrDefault(f => f.MultiUserId == i_ApproverId);
+                                               if (mu_LineManager == null) mu_LineManager = ed_Parent.l_HOManagers.FirstOrDefault(f => f.MultiUserId == i_ApproverId);
 
                                                var mc_Send = new MessageConfiguration
                                                              {
                                                                  Body           = s_Body,
                                                                  Subject        = s_Subject,
-                                                                 ToMultiUserId  = kvp_Manager.Key,
+                                                                 ToMultiUserId  = i_ApproverId,
                                                                  Email          = mu_LineManager?.Email,
                                                                  EmailAddress   = false
                                                              };
