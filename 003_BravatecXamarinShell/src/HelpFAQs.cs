@@ -245,8 +245,8 @@ namespace Bravatec.Xamarin.Shell
                 var success = config.Item1;
                 var obj = config.Item2;
 
-                // On failure nothing is drawn and the indicator keeps running. Because the tab
-                // handler checks IsRunning, the tabs then stay locked.
+                // On failure nothing is drawn; the indicator is stopped and an error is shown, so
+                // the tabs are unlocked.
                 if (success)
                 {
                     l_SupportConfig = obj;
@@ -264,7 +264,18 @@ namespace Bravatec.Xamarin.Shell
                         ai_Loading.IsVisible = false;
                     });
                 }
+                else
+                {
+                    Device.BeginInvokeOnMainThread(ShowConfigError);
+                }
             });
+        }
+
+        private void ShowConfigError()
+        {
+            ai_Loading.IsRunning = false;
+            ai_Loading.IsVisible = false;
+            DisplayAlert("Help", "Unable to load help content.", "OK");
         }
 
         private void DrawAboutUs()
