@@ -342,13 +342,14 @@ namespace Bravatec.Xamarin.Shell
 
                 img_like.GestureRecognizers.Add(tap);
 
-                tap.Tapped += (sender, e) =>
+                tap.Tapped += async (sender, e) =>
                 {
                     if (n == null)
                     {
                         return;
                     }
 
+                    var prevLikes = n.NoOfLikes;
                     if (n.HasLiked == 0)
                     {
                         n.HasLiked = 1;
@@ -356,8 +357,15 @@ namespace Bravatec.Xamarin.Shell
                         lbl_Liked.Text = n.HasLiked == 0 ? " Like " : " Liked ";
                         lbl_Likes.Text = n.NoOfLikes.ToString();
                         img_like.Source = imgS_Liked;
-                        var result = Task.Run(async () => await placeholderData.api.CallApiAsync<bool>(string.Format("/v1/news/Like?NewsId={0}&MultiUserId={1}", n.NewsId, placeholderData.MultiUser.MultiUserId), RequestMethod.Post)).Result;
-
+                        var result = await placeholderData.api.CallApiAsync<bool>(string.Format("/v1/news/Like?NewsId={0}&MultiUserId={1}", n.NewsId, placeholderData.MultiUser.MultiUserId), RequestMethod.Post);
+                        if (!result.Result)
+                        {
+                            n.HasLiked = 0;
+                            n.NoOfLikes = prevLikes;
+                            lbl_Liked.Text = " Like ";
+                            lbl_Likes.Text = n.NoOfLikes != null ? n.NoOfLikes.ToString() : "0";
+                            img_like.Source = imgS_NotLiked;
+                        }
                     }
                     else
                     {
@@ -366,7 +374,15 @@ namespace Bravatec.Xamarin.Shell
                         lbl_Liked.Text = n.HasLiked == 0 ? " Like " : " Liked ";
                         img_like.Source = imgS_NotLiked;
                         lbl_Likes.Text = n.NoOfLikes.ToString();
-                        var result = Task.Run(async () => await placeholderData.api.CallApiAsync<bool>(string.Format("/v1/news/Like?NewsId={0}&MultiUserId={1}", n.NewsId, placeholderData.MultiUser.MultiUserId), RequestMethod.Delete)).Result;
+                        var result = await placeholderData.api.CallApiAsync<bool>(string.Format("/v1/news/Like?NewsId={0}&MultiUserId={1}", n.NewsId, placeholderData.MultiUser.MultiUserId), RequestMethod.Delete);
+                        if (!result.Result)
+                        {
+                            n.HasLiked = 1;
+                            n.NoOfLikes = prevLikes;
+                            lbl_Liked.Text = " Liked ";
+                            lbl_Likes.Text = n.NoOfLikes != null ? n.NoOfLikes.ToString() : "0";
+                            img_like.Source = imgS_Liked;
+                        }
 
                     }
                 };
@@ -386,7 +402,7 @@ namespace Bravatec.Xamarin.Shell
                 grid1.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) });
 
                 var initials = n.Author.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                var author_initial = initials[0].Substring(0, 1);
+                var author_initial = initials.Length > 0 ? initials[0].Substring(0, 1) : "";
                 if (initials.Length > 1)
                 {
                     author_initial = author_initial + initials[1].Substring(0, 1);
@@ -582,7 +598,7 @@ namespace Bravatec.Xamarin.Shell
         {
             var formattedString = new global::Xamarin.Forms.FormattedString();
 
-            Content = Content.Replace("&nbsp", " ");
+            Content = Content.Replace("&nbsp;", " ").Replace("&nbsp", " ");
 
             HtmlDocument htmlDoc = new HtmlDocument();
             if (!Content.StartsWith("<p", StringComparison.Ordinal))
@@ -784,6 +800,20 @@ namespace Bravatec.Xamarin.Shell
                                                 fontWeight = FontAttributes.None;
                                                 textColor = Color.Black;
                                                 r = r + TextNode[i].ChildNodes[j].ChildNodes[k].InnerText + "\n";
+                                                break;
+
+                                            case "#text":
+                                                TextDecorations = TextDecorations.None;
+                                                fontWeight = FontAttributes.None;
+                                                textColor = Color.Black;
+                                                r = r + TextNode[i].ChildNodes[j].ChildNodes[k].InnerText;
+                                                break;
+
+                                            case "strong":
+                                                TextDecorations = TextDecorations.None;
+                                                fontWeight = FontAttributes.Bold;
+                                                textColor = Color.Black;
+                                                r = r + TextNode[i].ChildNodes[j].ChildNodes[k].InnerText;
                                                 break;
 
                                             case "a":

@@ -567,11 +567,10 @@ namespace Bravatec.Xamarin.Shell.Controls
 					}
 
 					// Initials come from the first two space-separated words of Author, e.g. "Jane
-					// Q Doe" gives "JQ". An Author that is empty or only spaces makes author[0]
-					// throw, which the outer catch swallows and the page then draws nothing.
+					// Q Doe" gives "JQ". An Author that is empty or only spaces gives none.
 					string[] author = news.Author.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
-					nlvi.UserInitials = author[0].Substring(0, 1);
+					nlvi.UserInitials = author.Length > 0 ? author[0].Substring(0, 1) : "";
 					if (author.Length > 1)
 					{
 						nlvi.UserInitials += author[1].Substring(0, 1);
