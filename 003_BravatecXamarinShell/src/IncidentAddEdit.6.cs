@@ -262,11 +262,11 @@ void BuildVisitDetailsTab()
 
 	sl_VisitDetails.Children.Add(lbl_HygieneScore);
 
-	// No IsVisible is set here, unlike on its label. Before the visit type is first changed, this
-	// picker's visibility is whatever the default is.
+	// Hidden like its label until the visit type is changed to a hygiene inspection.
 	rb_HygieneScore = new PickerExtended
 	{
 		HeightRequest = 45,
+		IsVisible = false,
 		IsEnabled = true,
 		BackgroundColor = c_PickerBackground,
 		TextColor = c_PickerText,
@@ -297,10 +297,11 @@ void BuildVisitDetailsTab()
 
 	sl_VisitDetails.Children.Add(lbl_HygieneRating);
 
-	// No IsVisible is set here either. It is shown or hidden only by the cbo_Visit handler.
+	// Hidden at first like its label. After that it is shown or hidden only by the cbo_Visit handler.
 	cbo_HygieneRating = new PickerExtended
 	{
 		HeightRequest = 45,
+		IsVisible = false,
 		IsEnabled = true,
 		BackgroundColor = c_PickerBackground,
 		TextColor = c_PickerText,
