@@ -29,7 +29,8 @@ namespace Bravatec.Xamarin.Shell
             OffendingParty,
             Witnesses,
             FollowUp,
-            Documents
+            Documents,
+            Other
         }
 
         DataManager DataManager;

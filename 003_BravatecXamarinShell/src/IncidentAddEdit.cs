@@ -237,7 +237,7 @@ namespace Bravatec.Xamarin.Shell
                 };
             }
 
-            t_Tabs.AddTab("Other", new ScrollView() { Content = sl_Other, Orientation = ScrollOrientation.Vertical, Padding = 0d }, SelectedTab == Tabs.Documents);
+            t_Tabs.AddTab("Other", new ScrollView() { Content = sl_Other, Orientation = ScrollOrientation.Vertical, Padding = 0d }, SelectedTab == Tabs.Other);
             BuildOtherTab();
         }
     }
