@@ -351,7 +351,7 @@ namespace Bravatec.Xamarin.Shell
 
                 // Web sign-in is offered only when the user chose to be remembered and a token can
                 // still be decrypted. Otherwise the attempt ends as failed.
-                if (Remember.ToLower() == "true" && !String.IsNullOrWhiteSpace(token))
+                if (Remember?.ToLower() == "true" && !String.IsNullOrWhiteSpace(token))
                 {
                     s_URL = "https://account" + dev + ".identity.example/Account/Login?ReturnUrl=http%3A%2F%2F" + DependencyService.Get<Bravatec.Xamarin.Forms.Classes.Interfaces.IDeviceInfo>().GetBundleIdentifier() + "-Account%2FAccess" + "&Token=" + token + "&DeviceId=" + deviceId + "&DeviceType=" + v_Device;
 
