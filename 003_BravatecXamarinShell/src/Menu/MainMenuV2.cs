@@ -150,7 +150,8 @@ namespace Bravatec.Xamarin.Shell.Menu
                             case "resourcecategory":
                                 // Action must parse as an integer; a non-numeric value throws and
                                 // the outer catch ignores the tap.
-                                Device.BeginInvokeOnMainThread(() => ((NavigationPage)Application.Current.MainPage).Navigation.PushAsync(new Bookshelf(DataManager, Convert.ToInt32(mt.actionType.Action))));
+                                var categoryId = Convert.ToInt32(mt.actionType.Action);
+                                Device.BeginInvokeOnMainThread(() => ((NavigationPage)Application.Current.MainPage).Navigation.PushAsync(new Bookshelf(DataManager, categoryId)));
                                 break;
                             #endregion
 
@@ -173,7 +174,8 @@ namespace Bravatec.Xamarin.Shell.Menu
 
                             #region URL
                             case "url":
-                                Device.BeginInvokeOnMainThread(() => Launcher.TryOpenAsync(new Uri(mt.actionType.Action)));
+                                var actionUri = new Uri(mt.actionType.Action);
+                                Device.BeginInvokeOnMainThread(() => Launcher.TryOpenAsync(actionUri));
                                 break;
                             #endregion
 
@@ -270,7 +272,7 @@ namespace Bravatec.Xamarin.Shell.Menu
 
         /// <summary>
         /// Requests up to 5 news items from page 1 for the last 365 days. The time part uses a
-        /// 12-hour clock (hh) with dashes in the format.
+        /// 24-hour clock (HH) with dashes in the format.
         /// </summary>
         public async void GetNews()
         {
@@ -278,8 +280,8 @@ namespace Bravatec.Xamarin.Shell.Menu
             DateTime date_Minus365 = date_Now - TimeSpan.FromDays(365);
             string result = string.Format(
                 "PageSize={0}&Page={1}", 5, 1);
-            result += "&From=" + date_Minus365.ToString("yyyy-MM-dd%20hh-mm-ss");
-            result += "&To=" + date_Now.ToString("yyyy-MM-dd%20hh-mm-ss");
+            result += "&From=" + date_Minus365.ToString("yyyy-MM-dd%20HH-mm-ss");
+            result += "&To=" + date_Now.ToString("yyyy-MM-dd%20HH-mm-ss");
             try
             {
                 var res = await DataManager.api.CallApiAsync<List<NewsWithReadFlag>>($"/v1/News/All?{result}", RequestMethod.Get);
