@@ -194,9 +194,8 @@ namespace Bravatec.Xamarin.Shell.Menu
                 options.ShowCampusTileGradient = options._ShowCampusTileGradient.HasValue ? options._ShowCampusTileGradient.Value : options.ShowCampusTileGradient;
                 options.LoginPageBackground = !string.IsNullOrWhiteSpace(options._LoginPageBackground) ? Color.FromHex(options._LoginPageBackground) : options.LoginPageBackground;
 
-                // This checks only for null, not for blank. An empty _SurveyBanner reaches new Uri
-                // and throws, which skips the remaining overrides.
-                options.SurveyBanner = options._SurveyBanner != null ? ImageSource.FromUri(new Uri(options._SurveyBanner)) : options.SurveyBanner;
+                // An empty or blank _SurveyBanner keeps the current banner.
+                options.SurveyBanner = !string.IsNullOrWhiteSpace(options._SurveyBanner) ? ImageSource.FromUri(new Uri(options._SurveyBanner)) : options.SurveyBanner;
                 options.SurveyBannerPrimaryText = !string.IsNullOrWhiteSpace(options._SurveyBannerPrimaryText) ? Color.FromHex(options._SurveyBannerPrimaryText) : options.SurveyBannerPrimaryText;
                 options.SurveyBannerSecondaryText = !string.IsNullOrWhiteSpace(options._SurveyBannerSecondaryText) ? Color.FromHex(options._SurveyBannerSecondaryText) : options.SurveyBannerSecondaryText;
                 options.SurveyButtonBackground = !string.IsNullOrWhiteSpace(options._SurveyButtonBackground) ? Color.FromHex(options._SurveyButtonBackground) : options.SurveyButtonBackground;
