@@ -1264,18 +1264,37 @@ namespace Bravatec.Xamarin.Shell
 
                 bool success = result.Item1;
 
-                // When the call returns without success, nothing is shown and the overlay is not
-                // hidden here.
+                // When the call returns without success, nothing is shown, but Send is re-enabled
+                // and the overlay is hidden.
                 if (success)
                 {
                     // results all good so show message
                     SendMessageAdvancedCompleted(result.Item2);
                 }
+                else
+                {
+                    ResetSendState();
+                }
             }
             catch (Exception ex)
             {
                 DataManager.APIFaultMessage("Messages/Send");
+                ResetSendState();
             }
+        }
+
+        /// <summary>
+        /// Re-enables Send and hides the loading overlay.
+        /// </summary>
+        private void ResetSendState()
+        {
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                btn_Send.IsEnabled = true;
+
+                if (OverlayController != null && OverlayController.IsOverlayVisible())
+                    OverlayController.HideOverlay();
+            });
         }
 
         /// <summary>
@@ -1328,6 +1347,8 @@ namespace Bravatec.Xamarin.Shell
                     }
                     else
                     {
+                        btn_Send.IsEnabled = true;
+
                         await DisplayAlert(HelperMethods.GetTranslationText("Notice", DataManager),
                                            HelperMethods.GetTranslationText("Error Sending Message", DataManager),
                                            "OK");
