@@ -114,14 +114,18 @@ namespace Bravatec.Xamarin.Shell
 
                         }
                     }
-                    // The link to replace starts at the first "https" in the content. The raw
-                    // HtmlContent is searched here, not the unescaped copy, so the cut must match
-                    // what Replace sees.
-                    var link = m_Message.HtmlContent.Substring(m_Message.HtmlContent.IndexOf("https"));
-                    // Adding 15, the length of "&Type=documents", keeps that suffix inside the
-                    // replaced link.
-                    link = link.Substring(0, link.IndexOf("&Type=documents", StringComparison.OrdinalIgnoreCase)+ 15);
-                    m_Message.HtmlContent = m_Message.HtmlContent.Replace(link, s);
+                    // The link to replace starts at the last "http" before the document action in
+                    // the content. The raw HtmlContent is searched here, not the unescaped copy, so
+                    // the cut must match what Replace sees.
+                    var linkStart = m_Message.HtmlContent.LastIndexOf("http", m_Message.HtmlContent.IndexOf("Actions=GetFile&Name="), StringComparison.OrdinalIgnoreCase);
+                    if (linkStart >= 0)
+                    {
+                        var link = m_Message.HtmlContent.Substring(linkStart);
+                        // Adding 15, the length of "&Type=documents", keeps that suffix inside the
+                        // replaced link.
+                        link = link.Substring(0, link.IndexOf("&Type=documents", StringComparison.OrdinalIgnoreCase)+ 15);
+                        m_Message.HtmlContent = m_Message.HtmlContent.Replace(link, s);
+                    }
                 }
             }
 
@@ -741,7 +745,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 var result = await DataManager.api.CallApiAsync<Dictionary<string, string>>("/v1/news/AzureUrl?ContainerName=documents&Filename=" + document.DocumentId.ToString() + "_" + document.FileName);
 
-                // An empty or null dictionary ends loading without marking the document.
+                // An empty or null dictionary marks the document and moves on to the next one.
                 if (result.Item2 != null && result.Item2.Count > 0)
                 {
                     var azureUrl = result.Item2.First().Value;
@@ -752,9 +756,9 @@ namespace Bravatec.Xamarin.Shell
                     if (azureUrl == null || string.IsNullOrWhiteSpace(azureUrl))
                     {
                         // The "NULL" marker makes the document non-blank so it is never fetched
-                        // again. This branch makes no further GetNextDocument call, so loading
-                        // stops at this document.
+                        // again. Loading then continues with the next document.
                         _documents[documentIndex].AzureUrl = "NULL";
+                        GetNextDocument();
                     }
                     else
                     {
@@ -770,6 +774,11 @@ namespace Bravatec.Xamarin.Shell
                         GetNextDocument();
                     }
 
+                }
+                else
+                {
+                    document.AzureUrl = "NULL";
+                    GetNextDocument();
                 }
             }
             catch (Exception ex)
