@@ -715,18 +715,18 @@ namespace Bravatec.Xamarin.Shell
 								Count++;
 							}
 						}
-						string fullComment = getFullCommentWithJson(e_Comment.Text, l_NewsTags, newTags);
-						// Strips "javascript:" from the text before it is sent, in both the new
-						// and the amend paths.
-						fullComment = fullComment.Replace("javascript:", "");
-						fullComment = fullComment.EncodeNonAsciiCharacters().ConvertUnicode();
-						CommentPost cp = new CommentPost
-						{
-							Comment = fullComment,
-							Tags = l_NewsTags
-						};
 						try
 						{
+							string fullComment = getFullCommentWithJson(e_Comment.Text, l_NewsTags, newTags);
+							// Strips "javascript:" from the text before it is sent, in both the new
+							// and the amend paths.
+							fullComment = fullComment.Replace("javascript:", "");
+							fullComment = fullComment.EncodeNonAsciiCharacters().ConvertUnicode();
+							CommentPost cp = new CommentPost
+							{
+								Comment = fullComment,
+								Tags = l_NewsTags
+							};
 							(bool i_success, List<TaggedNewsComment> l_Comments) = Task.Run(async () =>
 								await this.DataManager.api.CallApiAsync<List<TaggedNewsComment>>("/v2/news/" + n_NewsItem.NewsId.ToString() + "/commentandtag/" + clickedNews.NewsCommentsId.ToString(), RequestMethod.PATCH, cp)).Result;
 
@@ -743,9 +743,12 @@ namespace Bravatec.Xamarin.Shell
 								l_NewsTags.Clear();
 								editComment = false;
 							}
+							else
+								ShowPostFailed();
 						}
 						catch (Exception)
 						{
+							ShowPostFailed();
 						}
 					}
 				}
@@ -783,16 +786,16 @@ namespace Bravatec.Xamarin.Shell
 							s++;
 						}
 						
-						string fullComment = getFullCommentWithJson(e_Comment.Text, l_NewsTags, false);
-						fullComment = fullComment.Replace("javascript:", "");
-						fullComment = fullComment.EncodeNonAsciiCharacters().ConvertUnicode();
-						CommentPost cp = new CommentPost
-						{
-							Comment = fullComment,
-							Tags = l_NewsTags
-						};
 						try
 						{
+							string fullComment = getFullCommentWithJson(e_Comment.Text, l_NewsTags, false);
+							fullComment = fullComment.Replace("javascript:", "");
+							fullComment = fullComment.EncodeNonAsciiCharacters().ConvertUnicode();
+							CommentPost cp = new CommentPost
+							{
+								Comment = fullComment,
+								Tags = l_NewsTags
+							};
 							(bool i_success, List<TaggedNewsComment> l_Comments) = Task.Run(async () =>
 								await this.DataManager.api.CallApiAsync<List<TaggedNewsComment>>("/v2/news/" + n_NewsItem.NewsId.ToString() + "/commentandtag", RequestMethod.POST, cp)).Result;
 							if (i_success)
@@ -807,9 +810,12 @@ namespace Bravatec.Xamarin.Shell
 								l_actualTags.Clear();
 								l_NewsTags.Clear();
 							}
+							else
+								ShowPostFailed();
 						}
 						catch (Exception)
 						{
+							ShowPostFailed();
 						}
 					}					
 					else
@@ -840,6 +846,14 @@ namespace Bravatec.Xamarin.Shell
 					}
 				}
 			}
+		}
+
+		private void ShowPostFailed()
+		{
+			btn_Comment.IsEnabled = true;
+			aILoader.IsRunning = false;
+			aILoader.IsVisible = false;
+			DisplayAlert(HelperMethods.GetTranslationText("Oops", this.DataManager) + "!", HelperMethods.GetTranslationText("Something went wrong. Please try again", this.DataManager), "OK");
 		}
 
 		/// <summary>
@@ -1010,7 +1024,7 @@ namespace Bravatec.Xamarin.Shell
 					}
 					// Only the author is offered Edit. Others with delete rights see Delete only,
 					// plus the profile option.
-					if (this.DataManager.MultiUser.MultiUserId != clickedNews.MultiUserId)
+					if (clickedNews != null && this.DataManager.MultiUser.MultiUserId != clickedNews.MultiUserId)
 					{
 						s_Options = new List<string> { HelperMethods.GetTranslationText("View Personal Profile", this.DataManager), HelperMethods.GetTranslationText("Delete Comment", this.DataManager) }.ToArray();
 						if (this.DataManager.HidePersonalProfile == true)
@@ -1648,9 +1662,8 @@ namespace Bravatec.Xamarin.Shell
 				for (int i = 0; i < l_tagPos.Count; i++)
 				{
 					l_actualTags[i].s_pos = l_tagPos[i].pos;
-					// e_pos is set to the tag length here rather than an end index. The add path
-					// sets e_pos to the end index instead.
-					l_actualTags[i].e_pos = l_tagPos[i].tagText.Length;
+					// e_pos is set to the end index here, as the add path does.
+					l_actualTags[i].e_pos = l_tagPos[i].pos + l_tagPos[i].tagText.Length - 1;
 				}
 			}
 			if (l_actualTags.Count > 1)
