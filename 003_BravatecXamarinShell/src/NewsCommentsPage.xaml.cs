@@ -1553,7 +1553,7 @@ namespace Bravatec.Xamarin.Shell
 								}
 								else
 								{
-									e_Comment.Text = oldText.Remove(start, l_tagPos[i].tagText.Length + 1);
+									e_Comment.Text = oldText.Remove(start, Math.Min(l_tagPos[i].tagText.Length + 1, oldText.Length - start));
 								}
 							}
 						}

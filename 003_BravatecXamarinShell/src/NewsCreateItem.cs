@@ -1066,7 +1066,7 @@ namespace Bravatec.Xamarin.Shell
                 isDisableComments = true;
             }
             // Only the Disable grid is updated, so the recipient radio images are left untouched.
-            foreach (Grid g_disable in g_Primary.Children.Where(w => w is Grid && w.AutomationId.Contains("Disable")))
+            foreach (Grid g_disable in g_Primary.Children.Where(w => w is Grid && w.AutomationId != null && w.AutomationId.Contains("Disable")))
             {
                 foreach (Image img in g_disable.Children.Where(w => w is Image))
                 {
@@ -1430,15 +1430,15 @@ namespace Bravatec.Xamarin.Shell
         }
 
         /// <summary>
-        /// Recipient chips are matched by ClassId "Type-Id". Cast&lt;Grid&gt; throws if the strip
-        /// holds a non-Grid child, such as the label added in the constructor.
+        /// Recipient chips are matched by ClassId "Type-Id". Non-Grid children of the strip, such
+        /// as the label added in the constructor, are skipped.
         /// </summary>
         internal void RemoveRecipient(Recipient RecipientInfo)
         {
             Recipient RemoveRecipient = l_Recipients.FirstOrDefault(f => f.Id == RecipientInfo.Id && f.Type == RecipientInfo.Type);
             if (RemoveRecipient != null)
                 l_Recipients.Remove(RemoveRecipient);
-            Grid RemoveRecipientGrid = sl_Recipients.Children.Cast<Grid>().FirstOrDefault(f => f.ClassId == RecipientInfo.Type + "-" + RecipientInfo.Id.ToString());
+            Grid RemoveRecipientGrid = sl_Recipients.Children.OfType<Grid>().FirstOrDefault(f => f.ClassId == RecipientInfo.Type + "-" + RecipientInfo.Id.ToString());
             if (RemoveRecipientGrid != null)
                 sl_Recipients.Children.Remove(RemoveRecipientGrid);
             if (sl_Recipients.Children.Count == 0)
@@ -1500,8 +1500,8 @@ namespace Bravatec.Xamarin.Shell
             {
                 try
                 {
-                    (bool success, List<MultiUserSummary> results) = Task.Run(async () =>
-                       await this.DataManager.api.CallApiAsync<List<MultiUserSummary>>(string.Format("/v1/misc/Search/MultiUsers?SearchTerm={0}&MultiId={1}", query, DataManager.MultiUser.MultiId), RequestMethod.Get, null, null, false)).Result;
+                    (bool success, List<MultiUserSummary> results) = await Task.Run(async () =>
+                       await this.DataManager.api.CallApiAsync<List<MultiUserSummary>>(string.Format("/v1/misc/Search/MultiUsers?SearchTerm={0}&MultiId={1}", query, DataManager.MultiUser.MultiId), RequestMethod.Get, null, null, false));
                     if (success)
                     {
                         toTagDictionary = new Dictionary<int, string>();
@@ -1731,7 +1731,7 @@ namespace Bravatec.Xamarin.Shell
                             }
                             else
                             {
-                                editorCaption.Text = oldText.Remove(s_pos, c_TagPos[j].tagText.Length + 1);
+                                editorCaption.Text = oldText.Remove(s_pos, Math.Min(c_TagPos[j].tagText.Length + 1, oldText.Length - s_pos));
                             }
                         }
                     }
