@@ -3,6 +3,7 @@ using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Classes.Interfaces;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -725,13 +726,17 @@ namespace Bravatec.Xamarin.Shell
 
                 bool b_IsSuccessful = callApiResponseI.Item1;
                 object l_CampusChannels_String = callApiResponseI.Item2;
+                if (l_CampusChannels_String == null)
+                {
+                    return l_CampusChannels;
+                }
 
                 ((JArray)JArray.Parse(l_CampusChannels_String.ToString())).ForEach((JToken t) =>
                 {
                     try
                     {
                         Bravatec.Core.Models.Api.Campus.Channel obj = JsonConvert.DeserializeObject<Bravatec.Core.Models.Api.Campus.Channel>(t.ToString(),
-                        new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto });
+                        new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto, SerializationBinder = new CampusTypeBinder() });
                         l_CampusChannels.Add(obj);
                     }
                     catch (Exception e)
@@ -743,14 +748,14 @@ namespace Bravatec.Xamarin.Shell
                         custom_obj.Category = t["category"].ToString();
                         custom_obj.Order = int.Parse(t["order"].ToString());
                         custom_obj.Media = JsonConvert.DeserializeObject<List<Bravatec.Core.Models.Api.Campus.List.Media>>(t["media"].ToString(),
-                        new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto });
+                        new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto, SerializationBinder = new CampusTypeBinder() });
                         custom_obj.Children = new List<Bravatec.Core.Interfaces.Api.Campus.IChannelObject>();
                         foreach (JToken item in JArray.Parse(t["children"].ToString()))
                         {
                             try
                             {
                                 custom_obj.Children.Add(JsonConvert.DeserializeObject<Bravatec.Core.Interfaces.Api.Campus.IChannelObject>(item.ToString(),
-                            new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto }));
+                            new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto, SerializationBinder = new CampusTypeBinder() }));
                             }
                             catch
                             {
@@ -762,6 +767,19 @@ namespace Bravatec.Xamarin.Shell
             }
 
                 return l_CampusChannels;
+        }
+
+        private class CampusTypeBinder : DefaultSerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = base.BindToType(assemblyName, typeName);
+                if (type == null || type.Assembly != typeof(Bravatec.Core.Interfaces.Api.Campus.IChannelObject).Assembly)
+                {
+                    throw new JsonSerializationException("Type not permitted: " + typeName);
+                }
+                return type;
+            }
         }
 
         public List<BespokeTile> bespokeTiles { get; set; }
@@ -2135,7 +2153,7 @@ namespace Bravatec.Xamarin.Shell
             }
             set
             {
-                _hideNavBarButtons = value;
+                _hideNavBarButtons = !value;
             }
         }
 
