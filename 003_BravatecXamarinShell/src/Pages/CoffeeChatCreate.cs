@@ -331,7 +331,6 @@ namespace Bravatec.Xamarin.Shell.Pages
 		    Form.Children.Add(DateRow, 0, 0);
 		    Form.Children.Add(StartTimeRow, 0, 1);
 		    Form.Children.Add(EndTimeRow, 0, 2);
-		    Form.Children.Add(TopicRow, 0, 3);
 		    Form.Children.Add(new StackLayout() { Children = { TopicRow, TopicOther }, Spacing = 0}, 0, 4);
 		    // The spinner shares row 4 with the topic stack and overlays it until the topics load.
 		    Form.Children.Add(ai_Topic, 0, 4);
@@ -919,11 +918,10 @@ namespace Bravatec.Xamarin.Shell.Pages
 
 		    ActivityIndicator.IsRunning = true;
 
-		    var (s,coffeeChat) = Task.Run(async () =>
-		                                          await Api.CallApiAsync<CoffeeChat>(
+		    var (s,coffeeChat) = await Api.CallApiAsync<CoffeeChat>(
 			                                          $"/v1/coffeechat?forceExecute={ForceExecute}",
 			                                          RequestMethod.POST,
-			                                          coffeeChatRequest)).Result;
+			                                          coffeeChatRequest);
 
 		    if (!s)
 		    {
