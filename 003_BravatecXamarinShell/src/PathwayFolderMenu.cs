@@ -174,13 +174,13 @@ namespace Bravatec.Xamarin.Shell
             // Task.Run with .Result blocks the calling thread until the API responds.
             var l_Self_Resources = Task.Run(async () => await dm.api.CallApiAsync<List<GetMultiUserResourcesViewedResult>>("/v1/bookshelf/MultiUserResourcesViewed", RequestMethod.Get)).Result;
             //PASS resource ids to the data manager
-            dm.l_ResourceIdsViewed = l_Self_Resources.Item2;
+            dm.l_ResourceIdsViewed = l_Self_Resources.Item2 ?? new List<GetMultiUserResourcesViewedResult>();
             i_TypesCalled++;
             break;
           case "Resource Category":
             var l_Category_Resources = Task.Run(async () => await dm.api.CallApiAsync<List<GetMultiUserResourcesViewedResult>>("/v1/bookshelf/MultiUserResourcesViewed", RequestMethod.Get)).Result;
             //PASS resource ids to the data manager
-            dm.l_ResourceIdsViewed = l_Category_Resources.Item2;
+            dm.l_ResourceIdsViewed = l_Category_Resources.Item2 ?? new List<GetMultiUserResourcesViewedResult>();
             i_TypesCalled++;
             break;
           //USER has completed an elearning or an ILT course (products id) OR an elearning (custom course ids)
@@ -192,6 +192,7 @@ namespace Bravatec.Xamarin.Shell
             if(dm.l_PathwayValidProducts == null || (dm.l_PathwayValidProducts.Count == 0 && b_InUse == false))
             {
               b_InUse = true;
+              dm.l_PathwayValidProducts ??= new List<ValidProduct>();
               var l_Courses = Task.Run(async () => await dm.api.CallApiAsync<ParentMultiUsersCourses>("/v1/courses/CoursesAndCustomCourseAssigned", RequestMethod.Get)).Result;
               if(l_Courses.Item1 == true)
               {
@@ -233,8 +234,9 @@ namespace Bravatec.Xamarin.Shell
             //MAKE sure response is OK
             if(g_Configs.Item1 == false)
             {
-              // A failed config call leaves the counter unchanged, which holds back tile creation
-              // in the timer below.
+              // A failed config call still counts as handled so tile creation in the timer below
+              // can go ahead.
+              i_TypesCalled++;
               continue;
             }
             //PASS event config ids to the data manager
@@ -243,6 +245,7 @@ namespace Bravatec.Xamarin.Shell
             var g_Events = Task.Run(async () => await dm.api.CallApiAsync<List<CreateEventCoursesNamesResult>>("/v1/events/EventsPassed", RequestMethod.Get)).Result;
             if(g_Events.Item1 == false)
             {
+              i_TypesCalled++;
               continue;
             }
             //PASS event passed ids to the data manager
@@ -254,7 +257,10 @@ namespace Bravatec.Xamarin.Shell
             //ASSIGN user auths and groups
             var l_GroupsAuthsAndAssigns = Task.Run(async () => await dm.api.CallApiAsync<GroupsAuthsAndAssigns>("/v1/authorisations/GroupsAuthsAndAssigns", RequestMethod.Get)).Result;
             //PASS resource ids to the data manager
-            dm.l_UserAssigns = l_GroupsAuthsAndAssigns.Item2.l_AuthAssigns;
+            if(l_GroupsAuthsAndAssigns.Item1 == true)
+            {
+              dm.l_UserAssigns = l_GroupsAuthsAndAssigns.Item2.l_AuthAssigns;
+            }
 
             i_TypesCalled++;
             break;
@@ -271,6 +277,9 @@ namespace Bravatec.Xamarin.Shell
             //NO status to record
             i_TypesCalled++;
             break;
+          default:
+            i_TypesCalled++;
+            break;
         }
       }
 
@@ -278,8 +287,7 @@ namespace Bravatec.Xamarin.Shell
       Device.StartTimer(TimeSpan.FromSeconds(0.5d), () =>
      {
        // The timer re-checks every half second and keeps running until every action type has
-       // incremented the counter; an "Event" type whose API call fails skips the increment, so
-       // this callback never completes in that case.
+       // incremented the counter.
        if(i_TypesCalled < l_ActionTypes.Count)
       {
          return true;
@@ -624,7 +632,7 @@ namespace Bravatec.Xamarin.Shell
 
           // When all counted items are done the grey part collapses to zero width and, for one
           // branding, a tick icon is shown.
-          if(i_TotalResources == d_Progress)
+          if(d_Progress >= i_TotalResources)
           {
             l_InnerGrid.ColumnDefinitions[1].Width = new GridLength(0, GridUnitType.Absolute);
             if(dm.Options.BrandingName == "Novus")
@@ -634,7 +642,7 @@ namespace Bravatec.Xamarin.Shell
           }
           else
           {
-            // If done exceeds the adjusted total, this width is negative.
+            // The remaining items take the rest of the bar.
             l_InnerGrid.ColumnDefinitions[1].Width = new GridLength(i_TotalResources - d_Progress, GridUnitType.Star);
           }
         }
