@@ -527,7 +527,7 @@ namespace Bravatec.Xamarin.Shell
               break;
             case "Elearning":
             case "Custom Elearning":
-              var eLearning = dm.l_PathwayValidProducts.FirstOrDefault(f => f.ProductId.ToString() == items.Action_Data || f.CustomCourseId.ToString() == items.Action_Data);
+              var eLearning = dm.l_PathwayValidProducts.FirstOrDefault(f => items.Action == "Custom Elearning" ? (f.ProductId == 0 && f.CustomCourseId.ToString() == items.Action_Data) : (f.CustomCourseId == 0 && f.ProductId.ToString() == items.Action_Data));
               if(eLearning != null)
               {
                 // Standard products count when "Complete", custom courses only when "Pass".

@@ -177,7 +177,9 @@ namespace Bravatec.Xamarin.Shell
 						var result = await dm.api.CallApiAsync<List<Generic_Dependency>> ("/v1/pathway/Dependency", RequestMethod.POST, list_pairs);
 						var list = result.Item2;
 						//If return list is fine, continue to build the tiles
-						l_Dependencies = list;
+						if (result.Item1 && list != null) {
+							l_Dependencies = list;
+						}
 						CreateTiles (l_RootFolders, l_Groups);
 					} catch (Exception ex) {
 						Device.BeginInvokeOnMainThread (() => {
@@ -365,9 +367,7 @@ namespace Bravatec.Xamarin.Shell
 			GetDataActionTypes (l_ActionTypes);
 
 			Device.StartTimer (TimeSpan.FromSeconds (0.5), () => {
-				// Polls every half second until every action type has bumped i_TypesCalled; a type
-				// that never increments it (an unknown action, or a failed Event call) keeps this
-				// timer running and the tiles are never built.
+				// Polls every half second until every action type has bumped i_TypesCalled.
 				if (i_TypesCalled != l_ActionTypes.Count) {
 					return true;
 				}
@@ -403,7 +403,7 @@ namespace Bravatec.Xamarin.Shell
 						if (pp != null) {
 							Device.BeginInvokeOnMainThread (() => {
 								var iconImage = dm.l_PathwayIcons.FirstOrDefault (f => pp.Icon_Id.HasValue && f.Id == pp.Icon_Id.Value);
-								var page = new CustomisedPopUp (dm, pp.Title, pp.Information, iconImage.CDN_Address);
+								var page = new CustomisedPopUp (dm, pp.Title, pp.Information, iconImage?.CDN_Address);
 								Device.StartTimer (TimeSpan.FromSeconds (0.25), () => {
 									// Waits until a page sits above the root before pushing, and
 									// gives up if the page turned out to have no tiles.
@@ -449,7 +449,9 @@ namespace Bravatec.Xamarin.Shell
 					// Resource id of the outro video; it is checked against the viewed list and
 					// marked viewed when opened.
 					int i_ResourceId = 207389;
-					dm.l_ResourceIdsViewed = r_ViewedResources;
+					if (r_ViewedResources != null) {
+						dm.l_ResourceIdsViewed = r_ViewedResources;
+					}
 					//Check if the resource has been viewed or not
 					if (dm.l_ResourceIdsViewed.Count (c => c.ResourceId == i_ResourceId) == 0) {
 						//Get resource url
@@ -503,6 +505,9 @@ namespace Bravatec.Xamarin.Shell
 					// calls reuse what an earlier page loaded.
 					if (dm.l_PathwayValidProducts == null || (dm.l_PathwayValidProducts.Count == 0 && !b_GettingProds)) {
 						b_GettingProds = true;
+						if (dm.l_PathwayValidProducts == null) {
+							dm.l_PathwayValidProducts = new List<ValidProduct> ();
+						}
 						var result2 = Task.Run (async () => {
 							return await dm.api.CallApiAsync<ParentMultiUsersCourses> ("/v1/courses/CoursesAndCustomCourseAssigned");
 						}).Result;
@@ -546,8 +551,8 @@ namespace Bravatec.Xamarin.Shell
 					continue;
 				#endregion
 					#region Event
-				// The counter only advances when both event calls succeed; on failure the tile
-				// timer in CreateTiles waits for ever.
+				// The counter advances whether or not the event calls succeed, so the tile
+				// timer in CreateTiles can finish.
 				case "Event":
 					var result3 = Task.Run (async () => {
 						return await dm.api.CallApiAsync<List<EventConfig>> ("/v1/events/Config");
@@ -563,9 +568,9 @@ namespace Bravatec.Xamarin.Shell
 						var list4 = result4.Item2;
 						if (success4) {
 							dm.l_EventCourseNamesPassed = list4;
-							i_TypesCalled++;
 						}
 					}
+					i_TypesCalled++;
 					continue;
 				#endregion
 					#region Authorisation
@@ -575,7 +580,9 @@ namespace Bravatec.Xamarin.Shell
 						GroupsAuthsAndAssigns data = Task.Run (async () => {
 							return await dm.api.CallApiAsync<GroupsAuthsAndAssigns> ("/v1/authorisations/GroupsAuthsAndAssigns");
 						}).Result.Item2;
-						dm.l_UserAssigns = data.l_AuthAssigns;
+						if (data != null) {
+							dm.l_UserAssigns = data.l_AuthAssigns;
+						}
 					}
 					i_TypesCalled++;
 					continue;
@@ -618,9 +625,8 @@ namespace Bravatec.Xamarin.Shell
 				case "NavigateNewWindowWithSSO":
 					i_TypesCalled++;
 					continue;
-				// Unknown action types are skipped without counting, which also stalls the tile
-				// timer while l_ActionTypes holds them.
 				default:
+					i_TypesCalled++;
 					continue;
 				}
 			}
@@ -671,7 +677,11 @@ namespace Bravatec.Xamarin.Shell
 					if (success2) {
 						dm.l_PathwayCategories = items_list2;
 						GetActionsAndNavigate (tileName);
+					} else {
+						EnableCurrentPage ();
 					}
+				} else {
+					EnableCurrentPage ();
 				}
 			} else {
 				AddAlterntivateActions ();
@@ -683,11 +693,21 @@ namespace Bravatec.Xamarin.Shell
 					if (success) {
 						dm.l_PathwayCategories = items_list;
 						GetActionsAndNavigate (tileName);
+					} else {
+						EnableCurrentPage ();
 					}
 				} else {
 					GetActionsAndNavigate (tileName);
 				}
 			}
+		}
+
+		private void EnableCurrentPage ()
+		{
+			Device.BeginInvokeOnMainThread (() => {
+				CurrentPage.IsEnabled = true;
+				CurrentPage.Opacity = 1;
+			});
 		}
 
 		public List<EventHandler> GenerateButtonClicks (PathwayFolder tileName, PathwayGenericFolder layout)
@@ -789,6 +809,9 @@ namespace Bravatec.Xamarin.Shell
 					case "Custom Elearning":
 						if (dm.l_PathwayValidProducts == null || (dm.l_PathwayValidProducts.Count == 0 && !b_GettingProds)) {
 							b_GettingProds = true;
+							if (dm.l_PathwayValidProducts == null) {
+								dm.l_PathwayValidProducts = new List<ValidProduct> ();
+							}
 							var result2 = await dm.api.CallApiAsync<ParentMultiUsersCourses> ("/v1/courses/CoursesAndCustomCourseAssigned");
 							success = result2.Item1;
 							var product_and_custom = result2.Item2;
@@ -823,8 +846,6 @@ namespace Bravatec.Xamarin.Shell
 						continue;
 						#endregion
 						#region Event
-					// As in GetDataActionTypes, a failed event call leaves the counter short and
-					// the navigation timer below never fires.
 					case "Event":
 						var result3 = await dm.api.CallApiAsync<List<EventConfig>> ("/v1/events/Config");
 						success = result3.Item1;
@@ -836,9 +857,9 @@ namespace Bravatec.Xamarin.Shell
 							var list4 = result4.Item2;
 							if (success) {
 								dm.l_EventCourseNamesPassed = list4;
-								i_TypesCalled++;
 							}
 						}
+						i_TypesCalled++;
 						continue;
 					#endregion
 						#region Authorisation
@@ -846,7 +867,9 @@ namespace Bravatec.Xamarin.Shell
 						if (dm.l_UserAssigns == null || dm.l_UserAssigns.Count == 0) {
 							var result6 = await dm.api.CallApiAsync<GroupsAuthsAndAssigns> ("/v1/authorisations/GroupsAuthsAndAssigns");
 							GroupsAuthsAndAssigns data = result6.Item2;
-							dm.l_UserAssigns = data.l_AuthAssigns;
+							if (result6.Item1) {
+								dm.l_UserAssigns = data.l_AuthAssigns;
+							}
 						}
 						i_TypesCalled++;
 						continue;
@@ -887,6 +910,7 @@ namespace Bravatec.Xamarin.Shell
 						i_TypesCalled++;
 						continue;
 					default:
+						i_TypesCalled++;
 						continue;
 					}
 				}
@@ -1070,7 +1094,7 @@ namespace Bravatec.Xamarin.Shell
 						break;
 					case "Elearning":
 					case "Custom Elearning":
-						var valid = dm.l_PathwayValidProducts.FirstOrDefault (f => f.ProductId.ToString () == items.Action_Data || f.CustomCourseId.ToString () == items.Action_Data);
+						var valid = dm.l_PathwayValidProducts.FirstOrDefault (f => items.Action == "Custom Elearning" ? (f.ProductId == 0 && f.CustomCourseId.ToString () == items.Action_Data) : (f.CustomCourseId == 0 && f.ProductId.ToString () == items.Action_Data));
 						if (valid != null) {
 							if (valid.CustomCourseId == 0 && valid.CurrentStatus == "Complete") {
 								i_AssignedCount++;
@@ -1159,7 +1183,7 @@ namespace Bravatec.Xamarin.Shell
 					g_PercentCalc.ColumnDefinitions [0].Width = new GridLength (i_AssignedCount, GridUnitType.Star);
 					// When everything is done the remaining column collapses and the completed
 					// image is shown in the corner.
-					if (i_ItemCount == i_AssignedCount) {
+					if (i_AssignedCount >= i_ItemCount) {
 						g_PercentCalc.ColumnDefinitions [1].Width = new GridLength (0, GridUnitType.Absolute);
 						img_blank.Source = dm.Options.PathwayCompleteImage;
 						if (new [] { "Calsavex" }.Contains (dm.Options.BrandingName)) {
@@ -1222,6 +1246,7 @@ namespace Bravatec.Xamarin.Shell
 					var navPages = CurrentPage.Navigation.NavigationStack.ToList ();
 					if (navPages.Count > 1) {
 						navPages.RemoveAt (0);
+						navPages.Reverse ();
 						foreach (var p in navPages) {
 							if (MenuInstance != null && p == MenuInstance) {
 								break;
@@ -1319,9 +1344,9 @@ namespace Bravatec.Xamarin.Shell
 					break;
 				case "Elearning":
 				case "Custom Elearning":
-					// Matches either id against the item data, so a product id equal to a custom
-					// course id could hit the wrong course.
-					var valid = dm.l_PathwayValidProducts.FirstOrDefault (f => f.ProductId.ToString () == items.Action_Data || f.CustomCourseId.ToString () == items.Action_Data);
+					// Matches the product id for Elearning items and the custom course id for
+					// Custom Elearning items.
+					var valid = dm.l_PathwayValidProducts.FirstOrDefault (f => items.Action == "Custom Elearning" ? (f.ProductId == 0 && f.CustomCourseId.ToString () == items.Action_Data) : (f.CustomCourseId == 0 && f.ProductId.ToString () == items.Action_Data));
 					if (valid != null) {
 						// Products count as done on "Complete", custom courses only on "Pass".
 						if (valid.CustomCourseId == 0 && valid.CurrentStatus == "Complete") {
