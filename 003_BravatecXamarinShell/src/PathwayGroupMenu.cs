@@ -309,7 +309,7 @@ namespace Bravatec.Xamarin.Shell
                                                         case "Resource":
 
                                                             var resourceIds = Task.Run(async () => await dm.api.CallApiAsync<List<GetMultiUserResourcesViewedResult>>("/v1/bookshelf/MultiUserResourcesViewed", RequestMethod.Get)).Result.Item2;
-                                                            dm.l_ResourceIdsViewed = resourceIds;
+                                                            dm.l_ResourceIdsViewed = resourceIds ?? new List<GetMultiUserResourcesViewedResult>();
                                                             i_TypesCalled++;
 
                                                             break;
@@ -317,7 +317,7 @@ namespace Bravatec.Xamarin.Shell
                                                         case "Resource Category":
 
                                                             var resourceCatIds = Task.Run(async () => await dm.api.CallApiAsync<List<GetMultiUserResourcesViewedResult>>("/v1/bookshelf/MultiUserResourcesViewed", RequestMethod.Get)).Result.Item2;
-                                                            dm.l_ResourceIdsViewed = resourceCatIds;
+                                                            dm.l_ResourceIdsViewed = resourceCatIds ?? new List<GetMultiUserResourcesViewedResult>();
                                                             i_TypesCalled++;
 
                                                             break;
@@ -334,6 +334,10 @@ namespace Bravatec.Xamarin.Shell
                                                             {
                                                                 // get products and custom courses
                                                                 b_GettingProds = true;
+                                                                if (dm.l_PathwayValidProducts == null)
+                                                                {
+                                                                    dm.l_PathwayValidProducts = new List<ValidProduct>();
+                                                                }
                                                                 var _ret = await dm.api.CallApiAsync<ParentMultiUsersCourses>("/v1/courses/CoursesAndCustomCourseAssigned", RequestMethod.Get);
 
                                                                 var success = _ret.Item1;
@@ -382,10 +386,11 @@ namespace Bravatec.Xamarin.Shell
                                                         case "Event":
                                                             var eventConfigs = await dm.api.CallApiAsync<List<Bravatec.Xamarin.Forms.EventConfig>>("/v1/events/Config", RequestMethod.Get);
 
-                                                            // On a failed request the loop moves to the next
-                                                            // action type without counting this one.
+                                                            // On a failed request this action type is counted
+                                                            // and the loop moves to the next one.
                                                             if (!eventConfigs.Item1)
                                                             {
+                                                                i_TypesCalled++;
                                                                 continue;
                                                             }
 
@@ -395,6 +400,7 @@ namespace Bravatec.Xamarin.Shell
 
                                                             if (!eventCourses.Item1)
                                                             {
+                                                                i_TypesCalled++;
                                                                 continue;
                                                             }
 
@@ -411,7 +417,10 @@ namespace Bravatec.Xamarin.Shell
                                                             if (dm.l_UserAssigns == null || dm.l_UserAssigns.Count == 0)
                                                             {
                                                                 var assigns = Task.Run(async () => await dm.api.CallApiAsync<GroupsAuthsAndAssigns>("/v1/authorisations/GroupsAuthsAndAssigns", RequestMethod.Get)).Result.Item2;
-                                                                dm.l_UserAssigns = assigns.l_AuthAssigns;
+                                                                if (assigns != null)
+                                                                {
+                                                                    dm.l_UserAssigns = assigns.l_AuthAssigns;
+                                                                }
                                                             }
 
 
@@ -443,6 +452,11 @@ namespace Bravatec.Xamarin.Shell
                                                         case "Resource Non Mandatory":
 
 
+                                                            i_TypesCalled++;
+
+                                                            break;
+
+                                                        default:
                                                             i_TypesCalled++;
 
                                                             break;
@@ -482,6 +496,8 @@ namespace Bravatec.Xamarin.Shell
 
                                         }
 
+                                        Device.BeginInvokeOnMainThread(() =>
+                                        {
                                         PathwayGroupMenu.CurrentPage.IsEnabled = true;
                                         PathwayGroupMenu.CurrentPage.Opacity = 1;
 
@@ -499,6 +515,7 @@ namespace Bravatec.Xamarin.Shell
 
                                         Application.Current.MainPage.Navigation.PushAsync(new Bravatec.Xamarin.Forms.Menu.Menu(new PathwayFolderMenu(dm, l_ActionTypes, tileName, pf2), dm));
                                         dm.RecordActivity(Bravatec.Xamarin.Forms.EventHub.ButtonClickId, "Menu Button - Pathway Folder");
+                                        });
                                     }
                                     catch
                                     {
@@ -601,7 +618,7 @@ namespace Bravatec.Xamarin.Shell
         /// </summary>
         public void NavigatePage(Page page)
         {
-            Device.BeginInvokeOnMainThread(() =>
+            Device.BeginInvokeOnMainThread(async () =>
             {
                 if(page == null)
                 {
@@ -616,6 +633,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     // The root page is never popped.
                     navStack.RemoveAt(0);
+                    navStack.Reverse();
                     foreach (var p in navStack)
                     {
                         if (this.MenuInstance != null)
@@ -626,11 +644,11 @@ namespace Bravatec.Xamarin.Shell
                             }
                         }
 
-                        p.Navigation.PopAsync(false);
+                        await p.Navigation.PopAsync(false);
                     }
                 }
 
-                PathwayGroupMenu.CurrentPage.Navigation.PushAsync(page, true);
+                await PathwayGroupMenu.CurrentPage.Navigation.PushAsync(page, true);
             });
         }
     }
