@@ -148,6 +148,7 @@ namespace Bravatec.Xamarin.Shell
                     {
                         if (dataManager.MultiUser.GenericConfigMultiLevel.Count(c => c.Generic_Configuration_Key_Id == 509 && c.Value == "1") > 0)
                         {
+                            dataManager.p_CurrentPathway = l_pathways[0];
                             GetPathwayData(l_pathways[0]);
                             return;
                         }
@@ -259,7 +260,7 @@ namespace Bravatec.Xamarin.Shell
 
                     // Icons are stored only inside this block. When it is skipped, l_PathwayIcons
                     // keeps the previous pathway's value.
-                    if (v_PathwayFolders.Item1)
+                    if (v_PathwayIcons.Item1)
 
                     {
                         dataManager.l_PathwayIcons = v_PathwayIcons.Item2;
@@ -335,7 +336,7 @@ namespace Bravatec.Xamarin.Shell
                                 {
                                     dataManager.l_PathwayCategories = v_PathwayCats.Item2;
 
-                                    Device.BeginInvokeOnMainThread(() =>
+                                    Device.BeginInvokeOnMainThread(async () =>
                                     {
 
                                         ai_Loader.IsVisible = false;
@@ -380,16 +381,16 @@ namespace Bravatec.Xamarin.Shell
                                                         case "Resource":
                                                         case "Resource Category":
 
-                                                            // .Result waits for the call to finish, so the
+                                                            // The await waits for the call to finish, so the
                                                             // viewed-resources list is stored before the counter
                                                             // goes up and before the timer can see the count
                                                             // match.
-                                                            var l_ResourcesViewed = Task.Run(async () =>
+                                                            var l_ResourcesViewed = (await Task.Run(async () =>
                                                             {
                                                                 return await dataManager.api.CallApiAsync<List<GetMultiUserResourcesViewedResult>>($"/v1/bookshelf/MultiUserResourcesViewed", RequestMethod.GET);
-                                                            }).Result.Item2;
+                                                            })).Item2;
 
-                                                            dataManager.l_ResourceIdsViewed = l_ResourcesViewed;
+                                                            dataManager.l_ResourceIdsViewed = l_ResourcesViewed ?? new List<GetMultiUserResourcesViewedResult>();
                                                             i_TypesCalled++;
 
                                                             break;
@@ -407,10 +408,15 @@ namespace Bravatec.Xamarin.Shell
                                                             {
                                                                 b_CompleteFlag = true;
 
-                                                                var l_Courses = Task.Run(async () =>
+                                                                if (dataManager.l_PathwayValidProducts == null)
+                                                                {
+                                                                    dataManager.l_PathwayValidProducts = new List<ValidProduct>();
+                                                                }
+
+                                                                var l_Courses = await Task.Run(async () =>
                                                                 {
                                                                     return await dataManager.api.CallApiAsync<ParentMultiUsersCourses>($"/v1/courses/CoursesAndCustomCourseAssigned", RequestMethod.GET);
-                                                                }).Result;
+                                                                });
 
                                                                 if (l_Courses.Item1)
                                                                 {
@@ -459,29 +465,29 @@ namespace Bravatec.Xamarin.Shell
                                                         case "Event":
 
 
-                                                            var l_EventConfig = Task.Run(async () =>
+                                                            var l_EventConfig = await Task.Run(async () =>
                                                             {
                                                                 return await dataManager.api.CallApiAsync<List<Xamarin.Forms.EventConfig>>($"/v1/events/Config", RequestMethod.GET);
-                                                            }).Result;
+                                                            });
 
                                                             if (l_EventConfig.Item1)
                                                             {
                                                                 dataManager.l_CurrentEventConfig = l_EventConfig.Item2;
 
                                                                 // Passed event names are requested only after the
-                                                                // config call succeeds. The counter rises only when
-                                                                // both calls succeed.
-                                                                var l_EventNamesPassed = Task.Run(async () =>
+                                                                // config call succeeds. The counter rises once
+                                                                // whether or not the calls succeed.
+                                                                var l_EventNamesPassed = await Task.Run(async () =>
                                                                 {
                                                                     return await dataManager.api.CallApiAsync<List<CreateEventCoursesNamesResult>>($"/v1/events/EventsPassed", RequestMethod.GET);
-                                                                }).Result;
+                                                                });
                                                                 if (l_EventNamesPassed.Item1)
                                                                 {
                                                                     dataManager.l_EventCourseNamesPassed = l_EventNamesPassed.Item2;
-
-                                                                    i_TypesCalled++;
                                                                 }
                                                             }
+
+                                                            i_TypesCalled++;
 
                                                             break;
                                                         case "Authorisations":
@@ -491,13 +497,16 @@ namespace Bravatec.Xamarin.Shell
                                                             // result.
                                                             if (dataManager.l_UserAssigns == null || dataManager.l_UserAssigns.Count == 0)
                                                             {
-                                                                var l_GroupsAndAuths = Task.Run(async () =>
+                                                                var l_GroupsAndAuths = await Task.Run(async () =>
                                                                 {
                                                                     return await dataManager.api.CallApiAsync<GroupsAuthsAndAssigns>($"/v1/authorisations/GroupsAuthsAndAssigns", RequestMethod.GET);
-                                                                }).Result;
+                                                                });
 
                                                                 var l_UserAssigns = l_GroupsAndAuths.Item2;
-                                                                dataManager.l_UserAssigns = l_UserAssigns.l_AuthAssigns;
+                                                                if (l_GroupsAndAuths.Item1)
+                                                                {
+                                                                    dataManager.l_UserAssigns = l_UserAssigns.l_AuthAssigns;
+                                                                }
                                                             }
 
                                                             i_TypesCalled++;
@@ -516,18 +525,22 @@ namespace Bravatec.Xamarin.Shell
 
                                                             i_TypesCalled++;
                                                             break;
+                                                        default:
+
+                                                            i_TypesCalled++;
+                                                            break;
                                                     }
                                                 }
 
                                                 // Every half second this checks whether each
                                                 // distinct action type has been counted, then pushes
                                                 // the carousel once. Returning true keeps the timer
-                                                // polling and returning false stops it. Each handled
-                                                // type must add exactly one to i_TypesCalled, or the
-                                                // counts never match and the carousel does not open.
+                                                // polling and returning false stops it. Each action
+                                                // type adds exactly one to i_TypesCalled, so the
+                                                // counts match once the loop has run.
                                                 // For example, with action types
                                                 // ["Event","Resource"], if the Event config call
-                                                // reports failure the count stays at 1 of 2.
+                                                // reports failure the count still reaches 2 of 2.
                                                 Device.StartTimer(TimeSpan.FromSeconds(0.5), () =>
                                                 {
                                                     if (i_TypesCalled == l_ActionTypes.Count)
@@ -614,7 +627,22 @@ namespace Bravatec.Xamarin.Shell
                         ai_Loader.IsVisible = false;
                         sl_Body.IsEnabled = true;
                     }
+                    else
+                    {
+                        ai_Loader.IsVisible = false;
+                        sl_Body.IsEnabled = true;
+                    }
                 }
+                else
+                {
+                    ai_Loader.IsVisible = false;
+                    sl_Body.IsEnabled = true;
+                }
+            }
+            else
+            {
+                ai_Loader.IsVisible = false;
+                sl_Body.IsEnabled = true;
             }
         }
     }

@@ -788,6 +788,7 @@ namespace Bravatec.Xamarin.Shell.Menu
         }
         public async void GetPathwayData(BaseMenuData layout, Pathway Pathway)
         {
+            DataManager.p_CurrentPathway = Pathway;
             var PathwayGroups = await DataManager.api.CallApiAsync<PathwayGroupCollection>($"/v1/pathway/groups?pathwayId={Pathway.Id}&multiUserId={DataManager.MultiUser.MultiUserId}", RequestMethod.GetNoList);
             
             bool success = PathwayGroups.Item1;
@@ -808,7 +809,7 @@ namespace Bravatec.Xamarin.Shell.Menu
                     var icons = await DataManager.api.CallApiAsync<List<PathwayIcon>>($"/v1/pathway/Icons?pathwayId={Pathway.Id}", RequestMethod.GetNoList);
                     var iconData = icons.Item2;
 
-                    if (folderSuccess)
+                    if (icons.Item1)
                     {
                         DataManager.l_PathwayIcons = iconData;
 
@@ -872,7 +873,7 @@ namespace Bravatec.Xamarin.Shell.Menu
                                         DataManager.l_PathwayCategories = catData;
                                     }
 
-                                    Device.BeginInvokeOnMainThread(() =>
+                                    Device.BeginInvokeOnMainThread(async () =>
                                     {
                                         // Unless the group has exactly one folder, a folder
                                         // browser is shown instead. The First call below relies on
@@ -925,14 +926,13 @@ namespace Bravatec.Xamarin.Shell.Menu
                                             {
                                                 case "Resource":
                                                 case "Resource Category":
-                                                    var resources = Task.Run(async () => await DataManager.api.CallApiAsync<List<GetMultiUserResourcesViewedResult>>("/v1/bookshelf/MultiUserResourcesViewed", RequestMethod.GetNoList)).Result;
+                                                    var resources = await Task.Run(async () => await DataManager.api.CallApiAsync<List<GetMultiUserResourcesViewedResult>>("/v1/bookshelf/MultiUserResourcesViewed", RequestMethod.GetNoList));
 
-                                                    if (!resources.Item1)
+                                                    if (resources.Item1)
                                                     {
-                                                        break;
+                                                        DataManager.l_ResourceIdsViewed = resources.Item2;
                                                     }
 
-                                                    DataManager.l_ResourceIdsViewed = resources.Item2;
                                                     i_TypesCalled++;
                                                     break;
 
@@ -940,20 +940,21 @@ namespace Bravatec.Xamarin.Shell.Menu
                                                 case "Custom Elearning":
                                                     // The && binds tighter than ||: courses load when
                                                     // the list is null, or when it is empty and no load
-                                                    // is running. If the list is null, the Add calls
-                                                    // below run against that null list.
+                                                    // is running. A null list is replaced by an empty
+                                                    // one before the Add calls below.
                                                     if (DataManager.l_PathwayValidProducts == null || DataManager.l_PathwayValidProducts.Count == 0 && !b_LoadingCourses)
                                                     {
                                                         b_LoadingCourses = true;
+                                                        DataManager.l_PathwayValidProducts ??= new List<ValidProduct>();
 
-                                                        var courses = Task.Run(async () => await DataManager.api.CallApiAsync<ParentMultiUsersCourses>("/v1/courses/CoursesAndCustomCourseAssigned", RequestMethod.GetNoList)).Result;
+                                                        var courses = await Task.Run(async () => await DataManager.api.CallApiAsync<ParentMultiUsersCourses>("/v1/courses/CoursesAndCustomCourseAssigned", RequestMethod.GetNoList));
 
                                                         // On a failed course fetch this leaves
-                                                        // b_LoadingCourses true and skips the counter
-                                                        // increment, so the timer below never reaches the
-                                                        // total.
+                                                        // b_LoadingCourses true; the type is still
+                                                        // counted so the timer below reaches the total.
                                                         if (!courses.Item1)
                                                         {
+                                                            i_TypesCalled++;
                                                             break;
                                                         }
 
@@ -995,19 +996,21 @@ namespace Bravatec.Xamarin.Shell.Menu
                                                     break;
 
                                                 case "Event":
-                                                    var eventConfig = Task.Run(async () => await DataManager.api.CallApiAsync<List<EventConfig>>("/v1/events/Config", RequestMethod.GetNoList)).Result;
+                                                    var eventConfig = await Task.Run(async () => await DataManager.api.CallApiAsync<List<EventConfig>>("/v1/events/Config", RequestMethod.GetNoList));
 
                                                     if (!eventConfig.Item1)
                                                     {
+                                                        i_TypesCalled++;
                                                         break;
                                                     }
 
                                                     DataManager.l_CurrentEventConfig = eventConfig.Item2;
 
-                                                    var eventsPassed = Task.Run(async () => await DataManager.api.CallApiAsync<List<CreateEventCoursesNamesResult>>("/v1/events/EventsPassed", RequestMethod.GetNoList)).Result;
+                                                    var eventsPassed = await Task.Run(async () => await DataManager.api.CallApiAsync<List<CreateEventCoursesNamesResult>>("/v1/events/EventsPassed", RequestMethod.GetNoList));
 
                                                     if (!eventsPassed.Item1)
                                                     {
+                                                        i_TypesCalled++;
                                                         break;
                                                     }
 
@@ -1016,8 +1019,11 @@ namespace Bravatec.Xamarin.Shell.Menu
                                                     break;
 
                                                 case "Authorisations":
-                                                    var auths = Task.Run(async () => await DataManager.api.CallApiAsync<GroupsAuthsAndAssigns>("/v1/authorisations/GroupsAuthsAndAssigns", RequestMethod.GetNoList)).Result.Item2;
-                                                    DataManager.l_UserAssigns = auths.l_AuthAssigns;
+                                                    var auths = (await Task.Run(async () => await DataManager.api.CallApiAsync<GroupsAuthsAndAssigns>("/v1/authorisations/GroupsAuthsAndAssigns", RequestMethod.GetNoList))).Item2;
+                                                    if (auths != null)
+                                                    {
+                                                        DataManager.l_UserAssigns = auths.l_AuthAssigns;
+                                                    }
                                                     i_TypesCalled++;
                                                     break;
 
@@ -1028,14 +1034,16 @@ namespace Bravatec.Xamarin.Shell.Menu
                                                 case "AuthorisationGroups":
                                                     i_TypesCalled++;
                                                     break;
+
+                                                default:
+                                                    i_TypesCalled++;
+                                                    break;
                                             }
                                         }
 
                                         // Polls every half second until each action type has
-                                        // counted itself loaded. A type whose fetch failed, or one
-                                        // not listed in the switch, never increments the counter,
-                                        // so the pathway carousel then never opens and the timer
-                                        // keeps running.
+                                        // counted itself loaded, whether or not its fetch
+                                        // succeeded, then opens the pathway carousel.
                                         Device.StartTimer(TimeSpan.FromSeconds(0.5), () =>
                                         {
                                             if (i_TypesCalled < l_ActionTypes.Count)
@@ -1117,7 +1125,19 @@ namespace Bravatec.Xamarin.Shell.Menu
                             }
                         });
                     }
+                    else
+                    {
+                        b_TileClicked = false;
+                    }
                 }
+                else
+                {
+                    b_TileClicked = false;
+                }
+            }
+            else
+            {
+                b_TileClicked = false;
             }
         }
 
