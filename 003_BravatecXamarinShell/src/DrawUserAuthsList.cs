@@ -1051,7 +1051,7 @@ namespace Bravatec.Xamarin.Shell
 
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    if (OverlayController != null || OverlayController.IsOverlayVisible())
+                    if (OverlayController != null && OverlayController.IsOverlayVisible())
                     {
                         OverlayController.ChangeOverlayText("Loading...");
                         OverlayController.ShowOverlay();

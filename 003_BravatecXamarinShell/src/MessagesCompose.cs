@@ -952,9 +952,7 @@ namespace Bravatec.Xamarin.Shell
             // Reset various features of the message page
             Device.BeginInvokeOnMainThread(async () =>
             {
-                // The check uses || rather than &&, so a null controller would still be
-                // dereferenced.
-                if (OverlayController != null || OverlayController.IsOverlayVisible())
+                if (OverlayController != null && OverlayController.IsOverlayVisible())
                     OverlayController.HideOverlay();
 
                 if (m_ParentMessagesPage != null)
@@ -1190,7 +1188,7 @@ namespace Bravatec.Xamarin.Shell
 
             Device.BeginInvokeOnMainThread(() =>
             {
-                if (OverlayController != null || !OverlayController.IsOverlayVisible())
+                if (OverlayController != null && !OverlayController.IsOverlayVisible())
                 {
                     OverlayController.ChangeOverlayText(HelperMethods.GetTranslationText("Sending message. Please wait", DataManager) + "...");
                     OverlayController.ShowOverlay();
@@ -1357,7 +1355,7 @@ namespace Bravatec.Xamarin.Shell
                     // Removed any loading overlay object
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        if (OverlayController != null || OverlayController.IsOverlayVisible())
+                        if (OverlayController != null && OverlayController.IsOverlayVisible())
                             OverlayController.HideOverlay();
                     });
                 });
@@ -1368,7 +1366,7 @@ namespace Bravatec.Xamarin.Shell
 
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    if (OverlayController != null || OverlayController.IsOverlayVisible())
+                    if (OverlayController != null && OverlayController.IsOverlayVisible())
                         OverlayController.HideOverlay();
                 });
             }

@@ -194,7 +194,7 @@ namespace Bravatec.Xamarin.Shell
         private async void GetEveryonePointsTotal()
         {
             // Stop user from page further
-            if (OverlayController != null || !OverlayController.IsOverlayVisible())
+            if (OverlayController != null && !OverlayController.IsOverlayVisible())
             {
                 OverlayController.ShowOverlay();
                 OverlayController.ChangeOverlayText("Retrieving Activity Data. Please wait...");
@@ -235,7 +235,7 @@ namespace Bravatec.Xamarin.Shell
             d_PercentageComplete = 100 - d_PercentageComplete;
             Device.BeginInvokeOnMainThread(() =>
             {
-                if (OverlayController != null || OverlayController.IsOverlayVisible())
+                if (OverlayController != null && OverlayController.IsOverlayVisible())
                 {
                     OverlayController.ChangeOverlayText("Retrieving Activity Data. " + d_PercentageComplete.ToString() + "%");
                 }
@@ -344,7 +344,7 @@ namespace Bravatec.Xamarin.Shell
                 // are marshalled to the main thread.
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    if (OverlayController != null || OverlayController.IsOverlayVisible())
+                    if (OverlayController != null && OverlayController.IsOverlayVisible())
                     {
                         OverlayController.HideOverlay();
                     }
@@ -362,7 +362,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    if (OverlayController != null || OverlayController.IsOverlayVisible())
+                    if (OverlayController != null && OverlayController.IsOverlayVisible())
                     {
                         OverlayController.HideOverlay();
                     }

@@ -365,7 +365,7 @@ namespace Bravatec.Xamarin.Shell
                 }
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    if (OverlayController != null || OverlayController.IsOverlayVisible())
+                    if (OverlayController != null && OverlayController.IsOverlayVisible())
                     {
                         OverlayController.HideOverlay();
                     }
@@ -418,7 +418,7 @@ namespace Bravatec.Xamarin.Shell
             base.OnAppearing();
             Device.StartTimer(TimeSpan.FromSeconds(1), () =>
             {
-                if (t_Parent.OverlayController != null || t_Parent.OverlayController.IsOverlayVisible())
+                if (t_Parent.OverlayController != null && t_Parent.OverlayController.IsOverlayVisible())
                 {
                     t_Parent.OverlayController.HideOverlay();
                 }
@@ -653,7 +653,7 @@ namespace Bravatec.Xamarin.Shell
             // Save stays disabled until a failure re-enables it in FailedRecord. On success the
             // page is popped.
             btn_Save.IsEnabled = false;
-            if (OverlayController != null || !OverlayController.IsOverlayVisible())
+            if (OverlayController != null && !OverlayController.IsOverlayVisible())
             {
                 OverlayController.ShowOverlay();
                 OverlayController.ChangeOverlayText("Adding Training Record");
@@ -733,7 +733,7 @@ namespace Bravatec.Xamarin.Shell
         {
             Device.BeginInvokeOnMainThread(async () =>
             {
-                if (OverlayController != null || OverlayController.IsOverlayVisible())
+                if (OverlayController != null && OverlayController.IsOverlayVisible())
                 {
                     OverlayController.HideOverlay();
                 }
@@ -848,7 +848,7 @@ namespace Bravatec.Xamarin.Shell
         {
             Device.BeginInvokeOnMainThread(async () =>
             {
-                if (OverlayController != null || OverlayController.IsOverlayVisible())
+                if (OverlayController != null && OverlayController.IsOverlayVisible())
                 {
                     OverlayController.HideOverlay();
                 }
