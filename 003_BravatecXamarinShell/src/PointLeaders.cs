@@ -202,7 +202,7 @@ namespace Bravatec.Xamarin.Shell
 
         private void AddSiteOption()
         {
-            var sv = dataManager.l_Sites.FirstOrDefault(f => f.SiteId == dataManager.MultiUser.SiteId.Value);
+            var sv = dataManager.l_Sites.FirstOrDefault(f => dataManager.MultiUser.SiteId.HasValue && f.SiteId == dataManager.MultiUser.SiteId.Value);
 
             if (sv != null)
             {
@@ -291,11 +291,14 @@ namespace Bravatec.Xamarin.Shell
 
                         // The ordinal suffix comes from HelperMethods.ReturnAbbreviation applied
                         // to the rank string.
-                        lbl_PersonalRank.Text = pt_PersonalRank != null ? pt_PersonalRank?.RankOrder.ToString() + HelperMethods.ReturnAbbreviation(pt_PersonalRank?.RankOrder) : "--";
-                        lbl_PersonalName.Text = pt_PersonalRank != null ? pt_PersonalRank?.Firstname + " " + pt_PersonalRank?.Surname : this.dataManager.MultiUser.Firstname + " " + this.dataManager.MultiUser.Surname;
-                        lbl_SiteName.Text = pt_PersonalRank?.Site_Name;
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            lbl_PersonalRank.Text = pt_PersonalRank != null ? pt_PersonalRank?.RankOrder.ToString() + HelperMethods.ReturnAbbreviation(pt_PersonalRank?.RankOrder) : "--";
+                            lbl_PersonalName.Text = pt_PersonalRank != null ? pt_PersonalRank?.Firstname + " " + pt_PersonalRank?.Surname : this.dataManager.MultiUser.Firstname + " " + this.dataManager.MultiUser.Surname;
+                            lbl_SiteName.Text = pt_PersonalRank?.Site_Name;
 
-                        ReFormatUserLeaderBoard(false);
+                            ReFormatUserLeaderBoard(false);
+                        });
                     }
                 });
             }
@@ -372,11 +375,11 @@ namespace Bravatec.Xamarin.Shell
         /// Loads site totals once and caches them in l_SitePoints. Here Parent_Id is a site id, not
         /// a user id.
         /// </summary>
-        private void CallSitePoints()
+        private async void CallSitePoints()
         {
             if (l_SitePoints.Count == 0)
             {
-                var dataManagerResult = Task.Run(async () => await dataManager.api.CallApiAsync<List<PointsTotal>>("/v1/points/SitePoints", RequestMethod.GET)).Result;
+                var dataManagerResult = await dataManager.api.CallApiAsync<List<PointsTotal>>("/v1/points/SitePoints", RequestMethod.GET);
 
                 if (dataManagerResult.Item1)
                 {
@@ -430,6 +433,11 @@ namespace Bravatec.Xamarin.Shell
                     }
 
                     ReFormatSiteLeaderBoard();
+                }
+                else
+                {
+                    this.ai_Loading.IsVisible = false;
+                    this.ai_Loading.IsRunning = false;
                 }
             }
             else
