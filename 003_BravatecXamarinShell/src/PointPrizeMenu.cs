@@ -222,12 +222,24 @@ namespace Bravatec.Xamarin.Shell
         {
             #region Pull data from API
             // The request runs on a worker thread. GetConfigCompleted is called only when Item1
-            // reports success, with the prize list in Item2; on failure nothing is drawn and any
-            // iOS overlay stays up.
+            // reports success, with the prize list in Item2; on failure a warning is shown and any
+            // iOS overlay is hidden.
             await Task.Run(async () =>
             {
                 var res = Task.Run(async () => { return await dataManager.api.CallApiAsync<List<Prizes>>("v1/points/Prizes"); }).Result;
                 if (res.Item1) { GetConfigCompleted(res.Item2); }
+                else
+                {
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        DisplayAlert("Warning", "Couldn't load prizes at this time. Please try again", "OK");
+
+                        if (Device.RuntimePlatform == Device.iOS && OverlayController != null && OverlayController.IsOverlayVisible() == true)
+                        {
+                            OverlayController.HideOverlay();
+                        }
+                    });
+                }
             });
             #endregion
         }
@@ -294,6 +306,7 @@ namespace Bravatec.Xamarin.Shell
             i_rowsNeeded = Math.Round(i_prizeCount / i_columnsNeeded, MidpointRounding.AwayFromZero);
 
             g_buttons.RowDefinitions.Clear();
+            g_buttons.Children.Clear();
             // Each row is half the page width high, so cells in the two equal columns come out
             // roughly square. The width comes from OnSizeAllocated.
             g_buttons.RowDefinitions.Add(new RowDefinition { Height = new GridLength(d_DeviceWidth / 2, GridUnitType.Absolute) });
@@ -392,7 +405,7 @@ namespace Bravatec.Xamarin.Shell
             // Breakdown rows with configuration id 17 are the user's prize claims. A prize counts
             // as already claimed when a claim's Notes equal the prize name, which is the text
             // after the first ';'.
-            if (PointsHub.l_MyBreakdown.Count(c => c.Generic_Configuration_Table_Id == 17) > 0)
+            if (l_Prizes.Key.Value != null && PointsHub.l_MyBreakdown.Count(c => c.Generic_Configuration_Table_Id == 17) > 0)
             {
                 s_Prize = l_Prizes.Key.Value.Substring(l_Prizes.Key.Value.IndexOf(";") + 1);
                 //They have prizes! Check whether this one is already claimed
