@@ -454,19 +454,22 @@ namespace Bravatec.Xamarin.Shell
                     // and MyProfilePicture keeps its previous value.
                     if (p_result == null || string.IsNullOrWhiteSpace(p_result.ProfilePicValue))
                     {
+                        if (ReDirectToUserProfile)
+                            Device.BeginInvokeOnMainThread(() => Navigation.PushAsync(new PointProfile(dataManager, Options, this)));
                         return;
                     }
 
                     MyProfilePicture = p_result.ProfilePicValue;
 
-                    // This assignment happens off the main thread. The stored value must be an
+                    // This assignment is posted to the main thread. The stored value must be an
                     // absolute URI, otherwise the Uri constructor throws and the catch below skips
                     // the redirect.
-                    img_profile.Source = ImageSource.FromUri(new Uri(p_result.ProfilePicValue));
+                    var picUri = new Uri(p_result.ProfilePicValue);
+                    Device.BeginInvokeOnMainThread(() => img_profile.Source = ImageSource.FromUri(picUri));
 
 
                     // This redirect happens at most once per page instance, after the picture
-                    // loads. If the member has no picture, the page never redirects.
+                    // loads. If the member has no picture, the branch above redirects instead.
                     if (ReDirectToUserProfile)
                     {
                         Device.BeginInvokeOnMainThread(() =>
