@@ -240,16 +240,16 @@ namespace Bravatec.Xamarin.Shell
                     // Playback counts as stalled when the position is past zero, has not reached
                     // the duration, and equals the value sampled four seconds earlier. Example:
                     // samples 3.2 then 3.2 with a duration of 30 stop the timer. The Continue
-                    // button is only added once navigation has been scheduled, and only into the
-                    // grid built on iOS.
+                    // button is then added into whichever content grid was built.
                     if (FirstRunningTime > 0 && FirstRunningTime != i_Duration && FirstRunningTime == i_RunningTime)
                     {
-                        if (Navigated)
+                        if (g_Content != null)
                         {
-                            if (g_Content != null)
-                            {
-                                g_Content.Children.Add(btn_Continue);
-                            }
+                            g_Content.Children.Add(btn_Continue);
+                        }
+                        else if (androidView != null)
+                        {
+                            androidView.Children.Add(btn_Continue, 1, 2, 1, 2);
                         }
                         return false;
                     }
@@ -478,11 +478,19 @@ namespace Bravatec.Xamarin.Shell
                                 return await data.api.CallApiAsync<List<Bravatec.Xamarin.Forms.Generic_SurveyQuestion>>(String.Format("/v1/quiz/Questions?SurveyId={0}", currentSurvey.Id));
                             }).Result;
 
-                            // An unsuccessful call does nothing and leaves the page on the
-                            // finished video. Only an exception shows the fault message.
+                            // An unsuccessful call shows the fault message and returns to the
+                            // previous page.
                             if (success)
                             {
                                 GetGenericSurveyQuestionsCompleted(questions);
+                            }
+                            else
+                            {
+                                Device.BeginInvokeOnMainThread(async () =>
+                                {
+                                    data.APIFaultMessage("Quiz/Questions");
+                                    await Navigation.PopAsync();
+                                });
                             }
                         }
                         catch (Exception ex)
@@ -502,6 +510,14 @@ namespace Bravatec.Xamarin.Shell
                             if (success)
                             {
                                 GetGenericSurveyQuestionsCompleted(questions);
+                            }
+                            else
+                            {
+                                Device.BeginInvokeOnMainThread(async () =>
+                                {
+                                    data.APIFaultMessage("Quiz/Questions");
+                                    await Navigation.PopAsync();
+                                });
                             }
                         }
                         catch (Exception ex)
