@@ -647,13 +647,13 @@ namespace Bravatec.Xamarin.Shell
 
         }
 
-        private void DrawTeamLeaderboard(SurveyDescriptions survey, List<Generic_SurveySection> sections)
+        private async void DrawTeamLeaderboard(SurveyDescriptions survey, List<Generic_SurveySection> sections)
         {
 
             try
             {
 
-                var Response = Task.Run(async () => { return await dm.api.CallApiAsync<List<PointsTotal>>(string.Format("/v1/Quiz/TeamPoints?TableId=17"), RequestMethod.GET); }).Result;
+                var Response = await dm.api.CallApiAsync<List<PointsTotal>>(string.Format("/v1/Quiz/TeamPoints?TableId=17"), RequestMethod.GET);
 
                 bool WasSuccessStatusCode = Response.Item1;
                 List<PointsTotal> l_Points = Response.Item2;
@@ -662,7 +662,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     l_TeamPoints = l_Points.OrderByDescending(o => o.Total_Points).ToList();
 
-                    CalculateRoundScores(survey, sections);
+                    await CalculateRoundScores(survey, sections);
 
                 }
 
@@ -677,7 +677,7 @@ namespace Bravatec.Xamarin.Shell
 
         }
 
-        private void CalculateRoundScores(SurveyDescriptions survey, List<Generic_SurveySection> sections)
+        private async Task CalculateRoundScores(SurveyDescriptions survey, List<Generic_SurveySection> sections)
         {
             // A null survey means "All Tournaments". That case uses the unfiltered team totals and
             // overall averages.
@@ -696,7 +696,7 @@ namespace Bravatec.Xamarin.Shell
 
             try
             {
-                var Response = Task.Run(async () => { return await dm.api.CallApiAsync<List<PointsTotal>>(string.Format("/v1/Quiz/Points?{0}", s_Query), RequestMethod.GET); }).Result;
+                var Response = await dm.api.CallApiAsync<List<PointsTotal>>(string.Format("/v1/Quiz/Points?{0}", s_Query), RequestMethod.GET);
 
                 bool WasSuccessStatusCode = Response.Item1;
                 List<PointsTotal> l_Points = Response.Item2;
