@@ -428,13 +428,13 @@ namespace Bravatec.Xamarin.Shell
                 }
                 else
                 {
-                    DrawTimerOrNextButton();
+                    GetQuestionFeedbackCompleted(new List<Generic_Configuration>(), null);
                 }
             }
             catch
             {
                 dm.APIFaultMessage("Quiz/QuestionFeedbackPlusRoundDuration");
-                DrawTimerOrNextButton();
+                GetQuestionFeedbackCompleted(new List<Generic_Configuration>(), null);
             }
         }
 
@@ -523,7 +523,7 @@ namespace Bravatec.Xamarin.Shell
                         btn_Next.IsEnabled = true;
                         if (btn_Next.Text.ToLower() == "next")
                         {
-                            Navigation.PushAsync(new QuizSurveyQuestion(dm, sl_CurrentRound, l_Questions, sq_CurrentQuestion, currentAssign, yourTeam, b_AutomaticDuration, LengthOfDuration, l_Feedback));
+                            Navigation.PushAsync(new QuizSurveyQuestion(dm, sl_CurrentRound, l_Questions, sq_NextQuestion, currentAssign, yourTeam, b_AutomaticDuration, LengthOfDuration, l_Feedback));
                         }
                         else
                         {
