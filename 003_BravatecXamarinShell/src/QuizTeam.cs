@@ -473,11 +473,11 @@ namespace Bravatec.Xamarin.Shell
         {
             try
             {
-                // Pictures are matched to rows by MultiUserId within l_FilterMembers. Matching
+                // Pictures are matched to rows by MultiUserId within l_TeamStaff. Matching
                 // stops at the first returned id that has no row there.
                 foreach (TeamMembers kvdo in l_ProfileIds)
                 {
-                    TeamMembers tm = l_FilterMembers.FirstOrDefault(f => f.MultiUserId == kvdo.MultiUserId);
+                    TeamMembers tm = l_TeamStaff.FirstOrDefault(f => f.MultiUserId == kvdo.MultiUserId);
                     if (tm == null) { return; }
 
                     tm.ProfilePic = kvdo.ProfilePic;
