@@ -443,7 +443,7 @@ namespace Bravatec.Xamarin.Shell
          /// This method saves the edited team name. An empty or whitespace name is rejected before
          /// any UI or data changes.
          /// </summary>
-         void SaveTeamName(object sender, object e)
+         async void SaveTeamName(object sender, object e)
         {
 
             if (string.IsNullOrWhiteSpace(teamName.Text))
@@ -483,10 +483,7 @@ namespace Bravatec.Xamarin.Shell
             {
 
 
-                var (success, idObj) = Task.Run(async () =>
-                {
-                    return await dm.api.CallApiAsync<IdObj>("/v1/quiz/TeamName", RequestMethod.PUT, q_YourTeam);
-                }).Result;
+                var (success, idObj) = await dm.api.CallApiAsync<IdObj>("/v1/quiz/TeamName", RequestMethod.PUT, q_YourTeam);
 
                 if (success && idObj != null)
                 {
@@ -500,11 +497,18 @@ namespace Bravatec.Xamarin.Shell
                         DisplayAlert("Success", "Saved", "OK");
                     });
                 }
+                else
+                {
+                    ai_Loader.IsVisible = false;
+                    DisplayAlert("Oops!", "Team name could not be saved", "OK");
+                }
 
             }
             catch (Exception ex)
             {
                 ex.ToString();
+                ai_Loader.IsVisible = false;
+                DisplayAlert("Oops!", "Team name could not be saved", "OK");
             }
         }
 
@@ -538,6 +542,7 @@ namespace Bravatec.Xamarin.Shell
 
                                 List<MultiUserProfile> l_Users = pgd.l_Team;
                                 l_PointsTallys = pgd.l_PointsTallys;
+                                List<TeamMembers> rows = new List<TeamMembers>();
 
                                 foreach (MultiUserProfile multiusers in l_Users)
                                 {
@@ -556,7 +561,7 @@ namespace Bravatec.Xamarin.Shell
                                     }
 
                                     string name = multiusers.Firstname + " " + multiusers.Surname;
-                                    l_TeamUsers.Add(new TeamMembers
+                                    rows.Add(new TeamMembers
                                     {
                                         MultiUserId = multiusers.MultiUserId,
                                         UserPosition = position != null ? position.Description : "No Position",
@@ -572,10 +577,15 @@ namespace Bravatec.Xamarin.Shell
                                     );
                                 }
 
-                                // l_TeamUsers is filled on a background thread, so the list view
-                                // is only bound to it afterwards, on the main thread.
+                                // The rows are built on a background thread, and l_TeamUsers is
+                                // refilled and bound to the list view on the main thread.
                                 Device.BeginInvokeOnMainThread(() =>
                                 {
+                                    l_TeamUsers.Clear();
+                                    foreach (TeamMembers row in rows)
+                                    {
+                                        l_TeamUsers.Add(row);
+                                    }
                                     lv_TeamPlayers.ItemsSource = l_TeamUsers;
                                     ai_Loader.IsVisible = false;
                                 });
