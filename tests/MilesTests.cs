@@ -33,5 +33,21 @@ namespace Tests
 
             Assert.Equal(before + 50, Balance(Miles("carol", "carol-pass")));
         }
+
+        [Fact]
+        public void A_miles_profile_names_its_member()
+        {
+            // Her own profile, from her picture on the hub.
+            var screen = Tap(Miles("alice", "alice-pass"), "image StreamImageSource");
+            Assert.Contains("(PointProfile)", screen);
+            Assert.Contains("label \"Alice Archer\"", screen);
+            Assert.Contains("label \"Sales Assistant\"", screen);
+
+            // A colleague's, from the leaderboard.
+            screen = Tap(Tap(Screen.Do("back"), "area (tap)", after: "label \"PRIZES\""), "label \"Bob Baker\"");
+            Assert.Contains("(PointProfile)", screen);
+            Assert.Contains("label \"Bob Baker\"", screen);
+            Assert.Contains("label \"Bristol Store\"", screen);
+        }
     }
 }
