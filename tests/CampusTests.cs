@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using Bravatec.Stubs;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using static Tests.ScreenText;
 
@@ -95,6 +97,59 @@ namespace Tests
             Assert.Matches("label \"Messages\"\\n.*\\n.*label \"2\"", screen);
             Assert.Matches("label \"Authorisations\"\\n.*\\n.*label \"1\"", screen);
             Assert.DoesNotMatch("label \"News\"\\n.*\\n.*label \"\\d+\"", screen);
+        }
+
+        [Fact]
+        public void A_journey_section_set_up_without_an_active_flag_still_shows_with_the_ones_after_it()
+        {
+            // An administrator sets week two up with a progress bar and no "active" flag.
+            var weekTwo = AppHost.Store.Row("journeys", "Id", 17301)["Configuration"]["children"].Children<JObject>().First(s => (int)s["id"] == 17312);
+            var properties = weekTwo["properties"];
+            lock (AppHost.Store)
+                weekTwo["properties"] = new JArray(new JObject { ["ref"] = "progressbar", ["value"] = "true" });
+            try
+            {
+                var screen = SignInTests.SignIn("alice", "alice-pass", () => new ObdeVo.App());
+                screen = Tap(screen, "label \"Journeys\"");
+                screen = Tap(screen, "label \"New Starter Journey\"");
+
+                Assert.Contains("(LearningJourneyGridView)", screen);
+                Assert.Contains("label \"Week one: Safety\"", screen);
+                Assert.Contains("label \"Week two: Food safety\"", screen);
+                Assert.Contains("label \"Week three: Customer service\"", screen);
+            }
+            finally
+            {
+                lock (AppHost.Store)
+                    weekTwo["properties"] = properties;
+            }
+        }
+
+        [Fact]
+        public void An_activity_without_an_icon_leaves_the_campus_home_working()
+        {
+            // Her newest activity has no icon (the campus activity list then gives it no media).
+            var activity = new JObject
+            {
+                ["Id"] = 17499, ["MultiUserId"] = 2002, ["Tile"] = "News", ["Text"] = "New company news: Store opening hours", ["Detail"] = "", ["Path"] = null,
+                ["Action"] = null, ["Seen"] = true, ["Acknowledged"] = false, ["UTC_Create_Date"] = DateTime.Now,
+            };
+            lock (AppHost.Store)
+                AppHost.Store.Table("activities").Add(activity);
+            try
+            {
+                var screen = SignInTests.SignIn("alice", "alice-pass", () => new ObdeVo.App());
+                screen += Screen.Do("wait 2");
+
+                // The home channel's widgets are drawn as the answers come; the activity one must not crash the app.
+                Assert.DoesNotContain("* crash", screen);
+                Assert.Contains("label \"Summer rota published\"", screen);
+            }
+            finally
+            {
+                lock (AppHost.Store)
+                    activity.Remove();
+            }
         }
     }
 }
