@@ -26,5 +26,29 @@ namespace Tests
             // The inbox row: the sender, then the subject.
             Assert.Matches("label \"Alice Archer\"\n\\d+ +label \"Till training\"", screen);
         }
+
+        [Fact]
+        public void After_a_send_that_reaches_no_one_the_message_can_be_sent_to_a_colleague()
+        {
+            var screen = SignInTests.SignIn("manager", "manager-pass");
+            screen = Tap(screen, "label \"Messages\"", after: "Interact with the team");
+            screen = Tap(screen, "button \"Create new\"");
+            // The role "Managers" holds only the sender, so the send reaches no one.
+            screen = Tap(screen, "image SvgImageSource", after: "entry (To...)");
+            screen = Tap(screen, "label \"Roles\"");
+            screen = Tap(screen, "label \"Managers\"");
+            screen = Tap(screen, "button \"Confirm\"");
+            screen = Type(screen, "entry (Subject)", "Rota swaps");
+            screen = Type(screen, "editor (Your message)", "Please agree swaps with me by Friday.");
+            screen = Tap(screen, "button \"Send\"");
+            Assert.Contains("Error Sending Message", screen);
+            screen = Screen.Do("answer OK");
+
+            screen = Type(screen, "entry (To...)", "Bob");
+            screen = Tap(screen, "row \"Bob Baker");
+            screen = Tap(screen, "button \"Send\"");
+            Assert.Contains("Message sent", screen);
+            Screen.Do("answer OK");
+        }
     }
 }

@@ -40,5 +40,17 @@ namespace Tests
             Assert.Contains("(NewsPage)", screen);
             Assert.DoesNotContain(headline, screen);
         }
+
+        [Fact]
+        public void Comments_can_be_disabled_on_a_new_text_post()
+        {
+            var screen = SignInTests.SignIn("manager", "manager-pass");
+            screen = Tap(screen, "label \"News\"", after: "Keep up-to-date");
+            screen = Tap(screen, "label \"Start an Article\"");
+            screen = Tap(screen, "label \"Text\"");
+            screen = Tap(screen, "label \"Disable Comments\"");
+            Assert.DoesNotContain("* crash", screen);
+            Assert.Contains("(NewsCreateItem)", screen);
+        }
     }
 }
