@@ -89,6 +89,26 @@ namespace Tests
         }
 
         [Fact]
+        public void A_category_unchecked_after_two_searches_is_hidden()
+        {
+            var screen = SignInTests.SignIn("alice", "alice-pass", () => new PrireLin.App());
+            screen = TapFrom(screen, "label \"Search\"");
+            Type(screen, "entry (Search...)", "fire");
+            screen = Screen.Do("wait 2");
+            Type(screen, "entry \"fire\"", "fire safety");
+            screen = Screen.Do("wait 2");
+            Assert.Contains("label \"Fire Safety Awareness\"", screen);
+
+            // The filters open from the area beside the results line; unchecking eLearning and closing them hides its results.
+            screen = TapFrom(screen, "label \"Showing results for fire safety\"");
+            screen = Screen.Do("toggle " + Number(screen.Substring(screen.IndexOf("label \"Filters\"")), "checkbox on"));
+            screen = TapFrom(screen, "label \"Filters\"");
+
+            Assert.DoesNotContain("Fire Safety Awareness", screen);
+            Assert.Contains("No Results Found...", screen);
+        }
+
+        [Fact]
         public void A_V2_tile_shows_its_unread_count()
         {
             var screen = SignInTests.SignIn("chloe", "chloe-pass");

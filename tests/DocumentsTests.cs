@@ -26,5 +26,28 @@ namespace Tests
 
             Assert.Contains($"label \"{photo}.png\"", screen);
         }
+
+        [Fact]
+        public void A_first_document_with_an_ampersand_in_its_name_is_listed_at_once_and_kept()
+        {
+            string photo = "rota&pay-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            AppHost.PutInGallery(photo + ".png");
+            var screen = SignInTests.SignIn("carol", "carol-pass", () => new PrireLin.App());
+            screen = Tap(screen, "label \"Stats\"", after: "Monitor your individual progress");
+            screen = Tap(screen, "button \"Documents\"");
+            Assert.Contains("There are no documents attached.", screen);
+            screen = Tap(screen, "button \"Add Document\"");
+            screen = Screen.Do("answer Photos");
+            screen = Screen.Do("answer Gallery");
+            Assert.Contains("-- alert \"Success\" \"Document uploaded\"", screen);
+            screen = Screen.Do("answer Close");
+
+            // Listed on the page at once, and still there when the page is opened again.
+            Assert.Contains($"label \"{photo}.png\"", screen);
+            Assert.DoesNotContain("There are no documents attached.", screen);
+            screen = Screen.Do("back");
+            screen = Tap(screen, "button \"Documents\"");
+            Assert.Contains($"label \"{photo}.png\"", screen);
+        }
     }
 }
