@@ -40,6 +40,7 @@ namespace Tests
             screen = Screen.Do("answer Photos");
             screen = Screen.Do("answer Gallery");
             Assert.Contains("-- alert \"Success\" \"Document uploaded\"", screen);
+            Assert.DoesNotContain("* crash", screen);
             screen = Screen.Do("answer Close");
 
             // Listed on the page at once, and still there when the page is opened again.
@@ -47,7 +48,9 @@ namespace Tests
             Assert.DoesNotContain("There are no documents attached.", screen);
             screen = Screen.Do("back");
             screen = Tap(screen, "button \"Documents\"");
-            Assert.Contains($"label \"{photo}.png\"", screen);
+            screen = Tap(screen, $"label \"{photo}.png\"");
+            Assert.Contains("* opened ", screen);
+            Assert.DoesNotContain("Unable to open document", screen);
         }
     }
 }
