@@ -52,6 +52,19 @@ namespace Tests
         }
 
         [Fact]
+        public void Picking_a_colleague_already_shared_with_leaves_the_search_working()
+        {
+            var screen = SignInTests.SignIn("alice", "alice-pass", () => new ObdeVo.App());
+            screen = TapFrom(Tap(screen, "label \"Discover\""), "label \"Summer range launch\"");
+            screen = Tap(Type(screen, "entry (Start typing a name)", "chloe"), "row \"Chloe Chandler");
+            screen = Tap(Type(screen, "entry ", "chloe"), "row \"Chloe Chandler");
+            Assert.Contains("User already selected", screen);
+
+            screen = Type(Screen.Do("answer OK"), "entry ", "bob");
+            Assert.Contains("row \"Bob Baker", screen);
+        }
+
+        [Fact]
         public void A_learning_journey_opens_its_sections()
         {
             var screen = SignInTests.SignIn("alice", "alice-pass", () => new ObdeVo.App());

@@ -32,6 +32,22 @@ namespace Tests
         }
 
         [Fact]
+        public void A_stalled_intro_video_offers_the_way_back()
+        {
+            var screen = SignInTests.SignIn("alice", "alice-pass", () => new ObdeVo.App());
+            screen = Tap(screen, "label \"Learning\" (tap)");
+            screen = Tap(screen, "label \"Quiz\"");
+            screen = Tap(screen, "button \"Play Summer Quiz\"");
+
+            // The player reports the intro video under way once, then it stops there.
+            Screen.Do("web " + Number(screen, "web ") + " mediaview://time?current=3&duration=30000");
+            screen = Tap(Screen.Do("wait 9"), "button \"Oops! Something went wrong\"");
+            Assert.Contains("-- alert \"Video Buffering\"", screen);
+
+            Assert.Contains("(QuizHome)", Screen.Do("answer OK"));
+        }
+
+        [Fact]
         public void A_two_section_survey_shows_the_second_sections_intro()
         {
             var screen = SignInTests.SignIn("alice", "alice-pass", () => new ObdeVo.App());
