@@ -562,8 +562,8 @@ namespace Bravatec.Xamarin.Shell
                                 // lists, the deduplication in FilterUsersAndGetSite keeps the
                                 // first list's entry.
                                 l_AllUsers.AddRange(ns);
-                                FilterUsersAndGetSite();
                             }
+                            FilterUsersAndGetSite();
                         }
                         catch
                         {
@@ -650,7 +650,7 @@ namespace Bravatec.Xamarin.Shell
                                 // .Result blocks the calling thread until the API returns. A
                                 // failure arrives here as an AggregateException and is caught by
                                 // the bare catch. In that case, and when Item1 is false, the
-                                // spinner keeps running, which blocks further tab switches.
+                                // finally block stops the spinner so tabs can be switched again.
                                 var res =  System.Threading.Tasks.Task.Run(async () => { return await DataManager.api.CallApiAsync<List<Position>>($"/v1/misc/Positions?DescendantsBased={!UserOnly}", RequestMethod.GET); }).Result;
                                 if (res.Item1)
                                 {
@@ -683,6 +683,11 @@ namespace Bravatec.Xamarin.Shell
                             catch
                             {
                                 DataManager.APIFaultMessage("Misc/Positions");
+                            }
+                            finally
+                            {
+                                ai_Loading.IsRunning = false;
+                                ai_Loading.IsVisible = false;
                             }
                         }
                         break;
@@ -1119,9 +1124,9 @@ namespace Bravatec.Xamarin.Shell
                         try
                         {
                             // Here the term is matched against first name and surname joined with
-                            // no space, for example "annsmith", and the rows are sorted by surname
+                            // a space, for example "ann smith", and the rows are sorted by surname
                             // then first name.
-                            foreach (MultiUser mus in l_Users.Where(w => (w.Firstname.ToLower() + w.Surname.ToLower()).Contains(s_SearchTerm)).OrderBy<MultiUser, string>(delegate (MultiUser o) { return o.Surname; }).ThenBy<MultiUser, string>(delegate (MultiUser t) { return t.Firstname; }))
+                            foreach (MultiUser mus in l_Users.Where(w => (w.Firstname.ToLower() + " " + w.Surname.ToLower()).Contains(s_SearchTerm)).OrderBy<MultiUser, string>(delegate (MultiUser o) { return o.Surname; }).ThenBy<MultiUser, string>(delegate (MultiUser t) { return t.Firstname; }))
                             {
                                 Color clr = Color.White;
                                 if (l_SelectedRecipients.Count(c => c.Type == "User" && c.Id == mus.MultiUserId) > 0)
@@ -1162,7 +1167,7 @@ namespace Bravatec.Xamarin.Shell
                 case Mode.Positions:
 
                     // if search returned no results
-                    if (l_Positions.Count == 0)
+                    if (l_Positions == null || l_Positions.Count == 0)
                     {
                         lbl_NoData.Text = HelperMethods.GetTranslationText("No results", DataManager);
                         lv_List.ItemsSource = null;
@@ -1577,7 +1582,7 @@ namespace Bravatec.Xamarin.Shell
         /// Narrows l_AllUsers and shows it unfiltered in the Users tab. Sites, divisions and roles
         /// then load in that order, each revealing its tab only when non-empty. A sites failure
         /// skips divisions and roles, and a divisions failure skips roles. The final redraw happens
-        /// only after roles have loaded.
+        /// after roles have loaded, or when the sites or roles result is unsuccessful.
         /// </summary>
         private void FilterUsersAndGetSite()
         {
@@ -1647,6 +1652,10 @@ namespace Bravatec.Xamarin.Shell
                                     DrawList();
                                 });
                             }
+                            else
+                            {
+                                Device.BeginInvokeOnMainThread(DrawList);
+                            }
 
                         }
                         catch
@@ -1661,6 +1670,10 @@ namespace Bravatec.Xamarin.Shell
                         DataManager.APIFaultMessage("Misc/Divisions");
                     }
 
+                }
+                else
+                {
+                    Device.BeginInvokeOnMainThread(DrawList);
                 }
 
             }
