@@ -125,9 +125,11 @@ namespace Bravatec.Xamarin.Shell
                 Load(PrepareOpen);
                 // Set after Load returns because Load runs synchronously. Setting it earlier would
                 // let a Failed result from Load be overwritten; as written, Attempting replaces
-                // whatever Load set, including Loaded. The following call from the callback then
-                // runs on the main thread, after this assignment.
-                State = State.Attempting;
+                // only a Loaded result, so an unsuccessful load is retried on the next call. The
+                // following call from the callback then runs on the main thread, after this
+                // assignment.
+                if (State == State.Loaded)
+                    State = State.Attempting;
                 return;
             }
 
@@ -157,7 +159,7 @@ namespace Bravatec.Xamarin.Shell
                     var (_, data) = result;
                     // Only the first value of the returned dictionary is used. An empty dictionary
                     // yields an empty URL, which GetAzureStorageUrlCompleted reports as an error.
-                    string s_Url = data.Count > 0 ? data.First().Value : "";
+                    string s_Url = data != null && data.Count > 0 ? data.First().Value : "";
                     GetAzureStorageUrlCompleted(s_Url);
                     break;
                 case ResourceHandlerType.Link:                    
