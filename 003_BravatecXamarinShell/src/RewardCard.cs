@@ -130,9 +130,9 @@ namespace Bravatec.Xamarin.Shell
 
 					DataManager.RecordActivity(34, "Reward Card - Report stolen or lost card");
 
-					// Blocks the UI thread until the PUT returns; only the first tuple item, the
+					// Awaits the PUT without blocking the UI thread; only the first tuple item, the
 					// success flag, is read.
-					var blah = Task.Run(async () => await DataManager.api.CallApiAsync<bool>("/v1/misc/StaffDiscountCard", RequestMethod.PUT)).Result.Item1;
+					var blah = (await DataManager.api.CallApiAsync<bool>("/v1/misc/StaffDiscountCard", RequestMethod.PUT)).Item1;
 
 					if (blah) {
 						// Updates the cached card locally so the status label reads Lost/Stolen
@@ -212,10 +212,12 @@ namespace Bravatec.Xamarin.Shell
 					}
 				});
 
-				// This runs off the main thread, unlike the label updates above.
+				// The image update is marshalled to the main thread, like the label updates above.
 				if (DataManager.MultiUser.RewardCardImage != null)
 				{
-					img_Photo.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(DataManager.MultiUser.RewardCardImage));
+					Device.BeginInvokeOnMainThread(() => {
+						img_Photo.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(DataManager.MultiUser.RewardCardImage));
+					});
 				}
 				else
 				{
