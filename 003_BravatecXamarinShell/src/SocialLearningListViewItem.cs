@@ -288,7 +288,7 @@ namespace Bravatec.Xamarin.Shell
         bool _navigating = false;
         /// <summary>
         /// Busy flag shared by all item commands, so only one server action per item runs at a
-        /// time. It is set before a request and cleared after a successful one.
+        /// time. It is set before a request and cleared once the request has finished.
         /// </summary>
         public bool Navigating
         {
@@ -323,9 +323,9 @@ namespace Bravatec.Xamarin.Shell
         void ExecuteLikeItem()
         {
             if (Navigating) return;
-            // Liked == false is the "not yet liked" path. Liking also clears an existing dislike,
+            // Liked not being true is the "not yet liked" path. Liking also clears an existing dislike,
             // so a post is never liked and disliked at the same time.
-            if (this.Liked == false)
+            if (this.Liked != true)
             {
                 Navigating = true;
                 //If user has not previously liked post, increase like
@@ -410,14 +410,15 @@ namespace Bravatec.Xamarin.Shell
                     DataManager.APIFaultMessage("Misc/UnlikeUserUpload");
                 }
             }
+            Navigating = false;
         }
 
         void ExecuteDislikeItem()
         {
             if (Navigating) return;
-            // Disliked == false is the "not yet disliked" path. Disliking also clears an existing
+            // Disliked not being true is the "not yet disliked" path. Disliking also clears an existing
             // like.
-            if (this.Disliked == false)
+            if (this.Disliked != true)
             {
                 Navigating = true;
                 //If user has not previously disliked post, increase dislike
@@ -499,6 +500,7 @@ namespace Bravatec.Xamarin.Shell
                     DataManager.APIFaultMessage("Misc/UnlikeUserUpload");
                 }
             }
+            Navigating = false;
         }
 
         public View MediaView
@@ -626,6 +628,7 @@ namespace Bravatec.Xamarin.Shell
                 catch
                 {
                     DataManager.APIFaultMessage("Misc/ArchiveUserUpload");
+                    Navigating = false;
                 }
             }
         }
@@ -666,6 +669,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 DataManager.APIFaultMessage("Misc/ApproveUserUpload");
             }
+            Navigating = false;
         }
 
         void ExecuteRejectItem()
@@ -699,6 +703,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 DataManager.APIFaultMessage("Misc/RejectUserUpload");
             }
+            Navigating = false;
         }
 
     }
