@@ -398,9 +398,16 @@ namespace Bravatec.Xamarin.Shell
                                 }
                                 if (!imageIsGIF)
                                 {
-                                    // EXIF data is read only for non-GIFs. A file without JPEG
-                                    // EXIF may throw here.
-                                    var orientation = ExifReader.ReadJpeg(new MemoryStream(imageBytes)).Orientation;
+                                    // EXIF data is read only for non-GIFs. A file whose EXIF
+                                    // cannot be read is left as it is.
+                                    ExifOrientation orientation = default(ExifOrientation);
+                                    try
+                                    {
+                                        orientation = ExifReader.ReadJpeg(new MemoryStream(imageBytes)).Orientation;
+                                    }
+                                    catch (Exception)
+                                    {
+                                    }
                                     switch (orientation)
                                     {
                                         case ExifOrientation.RightTop: //Rotate 90 degrees clockwise

@@ -213,7 +213,14 @@ namespace Bravatec.Xamarin.Shell
 
                 // The EXIF orientation is read from the raw file bytes so the picture can be
                 // rotated upright before it is uploaded.
-                ExifOrientation orientation = ExifReader.ReadJpeg(new System.IO.MemoryStream(bytes)).Orientation;
+                ExifOrientation orientation = default(ExifOrientation);
+                try
+                {
+                    orientation = ExifReader.ReadJpeg(new System.IO.MemoryStream(bytes)).Orientation;
+                }
+                catch (Exception)
+                {
+                }
                 switch (orientation)
                 {
                     case ExifOrientation.TopLeft:
@@ -388,7 +395,7 @@ namespace Bravatec.Xamarin.Shell
                 if (FormIsValid(true))
                 {
                     // Sleep mode is switched off for the length of the upload and switched back on
-                    // only on the success path.
+                    // when the post completes or the server does not accept it.
                     DependencyService.Get<ISettingsManager>().SetSleepMode(false);
                     this.DataManager.RecordActivity(34, "Social Learning - Post Item - Begin Upload");
 
@@ -503,6 +510,21 @@ namespace Bravatec.Xamarin.Shell
             }
             return true;
         }
+
+        private void ShowUploadFailed()
+        {
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                OverlayController.HideOverlay();
+                btn_Upload.IsEnabled = true;
+                e_Title.IsEnabled = true;
+                e_Description.IsEnabled = true;
+                btn_Select_Image.IsEnabled = !sl_Status.IsVisible;
+                btn_Select_Video.IsEnabled = !sl_Status.IsVisible;
+                DependencyService.Get<ISettingsManager>().SetSleepMode(true);
+                DisplayAlert("Error", "Something went wrong", "OK");
+            });
+        }
         
         /// <summary>
         /// Creates the post record first, then uploads any attached file under the returned id,
@@ -518,7 +540,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 var ApiCallUpload = await DataManager.api.CallApiAsync<int>("/v1/misc/UserUpload", RequestMethod.POST, userUploads);
                 UploadsId = ApiCallUpload.Item2;
-                // An id of 0 or less stops the flow without hiding the overlay or showing a
+                // An id of 0 or less stops the flow, restores the form and shows an error
                 // message.
                 if (UploadsId > 0)
                 {
@@ -576,6 +598,14 @@ namespace Bravatec.Xamarin.Shell
                             DisplayAlert("Upload Complete", s, "OK");
                         });
                     }
+                    else
+                    {
+                        ShowUploadFailed();
+                    }
+                }
+                else
+                {
+                    ShowUploadFailed();
                 }
             }
             catch (Exception e)
