@@ -793,7 +793,7 @@ namespace Bravatec.Xamarin.Shell
                         {
                             // Blocks the UI thread until the post returns. l_Id[0] is read below
                             // for a new comment, so a success with an empty list would throw.
-                            var result = Task.Run(async () => await DataManager.api.CallApiAsync<List<IdObj>>(string.Format("/v1/misc/UserUploadComment?UploadId={0}&Comment={1}&Active=1", u_ItemInfo.Id, this.e_Comment.Text.ConvertUnicode()), RequestMethod.POST)).Result;
+                            var result = Task.Run(async () => await DataManager.api.CallApiAsync<List<IdObj>>(string.Format("/v1/misc/UserUploadComment?UploadId={0}&Comment={1}&Active=1", u_ItemInfo.Id, Uri.EscapeDataString(this.e_Comment.Text.ConvertUnicode())), RequestMethod.POST)).Result;
                             bool b_Callsuccess = result.Item1;
                             List<IdObj> l_Id = result.Item2;
 
@@ -1220,11 +1220,11 @@ namespace Bravatec.Xamarin.Shell
                 VerticalOptions = LayoutOptions.Center
             });
 
-            // Shows the creation time unless the amend time differs; a null amend date differs and
-            // the cast would then throw.
+            // Shows the creation time when there is no amend time or it matches; otherwise shows
+            // the amend time.
             g.Children.Add(new Label
             {
-                Text = dt_AmendDate == CommentDate ? CommentDate.ToString("dd/MM/yy HH:mm") : "Last Edited: " + ((DateTime)dt_AmendDate).ToString("dd/MM/yy HH:mm"),
+                Text = dt_AmendDate == null || dt_AmendDate == CommentDate ? CommentDate.ToString("dd/MM/yy HH:mm") : "Last Edited: " + ((DateTime)dt_AmendDate).ToString("dd/MM/yy HH:mm"),
                 FontSize = this.DataManager.Options.PrimaryTextSize,
                 FontFamily = this.DataManager.Options.TextFamily,
                 HorizontalOptions = LayoutOptions.Start,
@@ -1289,6 +1289,7 @@ namespace Bravatec.Xamarin.Shell
                     {
                         case "View Personal Profile":
                             await Navigation.PushAsync(new UserProfile(this.DataManager, userComment.Create_Id, false));
+                            userComment = null;
                             break;
                         case "Edit Post":
                             this.e_Comment.Text = userComment.Comment.ConvertUnicode();
@@ -1315,6 +1316,7 @@ namespace Bravatec.Xamarin.Shell
                         case "Delete Post":
                             if (!await DisplayAlert("Notice", "Are you sure that you want to delete this comment?", "Yes", "Cancel"))
                             {
+                                userComment = null;
                                 return;
                             }
                             int? i_FlaggedId = null;
@@ -1330,7 +1332,7 @@ namespace Bravatec.Xamarin.Shell
 
                             try
                             {
-                                var result = Task.Run(async () => await DataManager.api.CallApiAsync<List<IdObj>>(string.Format("/v1/misc/UserUploadComment?Id={0}&UploadId={1}&Comment={2}&Active=0&FlaggedId={3}&Falgged_Date={4}", userComment.Id, userComment.UserUploadId, userComment.Comment, i_FlaggedId, dt_Flagged_Date), RequestMethod.DELETE)).Result;
+                                var result = Task.Run(async () => await DataManager.api.CallApiAsync<List<IdObj>>(string.Format("/v1/misc/UserUploadComment?Id={0}&UploadId={1}&Comment={2}&Active=0&FlaggedId={3}&Falgged_Date={4}", userComment.Id, userComment.UserUploadId, Uri.EscapeDataString(userComment.Comment), i_FlaggedId, dt_Flagged_Date), RequestMethod.DELETE)).Result;
                                 bool b_Callsuccess = result.Item1;
                                 List<IdObj> l_Id = result.Item2;
 
@@ -1361,6 +1363,10 @@ namespace Bravatec.Xamarin.Shell
                             {
                                 this.DataManager.APIFaultMessage("Misc/DeleteComment");
                             }
+                            userComment = null;
+                            break;
+                        default:
+                            userComment = null;
                             break;
                     }
 
