@@ -405,7 +405,7 @@ namespace Bravatec.Xamarin.Shell
             }
             var ShowNoConfigMessage = false;
             var result = await dm_DataManager.api.CallApiAsync<Bravatec.Core.Models.Sql.Tables.Resultset>($"/v2/appraisals/visibility/{aapr.AppraisalId}", Bravatec.Xamarin.Forms.RequestMethod.GET);
-            List<Appraisal_Config_Visibility> acv = result.Item2.Items.Cast<Appraisal_Config_Visibility>().ToList();
+            List<Appraisal_Config_Visibility> acv = result.Item2?.Items?.Cast<Appraisal_Config_Visibility>().ToList() ?? new List<Appraisal_Config_Visibility>();
             if (!acv.Any())
             {//nothing configured=message
                 ShowNoConfigMessage = true;
