@@ -263,14 +263,8 @@ namespace Bravatec.Xamarin.Shell
                                         ShowOverlay("Loading...");
                                     });
 
-                                    // The guard is cleared after a fixed one second and not when
-                                    // the page arrives. Returning false makes the timer run only
-                                    // once.
-                                    Device.StartTimer(TimeSpan.FromSeconds(1), () =>
-                                    {
-                                        b_LoadingResults = false;
-                                        return false;
-                                    });
+                                    // The guard is cleared by GetAppraisalAssigns once the page
+                                    // request has finished.
                                 }
                             }
                         }
@@ -281,13 +275,17 @@ namespace Bravatec.Xamarin.Shell
         /// <summary>
         /// Asks once which team appraisals the user may start. If there is at least one, it builds
         /// the selection-count bar and the New button in row 0, and then it always lists the
-        /// employees. The button and bar are created on every page load, so each page adds another
-        /// set into the same cells.
+        /// employees. Once the button exists, later pages skip this and only list their
+        /// employees.
         /// </summary>
         private async void CheckMyTeamAppraisalsButton(List<Employee> l_toAddEmployees)
         {
-            // This list belongs to the method, and the Clicked handler keeps adding to it, so ids
-            // from earlier clicks stay in it for later requests.
+            if (btn_NewAppraisal != null)
+            {
+                ListStaffAppraisals(l_toAddEmployees);
+                return;
+            }
+            // This list belongs to the method, and the Clicked handler refills it on each click.
             List<Bravatec.Core.Models.Api.User.Multiuser> _muids = new List<Bravatec.Core.Models.Api.User.Multiuser>();
 
             (bool successAppraisals, List<Appraisal_Config_Visibility> l_MyTeamConfig) = await DataManager.api.CallApiAsync<List<Appraisal_Config_Visibility>>("/v2/appraisals/Visible/Team", RequestMethod.POST, null, null, false);
@@ -389,6 +387,7 @@ namespace Bravatec.Xamarin.Shell
                     {
                         if (EmployeeIds.Count > 0)
                         {
+                            _muids.Clear();
                             foreach (var item in EmployeeIds)
                             {
                                 // Employee ids are held as long, but the multi-user id is an int,
@@ -518,11 +517,15 @@ namespace Bravatec.Xamarin.Shell
                 // Every call sets i_Skip back to zero, however many pages have been loaded.
                 i_Skip = 0;
                 //Add the "my team appraisals" button if the user can see them
-                CheckMyTeamAppraisalsButton(result.Items.Cast<Employee>().ToList());
+                CheckMyTeamAppraisalsButton(result?.Items?.Cast<Employee>().ToList() ?? new List<Employee>());
             }
             catch (Exception exs)
             {
                 DataManager.GenericFaultHandling(exs);
+            }
+            finally
+            {
+                b_LoadingResults = false;
             }
         }
         /// <summary>
@@ -677,6 +680,12 @@ namespace Bravatec.Xamarin.Shell
             //Get the appraisals manager stuff
             Resultset rs_result = (await dm_DataManager.api.CallApiAsync<Resultset>($"/v2/appraisals/visibility/{AppraisalId}", RequestMethod.GET, null, null, false)).Item2;
 
+            if (rs_result == null || rs_result.Items == null)
+            {
+                await global::Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", "An error occurred while trying to retrieve the manager selection for this " + AppraisalsTerm.ToLower() + ".", "OK");
+                return;
+            }
+
             //convert resultset to visibilities
             List<Appraisal_Config_Visibility> acv = rs_result.Items.Cast<Appraisal_Config_Visibility>().ToList();
 
@@ -726,10 +735,10 @@ namespace Bravatec.Xamarin.Shell
                     // sorted only within each page.
                     l = l.OrderBy(o => o.Firstname).ThenBy(o => o.Surname).ToList();
 
-                    // On the first page only, a row with Id -1 goes to the top. It is the "Team
+                    // While the list has no header row yet, a row with Id -1 goes to the top. It is the "Team
                     // members" header, and its checkbox selects or clears every row. Later pages
                     // add only their own people below the rows already shown.
-                    if (pagenum == 1)
+                    if (!sl_StaffList.Children.Any(c => c.ClassId == "-1"))
                         l.Insert(0, new Employee { Id = -1 });
 
                     lbl_NoStaffAppraisalsMsg.IsVisible = false;
