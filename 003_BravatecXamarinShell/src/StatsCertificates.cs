@@ -394,7 +394,7 @@ namespace Bravatec.Xamarin.Shell
             }
         }
 
-        private void Lv_DescendantsList_ItemTapped(object sender, ItemTappedEventArgs e)
+        private async void Lv_DescendantsList_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             ((ListView)sender).SelectedItem = null;
             
@@ -406,7 +406,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     try
                     {
-                        (bool, List<GetMultiUserPassDatesResult>) response = Task.Run(async () => { return await DataManager.api.CallApiAsync<List<GetMultiUserPassDatesResult>>($"v1/stats/MultiUserCertificates?MultiUserId={mus.MultiUserId}"); }).Result;
+                        (bool, List<GetMultiUserPassDatesResult>) response = await DataManager.api.CallApiAsync<List<GetMultiUserPassDatesResult>>($"v1/stats/MultiUserCertificates?MultiUserId={mus.MultiUserId}");
                         if (response.Item1)
                         {
                             var l_results = response.Item2;
@@ -482,7 +482,7 @@ namespace Bravatec.Xamarin.Shell
                 // is a new enumerable each time.
                 lv_List.ItemsSource = null;
                 lv_List.IsVisible = true;
-                lv_List.ItemsSource = l_AllMyCerts.Where(t => t.CourseNameText.ToLower().Contains(e_Search.Text.ToLower()));
+                lv_List.ItemsSource = (DataManager.SingleUser != null ? l_ItemsToDraw : l_AllMyCerts).Where(t => t.CourseNameText.ToLower().Contains(e_Search.Text.ToLower()));
             }
         }
 
@@ -649,7 +649,7 @@ namespace Bravatec.Xamarin.Shell
             }
         }
 
-        private void Lv_Courses_ItemTapped(object sender, ItemTappedEventArgs e)
+        private async void Lv_Courses_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             try
             {
@@ -662,7 +662,7 @@ namespace Bravatec.Xamarin.Shell
 
                 try
                 {
-                    (bool, List<GetMultiUserPassDatesResult>) response = Task.Run(async () => { return await DataManager.api.CallApiAsync<List<GetMultiUserPassDatesResult>>($"v1/stats/DescendantsCertsByProduct?ProductId={list_Item.Id}&BrandingId={DataManager.Options.BrandingId}", RequestMethod.Post, l_mus); }).Result;
+                    (bool, List<GetMultiUserPassDatesResult>) response = await DataManager.api.CallApiAsync<List<GetMultiUserPassDatesResult>>($"v1/stats/DescendantsCertsByProduct?ProductId={list_Item.Id}&BrandingId={DataManager.Options.BrandingId}", RequestMethod.Post, l_mus);
                     if (response.Item1)
                     {
                         var l_results = response.Item2;
@@ -862,6 +862,13 @@ namespace Bravatec.Xamarin.Shell
                     {
                         GetSingleUserPassDatesCompleted(response.Item2);
                     }
+                    else
+                    {
+                        // Report an error
+                        DataManager.APIFaultMessage("Stats/SingleUserPassDates");
+                        ai_Loading.IsRunning = false;
+                        ai_Loading.IsVisible = false;
+                    }
                 }
                 catch
                 {
@@ -894,6 +901,16 @@ namespace Bravatec.Xamarin.Shell
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         LoopThroughCertsAndDraw(l_results, true);
+                    });
+                }
+                else
+                {
+                    // Report an error
+                    DataManager.APIFaultMessage("Stats/MultiUserCertificates");
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        ai_Loading.IsRunning = false;
+                        ai_Loading.IsVisible = false;
                     });
                 }
             }
@@ -937,7 +954,7 @@ namespace Bravatec.Xamarin.Shell
                                 IconUrl = prod.IconUrl,
                                 BackgroundColour = Color.White,
                                 DividerColour = DataManager.Options.PageBackground,
-                                Id = prod.ProductId
+                                Id = mur.ProductId
                             };
 
                             // Courses appear only through certificates held by someone other than
@@ -1012,7 +1029,7 @@ namespace Bravatec.Xamarin.Shell
                         ms.DateFontFamily = this.DataManager.Options.TextFamily;
                         ms.CourseNameFontFamily = this.DataManager.Options.TextFamily;
                         // Single-user rows go to l_ItemsToDraw only, not l_AllMyCerts, so the
-                        // search box (which filters l_AllMyCerts) finds none of them.
+                        // search box filters l_ItemsToDraw for single users.
                         l_ItemsToDraw.Add(ms);
                     }
                 }
@@ -1021,6 +1038,8 @@ namespace Bravatec.Xamarin.Shell
                     lv_List.ItemsSource = null;
                     lv_List.ItemsSource = l_ItemsToDraw;
                     lbl_NoRecordsMsg.IsVisible = (l_ItemsToDraw.Count == 0);
+                    ai_Loading.IsRunning = false;
+                    ai_Loading.IsVisible = false;
                     e_Search.IsEnabled = true;
                 });
             }
@@ -1191,7 +1210,7 @@ namespace Bravatec.Xamarin.Shell
                             EventCourseId = c.EventCourseId
                         };
 
-                        (bool, string) response = Task.Run(async () => { return await DataManager.api.CallApiAsync<string>("/v1/stats/DownloadCertificate", RequestMethod.Post, clv); }).Result;
+                        (bool, string) response = await DataManager.api.CallApiAsync<string>("/v1/stats/DownloadCertificate", RequestMethod.Post, clv);
                         // A false result or an exception both lead to the same "not available"
                         // alert, and the overlay is hidden in either case.
                         if (response.Item1)
