@@ -243,6 +243,7 @@ namespace Bravatec.Xamarin.Shell
                     b_QueryRunning = true;
                     this.sl_DescendantStats.Children.Clear();
                     this.sl_DescendantsNames.Children.Clear();
+                    this.l_AllParentRawData.Clear();
                     i_CurrentPageIndex = 0;
                     CombinedStatsProductsQuery();
                 }
@@ -283,10 +284,10 @@ namespace Bravatec.Xamarin.Shell
 
                     this.sl_DescendantStats.Children.Clear();
                     this.sl_DescendantsNames.Children.Clear();
+                    this.l_AllParentRawData.Clear();
                     
-                    // A search always asks for rows 0 to 25 and does not reset i_CurrentPageIndex.
-                    // If vertical paging had already advanced, CalledFirstQuery is then false for
-                    // this search.
+                    // A search starts again from page 0 and asks for one page of rows.
+                    this.i_CurrentPageIndex = 0;
                     this.SearchCombinedStatsProductsQuery(e_Search.Text);
 
                     // The button animation is awaited after the query has been sent, so the
@@ -333,11 +334,14 @@ namespace Bravatec.Xamarin.Shell
                         ai_Loading.IsVisible = true;
                         this.ai_Loading.IsRunning = true;
                         b_QueryRunning = true;
-                        CombinedStatsProductsQuery();
-                        // The index is incremented after the call. CombinedStatsProductsQuery
-                        // builds its parameters synchronously, so the request uses the old index
-                        // while the drawing callback sees the new one.
+                        // The index is incremented before the call. The query builds its
+                        // parameters synchronously, so the request and the drawing callback
+                        // both use the new index.
                         this.i_CurrentPageIndex = this.i_CurrentPageIndex + 1;
+                        if (!string.IsNullOrWhiteSpace(this.e_Search.Text))
+                            SearchCombinedStatsProductsQuery(this.e_Search.Text);
+                        else
+                            CombinedStatsProductsQuery();
 
                     }
 
@@ -439,7 +443,7 @@ namespace Bravatec.Xamarin.Shell
                                         // by surname, matching the order used in DrawDescStats.
                                         // Each row is found by its ClassId, which holds the
                                         // MultiUserId.
-                                        var mu_CurrentUser = this.l_ParentRawData.FirstOrDefault(f => f.MultiUserId == this.i_CurrentMultiUserId);
+                                        var mu_CurrentUser = this.l_AllParentRawData.FirstOrDefault(f => f.MultiUserId == this.i_CurrentMultiUserId);
                                         if (mu_CurrentUser != null)
                                         {
                                             var userStack = (StackLayout)this.sl_DescendantStats.Children.FirstOrDefault(f => f.ClassId == mu_CurrentUser.MultiUserId.ToString());
@@ -510,7 +514,7 @@ namespace Bravatec.Xamarin.Shell
                                         // Every user row receives exactly one 60-wide cell per
                                         // course, which keeps all rows the same length as the
                                         // header.
-                                        foreach (var d in this.l_ParentRawData.Where(w => w.MultiUserId != this.i_CurrentMultiUserId).OrderBy(o => o.Surname))
+                                        foreach (var d in this.l_AllParentRawData.Where(w => w.MultiUserId != this.i_CurrentMultiUserId).OrderBy(o => o.Surname))
                                         {
                                             var userStack = (StackLayout)this.sl_DescendantStats.Children.FirstOrDefault(f => f.ClassId == d.MultiUserId.ToString());
                                             var pp = d.l_ProductStatuses.FirstOrDefault(f => (f.RecordType == 1 && f.ProductId == ppu.ProductId) || (f.RecordType == 2 && f.ProductId == ppu.CustomCourseId));
@@ -771,7 +775,7 @@ namespace Bravatec.Xamarin.Shell
                             Children = { fl_MultiUserText }
                         });
 
-                        foreach (var ppu in DataManager.l_ProductsUsed.OrderBy(o => o.CustomCourseId).ThenBy(t => t.ProductId).Skip(this.i_Skip).Take(this.i_Take))
+                        foreach (var ppu in DataManager.l_ProductsUsed.OrderBy(o => o.CustomCourseId).ThenBy(t => t.ProductId).Take(this.i_Skip + this.i_Take))
                         {
                             var pps =
                                 hpc.l_ProductStatuses.FirstOrDefault(
@@ -1010,12 +1014,12 @@ namespace Bravatec.Xamarin.Shell
         }
 
         /// <summary>
-        /// Passing 0 means the logged-in user. Reloading the same non-zero user marks the first
-        /// query as already sent, so the lookup callbacks do not issue it again.
+        /// Passing 0 means the logged-in user. Every load clears the first-query mark, so page 0
+        /// is sent again for the reloaded table.
         /// </summary>
         internal void LoadDescLoggedInUserStats(int MultiUserId = 0)
         {
-            this.CalledFirstQuery = i_CurrentMultiUserId > 0 && i_CurrentMultiUserId == MultiUserId;
+            this.CalledFirstQuery = false;
             i_CurrentMultiUserId = MultiUserId;
             
             if (i_CurrentMultiUserId == 0)
@@ -1036,6 +1040,7 @@ namespace Bravatec.Xamarin.Shell
             this.i_CurrentMultiUserId = MultiUserId;
 
             this.sl_DescendantStats.Children.Clear();
+            this.sl_DescendantsNames.Children.Clear();
             if (this.sl_HeaderStats.Children == null || this.sl_HeaderStats.Children.Count == 0)
             {
                 DrawUserStack(null);
@@ -1187,8 +1192,8 @@ namespace Bravatec.Xamarin.Shell
                 new List<Param> {
                     new Param("MultiUserId", this.i_CurrentMultiUserId),
                     new Param("Filter", SearchTerm),
-                    new Param("RowFrom", 0),
-                    new Param("RowTo", 25),
+                    new Param("RowFrom", (this.i_CurrentPageIndex * this.i_PageSize) + 1),
+                    new Param("RowTo", (this.i_CurrentPageIndex * this.i_PageSize) + this.i_PageSize),
                 },
                 MobileHierarchyStatsQueryCompleted);
         }
@@ -1231,7 +1236,7 @@ namespace Bravatec.Xamarin.Shell
                 }
 
                 // Only the current page is kept here for drawing. l_AllParentRawData builds up
-                // across pages until LoadDescStats clears it.
+                // across pages until LoadDescStats, a search or its clearing clears it.
                 this.l_ParentRawData.Clear();
                 foreach (var hcdqUser in hcdq)
                 {
