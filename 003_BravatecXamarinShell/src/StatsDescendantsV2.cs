@@ -67,6 +67,7 @@ namespace Bravatec.Xamarin.Shell{
 							// handler, and only if a search has been run.
 							if(e_Search.Text?.Length>0){
 								SearchTerm="";
+								if(!b_CanResetSearch){e_Search.Text="";return;}
 								e_Search.IsEnabled=false;
 								e_Search.Text="";								
 								ai_Loading.IsVisible=true;
@@ -349,15 +350,15 @@ namespace Bravatec.Xamarin.Shell{
 
 		bool CalledFirstQuery=false;
 		internal void LoadDescLoggedInUserStats(int MultiUserId=0){
-			// The first query is treated as already issued when the same user is reloaded. The
-			// request chain below then skips CombinedStatsProductsQuery.
-			CalledFirstQuery=(i_CurrentMultiUserId>0 && i_CurrentMultiUserId==MultiUserId);
+			// The first query is treated as already issued when the same user is reloaded while a
+			// query is still running. The request chain below then skips CombinedStatsProductsQuery.
+			CalledFirstQuery=(i_CurrentMultiUserId>0 && i_CurrentMultiUserId==MultiUserId && b_QueryRunning);
 			sl_ListDescendants.Children.Clear();
 			i_CurrentMultiUserId=MultiUserId;
 			if(i_CurrentMultiUserId==0){
 				i_CurrentMultiUserId=DataManager.MultiUser.MultiUserId;
 			}
-			Task.Run(async()=>{
+			Device.BeginInvokeOnMainThread(()=>{
 				LoadDescStats(i_CurrentMultiUserId);
 			});
 		}
@@ -437,7 +438,7 @@ namespace Bravatec.Xamarin.Shell{
 				MobileHierarchyStatsQueryCompleted(responseObject);
 			}
 		}
-		private void SearchCombinedStatsProductsQuery(string s_SearchTerm){
+		private async void SearchCombinedStatsProductsQuery(string s_SearchTerm){
 			CalledFirstQuery=(i_CurrentPageIndex==0);
 			// A search asks for all users in one page, so scrolling does not load more search
 			// results.
@@ -449,11 +450,11 @@ namespace Bravatec.Xamarin.Shell{
 				// Search always queries from the logged-in user's MultiUserId, not from
 				// i_CurrentMultiUserId.
 				var task=Task.Run(async ()=> {return await DataManager.api.CallApiAsync<List<MIRIVOCombinedDescendantsQuery>>($"/v1/stats/CombinedStatsProductsQuery?CurrentMultiUserId={DataManager.MultiUser.MultiUserId}&CurrentPageIndex={0}&PageSize={l_Users.Count}&FailedCourses=true&SearchTerm={s_EscapedSearchTerm}"+s_Branding);});
-				(bool requestSuccessful, List<MIRIVOCombinedDescendantsQuery> responseObject)=task.Result;
+				(bool requestSuccessful, List<MIRIVOCombinedDescendantsQuery> responseObject)=await task;
 				FailedStatsQueryCompleted(responseObject);			
 			}else{
-				var task=Task.Run(async ()=> {return await DataManager.api.CallApiAsync<List<MIRIVOCombinedDescendantsQuery>>($"/v1/stats/CombinedStatsProductsQuery?CurrentMultiUserId={DataManager.MultiUser.MultiUserId}&CurrentPageIndex={i_CurrentPageIndex}&PageSize={i_PageSize}&FailedCourses=false&SearchTerm={s_EscapedSearchTerm}"+s_Branding);});
-				(bool requestSuccessful, List<MIRIVOCombinedDescendantsQuery> responseObject)=task.Result;
+				var task=Task.Run(async ()=> {return await DataManager.api.CallApiAsync<List<MIRIVOCombinedDescendantsQuery>>($"/v1/stats/CombinedStatsProductsQuery?CurrentMultiUserId={DataManager.MultiUser.MultiUserId}&CurrentPageIndex={0}&PageSize={i_PageSize}&FailedCourses=false&SearchTerm={s_EscapedSearchTerm}"+s_Branding);});
+				(bool requestSuccessful, List<MIRIVOCombinedDescendantsQuery> responseObject)=await task;
 				MobileHierarchyStatsQueryCompleted(responseObject);
 			}
 
