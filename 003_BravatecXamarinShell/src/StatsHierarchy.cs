@@ -225,6 +225,8 @@ namespace Bravatec.Xamarin.Shell
                 // Item1 reports success. On a false result the list is left cleared.
                 if (res.Item1)
                     GetDirectDescendantsCompleted(res.Item2);
+                else
+                    GetDirectDescendantsCompleted(null);
             }
             catch
             {
