@@ -508,16 +508,19 @@ namespace Bravatec.Xamarin.Shell
 
         /// <summary>
         /// Loads one user's summary and then their course list. i_CurrentMultiUserId is set first
-        /// because the summary URL reads it. The course list is cleared and the loaders are shown
-        /// before any awaiting.
+        /// because the summary URL reads it. Clearing the course list and showing the loaders are
+        /// posted to the main thread before any awaiting.
         /// </summary>
         internal async void LoadStats(int SingleId, int MultiUserId, string Name, string Position)
         {
             i_CurrentMultiUserId = MultiUserId;
 
-            sl_Courses.Children.Clear();
-            RunLoaders(true);
-            lbl_NoStatsMsg.IsVisible = false;
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                sl_Courses.Children.Clear();
+                RunLoaders(true);
+                lbl_NoStatsMsg.IsVisible = false;
+            });
 
             try
             {
