@@ -312,13 +312,13 @@ namespace Bravatec.Xamarin.Shell
                 // The same conversion is repeated for all six times. The value is rounded to 2
                 // places and the digits after the last "." are taken as hundredths of a minute,
                 // then scaled to sixtieths. Example: 12.75 becomes "12.75", then 75 * 60 / 100 =
-                // 45, giving "12.45". 12.5 becomes "12.5", then 5 * 60 / 100 = 3, giving "12.3". A
-                // whole number such as 12 gets ".00" appended. When the digits parse to 0, the
+                // 45, giving "12.45". 12.5 becomes "12.50", then 50 * 60 / 100 = 30, giving "12.30".
+                // A whole number such as 12 becomes "12.00". When the digits parse to 0, the
                 // text is left as it was.
                 var courseUserString = "";
                 if (courseSummary != null)
                 {
-                    courseUserString = Math.Round(courseSummary.CourseTime, 2, MidpointRounding.AwayFromZero).ToString();
+                    courseUserString = Math.Round(courseSummary.CourseTime, 2, MidpointRounding.AwayFromZero).ToString("0.00");
                     var decimalPart = courseUserString.Substring(courseUserString.LastIndexOf(".", StringComparison.CurrentCulture) + 1);
                     if (courseUserString.Contains("."))
                     {
@@ -328,7 +328,7 @@ namespace Bravatec.Xamarin.Shell
                         if(decimalAsInt > 0)
                         {
                             finalDecimal = Math.Round(decimalAsInt * 60 / 100, 0, MidpointRounding.AwayFromZero);
-                            courseUserString = courseUserString.Substring(0, courseUserString.LastIndexOf(".", StringComparison.CurrentCulture)) + "." + finalDecimal;
+                            courseUserString = courseUserString.Substring(0, courseUserString.LastIndexOf(".", StringComparison.CurrentCulture)) + "." + finalDecimal.ToString("00");
                         }                        
                     }
                     else
@@ -348,7 +348,7 @@ namespace Bravatec.Xamarin.Shell
                 var courseExamUserString = "";
                 if (courseSummary != null)
                 {
-                    courseExamUserString = Math.Round(courseSummary.ExamTime, 2, MidpointRounding.AwayFromZero).ToString();
+                    courseExamUserString = Math.Round(courseSummary.ExamTime, 2, MidpointRounding.AwayFromZero).ToString("0.00");
                     var decimalPart = courseExamUserString.Substring(courseExamUserString.LastIndexOf(".", StringComparison.CurrentCulture) + 1);
                     if (courseExamUserString.Contains("."))
                     {
@@ -358,7 +358,7 @@ namespace Bravatec.Xamarin.Shell
                         if (decimalAsInt > 0)
                         {
                             finalDecimal = Math.Round(decimalAsInt * 60 / 100, 0, MidpointRounding.AwayFromZero);
-                            courseExamUserString = courseExamUserString.Substring(0, courseExamUserString.LastIndexOf(".", StringComparison.CurrentCulture)) + "." + finalDecimal;
+                            courseExamUserString = courseExamUserString.Substring(0, courseExamUserString.LastIndexOf(".", StringComparison.CurrentCulture)) + "." + finalDecimal.ToString("00");
                         }
                     }
                     else
@@ -372,7 +372,7 @@ namespace Bravatec.Xamarin.Shell
                 var companyCourseString = "";
                 if (courseSummary != null)
                 {
-                    companyCourseString = Math.Round(courseSummary.CompanyCourseTime, 2, MidpointRounding.AwayFromZero).ToString();
+                    companyCourseString = Math.Round(courseSummary.CompanyCourseTime, 2, MidpointRounding.AwayFromZero).ToString("0.00");
                     var decimalPart = companyCourseString.Substring(companyCourseString.LastIndexOf(".", StringComparison.CurrentCulture) + 1);
                     if (companyCourseString.Contains("."))
                     {
@@ -382,7 +382,7 @@ namespace Bravatec.Xamarin.Shell
                         if (decimalAsInt > 0)
                         {
                             finalDecimal = Math.Round(decimalAsInt * 60 / 100, 0, MidpointRounding.AwayFromZero);
-                            companyCourseString = companyCourseString.Substring(0, companyCourseString.LastIndexOf(".", StringComparison.CurrentCulture)) + "." + finalDecimal;
+                            companyCourseString = companyCourseString.Substring(0, companyCourseString.LastIndexOf(".", StringComparison.CurrentCulture)) + "." + finalDecimal.ToString("00");
                         }
                     }
                     else
@@ -399,7 +399,7 @@ namespace Bravatec.Xamarin.Shell
                 var companyExamString = "";
                 if (courseSummary != null)
                 {
-                    companyExamString = Math.Round(courseSummary.CompanyExamTime, 2, MidpointRounding.AwayFromZero).ToString();
+                    companyExamString = Math.Round(courseSummary.CompanyExamTime, 2, MidpointRounding.AwayFromZero).ToString("0.00");
                     var decimalPart = companyExamString.Substring(companyExamString.LastIndexOf(".", StringComparison.CurrentCulture) + 1);
                     if (companyExamString.Contains("."))
                     {
@@ -409,7 +409,7 @@ namespace Bravatec.Xamarin.Shell
                         if (decimalAsInt > 0)
                         {
                             finalDecimal = Math.Round(decimalAsInt * 60 / 100, 0, MidpointRounding.AwayFromZero);
-                            companyExamString = companyExamString.Substring(0, companyExamString.LastIndexOf(".", StringComparison.CurrentCulture)) + "." + finalDecimal;
+                            companyExamString = companyExamString.Substring(0, companyExamString.LastIndexOf(".", StringComparison.CurrentCulture)) + "." + finalDecimal.ToString("00");
                         }
                     }
                     else
@@ -422,7 +422,7 @@ namespace Bravatec.Xamarin.Shell
                 var worldCourseString = "";
                 if (courseSummary != null)
                 {
-                    worldCourseString = Math.Round(courseSummary.BravatecCourseTime, 2, MidpointRounding.AwayFromZero).ToString();
+                    worldCourseString = Math.Round(courseSummary.BravatecCourseTime, 2, MidpointRounding.AwayFromZero).ToString("0.00");
                     var decimalPart = worldCourseString.Substring(worldCourseString.LastIndexOf(".", StringComparison.CurrentCulture) + 1);
                     if (worldCourseString.Contains("."))
                     {
@@ -432,7 +432,7 @@ namespace Bravatec.Xamarin.Shell
                         if (decimalAsInt > 0)
                         {
                             finalDecimal = Math.Round(decimalAsInt * 60 / 100, 0, MidpointRounding.AwayFromZero);
-                            worldCourseString = worldCourseString.Substring(0, worldCourseString.LastIndexOf(".", StringComparison.CurrentCulture)) + "." + finalDecimal;
+                            worldCourseString = worldCourseString.Substring(0, worldCourseString.LastIndexOf(".", StringComparison.CurrentCulture)) + "." + finalDecimal.ToString("00");
                         }
                     }
                     else
@@ -449,7 +449,7 @@ namespace Bravatec.Xamarin.Shell
                 var worldExamString = "";
                 if (courseSummary != null)
                 {
-                    worldExamString = Math.Round(courseSummary.BravatecExamTime, 2, MidpointRounding.AwayFromZero).ToString();
+                    worldExamString = Math.Round(courseSummary.BravatecExamTime, 2, MidpointRounding.AwayFromZero).ToString("0.00");
                     var decimalPart = worldExamString.Substring(worldExamString.LastIndexOf(".", StringComparison.CurrentCulture) + 1);
                     if (worldExamString.Contains("."))
                     {
@@ -459,7 +459,7 @@ namespace Bravatec.Xamarin.Shell
                         if (decimalAsInt > 0)
                         {
                             finalDecimal = Math.Round(decimalAsInt * 60 / 100, 0, MidpointRounding.AwayFromZero);
-                            worldExamString = worldExamString.Substring(0, worldExamString.LastIndexOf(".", StringComparison.CurrentCulture)) + "." + finalDecimal;
+                            worldExamString = worldExamString.Substring(0, worldExamString.LastIndexOf(".", StringComparison.CurrentCulture)) + "." + finalDecimal.ToString("00");
                         }
                     }
                     else
