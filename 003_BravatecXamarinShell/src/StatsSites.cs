@@ -39,6 +39,7 @@ namespace Bravatec.Xamarin.Shell
         private StackLayout sl_ItemsList;
         private ScrollView sv_List;
         string s_Mode = "";
+        private string s_QueryFilter = "";
         private Grid g_ColourKey;
         private Color c_notStarted = Color.FromHex("F2F2F9");
         private Color c_passed = Color.FromHex("00A96C");
@@ -159,8 +160,9 @@ namespace Bravatec.Xamarin.Shell
             lv_List.ItemTapped += ItemClicked;
             lv_List.ItemAppearing += (sender, e) =>
             {
-                var p = e.Item as MIRIVOMobileSiteHierarchyStatsQueryResult;
-                if (l_RawData.Count > 0 && p.Sitename == l_RawData.Last().Sitename && b_MoreDataToLoad)
+                var p = e.Item as SiteStatsListViewItem;
+                var l_Shown = lv_List.ItemsSource as List<SiteStatsListViewItem>;
+                if (l_Shown.Count > 0 && p == l_Shown.Last() && b_MoreDataToLoad)
                 {
                     //we are at the end of the list so let's load some more
                     i_CurrentPageIndex++;
@@ -174,8 +176,8 @@ namespace Bravatec.Xamarin.Shell
                     this.DataManager.DataAccess.CallMIRIVO(DataManager.SessionId, "dynamicmobilesitehierarchystatsquery", new List<Param>
                         {
                             new Param("MultiUserId", i_CurrentMultiUserId),
-                            new Param("SortMode", dm_Current == DrawMode.Default ? "" : dm_Current.ToString().ToLower()),
-                            new Param("InFilter", e_Search.Text != null ? e_Search.Text.ToLower(): ""),
+                            new Param("SortMode", s_Mode),
+                            new Param("InFilter", s_QueryFilter),
                             new Param("RowFrom", (i_CurrentPageIndex * i_PageSize) + 1),
                             new Param("RowTo", (i_CurrentPageIndex * i_PageSize) + i_PageSize),
                         }, MobileSiteHierarchyStatsQueryCompleted);
@@ -233,6 +235,8 @@ namespace Bravatec.Xamarin.Shell
                 i_CurrentPageIndex = 0;
                 b_MoreDataToLoad = true;
                 l_RawData.Clear();
+                s_Mode = dm_Current == DrawMode.Default ? "" : dm_Current.ToString().ToLower();
+                s_QueryFilter = e_Search.Text != null ? e_Search.Text.ToLower() : "";
                 b_QueryRunning = true;
                 e_Search.IsEnabled = false;
 
@@ -273,6 +277,8 @@ namespace Bravatec.Xamarin.Shell
             catch (Exception ex)
             {
                 DataManager.GenericFaultHandling(ex);
+                DrawSiteStats(dm_Current, false);
+                b_QueryRunning = false;
             }
         }
 
@@ -290,9 +296,9 @@ namespace Bravatec.Xamarin.Shell
             b_MoreDataToLoad = Data.Count == i_PageSize;
             if (!b_MoreDataToLoad && !LoadingFromMenu)
             {
-                // Only a short page fetched from the remote query is written to the shared cache.
+                // Once the final short page arrives from the remote query, all loaded rows are written to the shared cache.
                 // Data replayed from the cache (LoadingFromMenu) is not written back over itself.
-                DataManager.l_SiteStats = Data;
+                DataManager.l_SiteStats = new List<MIRIVOMobileSiteHierarchyStatsQueryResult>(l_RawData);
             }
             // Whether the user's data spans more than one page is fixed on the first response
             // after a load that cleared the search. Later pages do not change it. It decides how
