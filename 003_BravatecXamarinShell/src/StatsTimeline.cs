@@ -167,7 +167,7 @@ namespace Bravatec.Xamarin.Shell
 
             // Only training record admins, with the flag equal to 1, get the add button and its
             // extra fixed-height row 4.
-            if (DataManager.MultiUser.TrainingRecordAdmin.HasValue == true && DataManager.MultiUser.TrainingRecordAdmin.Value == 1)
+            if (DataManager.MultiUser != null && DataManager.MultiUser.TrainingRecordAdmin.HasValue == true && DataManager.MultiUser.TrainingRecordAdmin.Value == 1)
             {
                 this.btn_AddTrainingRecord = new Button()
                 {
@@ -426,8 +426,8 @@ namespace Bravatec.Xamarin.Shell
                 e.ToString();
 
                 // The fault message appears only when the timeline is the parent's current tab.
-                // Without a parent page, this line itself throws inside the catch.
-                if (s_ParentPage.CurrentPage.GetType() == typeof(StatsTimeline))
+                // Without a parent page, the message is always shown.
+                if (s_ParentPage == null || s_ParentPage.CurrentPage.GetType() == typeof(StatsTimeline))
                 {
                     DataManager.APIFaultMessage("Stats/LoadTrainingRecord");
                 }
@@ -437,7 +437,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 e.ToString();
 
-                if (s_ParentPage.CurrentPage.GetType() == typeof(StatsTimeline))
+                if (s_ParentPage == null || s_ParentPage.CurrentPage.GetType() == typeof(StatsTimeline))
                 {
                     DataManager.APIFaultMessage("Stats/LoadTrainingRecord");
                 }
@@ -447,7 +447,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 e.ToString();
 
-                if (s_ParentPage.CurrentPage.GetType() == typeof(StatsTimeline))
+                if (s_ParentPage == null || s_ParentPage.CurrentPage.GetType() == typeof(StatsTimeline))
                 {
                     DataManager.APIFaultMessage("Stats/LoadTrainingRecord");
                 }
@@ -467,6 +467,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
+                        l_ItemsToDraw.Clear();
                         DrawTimeline();
                     });
                 }
@@ -1174,8 +1175,8 @@ namespace Bravatec.Xamarin.Shell
             {
                 try
                 {
-                    // The call runs on the thread pool and the tap handler waits for its result.
-                    var (success, news) = System.Threading.Tasks.Task.Run(async () => await DataManager.api.CallApiAsync<NewsWithReadFlag>($"/v1/news/Id?Id={tr.ProductId}&MultiUserId={DataManager.MultiUser.MultiUserId}")).Result;
+                    // The call is awaited so the tap handler does not block the screen.
+                    var (success, news) = await DataManager.api.CallApiAsync<NewsWithReadFlag>($"/v1/news/Id?Id={tr.ProductId}&MultiUserId={DataManager.MultiUser.MultiUserId}");
                     
                     if (success)
                     {
@@ -1198,7 +1199,7 @@ namespace Bravatec.Xamarin.Shell
                         {
                             try
                             {
-                                var (azSuccess, results) = System.Threading.Tasks.Task.Run(async () => await DataManager.api.CallApiAsync<Dictionary<string, string>>($"/v1/news/AzureUrl?ContainerName=newsmedia&Filename=" + news.NewsId.ToString() + "_" + news.NewsContent)).Result;
+                                var (azSuccess, results) = await DataManager.api.CallApiAsync<Dictionary<string, string>>($"/v1/news/AzureUrl?ContainerName=newsmedia&Filename=" + news.NewsId.ToString() + "_" + news.NewsContent);
 
                                 // If no URL comes back, the item opens with its original content.
                                 if (results != null && results.Count > 0 && !string.IsNullOrWhiteSpace(results.Values.First()))
@@ -1265,7 +1266,7 @@ namespace Bravatec.Xamarin.Shell
 
                 try
                 {
-                    var (success, documents) = System.Threading.Tasks.Task.Run(async () => await DataManager.api.CallApiAsync<List<Documents>>($"/v1/misc/Documents?MultiUserId={DataManager.MultiUser.MultiUserId}&Container={document.DocumentType}&ItemId={document.TrainingRecordId}")).Result;
+                    var (success, documents) = await DataManager.api.CallApiAsync<List<Documents>>($"/v1/misc/Documents?MultiUserId={DataManager.MultiUser.MultiUserId}&Container={document.DocumentType}&ItemId={document.TrainingRecordId}");
                     
                     if (success)
                     {
