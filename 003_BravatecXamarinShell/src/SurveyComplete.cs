@@ -91,7 +91,7 @@ namespace Bravatec.Xamarin.Shell
             await Navigation.PopToRootAsync();
         }
 
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
             base.OnAppearing();
 
@@ -99,12 +99,12 @@ namespace Bravatec.Xamarin.Shell
             // pending lookup never allows leaving by the back button.
             b_ReAssign = false;
 
-            (bool success, List<Generic_Configuration> configSurvey) = System.Threading.Tasks.Task.Run<(bool, List<Generic_Configuration>)>(async () =>
+            (bool success, List<Generic_Configuration> configSurvey) = await System.Threading.Tasks.Task.Run<(bool, List<Generic_Configuration>)>(async () =>
             {
                 // Config key 675 for this survey; any entry with value "1" means the survey must
                 // be reassigned before the user may leave.
                 return await DataManager.api.CallApiAsync<List<Generic_Configuration>>($"/v1/misc/GenericConfig?TableId=75&parentIds={i_SurveyId}&keys=675");
-            }).Result;
+            });
 
             if (success)
             {
@@ -112,10 +112,10 @@ namespace Bravatec.Xamarin.Shell
                 {
                     try
                     {
-                        (bool reassignSucessful, IdObj iObj) = System.Threading.Tasks.Task.Run<(bool, IdObj)>(async () =>
+                        (bool reassignSucessful, IdObj iObj) = await System.Threading.Tasks.Task.Run<(bool, IdObj)>(async () =>
                         {
                             return await DataManager.api.CallApiAsync<IdObj>($"/v1/survey/NewAssign?MultiUserId={((MultiUser)DataManager.MultiUser).MultiUserId}&SurveyId={i_SurveyId}",RequestMethod.POST);
-                        }).Result;
+                        });
 
                         if (reassignSucessful)
                             b_ReAssign = true;

@@ -1233,11 +1233,11 @@ namespace Bravatec.Xamarin.Shell
                 if (Completed)
                 {
                     // The assignment is marked submitted only after the final answer is accepted.
-                    // The call is waited on synchronously.
-                    var t2 = Task.Run(async () =>
+                    // The call is awaited, so the UI thread is not blocked while it runs.
+                    var t2 = await Task.Run(async () =>
                     {
                         return await DataManager.api.CallApiAsync<bool>(string.Format("/v1/survey/SubmitAssign?AssignId={0}", sl_survey.SurveyAssignId), RequestMethod.PUT, null);
-                    }).Result;
+                    });
                 }
                 // Every accepted answer is added to the parent's list, including repeats of the
                 // same question.
