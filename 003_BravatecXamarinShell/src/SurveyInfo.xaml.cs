@@ -181,10 +181,11 @@ namespace Bravatec.Xamarin.Shell
             {
                 Task.Run(async () =>
                 {
+                  try
+                  {
 
                     // The section, question and answer lists are only assigned when the call
-                    // passes. On failure they stay as they were and the page stays in its loading
-                    // state.
+                    // passes. On failure they stay as they were and a notice is shown.
                     var(pass, response) = await Task.Run(async () => await DataManager.api.CallApiAsync<LatestStatus>(string.Format("/v1/survey/SurveyData?AssignId={0}&SurveyId={1}", surveylist.SurveyAssignId, surveylist.SurveyId)));
 
                     if (pass)
@@ -194,6 +195,15 @@ namespace Bravatec.Xamarin.Shell
                         l_SurveyAnswers = response.l_CurrentAnswers;
                         GetSurveyQuestionCompleted();
                     }
+                    else
+                    {
+                        ShowLoadFailed();
+                    }
+                  }
+                  catch (Exception)
+                  {
+                      ShowLoadFailed();
+                  }
                 });
             }
             else
@@ -210,6 +220,16 @@ namespace Bravatec.Xamarin.Shell
             // from a pushed question or section page.
             isNavigating = false;
             base.OnDisappearing();
+        }
+
+        private void ShowLoadFailed()
+        {
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                ai_Loading.IsRunning = false;
+                ai_Loading.IsVisible = false;
+                DisplayAlert("Notice", "There appears to be an issue with this survey, please try again later.", "Close");
+            });
         }
 
         #region Capture the Description and Survey information
@@ -301,16 +321,21 @@ namespace Bravatec.Xamarin.Shell
 
                         var sq = l_SurveyQuestionToDraw.FirstOrDefault(f => f.Id == sa_Last.SurveyQuestionId);
                         // If the last answer refers to a question that is not in the list, sq is
-                        // null and this line throws.
+                        // null and the survey starts from the first question.
+                        if (sq == null)
+                        {
+                            StartSurveyFromFirstQuestion();
+                            return;
+                        }
                         i_questionnumber = (int)sq.DisplayOrder;
 
                         foreach(var s in l_SurveyQuestionToDraw.Where(w => w.DisplayOrder != null).OrderBy(o => o.DisplayOrder.Value))
                         {
                             // A question counts as reachable when it has no dependency, or when
-                            // any stored answer equals its dependency value or one of its
-                            // alternatives. The first reachable question ordered after the last
-                            // answered one is where the survey resumes.
-                            if (s.Dependancy_Id == null || l_SurveyAnswers.Count(c => c.Answer == s.Dependancy_Value || s.AlternativeDependancies.Contains(c.Answer)) > 0)
+                            // any stored answer to its dependency question equals its dependency
+                            // value or one of its alternatives. The first reachable question
+                            // ordered after the last answered one is where the survey resumes.
+                            if (s.Dependancy_Id == null || l_SurveyAnswers.Count(c => c.SurveyQuestionId == s.Dependancy_Id && (c.Answer == s.Dependancy_Value || s.AlternativeDependancies.Contains(c.Answer))) > 0)
                             {
                                 if(s.DisplayOrder > i_questionnumber)
                                 {
@@ -350,7 +375,7 @@ namespace Bravatec.Xamarin.Shell
                     StartSurveyFromFirstQuestion();
                 }
             }
-            else
+            else if (!b_ReviewSurvey)
             {
 
                 StartSurveyFromFirstQuestion();
@@ -628,9 +653,8 @@ namespace Bravatec.Xamarin.Shell
             }
 
             foreach(var sq_dep in l_SurveyQuestionToDraw.Where(w => w.Dependancy_Value != null)) {
-                // This counts answers whose Id, rather than question id, equals the dependency
-                // question.
-                if (l_SurveyAnswers != null && l_SurveyAnswers.Count(c => c.Id == sq_dep.Dependancy_Id.Value && (c.Answer == sq_dep.Dependancy_Value || sq_dep.AlternativeDependancies.Contains(sq_dep.Dependancy_Value))) > 0)
+                // This counts answers whose question id equals the dependency question.
+                if (l_SurveyAnswers != null && l_SurveyAnswers.Count(c => c.SurveyQuestionId == sq_dep.Dependancy_Id.Value && (c.Answer == sq_dep.Dependancy_Value || sq_dep.AlternativeDependancies.Contains(c.Answer))) > 0)
                 {
                     l_AnswerableQuestions.Add(sq_dep);
                 }
