@@ -805,6 +805,10 @@ namespace Bravatec.Xamarin.Shell
                 case 30:
                     //NPS View
                     StackLayout sl_NPSFirstContent = new StackLayout();
+                    if (gsa != null && s_SelectedAnswer != null)
+                    {
+                        NPSValue = s_SelectedAnswer;
+                    }
                     StackLayout sl_NPSFirst = new StackLayout { Orientation = StackOrientation.Horizontal, VerticalOptions = LayoutOptions.Center, Padding = 20, BackgroundColor = Color.White, Spacing = 5, ClassId = "NPS", HorizontalOptions = LayoutOptions.Center };
                     // Five icons share the page width less 30, capped at 60 each. For example, a
                     // 280-wide page gives 50 and a 400-wide page gives 60.
@@ -850,8 +854,8 @@ namespace Bravatec.Xamarin.Shell
                             }
                        }) };
                         cachedImage.GestureRecognizers.Add(tap_NPSFirst);
-                        // The earlier score is only highlighted. NPSValue stays empty until a new
-                        // tap, so submitting without tapping sends an empty answer.
+                        // The earlier score is highlighted and kept in NPSValue until a new tap
+                        // replaces it.
                         if (gsa != null && s_SelectedAnswer != null)
                         {
                             l_title.FontAttributes = s_SelectedAnswer == l_title.Text ? FontAttributes.Bold : FontAttributes.None;
@@ -991,14 +995,15 @@ namespace Bravatec.Xamarin.Shell
                 switch (sq.QuestionTypeId)
                 {
                     case 1:
+                    case 11:
                         // The "Type here..." text left in the editor is removed, so an untouched
                         // editor submits an empty answer.
                         SubmittedAnswer = e_freetype.Text != null ? e_freetype.Text.Replace("Type here...", "") : "";
                         break;
                     case 2:
                     case 4:
-                    // Type 11 shows the editor but reads the single-choice selection here.
-                    case 11:
+                    // Type 12 shows the single-choice options, so it reads the selection here.
+                    case 12:
                         SubmittedAnswer = SingleSelectedAnswer != null ? SingleSelectedAnswer : "";
                         break;
                     case 3:
