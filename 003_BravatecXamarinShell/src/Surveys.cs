@@ -307,7 +307,7 @@ namespace Bravatec.Xamarin.Shell
                 surveyBtn.CornerRadius = DataManager.Options.MainButtonBorders;
                 surveyBtn.AutomationId = "srvys_NewSurveyBtn";
                 g_Surveys.Children.Add(surveyBtn, 0, 3);
-                surveyBtn.Clicked += (sender, e) =>
+                surveyBtn.Clicked += async (sender, e) =>
                 {
                     // The button is disabled before the request so repeated clicks cannot create
                     // several assignments. Nothing here enables it again.
@@ -322,8 +322,8 @@ namespace Bravatec.Xamarin.Shell
                         i_FakeSurvey = l_CurrentSurveys.Where(f => f.SurveyId != 4769).FirstOrDefault().SurveyId;
                     }
 
-                    (bool success, IdObj id) = Task.Run(async () => await DataManager.api.CallApiAsync<IdObj>(
-                            String.Format($"/v1/survey/NewAssign?MultiUserId={DataManager.MultiUser.MultiUserId}&SurveyId={i_FakeSurvey}"), RequestMethod.POST).ConfigureAwait(false)).Result;
+                    (bool success, IdObj id) = await Task.Run(async () => await DataManager.api.CallApiAsync<IdObj>(
+                            String.Format($"/v1/survey/NewAssign?MultiUserId={DataManager.MultiUser.MultiUserId}&SurveyId={i_FakeSurvey}"), RequestMethod.POST).ConfigureAwait(false));
                     // An assignment id of zero or less is treated as a failure, and no page is
                     // opened.
                     if (success && id != null && id?.Id > 0)
@@ -525,8 +525,8 @@ namespace Bravatec.Xamarin.Shell
                     // so taps are accepted again.
                     case "Edit":
                         Review_sl = sl;
-                        (bool Reviewsuccess, LatestStatus responseObject) = Task.Run(async () => await DataManager.api.CallApiAsync<LatestStatus>(
-                               $"/v1/survey/SurveyData?AssignId={Review_sl.SurveyAssignId}&SurveyId={sl.SurveyId}").ConfigureAwait(false)).Result;
+                        (bool Reviewsuccess, LatestStatus responseObject) = await Task.Run(async () => await DataManager.api.CallApiAsync<LatestStatus>(
+                               $"/v1/survey/SurveyData?AssignId={Review_sl.SurveyAssignId}&SurveyId={sl.SurveyId}").ConfigureAwait(false));
                         if (Reviewsuccess)
                         {
                             l_ReviewSections = responseObject.l_CurrentSections;
