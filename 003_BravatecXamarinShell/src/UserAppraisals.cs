@@ -212,7 +212,7 @@ namespace Bravatec.Xamarin.Shell
                 g_Main.Children.Add(lbl_NoAppraisalsMsg, 0, 2, 2, 3);
 
                 //customer-specific special case
-                if (DataManager.MultiUser.MultiId == 93227)
+                if (DataManager.MultiUser?.MultiId == 93227)
                 {
                     lbl_NoAppraisalsMsg.Text = "No Data";
                 }
@@ -717,7 +717,7 @@ namespace Bravatec.Xamarin.Shell
                 // their status, so filters and rows show that status.
                 result.l_Assigns.ForEach(f => { if (f.AppraisalEnded == 1) { f.AppraisalStatus = "Expired"; } });
                 s_ParentPage.l_Assigns = result.l_Assigns;
-                if (DataManager.MultiUser.MultiId == 103781)
+                if (DataManager.MultiUser?.MultiId == 103781)
                 {
                     //Remove autism friendly and carers times
                     s_ParentPage.l_Assigns = s_ParentPage.l_Assigns.Where(t => !new int[] { 1369, 1370, 1371, 1519, 1388 }.Contains(t.AppraisalId)).ToList();
@@ -730,8 +730,9 @@ namespace Bravatec.Xamarin.Shell
                 }
                 l_Assigns = s_ParentPage.l_Assigns;
                 // Only assignments where the signed-in user is the employee are shown here.
-                l_UserAssigns = l_Assigns.Where(w => w.EmployeeMultiUserId == DataManager.MultiUser.MultiUserId).ToList();
+                l_UserAssigns = l_Assigns.Where(w => w.EmployeeMultiUserId == DataManager.MultiUser?.MultiUserId).ToList();
                 s_ParentPage.l_SiteLink = result.l_Links;
+                l_SiteLink = result.l_Links;
 
                 // The first draw always shows current (unarchived) assignments, whatever
                 // ArchiveState holds.
@@ -938,7 +939,7 @@ namespace Bravatec.Xamarin.Shell
             var c_Api_Configs = await dm_DataManager.api.CallApiAsync<Core.Models.Sql.Tables.Resultset>($"/v2/appraisals/visibility/{aapr.AppraisalId}", RequestMethod.GET);
             // The resultset items are cast to Appraisal_Config_Visibility, so every item must be
             // of that type.
-            var cl_Api_Configs = c_Api_Configs.Item2.Items.Cast<Appraisal_Config_Visibility>().ToList();
+            var cl_Api_Configs = c_Api_Configs.Item2?.Items.Cast<Appraisal_Config_Visibility>().ToList() ?? new List<Appraisal_Config_Visibility>();
             if (!cl_Api_Configs.Any())
             {
                 ShowNoConfigMessage = true;
