@@ -530,6 +530,10 @@ namespace Bravatec.Xamarin.Shell
                 catch (Exception ex)
                 {
                     var s_ex = ex.ToString();
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        DrawPage();
+                    });
                 }
             });
         }
@@ -607,10 +611,10 @@ namespace Bravatec.Xamarin.Shell
 
                         List<int> l_SiteChildes = l_BadgeTitles.Where(w => w.Id == DataManager.MultiUser.MultiId).Select(s => s.Id).ToList();
                         
-                        if (badgeData.BadgeName != null)
-                            displayData.BadgeName = badgeData.BadgeName;
-                        if (badgeData.BadgeDesc.Value != null)
-                            displayData.BadgeDesc = badgeData.BadgeDesc;
+                        if (siteLookupBadge.BadgeName != null)
+                            displayData.BadgeName = siteLookupBadge.BadgeName;
+                        if (siteLookupBadge.BadgeDesc.Value != null)
+                            displayData.BadgeDesc = siteLookupBadge.BadgeDesc;
                         if (badgeData.IconURL != null)
                             displayData.IconURL = siteLookupBadge.IconURL;
                     }
@@ -783,8 +787,8 @@ namespace Bravatec.Xamarin.Shell
                         if (hbd.BadgeName == "Back")
                         {
                             // Back restores the earlier filter by checking which tab currently
-                            // holds the Primary colour.
-                            DrawBadges(l_BadgesToReturn, fl_MyBadges.TextColor == DataManager.Options.Primary, false);
+                            // holds the selected colour.
+                            DrawBadges(l_BadgesToReturn, fl_MyBadges.TextColor == DataManager.Options.AltPrimary, false);
                         }
                         else if (hbd.EarntBadge)
                         {
@@ -941,6 +945,7 @@ namespace Bravatec.Xamarin.Shell
 
             }
 
+            l_AuditData ??= new List<AuditTrailSummary>();
             l_PositionData = l_AuditData.Where(w => w.NewDescription == "PositionId").ToList();
 
             string siteSuffix = "";
@@ -979,15 +984,16 @@ namespace Bravatec.Xamarin.Shell
             // The site suffix is always appended, so the line reads "Role, Site".
             jobDescription.Text += siteSuffix;
 
-            name.Text = MultiUser.Firstname.Trim() + " " + MultiUser.Surname.Trim();
-            // Start date is written first. When ShowLengthService is on and a date exists, it is
-            // replaced by the length of service.
+            if (MultiUser != null)
+                name.Text = MultiUser.Firstname.Trim() + " " + MultiUser.Surname.Trim();
+            // Start date is written first. When ShowLengthService is on and a past date exists, it
+            // is replaced by the length of service.
             startDate.Text = HelperMethods.GetTranslationText("Start Date", DataManager) + ": " +
-                (MultiUser.StartDate.HasValue ? MultiUser.StartDate.Value.ToString("MMM dd, yyyy") : HelperMethods.GetTranslationText("not set", DataManager));
+                (MultiUser?.StartDate != null ? MultiUser.StartDate.Value.ToString("MMM dd, yyyy") : HelperMethods.GetTranslationText("not set", DataManager));
 
-            if (DataManager.Options.ShowLengthService)
+            if (MultiUser != null && DataManager.Options.ShowLengthService)
             {
-                if (MultiUser.StartDate.HasValue)
+                if (MultiUser.StartDate.HasValue && MultiUser.StartDate.Value <= DateTime.Now)
                 {
                     TimeSpan difference = DateTime.Now - MultiUser.StartDate.Value;
 
@@ -1615,6 +1621,24 @@ namespace Bravatec.Xamarin.Shell
                             }
                         });
                     }
+                    else
+                    {
+                        Device.BeginInvokeOnMainThread(async () =>
+                        {
+                            isUploading = false;
+                            TogglePictureUploadIndicator(false);
+                            await DisplayAlert(HelperMethods.GetTranslationText("Error", DataManager), "Error uploading profile picture", "OK");
+                        });
+                    }
+                }
+                else
+                {
+                    Device.BeginInvokeOnMainThread(async () =>
+                    {
+                        isUploading = false;
+                        TogglePictureUploadIndicator(false);
+                        await DisplayAlert(HelperMethods.GetTranslationText("Error", DataManager), "Error uploading profile picture", "OK");
+                    });
                 }
             }catch(Exception ex)
             {
