@@ -19,6 +19,7 @@ namespace Bravatec.Xamarin.Shell
         EditorAutoHeight ed_Bio;
         Grid mainGrid;
         private object _parentPage;
+        private bool bioSaved;
 
 
         private Xamarin.Forms.MultiUser MultiUser { get; set; }
@@ -135,14 +136,17 @@ namespace Bravatec.Xamarin.Shell
             };
 
             // UpdateBio blocks until the request returns. The editor and button are disabled only
-            // after that call, then the button text switches to "Saving".
+            // after that call succeeds, then the button text switches to "Saving".
             btn_SaveChanges.Clicked += (object sender, EventArgs e) =>
             {
                 UpdateBio();
 
-                ed_Bio.IsEnabled = false;
-                btn_SaveChanges.IsEnabled = false;
-                btn_SaveChanges.Text = HelperMethods.GetTranslationText("Saving", DataManager);
+                if (bioSaved)
+                {
+                    ed_Bio.IsEnabled = false;
+                    btn_SaveChanges.IsEnabled = false;
+                    btn_SaveChanges.Text = HelperMethods.GetTranslationText("Saving", DataManager);
+                }
             };
             mainGrid.Children.Add(btn_SaveChanges, 0, 2);
 
@@ -211,6 +215,7 @@ namespace Bravatec.Xamarin.Shell
                         // UI updates and navigation are marshalled to the main thread. The
                         // parent's label and ProfileBio are updated before the alert, and the page
                         // pops only after the alert is closed.
+                        bioSaved = true;
                         Device.BeginInvokeOnMainThread(async () =>
                         {
                             ((UserProfile)_parentPage).lbl_Bio.Text = ed_Bio.Text.ConvertUnicode();
@@ -241,6 +246,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 if (result != null && result > 0)
                 {
+                    bioSaved = true;
                     Device.BeginInvokeOnMainThread(async () =>
                     {
                         ((UserProfile)_parentPage).lbl_Bio.Text = ed_Bio.Text.ConvertUnicode();
