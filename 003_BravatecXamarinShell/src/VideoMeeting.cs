@@ -366,11 +366,11 @@ namespace Bravatec.Xamarin.Shell
                 // times. Seconds are left as they are, and Send Invite strips them.
                 while (!l_100hs.Contains(tp_VideoStartTime.Time.Minutes))
                 {
-                    tp_VideoStartTime.Time = tp_VideoStartTime.Time + TimeSpan.FromMinutes(1);
-                    tp_VideoEndTime.Time = tp_VideoEndTime.Time + TimeSpan.FromMinutes(1);
+                    tp_VideoStartTime.Time = AddMinutesWithinDay(dp_VideoStartTime, tp_VideoStartTime.Time, 1);
+                    tp_VideoEndTime.Time = AddMinutesWithinDay(dp_VideoEndTime, tp_VideoEndTime.Time, 1);
                 }
 
-                tp_VideoEndTime.Time = tp_VideoEndTime.Time + TimeSpan.FromMinutes(15);
+                tp_VideoEndTime.Time = AddMinutesWithinDay(dp_VideoEndTime, tp_VideoEndTime.Time, 15);
             }
 
             Frame tp_VideoEndTimeFrame = new Frame
@@ -522,9 +522,8 @@ namespace Bravatec.Xamarin.Shell
                 if (!confirmed)
                     return;
 
-                // The action is chosen by comparing the shown text with "Discard". That only
-                // matches when the translated text for "Discard" is the same word.
-                if (btn_Discard.Text == "Discard")
+                // A new call is discarded, and an existing call is cancelled.
+                if (NewCall)
                     await Navigation.PopAsync();
                 else
                 {
@@ -752,6 +751,17 @@ namespace Bravatec.Xamarin.Shell
                 tp_VideoEndTime.PropertyChanged += StartTimePicker_PropertyChanged;
             }
 
+        }
+
+        TimeSpan AddMinutesWithinDay(DatePickerExtended datePicker, TimeSpan time, int minutes)
+        {
+            TimeSpan result = time + TimeSpan.FromMinutes(minutes);
+            if (result.Days > 0)
+            {
+                datePicker.Date = datePicker.Date.AddDays(result.Days);
+                result = result - TimeSpan.FromDays(result.Days);
+            }
+            return result;
         }
 
         void Acp_Picker_Focused(object sender, AutoCompleteFocusEventArgs e)
@@ -1044,7 +1054,7 @@ namespace Bravatec.Xamarin.Shell
                             Description = ""
                         };
 
-                        Device.BeginInvokeOnMainThread(async () =>
+                        await Device.InvokeOnMainThreadAsync(async () =>
                         {
                             // The action sheet returns null, or the Cancel text, when nothing is
                             // picked. Neither matches a calendar name, so nothing is added.
@@ -1213,7 +1223,7 @@ namespace Bravatec.Xamarin.Shell
         /// </summary>
         void SendInviteButtonEnabled(object sender, EventArgs e)
         {
-            if (Editable)
+            if (Editable && btn_Invite != null)
                 btn_Invite.IsEnabled = true;
 
         }
