@@ -245,16 +245,28 @@ namespace Bravatec.Xamarin.Shell
                 try
                 {
                     // The timer callback returns false, so it fires once, 250 ms after
-                    // construction. The API call blocks on .Result inside the callback; categories
-                    // and playlists are then loaded in turn before anything is drawn.
+                    // construction. The API calls run on a background task; categories and
+                    // playlists are then loaded in turn before anything is drawn.
                     Device.StartTimer(TimeSpan.FromMilliseconds(250), () =>
                     {
-                        var result = Task.Run(async () => await DataManager.api.CallApiAsync<List<Resources>>("/v1/bookshelf/Videos", RequestMethod.GET)).Result;
-
-                        if (result.Item1)
+                        Task.Run(async () =>
                         {
-                            GetVideosCompleted(result.Item2);
-                        }
+                            var result = await DataManager.api.CallApiAsync<List<Resources>>("/v1/bookshelf/Videos", RequestMethod.GET);
+
+                            if (result.Item1)
+                            {
+                                GetVideosCompleted(result.Item2);
+                            }
+
+                            Device.BeginInvokeOnMainThread(() =>
+                            {
+                                if (sl_Videos == null)
+                                {
+                                    ai_Loading.IsRunning = false;
+                                    ai_Loading.IsVisible = false;
+                                }
+                            });
+                        });
 
                         return false;
                     });
@@ -465,9 +477,8 @@ namespace Bravatec.Xamarin.Shell
                         hasParentsBeenDeleted = true;
                     }
 
-                    // The walk only starts from categories whose parent is this video's category,
-                    // so it runs only when this category has child categories.
-                    foreach (var i in DataManager.l_ResourceCategories.Where(w => w.ParentCategoryId == i_ResCatId).ToList())
+                    // The walk starts from the parent of this video's own category.
+                    foreach (var i in ResCat)
                     {
                         Int32 i_Parent = i.ParentCategoryId;
 
@@ -612,10 +623,9 @@ namespace Bravatec.Xamarin.Shell
 
                                 var action = await Application.Current.MainPage.DisplayActionSheet("What would you like to do?", "Cancel", null, Options);
 
-                                // Dismissing the sheet may return null rather than "Cancel"; in
-                                // that case neither Watch nor Download matches, but the spinner is
-                                // still started and stays on.
-                                if (action == "Cancel")
+                                // Dismissing the sheet may return null rather than "Cancel"; that
+                                // is handled the same as Cancel.
+                                if (action == "Cancel" || action == null)
                                 {
                                     Device.BeginInvokeOnMainThread(() =>
                                     {
