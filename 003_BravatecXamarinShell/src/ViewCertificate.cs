@@ -62,7 +62,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 if (shareBtn.Text == "Share")
                 {
-                    DependencyService.Get<Bravatec.Xamarin.Forms.IShareable>().OpenShareIntent("http://www.certs.example/xconsole/Certificate.ashx?SessionId=" + s_SsoGuid + "&Share=true");
+                    DependencyService.Get<Bravatec.Xamarin.Forms.IShareable>().OpenShareIntent("https://www.certs.example/xconsole/Certificate.ashx?SessionId=" + s_SsoGuid + "&Share=true");
                 }
             };
 
@@ -70,22 +70,22 @@ namespace Bravatec.Xamarin.Shell
 
             if (Device.RuntimePlatform == Device.iOS)
             {
-                webView.Source = "http://www.certs.example/xconsole/Certificate.ashx?SessionId=" + s_SsoGuid;
+                webView.Source = "https://www.certs.example/xconsole/Certificate.ashx?SessionId=" + s_SsoGuid;
             }
             else if (Device.RuntimePlatform == Device.Android)
             {
-                webView.Source = "https://docs.google.com/viewer?embedded=true&url=http://www.certs.example/xconsole/Certificate.ashx?SessionId=" + s_SsoGuid;
+                webView.Source = "https://docs.google.com/viewer?embedded=true&url=https://www.certs.example/xconsole/Certificate.ashx?SessionId=" + s_SsoGuid;
             }
             else
             {
-                webView.Source = "http://www.certs.example/xconsole/Certificate.ashx?SessionId=" + s_SsoGuid + "&Share=true";
+                webView.Source = "https://www.certs.example/xconsole/Certificate.ashx?SessionId=" + s_SsoGuid + "&Share=true";
             }
 
             webView.Navigated += new EventHandler<WebNavigatedEventArgs>(async (sender, e) =>
             {
                 if (!b_AndroidOpenedCorrectly && (Device.RuntimePlatform == Device.Android) && ai_Sub.IsRunning && await DisplayAlert("View Certificate", "Unable to view certificate in app", "Open in browser", "Cancel"))
                 {
-                    Device.OpenUri(new Uri("https://docs.google.com/gview?embedded=true&url=http://www.certs.example/xconsole/Certificate.ashx?SessionId=" + s_SsoGuid));
+                    Device.OpenUri(new Uri("https://docs.google.com/gview?embedded=true&url=https://www.certs.example/xconsole/Certificate.ashx?SessionId=" + s_SsoGuid));
                     shareBtn.Text = "Share not available";
                 }
 
