@@ -90,14 +90,14 @@ namespace Bravatec.Xamarin.Shell
                 {
                     try
                     {
-                        // The lookup is run on a pool thread and then waited on with Result, so
-                        // the tapped handler blocks until the call finishes.
+                        // The lookup is run on a pool thread and then awaited, so the tapped
+                        // handler does not block the main thread while the call runs.
                         var result = Task.Run(async () =>
                         {
                             return await dataManager.api.CallApiAsync<Resources>($"/v1/bookshelf/ResourceId?Id={terms.ResourceId}&GetAzureUrl=true");
                         });
 
-                        var (added, resource) = result.Result;
+                        var (added, resource) = await result;
                         // Continue is enabled only when the call reports success and returns a
                         // non-blank AzureUrl; any exception is swallowed, leaving the button
                         // disabled.
