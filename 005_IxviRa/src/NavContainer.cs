@@ -44,9 +44,9 @@ namespace IxviRa
 
                 if(e.Page is Bravatec.Xamarin.Shell.CourseViewer)
                 {
-                    // Reads this container's own NavigationStack rather than nav's, and takes the
+                    // Reads nav's NavigationStack, the one actually shown, and takes the
                     // last Courses page there, if any.
-                    var courses = Navigation.NavigationStack.Where(w => w is Bravatec.Xamarin.Shell.Courses).Cast<Bravatec.Xamarin.Shell.Courses>().LastOrDefault();
+                    var courses = nav.Navigation.NavigationStack.Where(w => w is Bravatec.Xamarin.Shell.Courses).Cast<Bravatec.Xamarin.Shell.Courses>().LastOrDefault();
                     if(courses != null)
                     {
                         courses.GetValidCombinedProducts();

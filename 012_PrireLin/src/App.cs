@@ -153,9 +153,9 @@ namespace PrireLin
 
 				if (e.Page is CourseViewer)
 				{
-					// Leaving a course viewer refreshes the most recent Courses page on this
-					// container's stack, if there is one.
-					var courses = this.Navigation.NavigationStack.Where(w => w is Courses).Cast<Courses>().LastOrDefault();
+					// Leaving a course viewer refreshes the most recent Courses page on the shown
+					// ctr's stack, if there is one.
+					var courses = ctr.Navigation.NavigationStack.Where(w => w is Courses).Cast<Courses>().LastOrDefault();
 					if (courses != null) { courses.GetValidCombinedProducts(); }
 				}
 

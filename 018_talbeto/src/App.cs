@@ -280,7 +280,7 @@ namespace talbeto
 				{
 					// After a course viewer closes, the most recent Courses page in the stack
 					// refreshes its combined products.
-					Courses crs = Navigation.NavigationStack.Where(w => w is Courses).Cast<Courses>().LastOrDefault();
+					Courses crs = nav.Navigation.NavigationStack.Where(w => w is Courses).Cast<Courses>().LastOrDefault();
 
 					if (crs != null) crs.GetValidCombinedProducts();
 				}

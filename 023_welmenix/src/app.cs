@@ -152,7 +152,7 @@ namespace welmenix
                 {
                     // After leaving a course, the latest Courses page on the stack reloads its
                     // combined products. If none is open, nothing is refreshed.
-                    Bravatec.Xamarin.Shell.Courses courses = Navigation.NavigationStack.Where(w => w is Bravatec.Xamarin.Shell.Courses).Cast<Bravatec.Xamarin.Shell.Courses>().LastOrDefault();
+                    Bravatec.Xamarin.Shell.Courses courses = p.Navigation.NavigationStack.Where(w => w is Bravatec.Xamarin.Shell.Courses).Cast<Bravatec.Xamarin.Shell.Courses>().LastOrDefault();
                     if (courses != null)
                     {
                         courses.GetValidCombinedProducts();

@@ -192,7 +192,7 @@ namespace TeltaNor
                 // on the stack.
                 if (e.Page is Bravatec.Xamarin.Shell.CourseViewer)
                 {
-                    var coursesPage = Navigation.NavigationStack.Where(w => w is Bravatec.Xamarin.Shell.Courses).Cast<Bravatec.Xamarin.Shell.Courses>().LastOrDefault();
+                    var coursesPage = MainPage.Navigation.NavigationStack.Where(w => w is Bravatec.Xamarin.Shell.Courses).Cast<Bravatec.Xamarin.Shell.Courses>().LastOrDefault();
                     if (coursesPage != null)
                     {
                         coursesPage.GetValidCombinedProducts();
