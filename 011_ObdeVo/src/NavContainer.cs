@@ -38,8 +38,8 @@ namespace ObdeVo
 				if(e.Page is CourseViewer)
 				{
 					// Returning from a CourseViewer refreshes the nearest Courses page still on
-					// this container's stack, so progress made in the course shows up.
-					Courses courses=Enumerable.LastOrDefault(Enumerable.Cast<Courses>(Enumerable.Where(base.Navigation.NavigationStack,(Page w)=>w is Courses)));
+					// the shown navigation page's stack, so progress made in the course shows up.
+					Courses courses=Enumerable.LastOrDefault(Enumerable.Cast<Courses>(Enumerable.Where(navigationPage.Navigation.NavigationStack,(Page w)=>w is Courses)));
 					if(courses!=null)
 					{
 						courses.GetValidCombinedProducts();
