@@ -312,20 +312,23 @@ namespace ObdeVo
 						try
 						{
 							// Blocks the main thread until the authorisations request finishes.
-							// The type is counted only when the call reports success.
+							// The type is counted whether or not the call reports success.
 							ValueTuple<bool,GroupsAuthsAndAssigns> result2 = Task.Run (function).Result;
 							bool value = result2.Item1;
 							GroupsAuthsAndAssigns value2 = result2.Item2;
 							if(value)
 							{
 								gridlayout.DataManager.l_UserAssigns=value2.l_AuthAssigns;
-								i_TypesCalled++;
 							}
 						}
 						catch(Exception ee)
 						{
 							ee.ToString();
 						}
+						i_TypesCalled++;
+						break;
+					default:
+						i_TypesCalled++;
 						break;
 					}
 				}
@@ -333,8 +336,7 @@ namespace ObdeVo
 				{
 					// Polls every half second until every action type is counted, then hides the
 					// overlay and pushes the carousel once; returning false stops the timer. If a
-					// type is never counted, for example after a failed authorisations call, the
-					// timer keeps running and the carousel does not open.
+					// type is never counted, the timer keeps running and the carousel does not open.
 					Device.StartTimer(TimeSpan.FromSeconds(0.5),delegate
 						{
 						if(i_TypesCalled>=l_ActionTypes.Count)
