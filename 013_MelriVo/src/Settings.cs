@@ -278,18 +278,18 @@ namespace MelriVo
             // needs Tiles to hold at least one entry already, or Insert throws.
             mainMenu.Tiles.Insert(1, tile11);
             tile11.ButtonClickEvents = new List<EventHandler>();
-            tile11.ButtonClickEvents.Add(new System.EventHandler((sender, e) =>
+            tile11.ButtonClickEvents.Add(new System.EventHandler(async (sender, e) =>
             {
                 try
                 {
                     // Work out if the user has a pathway account
-                    List<GenericLink> UserPathwayLink = Task.Run(async () =>
+                    List<GenericLink> UserPathwayLink = (await Task.Run(async () =>
                     {
-                        // The handler blocks on Task.Run(...).Result until the API answers, and
+                        // The handler awaits Task.Run(...) until the API answers, and
                         // only Item2 of the returned tuple is kept. The user's MultiUserId goes
                         // into linkIds to ask whether a pathway link exists.
                         return await ((BaseMenuData)MenuData).DataManager.api.CallApiAsync<List<GenericLink>>($"/v1/misc/GenericLink?keyId=827&linkTableId=2&objectTableId=109&linkIds={((MultiUser)((Bravatec.Xamarin.Forms.DataManager)((BaseMenuData)MenuData).DataManager).MultiUser).MultiUserId}", RequestMethod.GET);
-                    }).Result.Item2;
+                    })).Item2;
 
                     // A null or empty list means no pathway account, so the user gets the plain
                     // Pathway page instead of single sign-on.
@@ -297,10 +297,10 @@ namespace MelriVo
                     {
                         var s_PathwayUrl = $"https://academy.example/";
 
-                        (bool b_SSOUrlSuccess, Bravatec.Core.Models.Sql.LookupResult pathwayData) = Task.Run(async () =>
+                        (bool b_SSOUrlSuccess, Bravatec.Core.Models.Sql.LookupResult pathwayData) = await Task.Run(async () =>
                         {
                             return await ((BaseMenuData)MenuData).DataManager.api.CallApiAsync<Bravatec.Core.Models.Sql.LookupResult>("/v1/account/user/sso?url=" + s_PathwayUrl);
-                        }).Result;
+                        });
 
                         // If the SSO lookup fails or returns nothing, the academy base address
                         // opens without a token and the handler stops here.
