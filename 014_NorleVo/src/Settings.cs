@@ -416,10 +416,10 @@ namespace NorleVo
             OpenUrl("https://toolkit.learning-portal.example", "Subject Leaders");
         }
 
-        private void GoToChatTile()
+        private async void GoToChatTile()
         {
 
-            EmptyPageStack();
+            await EmptyPageStack();
 
             // The chat widget is a script loaded by this HTML page; the welcome text is plain
             // markup around it.
@@ -488,7 +488,7 @@ namespace NorleVo
 
                 // Types without a case here, such as "Home", are not handled by this override.
                 case "My Content":
-                    OpenBookshelf(0, "My Content");
+                    OpenBookshelf(30633, "My Content");
                     break;
                 case "Resource Bank":
                     OpenBookshelf(0, type);
@@ -530,12 +530,12 @@ namespace NorleVo
             return btnTile;
         }
 
-        public void OpenBookshelf(int id, string token)
+        public async void OpenBookshelf(int id, string token)
         {
 
             // Clears pages above the menu first so the new bookshelf sits directly on top of the
             // menu.
-            EmptyPageStack();
+            await EmptyPageStack();
 
             DataManagerShell.RecordActivity(ApplicationId, "Menu Button - " + token);
 
@@ -551,15 +551,15 @@ namespace NorleVo
         public void OpenUrl(string s_Url, string token)
         {
 
-            EmptyPageStack();
-
             DataManagerShell.RecordActivity(ApplicationId, "Menu Button - " + token);
 
             DataManagerShell.Options.FooterFocus = "";
 
-            // OpenUri is marshalled to the main thread so callers on data callbacks can use it.
-            Device.BeginInvokeOnMainThread(() =>
+            // Page clearing and OpenUri are marshalled to the main thread so callers on data
+            // callbacks can use it.
+            Device.BeginInvokeOnMainThread(async () =>
             {
+                await EmptyPageStack();
 
                 Device.OpenUri(new Uri(s_Url));
             });
