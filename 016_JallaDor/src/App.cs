@@ -162,7 +162,7 @@ namespace JallaDor
 					// Returning from a course viewer refreshes the nearest Courses page still on
 					// the stack, if there is one, so its product list reflects changes made in the
 					// viewer.
-					Courses courses = base.Navigation.NavigationStack.Where(w => w is Courses).Cast<Courses>().LastOrDefault();
+					Courses courses = navigationPage.Navigation.NavigationStack.Where(w => w is Courses).Cast<Courses>().LastOrDefault();
 
 					if (courses != null)
 						courses.GetValidCombinedProducts();
