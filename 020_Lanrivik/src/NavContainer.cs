@@ -45,7 +45,7 @@ namespace Lanrivik
 				{
 					// When a CourseViewer is closed, the most recent Courses page in the stack
 					// refreshes its combined products.
-					Courses c = (from p in Navigation.NavigationStack
+					Courses c = (from p in np.Navigation.NavigationStack
 							  where p is Courses
 							  select p).Cast<Courses>().LastOrDefault();
 
