@@ -28,6 +28,18 @@ namespace Tests
         }
 
         [Fact]
+        public void The_recipient_picker_finds_a_colleague_by_full_name()
+        {
+            var screen = SignInTests.SignIn("alice", "alice-pass");
+            screen = Tap(screen, "label \"Messages\"", after: "Interact with the team");
+            screen = Tap(screen, "button \"Create new\"");
+            screen = Tap(screen, "image SvgImageSource", after: "entry (To...)");
+            screen = Type(screen, "entry (Search)", "Bob Baker");
+
+            Assert.Contains("label \"Bob Baker\"", screen);
+        }
+
+        [Fact]
         public void After_a_send_that_reaches_no_one_the_message_can_be_sent_to_a_colleague()
         {
             var screen = SignInTests.SignIn("manager", "manager-pass");
