@@ -75,5 +75,22 @@ namespace Tests
 
             Assert.Contains("Probation Review", screen);
         }
+
+        [Fact]
+        public void Ticking_team_members_selects_the_team_and_unticking_one_keeps_the_others()
+        {
+            var screen = SignInTests.SignIn("manager", "manager-pass", () => new ObdeVo.App());
+            screen = Tap(screen, "label \"Work\" (tap)");
+            screen = Tap(screen, "label \"Appraisals\"");
+            screen = Tap(screen, "label \"My team\"");
+            // Each row's checkbox is the line above its name.
+            screen = Screen.Do("toggle " + (int.Parse(Number(screen, "label \"Team members\"")) - 1));
+            Assert.Contains("label \"2 team members\\nselected\"", screen);
+
+            screen = Screen.Do("toggle " + (int.Parse(Number(screen, "label \"Alice Archer\"")) - 1));
+
+            Assert.Contains("label \"1 team member\\nselected\"", screen);
+            Assert.Matches("checkbox on\\n\\d+   label \"Bob Baker\"", screen);
+        }
     }
 }
