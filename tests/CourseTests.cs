@@ -61,5 +61,16 @@ namespace Tests
             Assert.Contains("label \"Q2 - Which extinguisher is safe on electrical fires?\"", screen);
             Assert.DoesNotContain("Where should you hold a load", screen);
         }
+
+        [Fact]
+        public void A_courses_time_comparison_shows_half_a_minute_as_thirty_seconds()
+        {
+            var screen = SignInTests.SignIn("alice", "alice-pass");
+            screen = Tap(screen, "label \"Stats\"", after: "Monitor your individual progress");
+            screen = Tap(screen, "label \"Fire Safety Awareness\"");
+
+            // Her company's exam times on it are 8 and 7 minutes: an average of 7.5, shown as minutes.seconds.
+            Assert.Matches("label \"Company Average\"\\n.*label \"7\\.30\"", screen);
+        }
     }
 }
