@@ -62,6 +62,19 @@ namespace Tests
         }
 
         [Fact]
+        public void NorleVo_footer_My_Content_opens_the_My_Content_folder_as_its_tile_does()
+        {
+            var screen = SignInTests.SignIn("alice", "alice-pass", () => new NorleVo.App());
+            // A footer item's tap area is the line after its label.
+            string footer = ScreenText.Section(screen, "label \"Home\"", "label \"Ask\"");
+            screen = Screen.Do("tap " + (int.Parse(ScreenText.Number(footer, "label \"My Content\"")) + 1));
+
+            Assert.Contains("== My Content == (Bookshelf)", screen);
+            Assert.Contains("label \"My saved content\"", screen);
+            Assert.DoesNotContain("label \"Health and Safety\"", screen);
+        }
+
+        [Fact]
         public void PrireLin_starts_through_its_splash_activity()
         {
             AppHost.Init();
