@@ -92,5 +92,24 @@ namespace Tests
             Assert.Contains("label \"1 team member\\nselected\"", screen);
             Assert.Matches("checkbox on\\n\\d+   label \"Bob Baker\"", screen);
         }
+
+        [Fact]
+        public void The_managers_own_descendant_stats_opened_from_Employees_list_her_staff_and_a_search_finds_one_by_part_of_a_name()
+        {
+            var screen = Tap(SignInTests.SignIn("manager", "manager-pass"), "label \"Stats\"");
+            screen = Tap(screen, "label \"Employees\"");
+            // Up to her own row; its second icon opens her descendant stats again.
+            screen = Tap(screen, "label \"Maria Manning\"");
+            screen = Screen.Do("tap " + (int.Parse(Number(screen, "image StreamImageSource (tap)")) + 1));
+            Assert.Contains("(StatsDescendantsV2)", screen);
+            Assert.Contains("label \"Alice Archer\"", screen);
+            Assert.Contains("label \"Bob Baker\"", screen);
+
+            screen = Type(screen, "entry (Search", "Ali");
+            screen = Tap(screen, "image SvgImageSource", after: "entry \"Ali\"");
+
+            Assert.Contains("label \"Alice Archer\"", screen);
+            Assert.DoesNotContain("label \"Bob Baker\"", screen);
+        }
     }
 }
