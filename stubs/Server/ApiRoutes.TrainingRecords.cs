@@ -30,7 +30,7 @@ namespace Bravatec.Stubs.Server
             if (!CanSeeRecords(c, muid))
                 return null;
             var records = c.Store.Rows("trainingRecords").Where(r => (int)r["multiuserid"] == muid && (int?)r["active"] != 0).ToList();
-            var company = (string)c.Store.Row("companies", "MultiId", c.Store.User(muid)["MultiId"])?["CompanyName"];
+            var company = (string)c.Store.Row("companies", "MultiId", c.Store.User(muid)?["MultiId"])?["CompanyName"];
             return new JObject
             {
                 ["l_TrainingRecordDocuments"] = new JArray(c.Store.Rows("documents").Where(d => string.Equals((string)d["DocumentType"], "TrainingRecord", StringComparison.OrdinalIgnoreCase) && (int?)d["Active"] == 1
