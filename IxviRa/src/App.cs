@@ -120,12 +120,12 @@ namespace IxviRa
             (MainPage as NavigationPage).BarTextColor = settings.NavBarText;
 
             //we need to create our launch method to launch the exe again after logout
-            if ((settings.MenuData as Bravatec.Xamarin.Forms.Menu.MenuData).Actions == null)
-                (settings.MenuData as Bravatec.Xamarin.Forms.Menu.MenuData).Actions = new System.Collections.Generic.Dictionary<string, Action>();
+            if (settings.MenuData.Actions == null)
+                settings.MenuData.Actions = new System.Collections.Generic.Dictionary<string, Action>();
 
             //is is possible that this dictionary already contains a launch action, if we have refreshed
-            if ((settings.MenuData as Bravatec.Xamarin.Forms.Menu.MenuData).Actions.ContainsKey("launch") == false)
-                (settings.MenuData as Bravatec.Xamarin.Forms.Menu.MenuData).Actions.Add("launch", new Action(this.Launch));
+            if (settings.MenuData.Actions.ContainsKey("launch") == false)
+                settings.MenuData.Actions.Add("launch", new Action(this.Launch));
 
         }
     }

@@ -161,8 +161,8 @@ namespace IxviRa
             ShowNavbarButtons = true;
 
 
-            // Created last so the menu sees every option set above; App.Launch later casts
-            // MenuData to MenuData and adds the "launch" action to it.
+            // Created last so the menu sees every option set above; App.Launch later adds the
+            // "launch" action to it.
             var x_MenuData = new MainMenuV2(this, true);
 
             MenuData = x_MenuData;

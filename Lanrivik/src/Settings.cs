@@ -156,9 +156,7 @@ namespace Lanrivik
 				menuData = new MainMenuV2(this, true);
 			}
 
-			// This cast throws if the created object does not derive from
-			// Bravatec.Xamarin.Forms.Menu.MenuData.
-			MenuData = (Bravatec.Xamarin.Forms.Menu.MenuData)menuData;
+			MenuData = menuData;
 		}
 	}
 

@@ -288,7 +288,7 @@ namespace MelriVo
                         // The handler awaits Task.Run(...) until the API answers, and
                         // only Item2 of the returned tuple is kept. The user's MultiUserId goes
                         // into linkIds to ask whether a pathway link exists.
-                        return await ((BaseMenuData)MenuData).DataManager.api.CallApiAsync<List<GenericLink>>($"/v1/misc/GenericLink?keyId=827&linkTableId=2&objectTableId=109&linkIds={((MultiUser)((Bravatec.Xamarin.Forms.DataManager)((BaseMenuData)MenuData).DataManager).MultiUser).MultiUserId}", RequestMethod.GET);
+                        return await ((BaseMenuData)MenuData).DataManager.api.CallApiAsync<List<GenericLink>>($"/v1/misc/GenericLink?keyId=827&linkTableId=2&objectTableId=109&linkIds={((BaseMenuData)MenuData).DataManager.MultiUser.MultiUserId}", RequestMethod.GET);
                     })).Item2;
 
                     // A null or empty list means no pathway account, so the user gets the plain

@@ -61,7 +61,7 @@ namespace ObdeVo
 			}
 			if(m_Menu!=null)
 			{
-				((DataManager)(object)Bravatec.Xamarin.Forms.Menu.Menu.DataManager).HandlePushNotificationSuppliedInfo();
+				((DataManager)Bravatec.Xamarin.Forms.Menu.Menu.DataManager).HandlePushNotificationSuppliedInfo();
 			}
 		}
 

@@ -93,7 +93,7 @@ namespace PrireLin
 			var settings = new Settings();
 
 
-			var login = new Login((Bravatec.Xamarin.Shell.Options)settings);
+			var login = new Login(settings);
 			login.LoginSuccessful += (object sender, LoginSuccessfulEventArgs e) =>
 			{
 				Device.BeginInvokeOnMainThread(() =>

@@ -160,9 +160,7 @@ namespace TeltaNor
         public NavContainer(Bravatec.Xamarin.Shell.DataManager dataManager)
         {
 
-            // The as-cast yields null for any other options type, and the next line would then
-            // throw.
-            Bravatec.Xamarin.Shell.Options options = dataManager.Options as Bravatec.Xamarin.Shell.Options;
+            Bravatec.Xamarin.Shell.Options options = dataManager.Options;
 
             m_Menu = new Bravatec.Xamarin.Forms.Menu.Menu(options.MenuData, dataManager);
             NavigationPage MainPage = new NavigationPage(m_Menu);
@@ -296,19 +294,19 @@ namespace TeltaNor
 
             // Launch runs again on every long resume, each time with a fresh Settings and
             // MenuData, so Actions may be null here and is created before use.
-            if (((settings.MenuData as Bravatec.Xamarin.Forms.Menu.MenuData).Actions) == null)
+            if (settings.MenuData.Actions == null)
             {
-                (settings.MenuData as Bravatec.Xamarin.Forms.Menu.MenuData).Actions = new Dictionary<string, Action>();
+                settings.MenuData.Actions = new Dictionary<string, Action>();
             }
 
             // The "launch" entry is added only once per MenuData. Without this check, Add would
             // throw on a duplicate key if the same MenuData reached this point twice.
-            if ((settings.MenuData as Bravatec.Xamarin.Forms.Menu.MenuData).Actions.ContainsKey("launch"))
+            if (settings.MenuData.Actions.ContainsKey("launch"))
             {
                 return;
             }
 
-            (settings.MenuData as Bravatec.Xamarin.Forms.Menu.MenuData).Actions.Add("launch", () => Launch());
+            settings.MenuData.Actions.Add("launch", () => Launch());
         }
     }
 }
