@@ -188,12 +188,12 @@ namespace ObdeVo
 			List<PathwayItem> list =new List<PathwayItem>();
 			foreach(PathwayItem item in l_Items)
 			{
-				int out1=0;
-				// Non-numeric Action_Data leaves out1 at 0, so the item is skipped and the
+				int actionId=0;
+				// Non-numeric Action_Data leaves actionId at 0, so the item is skipped and the
 				// int.Parse below never sees bad input.
-				int.TryParse(item.Action_Data,out out1);
+				int.TryParse(item.Action_Data,out actionId);
 
-				if(out1>0&&l_BronzeItems.Contains(int.Parse(item.Action_Data)))
+				if(actionId>0&&l_BronzeItems.Contains(int.Parse(item.Action_Data)))
 				{
 					list.Add(item);
 				}
@@ -237,9 +237,9 @@ namespace ObdeVo
 			{
 				bool b_GettingProds=false;
 				int i_TypesCalled=0;
-				foreach(string item3 in l_ActionTypes)
+				foreach(string actionType in l_ActionTypes)
 				{
-					switch(item3)
+					switch(actionType)
 					{
 					case "Elearning":
 					case "Custom Elearning":
@@ -314,11 +314,11 @@ namespace ObdeVo
 							// Blocks the main thread until the authorisations request finishes.
 							// The type is counted whether or not the call reports success.
 							ValueTuple<bool,GroupsAuthsAndAssigns> result2 = Task.Run (function).Result;
-							bool value = result2.Item1;
-							GroupsAuthsAndAssigns value2 = result2.Item2;
-							if(value)
+							bool succeeded = result2.Item1;
+							GroupsAuthsAndAssigns groupsAuthsAndAssigns = result2.Item2;
+							if(succeeded)
 							{
-								gridlayout.DataManager.l_UserAssigns=value2.l_AuthAssigns;
+								gridlayout.DataManager.l_UserAssigns=groupsAuthsAndAssigns.l_AuthAssigns;
 							}
 						}
 						catch(Exception ee)
