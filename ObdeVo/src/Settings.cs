@@ -228,8 +228,7 @@ namespace ObdeVo
 
 			Func<Task<ValueTuple<bool,GroupsAuthsAndAssigns>>> function = new Func<Task<ValueTuple<bool, GroupsAuthsAndAssigns>>>(async delegate
 			{
-					ValueTuple<bool, GroupsAuthsAndAssigns> result = await gridlayout.DataManager.api.CallApiAsync<GroupsAuthsAndAssigns>("/v1/authorisations/GroupsAuthsAndAssigns", RequestMethod.GET, null, null, false);
-					return result;
+					return await gridlayout.DataManager.api.CallApiAsync<GroupsAuthsAndAssigns>("/v1/authorisations/GroupsAuthsAndAssigns", RequestMethod.GET, null, null, false);
 			});
 
 
