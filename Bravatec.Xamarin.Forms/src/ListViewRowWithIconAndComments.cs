@@ -175,7 +175,7 @@ namespace Bravatec.Xamarin.Forms
 
                 gridAll.Children.Add(bodyLabel, 0, 4);
 
-                var bottomLabel1 = new Label()
+                var nameLabel = new Label()
                 {
                     Margin = new Thickness(5, 0, 0, 0),
                     HorizontalOptions = LayoutOptions.StartAndExpand,
@@ -184,12 +184,12 @@ namespace Bravatec.Xamarin.Forms
                     LineBreakMode = LineBreakMode.TailTruncation
                 };
 
-                bottomLabel1.SetBinding(Label.TextProperty, "NameText");
-                bottomLabel1.SetBinding(Label.TextColorProperty, "TextColour");
-                bottomLabel1.SetBinding(Label.FontSizeProperty, "BodyFontSize");
-                bottomLabel1.SetBinding(Label.FontFamilyProperty, "TextFont");
+                nameLabel.SetBinding(Label.TextProperty, "NameText");
+                nameLabel.SetBinding(Label.TextColorProperty, "TextColour");
+                nameLabel.SetBinding(Label.FontSizeProperty, "BodyFontSize");
+                nameLabel.SetBinding(Label.FontFamilyProperty, "TextFont");
 
-                var bottomLabel2 = new Label()
+                var siteLabel = new Label()
                 {
                     Margin = new Thickness(5, 0, 0, 0),
                     HorizontalOptions = LayoutOptions.StartAndExpand,
@@ -198,16 +198,16 @@ namespace Bravatec.Xamarin.Forms
                     LineBreakMode = LineBreakMode.TailTruncation
                 };
 
-                bottomLabel2.SetBinding(Label.TextProperty, "SiteText");
-                bottomLabel2.SetBinding(Label.TextColorProperty, "TextColour");
-                bottomLabel2.SetBinding(Label.FontSizeProperty, "CaptionFontSize");
-                bottomLabel2.SetBinding(Label.FontFamilyProperty, "TextFont");
+                siteLabel.SetBinding(Label.TextProperty, "SiteText");
+                siteLabel.SetBinding(Label.TextColorProperty, "TextColour");
+                siteLabel.SetBinding(Label.FontSizeProperty, "CaptionFontSize");
+                siteLabel.SetBinding(Label.FontFamilyProperty, "TextFont");
 
                 // Two auto rows stack the author name over the site. This grid shares row 5 with
                 // the social and pending bars, which are aligned to the end of the row.
                 var bottomGrid = new Grid();
-                bottomGrid.Children.Add(bottomLabel1, 0, 0);
-                bottomGrid.Children.Add(bottomLabel2, 0, 1);
+                bottomGrid.Children.Add(nameLabel, 0, 0);
+                bottomGrid.Children.Add(siteLabel, 0, 1);
 
                 gridAll.Children.Add(bottomGrid, 0, 5);
 
