@@ -149,15 +149,15 @@ namespace Bravatec.Xamarin.Forms
             };
 
 
-            Label lbl_TotalCount = new Label
+            Label lbl_Status = new Label
             {
                 VerticalOptions = LayoutOptions.Center,
                 HorizontalOptions = LayoutOptions.End,
                 Text = "",
                 FontSize = 13
             };
-            lbl_TotalCount.SetBinding(Label.TextProperty, "SurveyStatus");
-            lbl_TotalCount.SetBinding(Label.TextColorProperty, "TextColour");
+            lbl_Status.SetBinding(Label.TextProperty, "SurveyStatus");
+            lbl_Status.SetBinding(Label.TextColorProperty, "TextColour");
 
             double HeightRequest = 15;
 
@@ -188,7 +188,7 @@ namespace Bravatec.Xamarin.Forms
                 Children = {
                     spacerBox,
                     grid,
-                    lbl_TotalCount,
+                    lbl_Status,
                     spacerBox2
                 }
             };
