@@ -61,19 +61,19 @@ namespace welmenix
 
 					Xamarin.Forms.Page p = this.MainPage;
 
-					Menu d = null;
+					Menu menu = null;
 
-					// Both container types expose m_Menu. d only gates the call, which goes
+					// Both container types expose m_Menu. menu only gates the call, which goes
 					// through the static Menu.DataManager.
 					if (p is NavContainer) {
-						d = (p as NavContainer).m_Menu;
+						menu = (p as NavContainer).m_Menu;
 					} else {
 						if (p is Bravatec.Xamarin.Shell.NavCtr) {
-							d = (p as Bravatec.Xamarin.Shell.NavCtr).m_Menu;
+							menu = (p as Bravatec.Xamarin.Shell.NavCtr).m_Menu;
 						}
 					}
 
-					if (d != null) {
+					if (menu != null) {
 						(Menu.DataManager as Bravatec.Xamarin.Shell.DataManager).HandlePushNotificationSuppliedInfo ();	
 					}
 				}
