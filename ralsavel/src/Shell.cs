@@ -176,7 +176,7 @@ namespace ralsavel
                 // on the stack, nothing is refreshed.
                 if (e.Page is CourseViewer)
                 {
-                    Courses c = (from w in mainPage.Navigation.NavigationStack where w is Courses select (w as Courses)).Cast<Courses>().LastOrDefault();
+                    Courses c = (from w in mainPage.Navigation.NavigationStack where w is Courses select (w as Courses)).LastOrDefault();
                     if (c != null) { c.GetValidCombinedProducts(); }
                 }
                 System.GC.Collect();
