@@ -163,9 +163,7 @@ namespace IxviRa
 
             // Created last so the menu sees every option set above; App.Launch later adds the
             // "launch" action to it.
-            var x_MenuData = new MainMenuV2(this, true);
-
-            MenuData = x_MenuData;
+            MenuData = new MainMenuV2(this, true);
         }
     }
 }
