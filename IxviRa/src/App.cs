@@ -62,15 +62,15 @@ namespace IxviRa
                 // once pushed); any other page skips push handling.
                 if (MainPage != null)
                 {
-                    var x_Page = MainPage;
+                    var page = MainPage;
 
                     Bravatec.Xamarin.Forms.Menu.Menu menu = null;
                     // The top page may be this app's NavContainer or the library's NavCtr; both
                     // expose m_Menu, and any other page type leaves menu null.
-                    if (x_Page is NavContainer)
-                        menu = (x_Page as NavContainer).m_Menu;
-                    else if (x_Page is Bravatec.Xamarin.Shell.NavCtr)
-                        menu = (x_Page as Bravatec.Xamarin.Shell.NavCtr).m_Menu;
+                    if (page is NavContainer)
+                        menu = (page as NavContainer).m_Menu;
+                    else if (page is Bravatec.Xamarin.Shell.NavCtr)
+                        menu = (page as Bravatec.Xamarin.Shell.NavCtr).m_Menu;
 
                     // Acts only once a menu exists, that is after login has opened a menu
                     // container; the data manager is read through the static Menu.DataManager, not
