@@ -246,17 +246,17 @@ namespace TeltaNor
                 // The main page is the one in front (NavCtr takes its place once pushed), and only
                 // a NavContainer or NavCtr there carries a menu. Any other page leaves m_Menu null
                 // and skips push handling.
-                Page lastOnModalPageStack = MainPage;
+                Page mainPage = MainPage;
 
                 Bravatec.Xamarin.Forms.Menu.Menu m_Menu = null;
 
-                if (lastOnModalPageStack is NavContainer)
+                if (mainPage is NavContainer)
                 {
-                    m_Menu = (lastOnModalPageStack as NavContainer).m_Menu;
+                    m_Menu = (mainPage as NavContainer).m_Menu;
                 }
-                else if (lastOnModalPageStack is Bravatec.Xamarin.Shell.NavCtr)
+                else if (mainPage is Bravatec.Xamarin.Shell.NavCtr)
                 {
-                    m_Menu = (lastOnModalPageStack as Bravatec.Xamarin.Shell.NavCtr).m_Menu;
+                    m_Menu = (mainPage as Bravatec.Xamarin.Shell.NavCtr).m_Menu;
                 }
 
                 if (m_Menu != null)
