@@ -52,12 +52,12 @@ namespace Lanrivik
 
 				if (MainPage != null)
 				{
-					Page pgAtTopOfStack = MainPage;
+					Page mainPage = MainPage;
 
-					if (pgAtTopOfStack is NavContainer)
-						foundMenu = ((NavContainer)pgAtTopOfStack).m_Menu;
-					else if (pgAtTopOfStack is NavCtr)
-						foundMenu = ((NavCtr)pgAtTopOfStack).m_Menu;
+					if (mainPage is NavContainer)
+						foundMenu = ((NavContainer)mainPage).m_Menu;
+					else if (mainPage is NavCtr)
+						foundMenu = ((NavCtr)mainPage).m_Menu;
 				}
 
 				if (foundMenu != null)
