@@ -255,7 +255,7 @@ namespace NorleVo
             SvgImageSource.FromResource("NorleVo.Images.Sidebar.icon_app_of_the_week.svg"), ".", false);
             // A non-zero FolderId makes the toolkit open inside the app rather than in the
             // browser.
-            aal.ButtonClickEvents = new List<EventHandler>() { (sender4, e4) => { GenerateLogicLogIntoPathway(10202); } };
+            aal.ButtonClickEvents = new List<EventHandler>() { (sender, e) => { GenerateLogicLogIntoPathway(10202); } };
 
             layout.Tiles.Add(aal);
 
