@@ -13,7 +13,7 @@ namespace Bravatec.Xamarin.Forms
         public Grid RowStack { get; set; }
         public ListViewRowMultiSelect()
         {
-            Label subjectLabel = new Label
+            Label senderLabel = new Label
             {
                 TextColor = global::Xamarin.Forms.Color.Black,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -23,26 +23,26 @@ namespace Bravatec.Xamarin.Forms
             };
             // These bindings take over the TextColor and FontSize set in the initializer once a
             // BindingContext is applied. The initializer values show only before that.
-            subjectLabel.SetBinding(Label.TextProperty, "SenderText");
-            subjectLabel.SetBinding(Label.TextColorProperty, "TextColour");
-            subjectLabel.SetBinding(Label.FontFamilyProperty, "SenderTextFont");
-            subjectLabel.SetBinding(Label.FontSizeProperty, "SenderTextSize");
+            senderLabel.SetBinding(Label.TextProperty, "SenderText");
+            senderLabel.SetBinding(Label.TextColorProperty, "TextColour");
+            senderLabel.SetBinding(Label.FontFamilyProperty, "SenderTextFont");
+            senderLabel.SetBinding(Label.FontSizeProperty, "SenderTextSize");
 
-            Label lblMsgContent = new Label
+            Label titleLabel = new Label
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 FontSize = 13,
                 LineBreakMode = LineBreakMode.TailTruncation,
             };
-            lblMsgContent.SetBinding(Label.TextProperty, "MessageTitle");
-            lblMsgContent.SetBinding(Label.TextColorProperty, "SubjectTextColour");
-            lblMsgContent.SetBinding(Label.FontFamilyProperty, "TitleTextFont");
-            lblMsgContent.SetBinding(Label.FontSizeProperty, "TitleTextSize");
+            titleLabel.SetBinding(Label.TextProperty, "MessageTitle");
+            titleLabel.SetBinding(Label.TextColorProperty, "SubjectTextColour");
+            titleLabel.SetBinding(Label.FontFamilyProperty, "TitleTextFont");
+            titleLabel.SetBinding(Label.FontSizeProperty, "TitleTextSize");
 
             // The white BoxView spans both columns and both rows. This gives the tap gesture a hit
             // area across the whole text block, including the empty space around short labels.
-            // subjectLabel is added without a position, so it goes to column 0, row 0.
-            // lblMsgContent goes to column 0, row 1. Column 1 is a fixed one-unit column.
+            // senderLabel is added without a position, so it goes to column 0, row 0.
+            // titleLabel goes to column 0, row 1. Column 1 is a fixed one-unit column.
             ListViewGridAccessible msgSubBody = new ListViewGridAccessible
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -62,8 +62,8 @@ namespace Bravatec.Xamarin.Forms
                 Children =
                 {
                     {new BoxView {HorizontalOptions = global::Xamarin.Forms.LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand,BackgroundColor=global::Xamarin.Forms.Color.White},0,2,0,2},
-                    subjectLabel,
-                    {lblMsgContent,0,1}
+                    senderLabel,
+                    {titleLabel,0,1}
                 }
             };
 
@@ -168,7 +168,7 @@ namespace Bravatec.Xamarin.Forms
              
             MenuItem menuItemArchive = new MenuItem
             {
-                ClassId = lblMsgContent.ClassId,
+                ClassId = titleLabel.ClassId,
                 IsDestructive = true,
                 Text = "Delete"
             };
