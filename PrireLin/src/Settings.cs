@@ -1,7 +1,6 @@
 using System;
 using Bravatec.Xamarin.Shell;
 using Xamarin.Forms;
-using System.Reflection;
 using Bravatec.Xamarin.Forms;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,9 +41,9 @@ namespace PrireLin
 
             LoginPageType = typeof(Settings);
             LoginPageBackground = Xamarin.Forms.Color.FromHex("FFFFFF");
-            LoginLogoImageSource = ImageSource.FromResource("PrireLin.Images.logo.png", (Assembly)null);
+            LoginLogoImageSource = ImageSource.FromResource("PrireLin.Images.logo.png");
 
-            LandingHeaderBanner = ImageSource.FromResource("PrireLin.Images.public.png", (Assembly)null);
+            LandingHeaderBanner = ImageSource.FromResource("PrireLin.Images.public.png");
             LandingHeaderLogo = SvgImageSource.FromResource("PrireLin.Images.public.svg");
 
             ButtonText = Color.White;
@@ -59,7 +58,7 @@ namespace PrireLin
             // followed by "#" and the font family name.
             CampusChannelFont = Xamarin.Forms.Device.RuntimePlatform == "iOS" ? "LibreBaskerville-Bold" : "LibreBaskerville-Bold.ttf#LibreBaskerville-Bold";
             CampusTileFont = Xamarin.Forms.Device.RuntimePlatform == "iOS" ? "LibreBaskerville-Regular" : "LibreBaskerville-Regular.ttf#LibreBaskerville-Regular";
-            MenuBackgroundImage = ImageSource.FromResource("PrireLin.Images.campus.jpg", (Assembly)null);
+            MenuBackgroundImage = ImageSource.FromResource("PrireLin.Images.campus.jpg");
 
             NavBarBackground = Color.FromHex("475F4E");
             NavBarText = Color.White;
@@ -95,21 +94,21 @@ namespace PrireLin
             icons.Add(new FooterIcons { FooterTerm = "Profile", LocalSource = SvgFooterProfileSelectedUrl, UnselectedLocalSource = SvgFooterProfileUrl });
             l_FooterIcons = icons;
 
-            MenuAppraisals = ImageSource.FromResource("PrireLin.Images.appraisals.png", (Assembly)null);
-            MenuAuthorisations = ImageSource.FromResource("PrireLin.Images.auths.png", (Assembly)null);
-            MenuBookshelf = ImageSource.FromResource("PrireLin.Images.bookshelf.png", (Assembly)null);
-            MenuCerts = ImageSource.FromResource("PrireLin.Images.certificates.png", (Assembly)null);
-            MenuCoffeeChats = ImageSource.FromResource("PrireLin.Images.coffeechats.png", (Assembly)null);
-            MenuCourses = ImageSource.FromResource("PrireLin.Images.courses.png", (Assembly)null);
-            MenuEvents = ImageSource.FromResource("PrireLin.Images.events.png", (Assembly)null);
-            MenuMessages = ImageSource.FromResource("PrireLin.Images.messages.png", (Assembly)null);
-            MenuNews = ImageSource.FromResource("PrireLin.Images.news.png", (Assembly)null);
-            MenuCareerPathway = ImageSource.FromResource("PrireLin.Images.pathway.png", (Assembly)null);
-            MenuUserProfile = ImageSource.FromResource("PrireLin.Images.profile.png", (Assembly)null);
-            MenuQuiz = ImageSource.FromResource("PrireLin.Images.quiz.png", (Assembly)null);
-            MenuSocial = ImageSource.FromResource("PrireLin.Images.sociallearning.png", (Assembly)null);
-            MenuStats = ImageSource.FromResource("PrireLin.Images.stats.png", (Assembly)null);
-            MenuSurvey = ImageSource.FromResource("PrireLin.Images.surveys.png", (Assembly)null);
+            MenuAppraisals = ImageSource.FromResource("PrireLin.Images.appraisals.png");
+            MenuAuthorisations = ImageSource.FromResource("PrireLin.Images.auths.png");
+            MenuBookshelf = ImageSource.FromResource("PrireLin.Images.bookshelf.png");
+            MenuCerts = ImageSource.FromResource("PrireLin.Images.certificates.png");
+            MenuCoffeeChats = ImageSource.FromResource("PrireLin.Images.coffeechats.png");
+            MenuCourses = ImageSource.FromResource("PrireLin.Images.courses.png");
+            MenuEvents = ImageSource.FromResource("PrireLin.Images.events.png");
+            MenuMessages = ImageSource.FromResource("PrireLin.Images.messages.png");
+            MenuNews = ImageSource.FromResource("PrireLin.Images.news.png");
+            MenuCareerPathway = ImageSource.FromResource("PrireLin.Images.pathway.png");
+            MenuUserProfile = ImageSource.FromResource("PrireLin.Images.profile.png");
+            MenuQuiz = ImageSource.FromResource("PrireLin.Images.quiz.png");
+            MenuSocial = ImageSource.FromResource("PrireLin.Images.sociallearning.png");
+            MenuStats = ImageSource.FromResource("PrireLin.Images.stats.png");
+            MenuSurvey = ImageSource.FromResource("PrireLin.Images.surveys.png");
 
             // Menu choice runs in the constructor. When a Settings is built during Launch,
             // CurrentPage may still be null or the old page.
