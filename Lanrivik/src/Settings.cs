@@ -17,7 +17,7 @@ namespace Lanrivik
 			{
 				// Returns null when the app has no current page, so this getter is safe to call
 				// during startup before any MainPage is set.
-				Page page = Application.Current.MainPage as Page;
+				Page page = Application.Current.MainPage;
 
 				if (page == null || page.Navigation == null)
 				{
