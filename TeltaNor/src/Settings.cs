@@ -122,32 +122,32 @@ namespace TeltaNor
             MenuStats = ImageSource.FromResource("TeltaNor.Images.Revamp.stats.png");
             MenuSurvey = ImageSource.FromResource("TeltaNor.Images.Revamp.Surveys.png");
 
-            MainMenuV2 MenuData = new MainMenuV2(this, true);
-            this.MenuData = MenuData;
+            MainMenuV2 menuData = new MainMenuV2(this, true);
+            this.MenuData = menuData;
 
             // The tiles and navigation items built by the MainMenuV2 constructor are removed, so
             // only the list below appears, in this order.
-            MenuData.Tiles.RemoveAll(r => true);
+            menuData.Tiles.RemoveAll(r => true);
 
-            MenuData._menuNavigationItems.RemoveAll(r => true);
+            menuData._menuNavigationItems.RemoveAll(r => true);
 
             // The entry with an empty title acts as a blank divider between the content tiles and
             // the account actions. The numbers on the content tiles are passed to
             // AddToSideBarPanel as given.
-            MenuData.Tiles.AddRange(
+            menuData.Tiles.AddRange(
                 new List<Bravatec.Xamarin.Forms.Menu.MenuTile> {
-                    MainMenuV2.AddToSideBarPanel(MenuData,"User Profile", MenuUserProfile, 438, null, true, SvgMenuUserProfile, ProfileDescription ),
-                    MainMenuV2.AddToSideBarPanel(MenuData, "News", MenuNews, 432, null, true, SvgMenuNews, NewsDescription),
-                    MainMenuV2.AddToSideBarPanel(MenuData, "Library", MenuBookshelf, 431, null, true, SvgMenuBookshelf, BookshelfDescription),
-                    MainMenuV2.AddToSideBarPanel(MenuData, "Stats", MenuStats, 429, null, true, SvgMenuStats, StatsDescription),
-                    MainMenuV2.AddToSideBarPanel(MenuData, "Courses", MenuCourses, 427, null, true, SvgMenuCourses, CoursesDescription),
-                    MainMenuV2.AddToSideBarPanel(MenuData, "Certificates", MenuCerts, 437, null, true, SvgMenuCerts, CertificatesDescription),
-                    MainMenuV2.AddToSideBarPanel(MenuData, "Inbox", MenuMessages, 428, null, true, SvgMenuMessages, MessagesDescription),
-                    MainMenuV2.AddToSideBarPanel(MenuData, "Checklists", MenuAuthorisations, 436, null, true, SvgMenuAuthorisations, AuthorisationsDescription),
-                    MainMenuV2.AddToSideBarPanel(MenuData, "", "", null, null, false, null, ""),
-                    MainMenuV2.AddToSideBarPanel(MenuData, "Account", MenuAccounts, null, null, false, SvgMenuAccounts, ""),
-                    MainMenuV2.AddToSideBarPanel(MenuData, "Help", MenuVacancy, null, null, false, SvgMenuHelp, ""),
-                    MainMenuV2.AddToSideBarPanel(MenuData, "Log Out", MenuVacancy, null, null, false, SvgMenuLogOut, "")
+                    MainMenuV2.AddToSideBarPanel(menuData,"User Profile", MenuUserProfile, 438, null, true, SvgMenuUserProfile, ProfileDescription ),
+                    MainMenuV2.AddToSideBarPanel(menuData, "News", MenuNews, 432, null, true, SvgMenuNews, NewsDescription),
+                    MainMenuV2.AddToSideBarPanel(menuData, "Library", MenuBookshelf, 431, null, true, SvgMenuBookshelf, BookshelfDescription),
+                    MainMenuV2.AddToSideBarPanel(menuData, "Stats", MenuStats, 429, null, true, SvgMenuStats, StatsDescription),
+                    MainMenuV2.AddToSideBarPanel(menuData, "Courses", MenuCourses, 427, null, true, SvgMenuCourses, CoursesDescription),
+                    MainMenuV2.AddToSideBarPanel(menuData, "Certificates", MenuCerts, 437, null, true, SvgMenuCerts, CertificatesDescription),
+                    MainMenuV2.AddToSideBarPanel(menuData, "Inbox", MenuMessages, 428, null, true, SvgMenuMessages, MessagesDescription),
+                    MainMenuV2.AddToSideBarPanel(menuData, "Checklists", MenuAuthorisations, 436, null, true, SvgMenuAuthorisations, AuthorisationsDescription),
+                    MainMenuV2.AddToSideBarPanel(menuData, "", "", null, null, false, null, ""),
+                    MainMenuV2.AddToSideBarPanel(menuData, "Account", MenuAccounts, null, null, false, SvgMenuAccounts, ""),
+                    MainMenuV2.AddToSideBarPanel(menuData, "Help", MenuVacancy, null, null, false, SvgMenuHelp, ""),
+                    MainMenuV2.AddToSideBarPanel(menuData, "Log Out", MenuVacancy, null, null, false, SvgMenuLogOut, "")
                 });
         }
     }
