@@ -162,12 +162,12 @@ namespace NorleVo
 
 
             // Maps built-in page names to the titles shown for them.
-            Dictionary<string, string> cc = new Dictionary<string, string>();
-            cc.Add("Bookshelf", "Resource Bank");
-            cc.Add("Courses", "Training Modules");
-            cc.Add("Events", "Webinars & Events");
-            cc.Add("User Profile", "Profile");
-            PageTitles = cc;
+            Dictionary<string, string> pageTitles = new Dictionary<string, string>();
+            pageTitles.Add("Bookshelf", "Resource Bank");
+            pageTitles.Add("Courses", "Training Modules");
+            pageTitles.Add("Events", "Webinars & Events");
+            pageTitles.Add("User Profile", "Profile");
+            PageTitles = pageTitles;
 
             // The layout's default tiles and sidebar entries are removed before the custom ones
             // are added. CreateTile depends on AddToSideBarPanel adding each new sidebar entry
@@ -423,7 +423,7 @@ namespace NorleVo
 
             // The chat widget is a script loaded by this HTML page; the welcome text is plain
             // markup around it.
-            string testCode = "<html><body style=\"background-color:2c3544;\">" +
+            string chatPageHtml = "<html><body style=\"background-color:2c3544;\">" +
                             "<script src=\"https://code.jquery.com/jquery-2.1.4.min.js\"></script>" +
                             "<script src=\"https://code.tidio.co/YOUR_TIDIO_PUBLIC_KEY.js\"></script>" +
                             "<div>" +
@@ -441,7 +441,7 @@ namespace NorleVo
                 {
                     Source = new HtmlWebViewSource
                     {
-                        Html = testCode
+                        Html = chatPageHtml
                     }
                 };
 
@@ -466,7 +466,7 @@ namespace NorleVo
 
                         Source = new HtmlWebViewSource
                         {
-                            Html = testCode
+                            Html = chatPageHtml
                         }
                     };
 
