@@ -155,10 +155,10 @@ namespace MelriVo
             // both a visible tile and no tile with this token at all.
             if (mainMenu.Tiles.FirstOrDefault(f => f.Token == "Events" && !f.IsVisible) == null)
             {
-                var marSidePanel = mainMenu._menuNavigationItems.FirstOrDefault(f => f.Token == "Events");
-                if (marSidePanel != null)
+                var sidebarItem = mainMenu._menuNavigationItems.FirstOrDefault(f => f.Token == "Events");
+                if (sidebarItem != null)
                 {
-                    mainMenu._menuNavigationItems.Remove(marSidePanel);
+                    mainMenu._menuNavigationItems.Remove(sidebarItem);
                 }
             }
 
@@ -166,20 +166,20 @@ namespace MelriVo
             // exists and is hidden.
             if (mainMenu.Tiles.FirstOrDefault(f => f.Token == "Certificates" && !f.IsVisible) == null)
             {
-                var marSidePanel = mainMenu._menuNavigationItems.FirstOrDefault(f => f.Token == "Certificates");
-                if (marSidePanel != null)
+                var sidebarItem = mainMenu._menuNavigationItems.FirstOrDefault(f => f.Token == "Certificates");
+                if (sidebarItem != null)
                 {
-                    mainMenu._menuNavigationItems.Remove(marSidePanel);
+                    mainMenu._menuNavigationItems.Remove(sidebarItem);
                 }
             }
 
             // Same rule, applied to the "Videos" token.
             if (mainMenu.Tiles.FirstOrDefault(f => f.Token == "Videos" && !f.IsVisible) == null)
             {
-                var marSidePanel = mainMenu._menuNavigationItems.FirstOrDefault(f => f.Token == "Videos");
-                if (marSidePanel != null)
+                var sidebarItem = mainMenu._menuNavigationItems.FirstOrDefault(f => f.Token == "Videos");
+                if (sidebarItem != null)
                 {
-                    mainMenu._menuNavigationItems.Remove(marSidePanel);
+                    mainMenu._menuNavigationItems.Remove(sidebarItem);
                 }
             }
 
@@ -187,10 +187,10 @@ namespace MelriVo
             // Same rule, applied to the "User Profile" token.
             if (mainMenu.Tiles.FirstOrDefault(f => f.Token == "User Profile" && !f.IsVisible) == null)
             {
-                var marSidePanel = mainMenu._menuNavigationItems.FirstOrDefault(f => f.Token == "User Profile");
-                if (marSidePanel != null)
+                var sidebarItem = mainMenu._menuNavigationItems.FirstOrDefault(f => f.Token == "User Profile");
+                if (sidebarItem != null)
                 {
-                    mainMenu._menuNavigationItems.Remove(marSidePanel);
+                    mainMenu._menuNavigationItems.Remove(sidebarItem);
                 }
             }
 
