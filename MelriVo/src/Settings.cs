@@ -197,13 +197,13 @@ namespace MelriVo
 
             // Each tile is created by AddToSideBarPanel and then added to Tiles separately.
             // Leaving out the Add keeps it out of the tile grid.
-            var tile2 = MainMenuV2.AddToSideBarPanel(mainMenu, "Employee Handbook", ImageSource.FromResource("MelriVo.Images.handbook1.png"),
+            var handbookTile = MainMenuV2.AddToSideBarPanel(mainMenu, "Employee Handbook", ImageSource.FromResource("MelriVo.Images.handbook1.png"),
                     null, null, true, SvgMenuBookshelf, "Quick access to your staff handbook and life at MelriVo");
-            mainMenu.Tiles.Add(tile2);
+            mainMenu.Tiles.Add(handbookTile);
             // Assigning a new list replaces any handlers the tile already had, so this lambda is
             // the only click action.
-            tile2.ButtonClickEvents = new List<EventHandler>();
-            tile2.ButtonClickEvents.Add(new System.EventHandler((sender, e) =>
+            handbookTile.ButtonClickEvents = new List<EventHandler>();
+            handbookTile.ButtonClickEvents.Add(new System.EventHandler((sender, e) =>
             {
                 // FooterFocus is set before the push so the new page sees it. 27080 is the id
                 // handed to Bookshelf.
@@ -211,74 +211,74 @@ namespace MelriVo
                 Application.Current.MainPage.Navigation.PushAsync(new Bookshelf(DataManagerShell, 27080));
             }));
 
-            var tile3 = MainMenuV2.AddToSideBarPanel(mainMenu, "Life at Work", ImageSource.FromResource("MelriVo.Images.icon_appraisals.png"),
+            var lifeAtWorkTile = MainMenuV2.AddToSideBarPanel(mainMenu, "Life at Work", ImageSource.FromResource("MelriVo.Images.icon_appraisals.png"),
                    null, null, true, SvgMenuBookshelf, "Everything you need to know about working for MelriVo");
-            mainMenu.Tiles.Add(tile3);
-            tile3.ButtonClickEvents = new List<EventHandler>();
-            tile3.ButtonClickEvents.Add(new System.EventHandler((sender, e) =>
+            mainMenu.Tiles.Add(lifeAtWorkTile);
+            lifeAtWorkTile.ButtonClickEvents = new List<EventHandler>();
+            lifeAtWorkTile.ButtonClickEvents.Add(new System.EventHandler((sender, e) =>
             {
                 // No FooterFocus is set here, unlike the Bookshelf tiles, so whatever focus was
                 // last set stays.
                 Application.Current.MainPage.Navigation.PushAsync(new BenefitsMenu(DataManagerShell, 0));
             }));
 
-            var tile5 = MainMenuV2.AddToSideBarPanel(mainMenu, "Coronavirus\nGuidance", ImageSource.FromResource("MelriVo.Images.icon_courses.png"),
+            var coronavirusTile = MainMenuV2.AddToSideBarPanel(mainMenu, "Coronavirus\nGuidance", ImageSource.FromResource("MelriVo.Images.icon_courses.png"),
                    null, null, true, SvgMenuBookshelf, "Find all the latest MelriVo Coronavirus advice and guidance");
-            mainMenu.Tiles.Add(tile5);
-            tile5.ButtonClickEvents = new List<EventHandler>();
-            tile5.ButtonClickEvents.Add(new System.EventHandler((sender, e) =>
+            mainMenu.Tiles.Add(coronavirusTile);
+            coronavirusTile.ButtonClickEvents = new List<EventHandler>();
+            coronavirusTile.ButtonClickEvents.Add(new System.EventHandler((sender, e) =>
             {
                 // The focus text is written without the line break that the tile title uses.
                 DataManagerShell.Options.FooterFocus = "Coronavirus Guidance";
                 Application.Current.MainPage.Navigation.PushAsync(new Bookshelf(DataManagerShell, 32645));
             }));
 
-            var tile6 = MainMenuV2.AddToSideBarPanel(mainMenu, "Current\nOpportunities", ImageSource.FromResource("MelriVo.Images.icon_events.png"),
+            var opportunitiesTile = MainMenuV2.AddToSideBarPanel(mainMenu, "Current\nOpportunities", ImageSource.FromResource("MelriVo.Images.icon_events.png"),
                    null, null, true, SvgMenuBookshelf, "Check the current opportunities and vacancies at MelriVo");
-            mainMenu.Tiles.Add(tile6);
-            tile6.ButtonClickEvents = new List<EventHandler>();
-            tile6.ButtonClickEvents.Add(new System.EventHandler((sender, e) =>
+            mainMenu.Tiles.Add(opportunitiesTile);
+            opportunitiesTile.ButtonClickEvents = new List<EventHandler>();
+            opportunitiesTile.ButtonClickEvents.Add(new System.EventHandler((sender, e) =>
             {
                 // Device.OpenUri hands the address to the system browser, and the app stays where
                 // it is.
                 Device.OpenUri(new System.Uri("https://www.wearelanded.com/careers/melrivointernal.php"));
             }));
 
-            var tile7 = MainMenuV2.AddToSideBarPanel(mainMenu, "Bookboon", ImageSource.FromResource("MelriVo.Images.icon_bookboon.png"),
+            var bookboonTile = MainMenuV2.AddToSideBarPanel(mainMenu, "Bookboon", ImageSource.FromResource("MelriVo.Images.icon_bookboon.png"),
                    null, null, true, SvgMenuBookshelf, "An eLibrary including over 1000 short and effective eBooks to support you with your personal development needs");
-            mainMenu.Tiles.Add(tile7);
-            tile7.ButtonClickEvents = new List<EventHandler>();
-            tile7.ButtonClickEvents.Add(new System.EventHandler((sender, e) =>
+            mainMenu.Tiles.Add(bookboonTile);
+            bookboonTile.ButtonClickEvents = new List<EventHandler>();
+            bookboonTile.ButtonClickEvents.Add(new System.EventHandler((sender, e) =>
             {
                 Device.OpenUri(new System.Uri("https://melrivo.bookboon.net/?token=YOUR_BOOKBOON_TOKEN&utm_source=client-newsletter&utm_medium=intranet&utm_campaign=launch"));
             }));
 
-            var tile8 = MainMenuV2.AddToSideBarPanel(mainMenu, "Cascade", ImageSource.FromResource("MelriVo.Images.icon_profile.png"),
+            var cascadeTile = MainMenuV2.AddToSideBarPanel(mainMenu, "Cascade", ImageSource.FromResource("MelriVo.Images.icon_profile.png"),
                   null, null, true, SvgMenuBookshelf, "View and amend yours and your teams Cascade records");
-            mainMenu.Tiles.Add(tile8);
-            tile8.ButtonClickEvents = new List<EventHandler>();
-            tile8.ButtonClickEvents.Add(new System.EventHandler((sender, e) =>
+            mainMenu.Tiles.Add(cascadeTile);
+            cascadeTile.ButtonClickEvents = new List<EventHandler>();
+            cascadeTile.ButtonClickEvents.Add(new System.EventHandler((sender, e) =>
             {
                 // This address string begins with a space.
                 Device.OpenUri(new System.Uri(" https://melrivo.cascadecloud.co.uk/index.aspx"));
             }));
 
-            var tile10 = MainMenuV2.AddToSideBarPanel(mainMenu, "The Baton", ImageSource.FromResource("MelriVo.Images.icon_messages.png"),
+            var batonTile = MainMenuV2.AddToSideBarPanel(mainMenu, "The Baton", ImageSource.FromResource("MelriVo.Images.icon_messages.png"),
                    null, null, true, SvgMenuBookshelf, "Find news specific to Retail Operations and other helpful resources");
-            mainMenu.Tiles.Add(tile10);
-            tile10.ButtonClickEvents = new List<EventHandler>();
-            tile10.ButtonClickEvents.Add(new System.EventHandler((sender, e) =>
+            mainMenu.Tiles.Add(batonTile);
+            batonTile.ButtonClickEvents = new List<EventHandler>();
+            batonTile.ButtonClickEvents.Add(new System.EventHandler((sender, e) =>
             {
                 Device.OpenUri(new System.Uri("https://retail-news.example"));
             }));
 
-            var tile11 = MainMenuV2.AddToSideBarPanel(mainMenu, "School of\nChocolate", ImageSource.FromResource("MelriVo.Images.icon_profile.png"),
+            var chocolateTile = MainMenuV2.AddToSideBarPanel(mainMenu, "School of\nChocolate", ImageSource.FromResource("MelriVo.Images.icon_profile.png"),
                   null, null, true, null, "Everything you need for your journey to becoming a MelriVo Cocoa Expert");
             // Insert at index 1 places this tile second, ahead of every tile added above. This
             // needs Tiles to hold at least one entry already, or Insert throws.
-            mainMenu.Tiles.Insert(1, tile11);
-            tile11.ButtonClickEvents = new List<EventHandler>();
-            tile11.ButtonClickEvents.Add(new System.EventHandler(async (sender, e) =>
+            mainMenu.Tiles.Insert(1, chocolateTile);
+            chocolateTile.ButtonClickEvents = new List<EventHandler>();
+            chocolateTile.ButtonClickEvents.Add(new System.EventHandler(async (sender, e) =>
             {
                 try
                 {
@@ -334,11 +334,11 @@ namespace MelriVo
                 }
             }));
 
-            var tile12 = MainMenuV2.AddToSideBarPanel(mainMenu, "Personal Growth", ImageSource.FromResource("MelriVo.Images.icon_courses.png"),
+            var personalGrowthTile = MainMenuV2.AddToSideBarPanel(mainMenu, "Personal Growth", ImageSource.FromResource("MelriVo.Images.icon_courses.png"),
                   null, null, true, SvgMenuBookshelf, "Helpful resources to support your own personal development, including the Ingredients for Success");
-            mainMenu.Tiles.Add(tile12);
-            tile12.ButtonClickEvents = new List<EventHandler>();
-            tile12.ButtonClickEvents.Add(new System.EventHandler((sender, e) =>
+            mainMenu.Tiles.Add(personalGrowthTile);
+            personalGrowthTile.ButtonClickEvents = new List<EventHandler>();
+            personalGrowthTile.ButtonClickEvents.Add(new System.EventHandler((sender, e) =>
             {
                 try
                 {
@@ -357,11 +357,11 @@ namespace MelriVo
             }));
 
 
-            var tile13 = MainMenuV2.AddToSideBarPanel(mainMenu, "Retail Trust", ImageSource.FromResource("MelriVo.Images.icon_retailtrust.png"),
+            var retailTrustTile = MainMenuV2.AddToSideBarPanel(mainMenu, "Retail Trust", ImageSource.FromResource("MelriVo.Images.icon_retailtrust.png"),
                  null, null, true, SvgMenuBookshelf, "Resources include counselling and cognitive behavioural therapy for all employees and people in their care. All contact is 100% confidential");
-            mainMenu.Tiles.Add(tile13);
-            tile13.ButtonClickEvents = new List<EventHandler>();
-            tile13.ButtonClickEvents.Add(new System.EventHandler((sender, e) =>
+            mainMenu.Tiles.Add(retailTrustTile);
+            retailTrustTile.ButtonClickEvents = new List<EventHandler>();
+            retailTrustTile.ButtonClickEvents.Add(new System.EventHandler((sender, e) =>
             {
                 Device.OpenUri(new System.Uri("https://www.retailtrust.org.uk/"));
             }));
