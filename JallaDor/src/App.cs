@@ -53,8 +53,6 @@ namespace JallaDor
 			{
 				// Push info is handled only when the main page is a NavContainer or NavCtr carrying
 				// a menu (NavCtr takes MainPage's place once pushed); any other state skips it.
-				var login = MainPage as Login;
-
 				Bravatec.Xamarin.Forms.Menu.Menu menu = null;
 
 				if (MainPage != null)

@@ -47,7 +47,6 @@ namespace Lanrivik
 			{
 				// Push data is only handled when a menu container is the main page (NavCtr takes
 				// MainPage's place once pushed).
-				Login l = MainPage as Login;
 				Bravatec.Xamarin.Forms.Menu.Menu foundMenu = null;
 
 				if (MainPage != null)

@@ -43,7 +43,6 @@ namespace ObdeVo
 				Launch();
 				return;
 			}
-			Login login=base.MainPage as Login;
 			Bravatec.Xamarin.Forms.Menu.Menu m_Menu=null;
 			// Only when the signed-in container is the main page (NavCtr takes MainPage's place
 			// once pushed) is there a menu whose DataManager can handle push information.

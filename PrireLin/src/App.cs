@@ -57,7 +57,6 @@ namespace PrireLin
 			}
 			else
 			{
-				var login = this.MainPage as Bravatec.Xamarin.Shell.Login;
 				Bravatec.Xamarin.Forms.Menu.Menu menu = null;
 
 				if (this.MainPage != null)

@@ -58,7 +58,6 @@ namespace talbeto
 			}
 
 			//MENU LOGIN
-			Login l = MainPage as Login;
 			Bravatec.Xamarin.Forms.Menu.Menu m = null;
 			// The menu is looked for on the main page: the container pushed after sign-in (NavCtr)
 			// takes MainPage's place.
