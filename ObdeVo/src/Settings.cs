@@ -199,22 +199,22 @@ namespace ObdeVo
 				}
 			}
 			gridlayout.DataManager.l_PathwayItems = list.ToList();
-			foreach(PathwayItem item2 in list)
+			foreach(PathwayItem pathwayItem in list)
 			{
-                item2.AlternativeAction = item2.Action;
+                pathwayItem.AlternativeAction = pathwayItem.Action;
                 // AlternativeAction maps the variant action names onto a base type, e.g. "Custom
                 // Elearning" becomes "Elearning"; other actions keep their own name.
-                switch (item2.Action)
+                switch (pathwayItem.Action)
                 
 				{
 				case "Custom Elearning":
-					item2.AlternativeAction="Elearning";
+					pathwayItem.AlternativeAction="Elearning";
 					break;
 				case "AuthorisationGroups":
-					item2.AlternativeAction = "Authorisations";
+					pathwayItem.AlternativeAction = "Authorisations";
 					break;
 				case "Resource Non Mandatory":
-					item2.AlternativeAction="Resource";
+					pathwayItem.AlternativeAction="Resource";
 					break;
 				
 				}
@@ -252,24 +252,24 @@ namespace ObdeVo
 							{
 								new Param("MultiUserId",gridlayout.DataManager.MultiUser.MultiUserId),
 								new Param("TreatPreviousGenerationPassesAsCurrentGenerationPasses",true)
-							},delegate(IAsyncResult result2)
+							},delegate(IAsyncResult productsResult)
 							{
-								using(List<MultiUsersValidUsers_Employees_View>.Enumerator enumerator2=gridlayout.DataManager.DataAccess.GetList<MultiUsersValidUsers_Employees_View>(result2).GetEnumerator())
+								using(List<MultiUsersValidUsers_Employees_View>.Enumerator productEnumerator=gridlayout.DataManager.DataAccess.GetList<MultiUsersValidUsers_Employees_View>(productsResult).GetEnumerator())
 								{
-									while(enumerator2.MoveNext())
+									while(productEnumerator.MoveNext())
 									{
-										MultiUsersValidUsers_Employees_View vp = enumerator2.Current;
+										MultiUsersValidUsers_Employees_View product = productEnumerator.Current;
 										// Products are deduplicated by ProductId and custom
 										// courses by CustomCourseId, so reloading does not add
 										// repeats.
-										if(Enumerable.Count(gridlayout.DataManager.l_PathwayValidProducts,(ValidProduct c)=>c.ProductId==vp.ProductId)==0)
+										if(Enumerable.Count(gridlayout.DataManager.l_PathwayValidProducts,(ValidProduct c)=>c.ProductId==product.ProductId)==0)
 										{
 											gridlayout.DataManager.l_PathwayValidProducts.Add(new ValidProduct
 											{
-												ProductId=vp.ProductId,
+												ProductId=product.ProductId,
 												CustomCourseId=0,
-												CurrentStatus=vp.CurrentStatus,
-												PercentageComplete=int.Parse(Math.Round(vp.PercentageComplete).ToString())
+												CurrentStatus=product.CurrentStatus,
+												PercentageComplete=int.Parse(Math.Round(product.PercentageComplete).ToString())
 											});
 										}
 									}
@@ -277,22 +277,22 @@ namespace ObdeVo
 								gridlayout.DataManager.DataAccess.CallProcedure(gridlayout.DataManager.SessionId,"GetMultiUsersValidCustomCourses",new List<Param>
 								{
 									new Param("MultiUserId",gridlayout.DataManager.MultiUser.MultiUserId)
-								},delegate(IAsyncResult result3)
+								},delegate(IAsyncResult customCoursesResult)
 								{
 									b_GettingProds=false;
-									using(List<MultiUsersValidCustomCourses_View>.Enumerator enumerator3=gridlayout.DataManager.DataAccess.GetList<MultiUsersValidCustomCourses_View>(result3).GetEnumerator())
+									using(List<MultiUsersValidCustomCourses_View>.Enumerator customCourseEnumerator=gridlayout.DataManager.DataAccess.GetList<MultiUsersValidCustomCourses_View>(customCoursesResult).GetEnumerator())
 									{
-										while(enumerator3.MoveNext())
+										while(customCourseEnumerator.MoveNext())
 										{
-											MultiUsersValidCustomCourses_View vp2 = enumerator3.Current;
-											if(Enumerable.Count(gridlayout.DataManager.l_PathwayValidProducts,(ValidProduct c)=>c.CustomCourseId==vp2.CustomCoursesId)==0)
+											MultiUsersValidCustomCourses_View customCourse = customCourseEnumerator.Current;
+											if(Enumerable.Count(gridlayout.DataManager.l_PathwayValidProducts,(ValidProduct c)=>c.CustomCourseId==customCourse.CustomCoursesId)==0)
 											{
 												gridlayout.DataManager.l_PathwayValidProducts.Add(new ValidProduct
 												{
 													ProductId=0,
-													CustomCourseId=vp2.CustomCoursesId,
-													CurrentStatus=vp2.CurrentStatus,
-													PercentageComplete=int.Parse(Math.Round(vp2.PercentageComplete.HasValue?vp2.PercentageComplete.Value:0.0).ToString())
+													CustomCourseId=customCourse.CustomCoursesId,
+													CurrentStatus=customCourse.CurrentStatus,
+													PercentageComplete=int.Parse(Math.Round(customCourse.PercentageComplete.HasValue?customCourse.PercentageComplete.Value:0.0).ToString())
 												});
 											}
 										}
@@ -312,9 +312,9 @@ namespace ObdeVo
 						{
 							// Blocks the main thread until the authorisations request finishes.
 							// The type is counted whether or not the call reports success.
-							ValueTuple<bool,GroupsAuthsAndAssigns> result2 = Task.Run (function).Result;
-							bool succeeded = result2.Item1;
-							GroupsAuthsAndAssigns groupsAuthsAndAssigns = result2.Item2;
+							ValueTuple<bool,GroupsAuthsAndAssigns> authsResult = Task.Run (function).Result;
+							bool succeeded = authsResult.Item1;
+							GroupsAuthsAndAssigns groupsAuthsAndAssigns = authsResult.Item2;
 							if(succeeded)
 							{
 								gridlayout.DataManager.l_UserAssigns=groupsAuthsAndAssigns.l_AuthAssigns;
