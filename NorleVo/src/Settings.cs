@@ -315,11 +315,11 @@ namespace NorleVo
                             new Param("Session", ((BaseMenuData)MenuData).DataManager.SessionId),
                             new Param("Key", linkList.LastOrDefault().Object_Id),
                             new Param("Guid", "YOUR_SSO_GUID")
-                        }, res2 =>
+                        }, ssoResult =>
                         {
 
                             StringResult ssoKeyResult =
-                              ((BaseMenuData)MenuData).DataManager.DataAccess.GetObject<StringResult>(res2);
+                              ((BaseMenuData)MenuData).DataManager.DataAccess.GetObject<StringResult>(ssoResult);
 
                             // Without an SSO key the toolkit is still opened, but the user has to
                             // sign in there.
