@@ -178,43 +178,43 @@ namespace Bravatec.Xamarin.Forms
 
             // Transparent 10-wide spacers pad the content away from both horizontal edges of the
             // row.
-            BoxView spacerBox = new BoxView { WidthRequest = 10, BackgroundColor = Color.Transparent };
-            BoxView spacerBox2 = new BoxView { WidthRequest = 10, BackgroundColor = Color.Transparent };
+            BoxView leadingSpacer = new BoxView { WidthRequest = 10, BackgroundColor = Color.Transparent };
+            BoxView trailingSpacer = new BoxView { WidthRequest = 10, BackgroundColor = Color.Transparent };
 
 
             StackLayout l_MainLayout = new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
                 Children = {
-                    spacerBox,
+                    leadingSpacer,
                     grid,
                     lbl_Status,
-                    spacerBox2
+                    trailingSpacer
                 }
             };
             l_MainLayout.SetBinding(StackLayout.BackgroundColorProperty, "BackgroundColour");
 
 
-            Grid grid2 = new Grid();
+            Grid rowGrid = new Grid();
 
             // Height of the content row is fixed at 40, or 50 on Android; the second row is sized
             // from the bound item.
-            double HeightRequestGrid2 = 40;
+            double contentRowHeight = 40;
             if (Device.OS == TargetPlatform.Android)
             {
-                HeightRequestGrid2 = 50;
+                contentRowHeight = 50;
             }
 
-            grid2.RowDefinitions.Add(new RowDefinition { Height = new GridLength(HeightRequestGrid2, GridUnitType.Absolute) });
+            rowGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(contentRowHeight, GridUnitType.Absolute) });
             RowDefinition rd = new RowDefinition();
             // The second row's height is bound to the item's Spacing, so each item must supply a
             // value that converts to a row height; this gives a gap below the content.
             rd.SetBinding(RowDefinition.HeightProperty, "Spacing");
 
-            grid2.RowDefinitions.Add(rd);
+            rowGrid.RowDefinitions.Add(rd);
             // The content and the divider both go into the grid's default cell, row 0, so they
             // overlap.
-            grid2.Children.Add(l_MainLayout);
+            rowGrid.Children.Add(l_MainLayout);
 
 
             // The divider is 1 high and aligned to the end, so it draws as a line along the bottom
@@ -223,12 +223,12 @@ namespace Bravatec.Xamarin.Forms
             // Divider colour comes from the bound item, so an item can hide the line by returning
             // a transparent colour.
             boxDivider.SetBinding(BoxView.BackgroundColorProperty, "DividerColour");
-            grid2.Children.Add(boxDivider);
+            rowGrid.Children.Add(boxDivider);
 
 
             // Bindings on every child resolve against the cell's BindingContext, which the list
             // view sets to each item.
-            View = grid2;
+            View = rowGrid;
         }
     }
 
