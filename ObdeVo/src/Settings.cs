@@ -180,7 +180,7 @@ namespace ObdeVo
 		/// loads any product or authorisation data their action types need, then opens the folder
 		/// in a PathwayCarousel.
 		/// </summary>
-		private void GetPathwayItemsAndAllocation(MainMenuV2 gridlayout, List<PathwayItem> l_Items,List<int> l_BronzeItems,PathwayGroup pg_H,PathwayFolder pf_Folder)
+		private void GetPathwayItemsAndAllocation(MainMenuV2 gridlayout, List<PathwayItem> l_Items,List<int> l_BronzeItems,PathwayGroup pg_Group,PathwayFolder pf_Folder)
 		{
 			if(OverlayController != null && OverlayController.IsOverlayVisible()){
 				OverlayController.ChangeOverlayText("Retrieving Items...");
@@ -347,9 +347,9 @@ namespace ObdeVo
 							Page page=null;
 							PathwayGroups pathwayGroup = new PathwayGroups
 							{
-								Group_Id=pg_H.Group_Id,
-								IsUserMember=pg_H.Is_Member,
-								PathwayId=pg_H.Pathway_Group_Id
+								Group_Id=pg_Group.Group_Id,
+								IsUserMember=pg_Group.Is_Member,
+								PathwayId=pg_Group.Pathway_Group_Id
 							};
 							page=new PathwayCarousel(gridlayout.DataManager,pf_Folder,pathwayGroup,-1,false, "");
 							Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(page);
