@@ -39,13 +39,13 @@ namespace Bravatec.Xamarin.Shell
         Dictionary<string, Label> d_AverageLabels = new Dictionary<string, Label>();
 
         // The state the per-question handlers of AppraisalsContent.7 reach through: the page, the
-        // question, its answers, then the comment prefixes (gj) or the answers alone (gk).
-        private sealed class gf { public AppraisalsContent dnp; }
-        private sealed class gg { public gf dpg; public AppraisalQuestions aq; }
-        private sealed class gh { public gg dvk; public AppraisalAnswers aa_Employee, aa_Manager, aa_LineManager; }
-        private sealed class gj { public gh dwh; public string s_ExistingManComments, s_ExistingComments; }
-        private sealed class gk { public gh dwi; }
-        private sealed partial class go { public EditorAutoHeight ed; public gj dwr; }
+        // question, its answers, then the comment prefixes or the answers alone.
+        private sealed class PageRef { public AppraisalsContent page; }
+        private sealed class QuestionRef { public PageRef pageRef; public AppraisalQuestions aq; }
+        private sealed class QuestionAnswers { public QuestionRef questionRef; public AppraisalAnswers aa_Employee, aa_Manager, aa_LineManager; }
+        private sealed class CommentPrefixes { public QuestionAnswers answers; public string s_ExistingManComments, s_ExistingComments; }
+        private sealed class RatingAnswers { public QuestionAnswers answers; }
+        private sealed partial class ManagerCommentHandler { public EditorAutoHeight ed; public CommentPrefixes comments; }
 
         /// <summary>
         /// Draws the title, the people, the introduction and sign-off process, the section tabs,
@@ -145,12 +145,12 @@ namespace Bravatec.Xamarin.Shell
             if (!string.IsNullOrWhiteSpace(as_Star?.Introduction))
                 sl_AppraisalQuestions.Children.Add(TextLabel(as_Star.Introduction));
 
-            gf c0 = new gf { dnp = this };
+            PageRef pageRef = new PageRef { page = this };
             foreach (AppraisalQuestions q in l_AppraisalQuestions.Where(f => f.AppraisalSectionId == SectionId).OrderBy(f => f.QuestionOrder))
             {
-                gh c2 = new gh
+                QuestionAnswers answers = new QuestionAnswers
                 {
-                    dvk = new gg { dpg = c0, aq = q },
+                    questionRef = new QuestionRef { pageRef = pageRef, aq = q },
                     aa_Employee = FindAnswer(q, aav_Assign.EmployeeMultiUserId, false),
                     aa_Manager = FindAnswer(q, aav_Assign.ManagerAnswerMuid, false),
                     aa_LineManager = aav_Assign.LineManagerMultiUserId.HasValue ? FindAnswer(q, aav_Assign.LineManagerMultiUserId.Value, false) : null
@@ -160,7 +160,7 @@ namespace Bravatec.Xamarin.Shell
                 sl_Question.Children.Add(TextLabel(q.Title + (IsMandatory(q) ? " *" : ""), true));
                 if (!string.IsNullOrWhiteSpace(q.Description))
                     sl_Question.Children.Add(TextLabel(q.Description));
-                DrawQuestion(sl_Question, q, c2);
+                DrawQuestion(sl_Question, q, answers);
             }
             sv_AppQuestionsScroller.ScrollToAsync(0, 0, false);
         }
@@ -168,7 +168,7 @@ namespace Bravatec.Xamarin.Shell
         /// <summary>
         /// Draws the answer controls of one question for each side it targets, then the comments.
         /// </summary>
-        private void DrawQuestion(StackLayout s, AppraisalQuestions q, gh c2)
+        private void DrawQuestion(StackLayout s, AppraisalQuestions q, QuestionAnswers answers)
         {
             string t = q.QuestionType ?? "", s_Target = (q.Target ?? "").Replace("Line Manager", "Line").Replace("LineManager", "Line");
             bool b_Emp = s_Target.Contains("Employee"), b_Man = s_Target.Contains("Manager");
@@ -178,7 +178,7 @@ namespace Bravatec.Xamarin.Shell
 
             if (t == "9 Box Grid")
             {
-                DrawNineBox(s, q, c2);
+                DrawNineBox(s, q, answers);
                 return;
             }
             if (t.Contains("Objective"))
@@ -190,7 +190,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 foreach (bool man in l_Sides)
                 {
-                    Label l = TextLabel((man ? c2.aa_Manager : c2.aa_Employee)?.AnswerValue ?? "");
+                    Label l = TextLabel((man ? answers.aa_Manager : answers.aa_Employee)?.AnswerValue ?? "");
                     d_AverageLabels[q.AppraisalQuestionId + (man ? "_Man" : "_Emp")] = l;
                     s.Children.Add(new StackLayout { Orientation = StackOrientation.Horizontal, Children = { Header(man), l } });
                 }
@@ -198,19 +198,19 @@ namespace Bravatec.Xamarin.Shell
             }
             if (new[] { "SliderRatingAverage", "GenericAverage", "GenericAverageNoComments", "GenericSum", "GenericSumNoComments" }.Contains(t))
             {
-                double.TryParse(c2.aa_Employee?.AnswerValue, out d_ValSlider);
-                double.TryParse(c2.aa_Manager?.AnswerValue, out d_ManValSlider);
+                double.TryParse(answers.aa_Employee?.AnswerValue, out d_ValSlider);
+                double.TryParse(answers.aa_Manager?.AnswerValue, out d_ManValSlider);
                 foreach (Grid g in GenericSumandAverageGrid(q).Where(f => f.ClassId.StartsWith("Man") ? b_Man : b_Emp))
                     s.Children.Add(g);
             }
             else if (t.StartsWith("StarRating"))
             {
                 foreach (bool man in l_Sides)
-                    DrawStars(s, q, c2, man);
+                    DrawStars(s, q, answers, man);
             }
             else if (t.StartsWith("NumberRating") && (q.AppraisalQuestionRatings?.Count ?? 0) > 0)
             {
-                DrawNumberRating(s, q, c2);
+                DrawNumberRating(s, q, answers);
             }
             else if (t.StartsWith("SliderRating"))
             {
@@ -219,13 +219,13 @@ namespace Bravatec.Xamarin.Shell
                 if (!double.TryParse(sa_Range.Last(), out double d_Max) || d_Max <= d_Min) d_Max = d_Min + 10;
                 foreach (bool man in l_Sides)
                 {
-                    double.TryParse((man ? c2.aa_Manager : c2.aa_Employee)?.AnswerValue, out double d_Value);
+                    double.TryParse((man ? answers.aa_Manager : answers.aa_Employee)?.AnswerValue, out double d_Value);
                     d_Value = Math.Min(Math.Max(d_Value, d_Min), d_Max);
                     Label lbl_Value = TextLabel(d_Value + " / " + d_Max);
                     Slider sld = new Slider(d_Min, d_Max, d_Value) { IsEnabled = man ? b_ManagerEdit : b_EmployeeEdit };
-                    gk c3 = new gk { dwi = c2 };
-                    if (man) sld.ValueChanged += new gs { dwx = c3, lbl_ManSliderValue = lbl_Value }.dwy;
-                    else sld.ValueChanged += new gq { dwv = c3, lbl_EmpSliderValue = lbl_Value }.dww;
+                    RatingAnswers ratings = new RatingAnswers { answers = answers };
+                    if (man) sld.ValueChanged += new ManagerSliderHandler { ratings = ratings, lbl_ManSliderValue = lbl_Value }.OnSliderChanged;
+                    else sld.ValueChanged += new EmployeeSliderHandler { ratings = ratings, lbl_EmpSliderValue = lbl_Value }.OnSliderChanged;
                     s.Children.Add(new StackLayout { Children = { Header(man), sld, lbl_Value } });
                 }
             }
@@ -234,7 +234,7 @@ namespace Bravatec.Xamarin.Shell
                 foreach (bool man in l_Sides)
                 {
                     DatePicker dp = new DatePicker { Format = "dd/MM/yyyy", IsEnabled = man ? b_ManagerEdit : b_EmployeeEdit };
-                    if (DateTime.TryParseExact((man ? c2.aa_Manager : c2.aa_Employee)?.AnswerValue, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime dt))
+                    if (DateTime.TryParseExact((man ? answers.aa_Manager : answers.aa_Employee)?.AnswerValue, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime dt))
                         dp.Date = dt;
                     dp.DateSelected += (x, e) =>
                     {
@@ -252,7 +252,7 @@ namespace Bravatec.Xamarin.Shell
                 if (sa_Params.Length < 2) sa_Params = new[] { q.Title, q.Title };
                 foreach (bool man in l_Sides)
                 {
-                    bool b_Signed = (man ? c2.aa_Manager : c2.aa_Employee)?.AnswerValue == "Yes";
+                    bool b_Signed = (man ? answers.aa_Manager : answers.aa_Employee)?.AnswerValue == "Yes";
                     Switch s_Sign = new Switch { IsToggled = b_Signed, IsEnabled = !b_Signed && (man ? b_ManagerEdit : b_EmployeeEdit) };
                     s_Sign.Toggled += (x, e) =>
                     {
@@ -266,14 +266,14 @@ namespace Bravatec.Xamarin.Shell
                 return;
             }
             if (!t.EndsWith("NoComments"))
-                DrawComments(s, q, c2, b_Emp, b_Man, s_Target.Contains("Line") && aav_Assign.LineManagerMultiUserId.HasValue);
+                DrawComments(s, q, answers, b_Emp, b_Man, s_Target.Contains("Line") && aav_Assign.LineManagerMultiUserId.HasValue);
         }
 
-        private void DrawStars(StackLayout s, AppraisalQuestions q, gh c2, bool man)
+        private void DrawStars(StackLayout s, AppraisalQuestions q, QuestionAnswers answers, bool man)
         {
             string p = q.QuestionParameters ?? "";
             if (!int.TryParse(p.Substring(p.IndexOf('-') + 1), out int i_Stars) || i_Stars < 1) i_Stars = 5;
-            int.TryParse((man ? c2.aa_Manager : c2.aa_Employee)?.AnswerValue, out int i_Value);
+            int.TryParse((man ? answers.aa_Manager : answers.aa_Employee)?.AnswerValue, out int i_Value);
             StackLayout row = new StackLayout { Orientation = StackOrientation.Horizontal };
             Label lbl_Desc = TextLabel(StarDescription(i_Value, i_Stars));
             for (int n = 1; n <= i_Stars; n++)
@@ -314,13 +314,13 @@ namespace Bravatec.Xamarin.Shell
         }
 
         /// <summary>
-        /// The employee's number buttons (handled by gt) above the manager's (NummberRating), both
+        /// The employee's number buttons (handled by EmployeeNumberHandler) above the manager's (NummberRating), both
         /// coloured from the saved answers.
         /// </summary>
-        private void DrawNumberRating(StackLayout s, AppraisalQuestions q, gh c2)
+        private void DrawNumberRating(StackLayout s, AppraisalQuestions q, QuestionAnswers answers)
         {
             StackLayout row = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand };
-            gk c3 = new gk { dwi = c2 };
+            RatingAnswers ratings = new RatingAnswers { answers = answers };
             foreach (string rating in q.AppraisalQuestionRatings.Select(f => f.Rating))
             {
                 string[] p = rating.Split(new string[] { "::::" }, StringSplitOptions.RemoveEmptyEntries);
@@ -329,9 +329,9 @@ namespace Bravatec.Xamarin.Shell
                 {
                     s_Desc = num == 1 ? "1 - " + p[4] : num == 2 ? "2 - " + p[3] : num == 3 ? "3 - " + p[2] : s_Desc;
                     int number = Convert.ToInt32(p[0]) - num + 1;
-                    gt h = new gt { dwz = c3, NumberBg = s_Bg, NumberDescription = s_Desc, btn_EmpNum = new Button { Text = number.ToString(), ClassId = q.AppraisalQuestionId + "_" + number, AutomationId = s_Bg, TextColor = Color.White, HorizontalOptions = LayoutOptions.FillAndExpand } };
-                    h.btn_EmpNum.Clicked += h.dxa;
-                    row.Children.Add(h.btn_EmpNum);
+                    EmployeeNumberHandler handler = new EmployeeNumberHandler { ratings = ratings, NumberBg = s_Bg, NumberDescription = s_Desc, btn_EmpNum = new Button { Text = number.ToString(), ClassId = q.AppraisalQuestionId + "_" + number, AutomationId = s_Bg, TextColor = Color.White, HorizontalOptions = LayoutOptions.FillAndExpand } };
+                    handler.btn_EmpNum.Clicked += handler.OnNumberClicked;
+                    row.Children.Add(handler.btn_EmpNum);
                 }
             }
             lbl_EmpNumberDesc = TextLabel("");
@@ -342,18 +342,18 @@ namespace Bravatec.Xamarin.Shell
             s.Children.Add(new StackLayout { Children = { row, lbl_EmpNumberDesc } });
             s.Children.Add(Header(true));
             s.Children.Add(sl_Man);
-            SetNumberRatingSources(q, row, (StackLayout)sl_Man.Children[0], c2.aa_Employee?.AnswerValue ?? "", c2.aa_Manager?.AnswerValue ?? "", new List<string>());
+            SetNumberRatingSources(q, row, (StackLayout)sl_Man.Children[0], answers.aa_Employee?.AnswerValue ?? "", answers.aa_Manager?.AnswerValue ?? "", new List<string>());
         }
 
         /// <summary>
         /// The earlier dated comments of each side, and an editor for a new one: the employee's
-        /// here, the manager's through go and the line manager's through gp.
+        /// here, the manager's through ManagerCommentHandler and the line manager's through LineManagerCommentHandler.
         /// </summary>
-        private void DrawComments(StackLayout s, AppraisalQuestions q, gh c2, bool b_Emp, bool b_Man, bool b_Line)
+        private void DrawComments(StackLayout s, AppraisalQuestions q, QuestionAnswers answers, bool b_Emp, bool b_Man, bool b_Line)
         {
             foreach (int i_Side in new[] { 0, 1, 2 }.Where(i => i == 0 ? b_Emp : i == 1 ? b_Man : b_Line))
             {
-                string s_Existing = (i_Side == 0 ? c2.aa_Employee : i_Side == 1 ? c2.aa_Manager : c2.aa_LineManager)?.Comments ?? "";
+                string s_Existing = (i_Side == 0 ? answers.aa_Employee : i_Side == 1 ? answers.aa_Manager : answers.aa_LineManager)?.Comments ?? "";
                 s.Children.Add(TextLabel((i_Side == 0 ? s_EmployeeLabel : i_Side == 1 ? s_ManagerLabel : s_LineManagerLabel) + "comments", true));
                 if (s_Existing.Length > 0)
                     s.Children.Add(TextLabel(string.Join("\n", s_Existing.Split(new[] { '~' }, StringSplitOptions.RemoveEmptyEntries))));
@@ -361,15 +361,15 @@ namespace Bravatec.Xamarin.Shell
                     continue;
                 EditorAutoHeight ed = new EditorAutoHeight { BackgroundColor = DataManager.Options.EditorBackgroundColor, TextColor = DataManager.Options.DarkText, FontSize = DataManager.Options.PrimaryTextSize };
                 if (i_Side == 1)
-                    ed.TextChanged += new go { ed = ed, dwr = new gj { dwh = c2, s_ExistingManComments = s_Existing } }.dws;
+                    ed.TextChanged += new ManagerCommentHandler { ed = ed, comments = new CommentPrefixes { answers = answers, s_ExistingManComments = s_Existing } }.OnCommentChanged;
                 else if (i_Side == 2)
-                    ed.TextChanged += new gp { ed = ed, dwt = new gj { dwh = c2, s_ExistingComments = s_Existing } }.dwu;
+                    ed.TextChanged += new LineManagerCommentHandler { ed = ed, comments = new CommentPrefixes { answers = answers, s_ExistingComments = s_Existing } }.OnCommentChanged;
                 else
                     ed.TextChanged += (x, e) =>
                     {
-                        c2.aa_Employee = c2.aa_Employee ?? FindAnswer(q, aav_Assign.EmployeeMultiUserId);
-                        c2.aa_Employee.Comments = s_Existing + DateTime.Now.ToString("dd/MM/yyyy") + " - " + ed.Text + "~";
-                        AddToUpdateAppraisalAnswersList(c2.aa_Employee);
+                        answers.aa_Employee = answers.aa_Employee ?? FindAnswer(q, aav_Assign.EmployeeMultiUserId);
+                        answers.aa_Employee.Comments = s_Existing + DateTime.Now.ToString("dd/MM/yyyy") + " - " + ed.Text + "~";
+                        AddToUpdateAppraisalAnswersList(answers.aa_Employee);
                     };
                 s.Children.Add(ed);
             }
@@ -380,7 +380,7 @@ namespace Bravatec.Xamarin.Shell
         /// positions ChangeNineBoxSelected colours; a tap picks a square unless the grid is
         /// automated.
         /// </summary>
-        private void DrawNineBox(StackLayout s, AppraisalQuestions q, gh c2)
+        private void DrawNineBox(StackLayout s, AppraisalQuestions q, QuestionAnswers answers)
         {
             NineBoxParams np = JsonConvert.DeserializeObject<NineBoxParams>(q.QuestionParameters);
             if (q.QuestionParameters.Contains("Automated"))
@@ -400,7 +400,7 @@ namespace Bravatec.Xamarin.Shell
                 }
             s.Children.Add(TextLabel(np.VerticalAxis?.Title + " / " + np.HorizontalAxis?.Title));
             s.Children.Add(new Grid { ClassId = "NineBoxGridCtn", Children = { g_Nine } });
-            string[] sa_Value = ((b_EmployeeEdit ? c2.aa_Employee : c2.aa_Manager ?? c2.aa_Employee)?.AnswerValue ?? "").Split('|');
+            string[] sa_Value = ((b_EmployeeEdit ? answers.aa_Employee : answers.aa_Manager ?? answers.aa_Employee)?.AnswerValue ?? "").Split('|');
             if (sa_Value.Length >= 2)
                 ChangeNineBoxSelected(sa_Value[sa_Value.Length - 2].Trim(), q.AppraisalQuestionId, false, false);
         }
