@@ -38,7 +38,7 @@ namespace Bravatec.Xamarin.Shell
         Label lbl_Documents;
         Dictionary<string, Label> d_AverageLabels = new Dictionary<string, Label>();
 
-        // The state the per-question handlers of AppraisalsContent.7 reach through: the page, the
+        // The state the per-question handlers of AppraisalsContent.QuestionHandlers reach through: the page, the
         // question, its answers, then the comment prefixes or the answers alone.
         private sealed class PageRef { public AppraisalsContent page; }
         private sealed class QuestionRef { public PageRef pageRef; public AppraisalQuestions aq; }
