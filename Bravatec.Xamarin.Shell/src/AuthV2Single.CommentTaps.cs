@@ -14,7 +14,7 @@ namespace Bravatec.Xamarin.Shell
         {
             // Only the author of the evidence, matched by the current multi-user id, is offered
             // the Delete action.
-            if (Entry.Create_Id == ((MultiUser)dataManager.MultiUser).MultiUserId)
+            if (Entry.Create_Id == dataManager.MultiUser.MultiUserId)
             {
                 var ans = await this.DisplayActionSheet("Choose an action for this evidence", "Back", null, "Open", "Delete");
                 if (ans == "Open")

@@ -357,7 +357,7 @@ namespace Bravatec.Xamarin.Shell
             if (this.s_ParentGroupId == "Root" || aav.AuthorisationId == 0)
             {
                 // The right margin keeps long group names clear of the badge and the arrow column.
-                l_Title.Margin = new Thickness(0, 0, (double)(this.DataManager.Options.NotificationSize + 80), 0);
+                l_Title.Margin = new Thickness(0, 0, this.DataManager.Options.NotificationSize + 80, 0);
                 l_Title.Text = aav.AuthorisationGroup.ConvertUnicode();
             }
             else

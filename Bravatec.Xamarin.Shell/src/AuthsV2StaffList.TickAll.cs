@@ -70,10 +70,10 @@ namespace Bravatec.Xamarin.Shell
                         l_DescendantAssigns.FirstOrDefault(f => f.AuthorisationAssignId == av.AuthorisationAssignId).SignedOffTickAll = true;
                         l_DescendantAssigns.FirstOrDefault(f => f.AuthorisationAssignId == av.AuthorisationAssignId).AuthorisedDate = DateTime.Now;
                         l_DescendantAssigns.FirstOrDefault(f => f.AuthorisationAssignId == av.AuthorisationAssignId).AuthorisedById =
-                            (decimal) ((Bravatec.Xamarin.Forms.MultiUser)DataManager.MultiUser).MultiUserId;
+                            DataManager.MultiUser.MultiUserId;
                         l_DescendantAssigns.FirstOrDefault(f => f.AuthorisationAssignId == av.AuthorisationAssignId).Authoriser_Full_Name =
-                            ((Bravatec.Xamarin.Forms.MultiUser)DataManager.MultiUser).Firstname + " " +
-                            ((Bravatec.Xamarin.Forms.MultiUser)DataManager.MultiUser).Surname;
+                            DataManager.MultiUser.Firstname + " " +
+                            DataManager.MultiUser.Surname;
                     }
                     else
                     {
