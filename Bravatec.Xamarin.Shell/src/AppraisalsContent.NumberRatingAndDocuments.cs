@@ -148,28 +148,28 @@ namespace Bravatec.Xamarin.Shell
                    // in the updated list.
                    foreach (var aq_Avg in this.l_AppraisalQuestions.Where(c => c.QuestionType.Contains("NumberRatingAverage") && c.QuestionParameters.Contains(aq.AppraisalQuestionId.ToString()) && c.Target.Contains("Manager") && c.AppraisalSectionId == aq.AppraisalSectionId))
                    {
-                       AppraisalAnswers aaest = null;
-                       AppraisalAnswers aaavm = null;
+                       AppraisalAnswers aa_AvgEmployee = null;
+                       AppraisalAnswers aa_AvgManager = null;
                        // The employee answer is looked up only while the employee can edit.
                        // Otherwise null is passed to UpdateNumberRatingAverage. The same applies
                        // to the manager answer.
                        if (this.b_EmployeeEdit)
                        {
-                           aaest = this.l_UpdatedAppraisalAnswers.Find(f => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == this.aav_Assign.EmployeeMultiUserId);
-                           if (aaest == null)
+                           aa_AvgEmployee = this.l_UpdatedAppraisalAnswers.Find(f => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == this.aav_Assign.EmployeeMultiUserId);
+                           if (aa_AvgEmployee == null)
                            {
-                               aaest = this.l_AppraisalAnswers.Find(f => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == this.aav_Assign.EmployeeMultiUserId);
+                               aa_AvgEmployee = this.l_AppraisalAnswers.Find(f => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == this.aav_Assign.EmployeeMultiUserId);
                            }
                        }
                        if (this.b_ManagerEdit)
                        {
-                           aaavm = this.l_UpdatedAppraisalAnswers.Find(f => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == this.aav_Assign.ManagerAnswerMuid);
-                           if (aaavm == null)
+                           aa_AvgManager = this.l_UpdatedAppraisalAnswers.Find(f => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == this.aav_Assign.ManagerAnswerMuid);
+                           if (aa_AvgManager == null)
                            {
-                               aaavm = this.l_AppraisalAnswers.Find(f => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == this.aav_Assign.ManagerAnswerMuid);
+                               aa_AvgManager = this.l_AppraisalAnswers.Find(f => f.AppraisalQuestionId == aq_Avg.AppraisalQuestionId && f.MultiUserId == this.aav_Assign.ManagerAnswerMuid);
                            }
                        }
-                       this.UpdateNumberRatingAverage(aq_Avg, aaest, aaavm);
+                       this.UpdateNumberRatingAverage(aq_Avg, aa_AvgEmployee, aa_AvgManager);
                    }
 
                    // ToList takes a snapshot of the matching questions before
