@@ -36,14 +36,14 @@ namespace Bravatec.Xamarin.Shell
                             )).Result.Item2;
                         // An empty reply dictionary yields an empty string; otherwise only the
                         // first value is used as the storage URL, whatever its key.
-                        var j = response.Count <= 0 ? "" : response.First().Value;
-                        GetAzureStorageUrlCompleted(j);
+                        var s_Url = response.Count <= 0 ? "" : response.First().Value;
+                        GetAzureStorageUrlCompleted(s_Url);
                     }
                 }
                 else if (ans == "Delete")
                 {
-                    var kk = await DisplayAlert("Delete Evidence?", "Once you delete your evidence, it cannot be undone", "Delete", "Cancel");
-                    if (kk)
+                    var b_Delete = await DisplayAlert("Delete Evidence?", "Once you delete your evidence, it cannot be undone", "Delete", "Cancel");
+                    if (b_Delete)
                     {
                         var response = await dataManager.api.CallApiAsync<IdObj>($"/v1/misc/DeactivateDocument?DocumentId={Entry.EntryId}", RequestMethod.POST);
                         // The evidence is looked up again after the server call so that the local
@@ -71,8 +71,8 @@ namespace Bravatec.Xamarin.Shell
                             "/v1/news/AzureUrl?ContainerName=documents&Filename=" + gl_Clicked.Link_Id + "_" + Entry.EntryContent,
                             RequestMethod.GET
                             )).Result.Item2;
-                        var j = response.Count <= 0 ? "" : response.First().Value;
-                        GetAzureStorageUrlCompleted(j);
+                        var s_Url = response.Count <= 0 ? "" : response.First().Value;
+                        GetAzureStorageUrlCompleted(s_Url);
                     }
                 }
             }
@@ -183,8 +183,8 @@ namespace Bravatec.Xamarin.Shell
         }
         private async void Tap_DeleteComment_Tapped(object sender, EventArgs e)
         {
-            var kk = await DisplayAlert("Delete comment?", "Once you delete your comment, it cannot be undone", "Delete", "Cancel");
-            if (kk)
+            var b_Delete = await DisplayAlert("Delete comment?", "Once you delete your comment, it cannot be undone", "Delete", "Cancel");
+            if (b_Delete)
             {
                 ai_CommentSaving.IsVisible = true;
                 try
@@ -198,16 +198,16 @@ namespace Bravatec.Xamarin.Shell
                     {
                         // The comment is removed from both the activity list and the comment list,
                         // because each is kept separately.
-                        var kk2 = l_AuthActivities.FirstOrDefault(f => f.EntryId == Entry.EntryId);
-                        if (kk2 != null)
+                        var activity = l_AuthActivities.FirstOrDefault(f => f.EntryId == Entry.EntryId);
+                        if (activity != null)
                         {
-                            l_AuthActivities.Remove(kk2);
+                            l_AuthActivities.Remove(activity);
                         }
 
-                        var kk4 = l_AllComments.FirstOrDefault(f => f.Id == Entry.EntryId);
-                        if (kk4 != null)
+                        var comment = l_AllComments.FirstOrDefault(f => f.Id == Entry.EntryId);
+                        if (comment != null)
                         {
-                            l_AllComments.Remove(kk4);
+                            l_AllComments.Remove(comment);
                         }
 
                         // The spinner and the redraw touch the UI, so they are sent to the main

@@ -530,13 +530,13 @@ namespace Bravatec.Xamarin.Shell
             // AuthorisedDate is set, neither comments nor uploads can be added from this page.
             StackLayout sl_CommentLayout = new StackLayout { IsVisible = (aav.AuthorisedDate == null) };
             IList<View> CommentRowChildren = sl_CommentLayout.Children;
-            BoxView item2 = new BoxView
+            BoxView bv_Separator = new BoxView
             {
                 HeightRequest = 1.0,
                 Color = global::Xamarin.Forms.Color.Gray,
                 VerticalOptions = LayoutOptions.Start
             };
-            CommentRowChildren.Add(item2);
+            CommentRowChildren.Add(bv_Separator);
 
 
             if (b_Comment)
