@@ -88,24 +88,24 @@ namespace Bravatec.Xamarin.Shell
             foreach (var gr in sl_Authorisations.Children.Where(w => w is Grid))
             {
                 int i_Class = 0;
-                decimal i_ = 0;
+                decimal d_ClassId = 0;
                 // Grid ClassIds are parsed as decimal and then truncated to int. A null or
                 // unparsable ClassId gives 0, and the null check below skips null ones.
-                decimal.TryParse(((Grid) gr).ClassId, out i_);
-                i_Class = (int) i_;
+                decimal.TryParse(((Grid) gr).ClassId, out d_ClassId);
+                i_Class = (int) d_ClassId;
                 if (((Grid)gr).ClassId != null && l_AssignIds.Contains(i_Class))
                 {
-                    var ch_ = ((Grid) gr).Children.LastOrDefault(v => v is Checkbox) as Checkbox;
-                    if (ch_ != null)
+                    var cb_Row = ((Grid) gr).Children.LastOrDefault(v => v is Checkbox) as Checkbox;
+                    if (cb_Row != null)
                     {
                         // The last checkbox in the row reflects the new state. The first button in
                         // the row is rebuilt as the status button.
-                        ch_.IsChecked = b_Unauthorise ? false : true;
-                        var bt_1 = ((Grid) gr).Children.FirstOrDefault(w => w is global::Xamarin.Forms.Button) as global::Xamarin.Forms.Button;
-                        if (bt_1 != null)
+                        cb_Row.IsChecked = b_Unauthorise ? false : true;
+                        var btn_Status = ((Grid) gr).Children.FirstOrDefault(w => w is global::Xamarin.Forms.Button) as global::Xamarin.Forms.Button;
+                        if (btn_Status != null)
                         {
                             var av = l_AuthorisationsList.FirstOrDefault(t => t.AuthorisationAssignId == i_Class);
-                            bt_1 = GetStatusButton(av, bt_1);
+                            btn_Status = GetStatusButton(av, btn_Status);
                         }
                     }
                 }
