@@ -81,11 +81,11 @@ namespace Bravatec.Xamarin.Shell
             Padding = 0;
 
 
-            Grid g2 = new Grid() { RowSpacing = 0, ColumnSpacing = 0, Padding = new Thickness(0), BackgroundColor = DataManager.Options.PageBackground };
-            g2.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
-            g2.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
-            g2.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
-            g2.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
+            Grid g_Main = new Grid() { RowSpacing = 0, ColumnSpacing = 0, Padding = new Thickness(0), BackgroundColor = DataManager.Options.PageBackground };
+            g_Main.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
+            g_Main.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
+            g_Main.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
+            g_Main.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
 
             ///filters
             g_Filters = new Grid() { IsVisible = false, BackgroundColor = Color.White, Margin = 10, HeightRequest = 40, AutomationId = "ath_Stf_OpenFilters" };
@@ -120,7 +120,7 @@ namespace Bravatec.Xamarin.Shell
             // so the whole bar picks up taps.
             g_Filters.LowerChild(ci);
             g_Filters.Children.Add(new BoxView() { Color = Color.Transparent }, 0, 2, 0, 1);
-            g2.Children.Add(g_Filters);
+            g_Main.Children.Add(g_Filters);
 
             g_Filters.GestureRecognizers.Add(new TapGestureRecognizer()
             {
@@ -131,7 +131,7 @@ namespace Bravatec.Xamarin.Shell
             
             if (DataManager.MultiUser != null)
             {
-                g2.Children.Add(new AuthorisationsNavButtons(DataManager, s_ParentPage, AuthsV2Main.AuthorisationsPages.StaffAuthorisations), 0, 1);
+                g_Main.Children.Add(new AuthorisationsNavButtons(DataManager, s_ParentPage, AuthsV2Main.AuthorisationsPages.StaffAuthorisations), 0, 1);
 
             }
             NavigationPage.SetHasBackButton(this, DataManager.Options.ShowNavbarButtons);
@@ -197,7 +197,7 @@ namespace Bravatec.Xamarin.Shell
             g_Search.Children.Add(e_Search, 1, 0);
 
 
-            g2.Children.Add(g_Search, 0, 2);
+            g_Main.Children.Add(g_Search, 0, 2);
 
             #endregion
 
@@ -216,11 +216,11 @@ namespace Bravatec.Xamarin.Shell
             };
             // The loading indicator, the list grid and the "no checklists" message all share row 3
             // and sit on top of one another. Only their visibility decides which one is seen.
-            g2.Children.Add(ai_Loading, 0, 3);
+            g_Main.Children.Add(ai_Loading, 0, 3);
 
 
             #endregion
-            g2.Children.Add(g, 0, 3);
+            g_Main.Children.Add(g, 0, 3);
 
             lbl_NoStaffAuthorisationsMsg = new FontLabel()
             {
@@ -232,24 +232,24 @@ namespace Bravatec.Xamarin.Shell
                 VerticalOptions = LayoutOptions.Center,
                 FontFamily = DataManager.Options.TextFamily
             };
-            g2.Children.Add(lbl_NoStaffAuthorisationsMsg, 0, 3);
+            g_Main.Children.Add(lbl_NoStaffAuthorisationsMsg, 0, 3);
             if (DataManager.Options.PageBackgroundImageSource != null)
             {
                 // When a background image is set, the page grid is laid over it and made
                 // transparent so the image shows through.
-                Grid g12 = new Grid();
-                g12.Children.Add(new Image()
+                Grid g_Background = new Grid();
+                g_Background.Children.Add(new Image()
                 {
                     Source = dataManager.Options.PageBackgroundImageSource,
                     Aspect = Aspect.AspectFill
                 });
-                g12.Children.Add(g2);
-                g2.BackgroundColor = Color.Transparent;
-                Content = g12;
+                g_Background.Children.Add(g_Main);
+                g_Main.BackgroundColor = Color.Transparent;
+                Content = g_Background;
             }
             else
             {
-                Content = g2;
+                Content = g_Main;
             }
 
             // Starts loading descendants straight away. OnAppearing starts another load unless
