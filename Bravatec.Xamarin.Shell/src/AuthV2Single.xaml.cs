@@ -377,8 +377,7 @@ namespace Bravatec.Xamarin.Shell
 												int i_ResourceId = (int)Math.Floor(r.ResourceId);
 												var resp = await Task.Run(async () =>
 												{
-													var result = await dataManager.api.CallApiAsync<Resources>($"/v1/bookshelf/ResourceId?Id={i_ResourceId}&GetAzureUrl=true");
-													return result;
+													return await dataManager.api.CallApiAsync<Resources>($"/v1/bookshelf/ResourceId?Id={i_ResourceId}&GetAzureUrl=true");
 												});
 
 												bool success = resp.Item1;
