@@ -22,13 +22,13 @@ namespace Bravatec.Xamarin.Shell
 			await Task.Run(() => {
 				// Blocks on .Result inside the outer Task.Run, so only a pool thread waits and the
 				// UI thread is not held.
-				var task = Task.Run(async () =>
+				var resource = Task.Run(async () =>
 				{
 					var result = await dataManager.api.CallApiAsync<Resources>($"/v1/bookshelf/ResourceId?Id={l_ResourceIds.First()}&GetAzureUrl=true");
 					return result.Item2;
 				}).Result;
 
-				GetResourcesCompleted(task);
+				GetResourcesCompleted(resource);
 				return;
 			});
 		}
@@ -223,12 +223,12 @@ namespace Bravatec.Xamarin.Shell
 				// ends once no ids remain.
 				if (l_ResourcesConfig.Count < i_ResourceCount && l_ResourceIds.Any())
 				{
-					var task = Task.Run(async () =>
+					var resource = Task.Run(async () =>
 					{
 						var result1 = await dataManager.api.CallApiAsync<Resources>($"/v1/bookshelf/ResourceId?Id={l_ResourceIds.First()}&GetAzureUrl=true");
 						return result1.Item2;
 					}).Result;
-					GetResourcesCompleted(task);
+					GetResourcesCompleted(resource);
 				}
 				else
 				{
