@@ -101,7 +101,7 @@ namespace Bravatec.Xamarin.Shell
                 sw.IsEnabled = false;
 
                 // ClassId holds the AuthorisationAssignId of the item bound to this checkbox.
-                var s_ClassId = ((Element)sw).ClassId;
+                var s_ClassId = sw.ClassId;
 
                 if (l_DependencyItems != null && l_DependencyItems.Count > 0)
                 {
@@ -326,7 +326,7 @@ namespace Bravatec.Xamarin.Shell
 
             Checkbox sw = (Checkbox)sender;
             Grid g_Dependant = (Grid)sw.Parent;
-            AuthorisationAssignV2 aa_Toggled = l_DrawnAuthorisationsList.FirstOrDefault(f => f.AuthorisationAssignId.ToString() == ((Element)sw).ClassId);
+            AuthorisationAssignV2 aa_Toggled = l_DrawnAuthorisationsList.FirstOrDefault(f => f.AuthorisationAssignId.ToString() == sw.ClassId);
             if (aa_Toggled == null)
                 return;
 

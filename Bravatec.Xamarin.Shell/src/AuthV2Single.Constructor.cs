@@ -51,7 +51,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 // In manager view the owner must appear in the parent page's descendant list.
                 // FirstOrDefault returns null for an unknown owner, and the next line then throws.
-                var curr_summary = (MultiUserAuthsSummary)ParentPage.l_Descendants.FirstOrDefault(o => o.MultiUserId == aav.MultiUserId);
+                var curr_summary = ParentPage.l_Descendants.FirstOrDefault(o => o.MultiUserId == aav.MultiUserId);
                 MultiUser = new AuthMU { MultiUserId = curr_summary.MultiUserId, Firstname = curr_summary.Firstname, Surname = curr_summary.Surname };
             }
             else
