@@ -385,7 +385,7 @@ namespace Bravatec.Xamarin.Shell
                           // previous images and list remain on screen.
                           try
                           {
-                              l_Docs = this.DataManager.DataAccess.GetList<Documents>(result, true, (Page)null);
+                              l_Docs = this.DataManager.DataAccess.GetList<Documents>(result, true, null);
                               // DrawDocs touches views, so it is queued on the main thread rather
                               // than run inside this data callback. l_Docs is assigned before
                               // queuing so DrawDocs reads the fresh list.
