@@ -357,7 +357,7 @@ namespace Bravatec.Xamarin.Shell
                         // bookshelf resource (r_ClickedResource). The chosen one must be non-null,
                         // or the exception lands in the alert below.
                         if (EvidenceType)
-                            OpenItem(Convert.ToInt32(gl_Clicked.Link_Id), s_Url, gl_Clicked.Link_Description);
+                            OpenItem(gl_Clicked.Link_Id, s_Url, gl_Clicked.Link_Description);
                         else
                             OpenBookshelfItem(Convert.ToInt32(r_ClickedResource.ResourceId), s_Url, r_ClickedResource.Description);
                     }

@@ -256,7 +256,7 @@ namespace Bravatec.Xamarin.Shell
                         HeaderColour = dataManager.Options.DarkText,
                         EntryHeading = MultiUser.Firstname + " " + MultiUser.Surname + " uploaded evidence",
                         EntryInitials = string.Format("{0}{1}", MultiUser.Firstname[0], MultiUser.Surname[0]),
-                        EntryId = System.Convert.ToInt32(docid_result.Id.ToString()),
+                        EntryId = docid_result.Id,
                         Create_Id = dataManager.MultiUser.MultiUserId
                     });
 

@@ -403,7 +403,7 @@ namespace Bravatec.Xamarin.Shell
 														{
 															if (EvidenceType)
 															{
-																OpenItem(Convert.ToInt32(gl_Clicked.Link_Id), r_ClickedResource.AzureUrl, gl_Clicked.Link_Description);
+																OpenItem(gl_Clicked.Link_Id, r_ClickedResource.AzureUrl, gl_Clicked.Link_Description);
 															}
 															else
 															{
