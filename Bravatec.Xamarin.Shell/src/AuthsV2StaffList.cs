@@ -638,7 +638,7 @@ namespace Bravatec.Xamarin.Shell
                         l_DescendantAssigns = model.l_StaffAssigns;
                         // Manager-only assignments are removed unless the user's config has key
                         // 271 set to "1".
-                        if (DataManager.MultiUser.GenericConfigMultiLevel.Count(t => t.Generic_Configuration_Key_Id == 271 && t.Value == "1") == 0)
+                        if (DataManager.MultiUser.GenericConfigMultiLevel.Count(t => t.Generic_Configuration_Key_Id == (int)Bravatec.Core.Enums.Sql.ConfigurationKey.Authorisation_ManagerOnlyMultiOverride && t.Value == "1") == 0)
                         {
                             l_DescendantAssigns = l_DescendantAssigns.Where(t => !t.Manager_Only).ToList();
                         }
