@@ -89,11 +89,11 @@ namespace Bravatec.Xamarin.Shell
                     // override is taken from the first matching entry's Value.
                     if (DataManager.MultiUser.GenericConfigMultiLevel.Exists(w => w.Generic_Configuration_Key_Id == 303))
                         u_MultiUserLevel =  DataManager.MultiUser.GenericConfigMultiLevel.Where(w => w.Generic_Configuration_Key_Id == 303).FirstOrDefault().Value.ToString();
-                    var x = await DataManager.api.CallApiAsync<Bravatec.Core.Models.Sql.Tables.Resultset>($"/v1/authorisations/descendants?AuthLevels={u_MultiUserLevel}");
-                    if (x.Item1)
+                    var descendantsReply = await DataManager.api.CallApiAsync<Bravatec.Core.Models.Sql.Tables.Resultset>($"/v1/authorisations/descendants?AuthLevels={u_MultiUserLevel}");
+                    if (descendantsReply.Item1)
                     {
                         l_AllDescendantUsers.Clear();
-                        foreach (Bravatec.Core.Models.Api.Authorisation.Descendant descendant in x.Item2.Items)
+                        foreach (Bravatec.Core.Models.Api.Authorisation.Descendant descendant in descendantsReply.Item2.Items)
                         {
                             descendants.Add(descendant);
                             // Temp logic as most API DTOs bring back optional values as null for nullable values as oppossed to 0
@@ -136,16 +136,16 @@ namespace Bravatec.Xamarin.Shell
                 try
                 {
                     // Descendants with outstanding assigns logic
-                    var y = await DataManager.api.CallApiAsync<Bravatec.Core.Models.Sql.Tables.Resultset>($"/v2/authorisations/assigns/descendants");
-                    if (y.Item1)
+                    var assignsReply = await DataManager.api.CallApiAsync<Bravatec.Core.Models.Sql.Tables.Resultset>($"/v2/authorisations/assigns/descendants");
+                    if (assignsReply.Item1)
                     {
                         l_DescendantUsers.Clear();
 
 
                         // A missing unacknowledged count is shown as 0 rather than leaving the
                         // previous value in place.
-                        i_NumberUnseen = y.Item2.Summary.UnAcknowledged_Count != null ? (int)y.Item2.Summary.UnAcknowledged_Count.Value : 0;
-                        foreach (Bravatec.Core.Models.Api.Authorisation.User mu in y.Item2.Items)
+                        i_NumberUnseen = assignsReply.Item2.Summary.UnAcknowledged_Count != null ? (int)assignsReply.Item2.Summary.UnAcknowledged_Count.Value : 0;
+                        foreach (Bravatec.Core.Models.Api.Authorisation.User mu in assignsReply.Item2.Items)
                         {
 
 
