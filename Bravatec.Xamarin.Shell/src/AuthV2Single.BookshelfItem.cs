@@ -80,8 +80,8 @@ namespace Bravatec.Xamarin.Shell
                             {
                                 Device.BeginInvokeOnMainThread(async () =>
                                 {
-                                    var statuso = await CrossPermissions.Current.CheckPermissionStatusAsync(Plugin.Permissions.Abstractions.Permission.Storage);
-                                    if (statuso != Plugin.Permissions.Abstractions.PermissionStatus.Granted)
+                                    var storageStatus = await CrossPermissions.Current.CheckPermissionStatusAsync(Plugin.Permissions.Abstractions.Permission.Storage);
+                                    if (storageStatus != Plugin.Permissions.Abstractions.PermissionStatus.Granted)
                                     {
                                         await DisplayAlert("Allow Access", "Go to Settings and allow access to Storage permission in order to download files", "OK");
                                     }
