@@ -124,7 +124,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     //Mark as seen
 
-                    l_MarkAsSeen.Add(new IdObj() { Id = (int)av.Id });
+                    l_MarkAsSeen.Add(new IdObj() { Id = av.Id });
 
 
                     //Mark activity as seen
@@ -332,7 +332,7 @@ namespace Bravatec.Xamarin.Shell
                     //Call out to acknowlege
                     try
                     {
-                        List<int> l_Ids = new List<int>() { (int)av.Id };
+                        List<int> l_Ids = new List<int>() { av.Id };
 
                         // Blocks the UI thread until the acknowledge call completes. The boolean
                         // result is discarded.
@@ -480,7 +480,7 @@ namespace Bravatec.Xamarin.Shell
                                 {
                                     // The news lookup is scoped to the current multi-user id as
                                     // well as the item id.
-                                    return await dm.api.CallApiAsync<NewsWithReadFlag>(string.Format("/v1/News/Id?id={0}&MultiUserId={1}", l_Action.Id, ((MultiUser)dm.MultiUser).MultiUserId));
+                                    return await dm.api.CallApiAsync<NewsWithReadFlag>(string.Format("/v1/News/Id?id={0}&MultiUserId={1}", l_Action.Id, dm.MultiUser.MultiUserId));
                                 }).Result;
 
                                 if (b && n != null)

@@ -59,7 +59,7 @@ namespace Bravatec.Xamarin.Shell
         {
             dataManager = dm;
             Employee_Ids = EmployeeIds;
-            Manager_Id = ManagerId == null ? null : (long?)ManagerId;
+            Manager_Id = ManagerId == null ? null : ManagerId;
             Appraisal_Id = appr.AppraisalId;
             Mode_Id = Mode;
             LineManagerNeeded = HasLineManager;

@@ -37,7 +37,7 @@ namespace Bravatec.Xamarin.Shell
 
             // The cast assumes MultiUser is the Bravatec.Xamarin.Forms type; any other
             // implementation throws InvalidCastException.
-            var userCanOnlyAdmin = ((Bravatec.Xamarin.Forms.MultiUser)dataManager.MultiUser).MultiId == 692; // users of this account only see staff checklists
+            var userCanOnlyAdmin = dataManager.MultiUser.MultiId == 692; // users of this account only see staff checklists
 
                 sl_Container = new StackLayout
                 {
@@ -97,8 +97,8 @@ namespace Bravatec.Xamarin.Shell
             // filled in for authorisation admins with staff.
             if (dataManager.MultiUser.HasDescendants.HasValue)
             {
-                if (dataManager.MultiUser.HasDescendants.Value && ((Bravatec.Xamarin.Forms.MultiUser)dataManager.MultiUser).AuthorisationAdmin.HasValue && 
-                    ((Bravatec.Xamarin.Forms.MultiUser)dataManager.MultiUser).AuthorisationAdmin.Value == 1)
+                if (dataManager.MultiUser.HasDescendants.Value && dataManager.MultiUser.AuthorisationAdmin.HasValue && 
+                    dataManager.MultiUser.AuthorisationAdmin.Value == 1)
                 {
                     var lb_StaffAuthorisationsBtn = new Label
                     {
@@ -121,8 +121,8 @@ namespace Bravatec.Xamarin.Shell
                 // This repeats the check above, so the staff button is only added when it has a
                 // label. For restricted accounts the strip shows no tabs and the carousel is moved
                 // to the staff page instead.
-                if (dataManager.MultiUser.HasDescendants.Value && ((Bravatec.Xamarin.Forms.MultiUser)dataManager.MultiUser).AuthorisationAdmin.HasValue && 
-                    ((Bravatec.Xamarin.Forms.MultiUser)dataManager.MultiUser).AuthorisationAdmin.Value == 1)
+                if (dataManager.MultiUser.HasDescendants.Value && dataManager.MultiUser.AuthorisationAdmin.HasValue && 
+                    dataManager.MultiUser.AuthorisationAdmin.Value == 1)
                 {
                     if (userCanOnlyAdmin)
                     {

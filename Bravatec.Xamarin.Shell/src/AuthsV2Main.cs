@@ -68,7 +68,7 @@ namespace Bravatec.Xamarin.Shell
 
 			// Admin status rests only on this one MultiId value; admins get no personal
 			// authorisations page, only the staff list.
-			var isAdmin = ((MultiUser)dataManager.MultiUser).MultiId == 692;
+			var isAdmin = dataManager.MultiUser.MultiId == 692;
 			// Each flag is true when at least one multi level configuration entry carries the
 			// given key id.
 			b_MultiUploadEvidence = dataManager.MultiUser.GenericConfigMultiLevel.Count(t =>t.Generic_Configuration_Key_Id == 503 ) > 0;
@@ -108,8 +108,8 @@ namespace Bravatec.Xamarin.Shell
 				p_UserAuths = new AuthsV2User(DataManager,
 				                              this,
 				                              s_AuthGroupId,
-				                              (this.DataManager.MultiUser as MultiUser).Firstname + " " +
-				                              (this.DataManager.MultiUser as MultiUser).Surname, AuthGroupID, PushToSingleAuth); // Add AuthsPage
+				                              this.DataManager.MultiUser.Firstname + " " +
+				                              this.DataManager.MultiUser.Surname, AuthGroupID, PushToSingleAuth); // Add AuthsPage
 				this.Children.Add(p_UserAuths);
 			}
 

@@ -475,7 +475,7 @@ namespace Bravatec.Xamarin.Shell
                 }
                 else
                 {
-                    t_width = windowWidth * ((Widget.Base)ti_Current).Rowspan / (((Widget.Base)ti_Current).Colspan * 2);
+                    t_width = windowWidth * ti_Current.Rowspan / (ti_Current.Colspan * 2);
                 }
 
                 var test = new Widgets.Tile(dataManager, ti_Current, t_width, windowWidth, ref id_TimeId)
@@ -509,7 +509,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 Widget.Tile t = (Widget.Tile)child;
 
-                if (((Widget.Base)t).Colspan < 5)
+                if (t.Colspan < 5)
                 {
                     TwoColumns = true;
                     break;
@@ -550,16 +550,16 @@ namespace Bravatec.Xamarin.Shell
 
                 if (i_NextColumn == 0)
                 {
-                    if (TwoColumns && ((Widget.Base)ti_Current).Colspan < 5)
+                    if (TwoColumns && ti_Current.Colspan < 5)
                         g_GridForTiles.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(l_RowHeight, GridUnitType.Absolute) });
-                    else if (TwoColumns && ((Widget.Base)ti_Current).Rowspan > 4)
+                    else if (TwoColumns && ti_Current.Rowspan > 4)
                         g_GridForTiles.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(l_RowHeight, GridUnitType.Absolute) });
                     else
                         g_GridForTiles.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
 
                     i_RowNumber++;
                 }
-                else if (TwoColumns && ((Widget.Base)ti_Current).Rowspan > 4)
+                else if (TwoColumns && ti_Current.Rowspan > 4)
                 {
                     g_GridForTiles.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(l_RowHeight, GridUnitType.Absolute) });
                 }
@@ -572,7 +572,7 @@ namespace Bravatec.Xamarin.Shell
                 if (TwoColumns)
                 {
                     t_width = l_RowHeight;
-                    if (((Widget.Base)ti_Current).Colspan > 4)
+                    if (ti_Current.Colspan > 4)
                     {
                         b_SpanBothColumns = true;
 
@@ -586,7 +586,7 @@ namespace Bravatec.Xamarin.Shell
                 }
                 else
                 {
-                    t_width = windowWidth * ((Widget.Base)ti_Current).Rowspan / (((Widget.Base)ti_Current).Colspan * 2);
+                    t_width = windowWidth * ti_Current.Rowspan / (ti_Current.Colspan * 2);
                 }
 
                 var test = new Widgets.Tile(dataManager, ti_Current, t_width, windowWidth, ref id_TimeId)
@@ -602,7 +602,7 @@ namespace Bravatec.Xamarin.Shell
 
                 if (TwoColumns)
                 {
-                    g_GridForTiles.Children.Add(test, i_NextColumn, b_SpanBothColumns ? 2 : i_NextColumn + 1, i_RowNumber, i_RowNumber + (((Widget.Base)ti_Current).Rowspan > 4 ? 2 : 1));
+                    g_GridForTiles.Children.Add(test, i_NextColumn, b_SpanBothColumns ? 2 : i_NextColumn + 1, i_RowNumber, i_RowNumber + (ti_Current.Rowspan > 4 ? 2 : 1));
 
                     i_NextRow++;
                     if (b_TwoColumns)
@@ -614,13 +614,13 @@ namespace Bravatec.Xamarin.Shell
                         i_RowNumber++;
                     }
 
-                    if (TwoColumns && ((Widget.Base)ti_Current).Colspan > 4)
+                    if (TwoColumns && ti_Current.Colspan > 4)
                     {
                         b_NextIfStatement = true;
                         i_NextRow++;
                     }
 
-                    if (((Widget.Base)ti_Current).Rowspan > 4)
+                    if (ti_Current.Rowspan > 4)
                     {
                         b_TwoColumns = true;
                     }
@@ -652,7 +652,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 Widget.Tile t = (Widget.Tile)child;
 
-                if (((Widget.Base)t).Colspan < 5)
+                if (t.Colspan < 5)
                 {
                     TwoColumns = true;
                     break;
@@ -708,7 +708,7 @@ namespace Bravatec.Xamarin.Shell
                         i_CurRow1 = i_CurRow2 = i_RowNumber + 1;
 
                         double windowWidth = Application.Current.MainPage.Width - 20;
-                        double widgetHeight = i_RowHeight * ((Widget.Base)ti_Current).Rowspan;
+                        double widgetHeight = i_RowHeight * ti_Current.Rowspan;
 
 
                         Widgets.Tile widget = new Widgets.Tile(dataManager, ti_Current, widgetHeight, windowWidth, ref id_TimeId)
@@ -784,7 +784,7 @@ namespace Bravatec.Xamarin.Shell
                     // Each narrow tile gets half the page width, less the same 20 margin as
                     // full-width tiles.
                     currentWindowWidth = Application.Current.MainPage.Width / 2 - 20;
-                    currentWidgetHeight = i_RowHeight * ((Widget.Base)ti_Current).Rowspan;
+                    currentWidgetHeight = i_RowHeight * ti_Current.Rowspan;
 
                     currentWidget = new Widgets.Tile(dataManager, ti_Current, currentWidgetHeight, currentWindowWidth, ref id_TimeId)
                     {
@@ -832,7 +832,7 @@ namespace Bravatec.Xamarin.Shell
                     // Rowspan/(Colspan*2). Example: page 360 gives 340 usable; Rowspan 3, Colspan
                     // 6 gives 340*3/12 = 85. Colspan 0 would divide by zero in double arithmetic
                     // and give an infinite height.
-                    widgetHeight = windowWidth * ((Widget.Base)ti_Current).Rowspan / (((Widget.Base)ti_Current).Colspan * 2);
+                    widgetHeight = windowWidth * ti_Current.Rowspan / (ti_Current.Colspan * 2);
                     
                     Widgets.Tile widget = new Widgets.Tile(dataManager, ti_Current, widgetHeight, windowWidth, ref id_TimeId)
                     {

@@ -214,7 +214,7 @@ namespace Bravatec.Xamarin.Shell
                                     ag_Root = dm.l_MultiAuthGroups.Single(s => s.AuthorisationGroupId == ag_Root.ParentGroupId);
                                 }
 
-                                if (l_AddedAuthGroups.Count(c => (decimal)c.AuthorisationGroupId == ag_Root.AuthorisationGroupId) == 0)
+                                if (l_AddedAuthGroups.Count(c => c.AuthorisationGroupId == ag_Root.AuthorisationGroupId) == 0)
                                 {
                                     // Synthetic group row. AuthorisationAssignId 0 and the default
                                     // AuthorisationId mark it as a group rather than an item, and
@@ -238,10 +238,10 @@ namespace Bravatec.Xamarin.Shell
                     // groups are skipped.
                     foreach (AuthorisationGroups ag in dm.l_MultiAuthGroups.Where(w => w.ParentGroupId.ToString() == s_ParentGroupId))
                     {
-                        if (l_AddedAuthGroups.Count(c => (decimal)c.AuthorisationGroupId == ag.AuthorisationGroupId) == 0)
+                        if (l_AddedAuthGroups.Count(c => c.AuthorisationGroupId == ag.AuthorisationGroupId) == 0)
                         {
-                            if (l_AuthorisationsList.Count(c => (decimal)c.AuthorisationGroupId == ag.AuthorisationGroupId) > 0 ||
-                                dm.l_MultiAuthGroups.Count(c => (decimal)c.ParentGroupId == ag.AuthorisationGroupId) > 0)
+                            if (l_AuthorisationsList.Count(c => c.AuthorisationGroupId == ag.AuthorisationGroupId) > 0 ||
+                                dm.l_MultiAuthGroups.Count(c => c.ParentGroupId == ag.AuthorisationGroupId) > 0)
                             {
                                 l_AddedAuthGroups.Add(new AuthorisationsAssign_View()
                                 {
@@ -568,7 +568,7 @@ namespace Bravatec.Xamarin.Shell
                         if (dm?.l_MultiAuthGroups != null)
                         {
                             // An expired group locks every item in it.
-                            ag_Check = dm.l_MultiAuthGroups.FirstOrDefault(f => f.AuthorisationGroupId == (decimal)aav.AuthorisationGroupId && f.Expired == 1);
+                            ag_Check = dm.l_MultiAuthGroups.FirstOrDefault(f => f.AuthorisationGroupId == aav.AuthorisationGroupId && f.Expired == 1);
                         }
 
                         // Manager-authorised items and items in expired groups cannot be changed
@@ -631,7 +631,7 @@ namespace Bravatec.Xamarin.Shell
                         }
                     }
 
-                    AuthorisationGroups ag_Head = dm.l_MultiAuthGroups.FirstOrDefault(f => f.AuthorisationGroupId == (decimal)aav.AuthorisationGroupId);
+                    AuthorisationGroups ag_Head = dm.l_MultiAuthGroups.FirstOrDefault(f => f.AuthorisationGroupId == aav.AuthorisationGroupId);
 
                     bool bc = false;
                     int i_remains = 0;
@@ -643,25 +643,25 @@ namespace Bravatec.Xamarin.Shell
                         {
                             // Only counts when an item has neither a self date nor any NA value. A
                             // row whose items are all marked NA 0 therefore shows no count.
-                            if (l_AuthorisationsList.Count(c => (decimal)c.AuthorisationGroupId == ag_Head.AuthorisationGroupId && c.SelfAuthDate == null && c.NA == null) > 0)
+                            if (l_AuthorisationsList.Count(c => c.AuthorisationGroupId == ag_Head.AuthorisationGroupId && c.SelfAuthDate == null && c.NA == null) > 0)
                             {
                                 bc = true;
                                 // N/A value 1 excludes an item. NA 0 counts as still open.
-                                i_remains = l_AuthorisationsList.Count(c => (decimal)c.AuthorisationGroupId == ag_Head.AuthorisationGroupId && c.SelfAuthDate == null && (c.NA == null || (c.NA != null && c.NA.Value != 1)));
+                                i_remains = l_AuthorisationsList.Count(c => c.AuthorisationGroupId == ag_Head.AuthorisationGroupId && c.SelfAuthDate == null && (c.NA == null || (c.NA != null && c.NA.Value != 1)));
                             }
 
                             // Walks down one chain of descendants. ag_Head becomes the last child
                             // visited at each level, so with several children only the last
                             // child's branch is followed further. The loop ends when a group
                             // without children is reached.
-                            while (dm.l_MultiAuthGroups.Count(c => (decimal)c.ParentGroupId == ag_Head.AuthorisationGroupId) != 0)
+                            while (dm.l_MultiAuthGroups.Count(c => c.ParentGroupId == ag_Head.AuthorisationGroupId) != 0)
                             {
-                                foreach (AuthorisationGroups ag_Nest in dm.l_MultiAuthGroups.Where(w => (decimal)w.ParentGroupId == ag_Head.AuthorisationGroupId).ToList())
+                                foreach (AuthorisationGroups ag_Nest in dm.l_MultiAuthGroups.Where(w => w.ParentGroupId == ag_Head.AuthorisationGroupId).ToList())
                                 {
-                                    if (l_AuthorisationsList.Count(c => (decimal)c.AuthorisationGroupId == ag_Nest.AuthorisationGroupId && c.SelfAuthDate == null && c.NA == null) > 0)
+                                    if (l_AuthorisationsList.Count(c => c.AuthorisationGroupId == ag_Nest.AuthorisationGroupId && c.SelfAuthDate == null && c.NA == null) > 0)
                                     {
                                         ag_Head = ag_Nest;
-                                        i_remains += l_AuthorisationsList.Count(c => (decimal)c.AuthorisationGroupId == ag_Nest.AuthorisationGroupId && c.SelfAuthDate == null && (c.NA == null || (c.NA != null && c.NA.Value != 1)));
+                                        i_remains += l_AuthorisationsList.Count(c => c.AuthorisationGroupId == ag_Nest.AuthorisationGroupId && c.SelfAuthDate == null && (c.NA == null || (c.NA != null && c.NA.Value != 1)));
                                         bc = true;
                                     }
                                     else

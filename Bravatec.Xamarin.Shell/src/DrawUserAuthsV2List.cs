@@ -131,7 +131,7 @@ namespace Bravatec.Xamarin.Shell
 
                 // Evidence configuration and uploaded evidence are stored on the parent page
                 // because row status and the UploadResourceNotMet flag read them from there.
-                var o = await dm.api.CallApiAsync<AuthEvidence>(string.Format("/v1/authorisations/Evidence?MultiUserId={0}&CallAllConfig=false", ((MultiUser)dm.MultiUser).MultiUserId), RequestMethod.Get, null, null, false);
+                var o = await dm.api.CallApiAsync<AuthEvidence>(string.Format("/v1/authorisations/Evidence?MultiUserId={0}&CallAllConfig=false", dm.MultiUser.MultiUserId), RequestMethod.Get, null, null, false);
                 if (o.Item1)
                 {
                     s_ParentPage.l_ResourceNeedUpload = o.Item2.l_EvidenceConfig;
@@ -720,7 +720,7 @@ namespace Bravatec.Xamarin.Shell
                                 while (ag_Root.ParentGroupId != 0)
                                 {
                                     ag_Root = dm.l_MultiAuthGroups.Single(s =>
-                                        s.AuthorisationGroupId == (decimal)ag_Root.ParentGroupId);
+                                        s.AuthorisationGroupId == ag_Root.ParentGroupId);
                                 }
                                 if (l_Filteredlist.Count(c => c.AuthorisationGroupID == ag_Root.AuthorisationGroupId) == 0)
                                 {
@@ -752,7 +752,7 @@ namespace Bravatec.Xamarin.Shell
                         if (l_Filteredlist.Count(c => c.AuthorisationGroupID == ag.AuthorisationGroupId) == 0)
                         {
                             if (l_AuthorisationsList.Count(c => c.AuthorisationGroupID == ag.AuthorisationGroupId) > 0
-                                || dm.l_MultiAuthGroups.Count(c => (decimal) c.ParentGroupId == ag.AuthorisationGroupId) > 0)
+                                || dm.l_MultiAuthGroups.Count(c => c.ParentGroupId == ag.AuthorisationGroupId) > 0)
                             {
                                 l_Filteredlist.Add(new AuthorisationAssignV2()
                                 {
@@ -1022,7 +1022,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                      // Counts resources configured for this authorisation, not resources the user
                      // has viewed.
-                     i_ResourcesInGroup = dm.l_MultiAuthResourceConfig.Count(c => (decimal)c.Parent_Id == aav.AuthorisationId);
+                     i_ResourcesInGroup = dm.l_MultiAuthResourceConfig.Count(c => c.Parent_Id == aav.AuthorisationId);
                 }
 
                 int i_CommentCount =
@@ -1080,7 +1080,7 @@ namespace Bravatec.Xamarin.Shell
                                      || dm.l_ResourceIdsViewed.Where(t =>
                                              Bravatec.Xamarin.Forms.CollectionExtentions.In<int>(t.ResourceId,
                                                  dm.l_MultiAuthResourceConfig
-                                                 .Where(r => (decimal)r.Parent_Id == aav.AuthorisationId)
+                                                 .Where(r => r.Parent_Id == aav.AuthorisationId)
                                                  .Select(r => int.Parse(r.Value)).ToArray())).Count() > 0)
                             {
                                 s_Status = "Started";
@@ -1104,7 +1104,7 @@ namespace Bravatec.Xamarin.Shell
                                  || dm.l_ResourceIdsViewed.Where(t =>
                                          Bravatec.Xamarin.Forms.CollectionExtentions.In<int>(t.ResourceId,
                                              dm.l_MultiAuthResourceConfig
-                                             .Where(r => (decimal)r.Parent_Id == aav.AuthorisationId)
+                                             .Where(r => r.Parent_Id == aav.AuthorisationId)
                                              .Select(r => int.Parse(r.Value)).ToArray())).Count() > 0)
                         {
                             s_Status = "Started";
@@ -1129,7 +1129,7 @@ namespace Bravatec.Xamarin.Shell
                                  || dm.l_ResourceIdsViewed.Where(t =>
                                          Bravatec.Xamarin.Forms.CollectionExtentions.In<int>(t.ResourceId,
                                              dm.l_MultiAuthResourceConfig
-                                             .Where(r => (decimal)r.Parent_Id == aav.AuthorisationId)
+                                             .Where(r => r.Parent_Id == aav.AuthorisationId)
                                              .Select(r => int.Parse(r.Value)).ToArray())).Count() > 0)
                         {
                             s_Status = "Started";
@@ -1266,7 +1266,7 @@ namespace Bravatec.Xamarin.Shell
                 if (b_CompanyUsesResources == true)
                 {
                     foreach (var gc in dm.l_MultiAuthResourceConfig.Where(w =>
-                        (decimal) w.Parent_Id == aav.AuthorisationId))
+                        w.Parent_Id == aav.AuthorisationId))
                     {
                         // Sign-off is gated when any configured resource for this authorisation
                         // has not been viewed. The flag is added to ClassId at most once.
@@ -1285,7 +1285,7 @@ namespace Bravatec.Xamarin.Shell
                 if (s_ParentPage.b_MultiUploadEvidence == true &&
                     s_ParentPage.l_ResourceNeedUpload.Count > 0 &&
                     s_ParentPage.l_ResourceNeedUpload.Count(c =>
-                        (decimal) c.Parent_Id == aav.AuthorisationId) > 0 &&
+                        c.Parent_Id == aav.AuthorisationId) > 0 &&
                     s_ParentPage.l_UserAuthEvidence.Count(c =>
                         c.Object_Generic_Configuration_Table_Id == 76 &&
                         c.Object_Id == aav.AuthorisationAssignId) == 0 || ag_Dependency != null
@@ -1329,7 +1329,7 @@ namespace Bravatec.Xamarin.Shell
 
                 // A user cannot sign off their own manager-only item. This comes after the
                 // "authorised" re-enable above, so it overrides it.
-                if (aav.MultiUserId == ((MultiUser)dm.MultiUser).MultiUserId && aav.Manager_Only == true)
+                if (aav.MultiUserId == dm.MultiUser.MultiUserId && aav.Manager_Only == true)
                 {
                     sw.IsEnabled = false;
                 }
@@ -1368,12 +1368,12 @@ namespace Bravatec.Xamarin.Shell
                                                                      && c.SelfAuthDate == null && c.AuthorisedDate == null && (c.NA == null ||
                                                                                                   c.NA.Value != 1)).ToList().Count;
                     }
-                    List<decimal> l_Nested = dm.l_MultiAuthGroups.Where(c => (decimal)c.ParentGroupId == ag.AuthorisationGroupId)
+                    List<decimal> l_Nested = dm.l_MultiAuthGroups.Where(c => c.ParentGroupId == ag.AuthorisationGroupId)
                         .Select(t => t.AuthorisationGroupId).ToList();
                     
                     // Each pass moves l_Nested one level deeper. The loop ends when the current
                     // level has neither child groups nor drawn items.
-                    while (dm.l_MultiAuthGroups.Count(c => l_Nested.Contains((decimal)c.ParentGroupId)) != 0
+                    while (dm.l_MultiAuthGroups.Count(c => l_Nested.Contains(c.ParentGroupId)) != 0
                            || l_DrawnAuthorisationsList.Count(c => l_Nested.Contains(c.AuthorisationGroupID))!=0
                            )
                     {
@@ -1390,7 +1390,7 @@ namespace Bravatec.Xamarin.Shell
                                     ToList().Count;
                             }
                         }
-                        l_Nested = dm.l_MultiAuthGroups.Where(c => l_Nested.Contains((decimal)c.ParentGroupId)).Select(t => t.AuthorisationGroupId).ToList();
+                        l_Nested = dm.l_MultiAuthGroups.Where(c => l_Nested.Contains(c.ParentGroupId)).Select(t => t.AuthorisationGroupId).ToList();
 
                     }
 
@@ -1753,9 +1753,9 @@ namespace Bravatec.Xamarin.Shell
                 // The item count covers only the current user's items placed directly in this
                 // group. The folder count covers direct child groups.
                 int i_Count =
-                    l_AuthorisationsList.Count(c => c.MultiUserId == ((MultiUser)dm.MultiUser).MultiUserId &&
+                    l_AuthorisationsList.Count(c => c.MultiUserId == dm.MultiUser.MultiUserId &&
                                                     c.AuthorisationGroupID == ag.AuthorisationGroupId);
-                int i_GroupCount = dm.l_MultiAuthGroups.Where(c => (decimal)c.ParentGroupId == ag.AuthorisationGroupId).Select(t=>t.AuthorisationGroupId).Distinct().Count();
+                int i_GroupCount = dm.l_MultiAuthGroups.Where(c => c.ParentGroupId == ag.AuthorisationGroupId).Select(t=>t.AuthorisationGroupId).Distinct().Count();
 
                 g_Back.Children.Add(new Label()
                 {
