@@ -52,7 +52,7 @@ namespace Bravatec.Xamarin.Shell
                 VerticalTextAlignment = TextAlignment.Center,
                 HorizontalTextAlignment = TextAlignment.Center
             };
-            Label label_Position = new Label
+            Label label_Points = new Label
             {
                 VerticalTextAlignment = TextAlignment.Center,
                 HorizontalTextAlignment = TextAlignment.End,
@@ -62,7 +62,7 @@ namespace Bravatec.Xamarin.Shell
 
             grid.Children.Add(label_Number, 0, 0);
             grid.Children.Add(label_Name, 1, 0);
-            grid.Children.Add(label_Position, 2, 0);
+            grid.Children.Add(label_Points, 2, 0);
             // A one-unit divider across all three columns, pinned to the bottom of the row.
             grid.Children.Add(new BoxView
             {
@@ -76,7 +76,7 @@ namespace Bravatec.Xamarin.Shell
             // label blank without any error.
             label_Number.SetBinding(Label.TextProperty, "RankOrder");
             label_Name.SetBinding(Label.TextProperty, "Site_Name");
-            label_Position.SetBinding(Label.TextProperty, "Total_Points");
+            label_Points.SetBinding(Label.TextProperty, "Total_Points");
 
             View = grid;
         }
