@@ -88,19 +88,19 @@ namespace Bravatec.Xamarin.Shell
                 if (i_parentid == dataManager.MultiUser.MultiId)
                 {
                     var resultCall = Task.Run(async () => await dataManager.api.CallApiAsync<List<BenefitTileData>>("/v1/misc/LoadTiles")).Result;
-                    var success = resultCall.Result; var btn_Return = resultCall.Response;
+                    var success = resultCall.Result; var l_Tiles = resultCall.Response;
                     if (success)
                     {
-                        drawtiles(btn_Return, Parent_Id);
+                        drawtiles(l_Tiles, Parent_Id);
                     }
                 }
                 else
                 {
                     var resultCall = Task.Run(async () => await dataManager.api.CallApiAsync<List<BenefitTileData>>($"/v1/misc/LoadTiles?Parent_Id={i_parentid}&App=true")).Result;
-                    var success = resultCall.Result; var btn_Return = resultCall.Response;
+                    var success = resultCall.Result; var l_Tiles = resultCall.Response;
                     if (success)
                     {
-                        drawtiles(btn_Return, Parent_Id);
+                        drawtiles(l_Tiles, Parent_Id);
                     }
                 }
             }
@@ -118,7 +118,7 @@ namespace Bravatec.Xamarin.Shell
         /// Rebuilds the whole grid on the main thread: an optional back row, then tiles placed two
         /// per row.
         /// </summary>
-        void drawtiles(List<BenefitTileData> btn_Return, int Parent_Id)
+        void drawtiles(List<BenefitTileData> l_Tiles, int Parent_Id)
         {
             // Starts at -1 so the first row added, back link or tile, becomes row 0.
             int i_Row = -1;
@@ -181,7 +181,7 @@ namespace Bravatec.Xamarin.Shell
                             g_Body.Children.Add(l_Back, 0, 0);
                     }
 
-                    foreach (var benefit in btn_Return)
+                    foreach (var benefit in l_Tiles)
                     {
                         if (benefit != null)
                         {
