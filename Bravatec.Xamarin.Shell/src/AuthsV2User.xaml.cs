@@ -38,7 +38,7 @@ namespace Bravatec.Xamarin.Shell
 
             // A configured page title for "Checklists" overrides the default. It is used in the
             // empty-list message, for example "No Checklists".
-            var a = dataManager.Options.PageTitles != null && dataManager.Options.PageTitles.Keys.Contains("Checklists") ? dataManager.Options.PageTitles["Checklists"] : "Checklists";
+            var s_ChecklistsTitle = dataManager.Options.PageTitles != null && dataManager.Options.PageTitles.Keys.Contains("Checklists") ? dataManager.Options.PageTitles["Checklists"] : "Checklists";
 
             // Zero or negative means no group filter.
             if (AuthGroupID > 0)
@@ -149,7 +149,7 @@ namespace Bravatec.Xamarin.Shell
 
             lbl_NoAuthorisationsMsg = new FontLabel
             {
-                Text = "No " + a,
+                Text = "No " + s_ChecklistsTitle,
                 IsVisible = false,
                 FontSize = dataManager.Options.SecondaryTextSize,
                 TextColor = DataManager.Options.AlternativeTextOnDarkBackground,
@@ -378,9 +378,9 @@ namespace Bravatec.Xamarin.Shell
             await Task.Run(() =>
             {
                             //Get All Authorsation Groups, Authorisations And Assigns For User
-                            var a = Task.Run(async () => { return await DataManager.api.CallApiAsync<GroupsAuthsAndAssigns>(@"/v1/authorisations/GroupsAuthsAndAssigns"); }).Result;
-                            var b_Success = a.Item1;
-                            var grpsAuthsAssgs = a.Item2;
+                            var groupsCall = Task.Run(async () => { return await DataManager.api.CallApiAsync<GroupsAuthsAndAssigns>(@"/v1/authorisations/GroupsAuthsAndAssigns"); }).Result;
+                            var b_Success = groupsCall.Item1;
+                            var grpsAuthsAssgs = groupsCall.Item2;
 
                             // On a failed load nothing is drawn and the loading indicator keeps
                             // running.
@@ -403,9 +403,9 @@ namespace Bravatec.Xamarin.Shell
                                 // just without the evidence data.
                                 try
                                 {
-                                    var b = Task.Run(async () => { return await DataManager.api.CallApiAsync<AuthEvidence>($"/v1/authorisations/Evidence?MultiUserId={DataManager.MultiUser.MultiUserId}"); }).Result;
-                            var b_EvidenceSuccess = b.Item1;
-                            var Evidence = b.Item2;
+                                    var evidenceCall = Task.Run(async () => { return await DataManager.api.CallApiAsync<AuthEvidence>($"/v1/authorisations/Evidence?MultiUserId={DataManager.MultiUser.MultiUserId}"); }).Result;
+                            var b_EvidenceSuccess = evidenceCall.Item1;
+                            var Evidence = evidenceCall.Item2;
                             if (b_EvidenceSuccess)
                                     {
                                         DataManager.l_ResourceIdsViewed = Evidence.l_ViewedResourceIds;
