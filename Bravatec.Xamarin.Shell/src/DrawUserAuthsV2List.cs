@@ -307,7 +307,7 @@ namespace Bravatec.Xamarin.Shell
                         if (aav != null)
                         {
                             string s_Status = "Not Started";
-                            var list = s_ParentPage.l_UserAuthComments.Count(c => c.AuthorisationAssignId == aav.AuthorisationAssignId);
+                            var i_CommentCount = s_ParentPage.l_UserAuthComments.Count(c => c.AuthorisationAssignId == aav.AuthorisationAssignId);
                             // Status precedence is: Not Applicable (only when ShowNAOption is set
                             // and NA is 1), then Authorised, then Awaiting Manager (self-signed),
                             // then Started (any comment or own evidence), else Not Started. The
@@ -331,7 +331,7 @@ namespace Bravatec.Xamarin.Shell
                                         {
                                             s_Status = "Awaiting Manager";
                                         }
-                                        else if (list > 0
+                                        else if (i_CommentCount > 0
                                                  || s_ParentPage.l_UserAuthEvidence.Count(c =>
                                                      c.Create_Id == aav.MultiUserId &&
                                                      c.Object_Id == aav.AuthorisationAssignId) > 0)
@@ -350,7 +350,7 @@ namespace Bravatec.Xamarin.Shell
                                     {
                                         s_Status = "Awaiting Manager";
                                     }
-                                    else if (list > 0
+                                    else if (i_CommentCount > 0
                                              || s_ParentPage.l_UserAuthEvidence.Count(c =>
                                                  c.Create_Id == aav.MultiUserId &&
                                                  c.Object_Id == aav.AuthorisationAssignId) > 0)
@@ -370,7 +370,7 @@ namespace Bravatec.Xamarin.Shell
                                     {
                                         s_Status = "Awaiting Manager";
                                     }
-                                    else if (list > 0
+                                    else if (i_CommentCount > 0
                                              || s_ParentPage.l_UserAuthEvidence.Count(c =>
                                                  c.Create_Id == aav.MultiUserId &&
                                                  c.Object_Id == aav.AuthorisationAssignId) > 0)
@@ -586,7 +586,7 @@ namespace Bravatec.Xamarin.Shell
                 if (aav.AuthorisationAssignId != 0)
                 {
                     string s_Status = "Not Started";
-                    var list = s_ParentPage.l_UserAuthComments.Count(c => c.AuthorisationAssignId == aav.AuthorisationAssignId);
+                    var i_CommentCount = s_ParentPage.l_UserAuthComments.Count(c => c.AuthorisationAssignId == aav.AuthorisationAssignId);
                     
                     if (aav.ShowNAOption != null)
                     {
@@ -610,7 +610,7 @@ namespace Bravatec.Xamarin.Shell
                                 {
                                     s_Status = "Awaiting Manager";
                                 }
-                                else if (list > 0
+                                else if (i_CommentCount > 0
                                          || s_ParentPage.l_UserAuthEvidence.Count(c =>
                                              c.Create_Id == aav.MultiUserId &&
                                              c.Object_Id == aav.AuthorisationAssignId) > 0)
@@ -630,7 +630,7 @@ namespace Bravatec.Xamarin.Shell
                             {
                                 s_Status = "Awaiting Manager";
                             }
-                            else if (list > 0
+                            else if (i_CommentCount > 0
                                      || s_ParentPage.l_UserAuthEvidence.Count(c =>
                                          c.Create_Id == aav.MultiUserId &&
                                          c.Object_Id == aav.AuthorisationAssignId) > 0)
@@ -651,7 +651,7 @@ namespace Bravatec.Xamarin.Shell
                             {
                                 s_Status = "Awaiting Manager";
                             }
-                            else if (list > 0
+                            else if (i_CommentCount > 0
                                      || s_ParentPage.l_UserAuthEvidence.Count(c =>
                                          c.Create_Id == aav.MultiUserId &&
                                          c.Object_Id == aav.AuthorisationAssignId) > 0)
