@@ -1344,7 +1344,7 @@ namespace Bravatec.Xamarin.Shell
             lbl_BackNavText.Text += " > " + WebUtility.HtmlDecode(rc?.Description);
             g_Items.Children.Add(ai_Items, 0, 1);
             g_Folders.Children.Add(ai_Folders, 0, 1);
-            DataManager.RecordActivity(34, "Bookshelf - Folder Selected - ResourceCategoryId:" + rc.ResourceCategoryId.ToString());
+            DataManager.RecordActivity((int)Forms.Enums.UserActivity.Bookshelf, "Bookshelf - Folder Selected - ResourceCategoryId:" + rc.ResourceCategoryId.ToString());
             i_RootCategoryId = rc.ResourceCategoryId;
             GetResourcesByCategory(i_RootCategoryId);
         }
@@ -1428,7 +1428,7 @@ namespace Bravatec.Xamarin.Shell
                 else if (r.ResourceType.ToLower().StartsWith("mp4") || r.ResourceType.ToLower().StartsWith("video") || r.ResourceType.ToLower().StartsWith("mov"))
                 {
                     r_ClickedResource = r;
-                    DataManager.RecordActivity(34, "Bookshelf - Item Selected - ResourceId:" + r.ResourceId.ToString());
+                    DataManager.RecordActivity((int)Forms.Enums.UserActivity.Bookshelf, "Bookshelf - Item Selected - ResourceId:" + r.ResourceId.ToString());
                     try
                     {
                         // The storage name is "ResourceId_FileName". "&" is escaped so the file
@@ -1453,7 +1453,7 @@ namespace Bravatec.Xamarin.Shell
                         // YouTube links play in the video player instead of opening as web pages.
                         if (r.FileName.ToLower().Contains("youtube.com/") || r.FileName.ToLower().Contains("youtu.be/"))
                         {
-                            DataManager.RecordActivity(34, "Bookshelf - Item Selected - ResourceId:" + r.ResourceId.ToString());
+                            DataManager.RecordActivity((int)Forms.Enums.UserActivity.Bookshelf, "Bookshelf - Item Selected - ResourceId:" + r.ResourceId.ToString());
                             DataManager.PlayVideo(r.Description, r.FileName, Convert.ToInt32(r.ResourceId), 0);
                             Interlocked.Exchange(ref _isNavigating, 0);
                             return;
@@ -1466,7 +1466,7 @@ namespace Bravatec.Xamarin.Shell
                         Interlocked.Exchange(ref _isNavigating, 0);
                         return;
                     }
-                    DataManager.RecordActivity(34, "Bookshelf - Item Selected - ResourceId:" + r.ResourceId.ToString());
+                    DataManager.RecordActivity((int)Forms.Enums.UserActivity.Bookshelf, "Bookshelf - Item Selected - ResourceId:" + r.ResourceId.ToString());
                     // Absolute http or https file names are opened directly. Any other name is
                     // resolved to a storage URL first.
                     if (r.FileName.ToLower().StartsWith("http://") || r.FileName.ToLower().StartsWith("https://"))
@@ -1732,7 +1732,7 @@ namespace Bravatec.Xamarin.Shell
         {
             if (s_SearchTerm == "" || PlaceholderMuId)
             {
-                DataManager.RecordActivity(37, "Bookshelf - Search Text Changed - ");
+                DataManager.RecordActivity((int)Forms.Enums.UserActivity.Interaction, "Bookshelf - Search Text Changed - ");
                 DrawBookshelfFolders();
                 DrawBookshelfItems();
                 Interlocked.Exchange(ref _isNavigating, 0);
@@ -1745,7 +1745,7 @@ namespace Bravatec.Xamarin.Shell
                 ShowHideActivityLoaders(true);
                 lbl_NoOfFolders.Text = HelperMethods.GetTranslationText("Searching", this.DataManager);
                 lbl_NoOfItems.Text = HelperMethods.GetTranslationText("Searching", this.DataManager);
-                DataManager.RecordActivity(37, "Bookshelf - Search Text Changed - " + e_Search.Text);
+                DataManager.RecordActivity((int)Forms.Enums.UserActivity.Interaction, "Bookshelf - Search Text Changed - " + e_Search.Text);
                 try
                 {
                     var result = await DataManager.api.CallApiAsync<List<Resources>>("/v1/bookshelf/SearchBookshelf?SearchTerm=" + e_Search.Text.EncodeNonAsciiCharacters(), RequestMethod.GET, null, null);

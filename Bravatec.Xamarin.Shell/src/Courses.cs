@@ -285,7 +285,7 @@ namespace Bravatec.Xamarin.Shell
             }
             else if ((DateTime.Now - dt_SearchTime).TotalSeconds > .4)
             {
-                DataManager.RecordActivity(37, "Courses - Search Text Changed - " + e_Search.Text); // only need to record once done typing
+                DataManager.RecordActivity((int)Forms.Enums.UserActivity.Interaction, "Courses - Search Text Changed - " + e_Search.Text); // only need to record once done typing
                 DrawCourses(currentFilter, CoursesTab ? sl_CourseList : sl_OthersList);
                 b_SearchTimerRunning = false;
                 return false;
