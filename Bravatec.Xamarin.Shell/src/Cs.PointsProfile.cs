@@ -450,15 +450,13 @@ namespace Bravatec.Xamarin.Shell
         {
             try
             {
-                (bool success, Profile ProfileResult) = Task.Run(async () =>
+                (bool success, Profile profile) = Task.Run(async () =>
                 {
                     return await dataManager.api.CallApiAsync<Profile>(string.Format("/v1/profile/ProfileData?MultiUserId={0}", mu_CurrentUser.MultiUserId));
                 }).Result;
 
                 if (success)
                 {
-                    Profile profile = ProfileResult;
-
                     if (profile != null && !String.IsNullOrWhiteSpace(profile.ProfilePicValue))
                     {
                         img_profileImage.Source = profile.ProfilePicValue;

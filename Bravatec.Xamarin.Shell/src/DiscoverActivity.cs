@@ -16,7 +16,6 @@ namespace Bravatec.Xamarin.Shell
         /// </summary>
         public DiscoverActivity(DataManager dm, int discoverID) : base(false)
         {
-            DataManager dm_ = dm;
             Grid dgGrid = new Grid();
             // The widget configuration is built in code rather than loaded, so this screen always
             // shows the "For You" feed with a full 12 by 12 span.
@@ -70,7 +69,7 @@ namespace Bravatec.Xamarin.Shell
             };
             // The same "-99999" is passed here as the feed filter and used as the config Id, so
             // the widget's feed key matches its configuration; change all three together.
-            Bravatec.Xamarin.Shell.Controls.Widgets.Discover discoverWidget = new Controls.Widgets.Discover(dm_, dgGrid, discoverConfig, "-99999", discoverID);
+            Bravatec.Xamarin.Shell.Controls.Widgets.Discover discoverWidget = new Controls.Widgets.Discover(dm, dgGrid, discoverConfig, "-99999", discoverID);
             dgGrid.Children.Add(discoverWidget);
 
             // The grid sits inside a vertical ScrollView so a feed taller than the screen can
