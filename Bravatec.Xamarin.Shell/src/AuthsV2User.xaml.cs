@@ -394,7 +394,7 @@ namespace Bravatec.Xamarin.Shell
                                 // multi-level configuration has key 271 with the value "1". This
                                 // filtering happens before any drawing, so every later list
                                 // (l_TempAssigns, the pushed list) already excludes them.
-                                if (DataManager.MultiUser?.GenericConfigMultiLevel.Any(t => t.Generic_Configuration_Key_Id == 271 && t.Value == "1") != true)
+                                if (DataManager.MultiUser?.GenericConfigMultiLevel.Any(t => t.Generic_Configuration_Key_Id == (int)Core.Enums.Sql.ConfigurationKey.Authorisation_ManagerOnlyMultiOverride && t.Value == "1") != true)
                                 {
                                     l_UserAssigns = l_UserAssigns.Where(t => !t.Manager_Only).ToList();
                                 }
