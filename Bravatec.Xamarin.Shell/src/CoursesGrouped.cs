@@ -292,7 +292,7 @@ namespace Bravatec.Xamarin.Shell
 
                                 Generic_Configuration unlockGroup = l_UnlockingGroups.FirstOrDefault(f => f.ReferenceId == (int)vp.GroupUnlockingOrder);
 
-                                Grid Grid1 = new Grid()
+                                Grid g_cat = new Grid()
                                 {
                                     HeightRequest = 60,
                                     Padding = 0,
@@ -301,17 +301,17 @@ namespace Bravatec.Xamarin.Shell
                                     BackgroundColor = this.DataManager.Options.DarkerGrey
                                 };
 
-                                Grid1.ColumnDefinitions.Add(new ColumnDefinition
+                                g_cat.ColumnDefinitions.Add(new ColumnDefinition
                                 {
                                     Width = new GridLength(1, GridUnitType.Star)
                                 });
 
-                                Grid1.RowDefinitions.Add(new RowDefinition
+                                g_cat.RowDefinitions.Add(new RowDefinition
                                 {
                                     Height = new GridLength(59)
                                 });
 
-                                Grid1.Children.Add(new Label
+                                g_cat.Children.Add(new Label
                                 {
                                     Text = unlockGroup?.Value,
                                     TextColor = Color.White,
@@ -322,7 +322,7 @@ namespace Bravatec.Xamarin.Shell
                                     FontFamily = this.DataManager.Options.TextFamily
                                 });
 
-                                sl_Current.Children.Add(Grid1);
+                                sl_Current.Children.Add(g_cat);
                             }
                         }
                     }
