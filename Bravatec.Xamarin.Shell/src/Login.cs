@@ -454,7 +454,7 @@ namespace Bravatec.Xamarin.Shell
                                     try {
                                         var l = new Login(o_Options);
 
-                                        l.LoginSuccessful += frv;
+                                        l.LoginSuccessful += OpenMainAppOnLoginSuccessful;
 
                                         var rootPage = new Landing(l);
 
@@ -855,7 +855,7 @@ namespace Bravatec.Xamarin.Shell
         /// Success handler for Logins created here. It opens the main app with the new session but
         /// keeps this page's User_Id and summary.
         /// </summary>
-        private void frv(object sender2, LoginSuccessfulEventArgs e2)
+        private void OpenMainAppOnLoginSuccessful(object sender2, LoginSuccessfulEventArgs e2)
         {
             Device.BeginInvokeOnMainThread(() =>
             {
