@@ -333,7 +333,7 @@ namespace Bravatec.Xamarin.Shell
                     HorizontalOptions = LayoutOptions.Start,
                     VerticalOptions = LayoutOptions.Start
                 });
-                var tapGestureRecognizerToStatementAndRentDetail = new TapGestureRecognizer();
+                var tapGestureRecognizerToOnlineId = new TapGestureRecognizer();
                 var lbl_OnlineId = new FontLabel
                 {
                     Text = HelperMethods.RemoveHtmlCodeFromString(s_OnlineId),
@@ -343,11 +343,11 @@ namespace Bravatec.Xamarin.Shell
                     HorizontalOptions = LayoutOptions.Start,
                     VerticalOptions = LayoutOptions.Start
                 };
-                lbl_OnlineId.GestureRecognizers.Add(tapGestureRecognizerToStatementAndRentDetail);
+                lbl_OnlineId.GestureRecognizers.Add(tapGestureRecognizerToOnlineId);
                 sl_EventDetails.Children.Add(lbl_OnlineId);
                 // The dialog offers "Yes" besides "Cancel". Any answer other than "Cancel",
                 // including "Yes", opens the link.
-                tapGestureRecognizerToStatementAndRentDetail.Tapped += async (s, e) =>
+                tapGestureRecognizerToOnlineId.Tapped += async (s, e) =>
                 {
                     var answer = await DisplayActionSheet("Go to Link", "Cancel", "Yes");
                     if (answer != "Cancel")
@@ -460,8 +460,8 @@ namespace Bravatec.Xamarin.Shell
                 FontFamily = dataManager.Options.TextFamily,
                 FontSize = DataManager.Options.SecondaryTextSize
             };
-            var tapGestureRecognizerToExpect = new TapGestureRecognizer();
-            tapGestureRecognizerToExpect.Tapped += async (s, e) =>
+            var tapGestureRecognizerToAgenda = new TapGestureRecognizer();
+            tapGestureRecognizerToAgenda.Tapped += async (s, e) =>
             {
                 var answer = await DisplayActionSheet("Go to Link", "Cancel", "Yes");
                 if (answer != "Cancel")
@@ -485,7 +485,7 @@ namespace Bravatec.Xamarin.Shell
                     if (HelperMethods.GetUrlFromString(lbl_agenda.Text) != null && HelperMethods.GetUrlFromString(lbl_agenda.Text) != "")
                     {
                         var uri = (HelperMethods.GetUrlFromString(lbl_agenda.Text));
-                        lbl_agenda.GestureRecognizers.Add(tapGestureRecognizerToExpect);
+                        lbl_agenda.GestureRecognizers.Add(tapGestureRecognizerToAgenda);
                     }
                 }
                 catch { }
@@ -1376,17 +1376,17 @@ namespace Bravatec.Xamarin.Shell
             };
             try
             {
-                var newest = Task.Run(async () =>
+                var bookingResponse = Task.Run(async () =>
                 {
                     return await DataManager.api.CallApiAsync<Bravatec.Xamarin.Forms.BookEventReturn>("/v2/event/Booking", Bravatec.Xamarin.Forms.RequestMethod.Post, be);
                 }).Result;
-                var success = newest.Item1;
-                var newslist = newest.Item2;
+                var success = bookingResponse.Item1;
+                var bookingResult = bookingResponse.Item2;
                 if (success)
                 {
                     // The server refuses the booking and asks for a message instead. The compose
                     // page is pre-filled and addressed to the event organiser.
-                    if (newslist.BookedOn == false && newslist.Reason == "NavigateToMessagesCompose")
+                    if (bookingResult.BookedOn == false && bookingResult.Reason == "NavigateToMessagesCompose")
                     {
                         string subject = Bravatec.Xamarin.Forms.StringExtentions.ConvertUnicode(HelperMethods.RemoveHtmlCodeFromString(ev.Type.Name)) + " (ID:" + (int)ev.Id + ")";
                         string m = "Please book " + DataManager.MultiUser.Firstname + " " + DataManager.MultiUser.Surname +
@@ -1404,7 +1404,7 @@ namespace Bravatec.Xamarin.Shell
                                     }
                                 }, Body: m, RequestAPlace: true));
                     }
-                    else if (newslist.BookedOn == false && newslist.Reason == "Already booked onto this event within the next 12 months")
+                    else if (bookingResult.BookedOn == false && bookingResult.Reason == "Already booked onto this event within the next 12 months")
                     {
                         if (await DisplayAlert("Warning", "Please be aware that you are already booked onto this " + DataManager.Options.EventLabelText + " within the next 12 months", "Continue", "Cancel"))
                         {
@@ -1413,7 +1413,7 @@ namespace Bravatec.Xamarin.Shell
                             CallAPIBookEvent(ButtonText, true, false);
                         }
                     }
-                    else if (newslist.BookedOn == false && newslist.Reason == "Already booked onto another event on the same day")
+                    else if (bookingResult.BookedOn == false && bookingResult.Reason == "Already booked onto another event on the same day")
                     {
                         string eventlabeltext = DataManager.Options.EventLabelText;
                         // The label is pluralised only when it does not already end in "s", so
@@ -1429,13 +1429,13 @@ namespace Bravatec.Xamarin.Shell
                             CallAPIBookEvent(ButtonText, true, true);
                         }
                     }
-                    else if (newslist.BookedOn == false && newslist.Reason == "Book Staff")
+                    else if (bookingResult.BookedOn == false && bookingResult.Reason == "Book Staff")
                     {
                         // Site managers are users on the current user's site, and users with
                         // SiteId 0 are taken as head office managers. Both lists are read by the
                         // GenericPopUp pages through this page instance.
-                        l_SiteManagers = newslist.l_MultiUsers?.Where(w => w.SiteId == this.DataManager.MultiUser.SiteId.Value).ToList();
-                        l_HOManagers = newslist.l_MultiUsers.Where(w => w.SiteId == 0).ToList();
+                        l_SiteManagers = bookingResult.l_MultiUsers?.Where(w => w.SiteId == this.DataManager.MultiUser.SiteId.Value).ToList();
+                        l_HOManagers = bookingResult.l_MultiUsers.Where(w => w.SiteId == 0).ToList();
 
                         if (p_parentpage != null && p_parentpage.b_PendingMulti)
                         {
@@ -1462,7 +1462,7 @@ namespace Bravatec.Xamarin.Shell
                     }
                     else
                     {
-                        await DisplayAlert(newslist.BookedOn ? "Success" : "Warning", newslist.Reason, "OK");
+                        await DisplayAlert(bookingResult.BookedOn ? "Success" : "Warning", bookingResult.Reason, "OK");
                         // The stack is copied before removing pages, so removal does not change
                         // the collection being iterated. The top page is kept because RemovePage
                         // cannot remove the current page, and a fresh Events page is then pushed
