@@ -701,7 +701,7 @@ public class GenericPopUp : Bravatec.Xamarin.Forms.Menu.MenuContainerPage
                 // The value read here comes from the event's "Cancelled" property, not from a
                 // maximum. It is subtracted from "Attendees" below, so cancelled places do not
                 // count towards capacity. When the property is absent, nothing is subtracted.
-                var  i_MaxAttendees = ed_P.ev.Properties.Any(a => a.Name.ToString() == "Cancelled") ? Convert.ToInt32(ed_P.ev.Properties.Where(w => w.Name.ToString() == "Cancelled").FirstOrDefault().Value) : 0;
+                var  i_Cancelled = ed_P.ev.Properties.Any(a => a.Name.ToString() == "Cancelled") ? Convert.ToInt32(ed_P.ev.Properties.Where(w => w.Name.ToString() == "Cancelled").FirstOrDefault().Value) : 0;
                 if (i_PendingType == 2)
                 {
                     //staff member selector
@@ -714,7 +714,7 @@ public class GenericPopUp : Bravatec.Xamarin.Forms.Menu.MenuContainerPage
                             // only runs when MaxAttendees is present and above zero; zero or a
                             // missing value means no limit is enforced here. Submit stays disabled
                             // after this alert, so only Cancel is re-enabled.
-                            if ((Convert.ToInt32(ed_P.ev.Properties.Where(w => w.Name.ToString() == "Attendees").FirstOrDefault().Value) - i_MaxAttendees) >= Convert.ToInt32(ed_P.ev.Properties.Where(w => w.Name.ToString() == "MaxAttendees").FirstOrDefault().Value))
+                            if ((Convert.ToInt32(ed_P.ev.Properties.Where(w => w.Name.ToString() == "Attendees").FirstOrDefault().Value) - i_Cancelled) >= Convert.ToInt32(ed_P.ev.Properties.Where(w => w.Name.ToString() == "MaxAttendees").FirstOrDefault().Value))
                             {
                                 //event is fully booked
                                 DisplayAlert("Fully Booked", "This course is fully booked", "OK");
