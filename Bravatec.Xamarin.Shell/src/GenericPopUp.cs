@@ -771,7 +771,7 @@ public class GenericPopUp : Bravatec.Xamarin.Forms.Menu.MenuContainerPage
                 }
 
                 //manager selector
-                var additionalNotes1 = string.IsNullOrEmpty(e_AdditionalNeeds?.Text) ||
+                var requestAdditionalNotes = string.IsNullOrEmpty(e_AdditionalNeeds?.Text) ||
                                        currentNoteFor == null ||
                                        e_AdditionalNeeds?.Text == ADDITIONAL_NOTES_GENERIC_TEXT
                                            ? ""
@@ -779,16 +779,16 @@ public class GenericPopUp : Bravatec.Xamarin.Forms.Menu.MenuContainerPage
                 // The approver is the pre-filled or tapped person if there is one, otherwise the
                 // manager chosen in the dropdown. Lv_List_ItemTapped keeps kvp_Manager in step
                 // with a tapped person.
-                var (result1, id_Obj1) = Task.Run(async () =>
+                var (requestResult, id_RequestObj) = Task.Run(async () =>
                                                      await DataManager.api
                                                         .CallApiAsync<IdObj>
-                                                         ($"v1/events/EventBookingPending/Employee?EventCourseId={ed_Parent.ev.Id}&ManagerMuid={(mus_StaffDescendant != null ? mus_StaffDescendant.MultiUserId : kvp_Manager.Key)}{additionalNotes1}",
+                                                         ($"v1/events/EventBookingPending/Employee?EventCourseId={ed_Parent.ev.Id}&ManagerMuid={(mus_StaffDescendant != null ? mus_StaffDescendant.MultiUserId : kvp_Manager.Key)}{requestAdditionalNotes}",
                                                           RequestMethod.POST)).Result;
-                if (result1)
+                if (requestResult)
                 {
                     // The request only counts as submitted when the returned id is above zero.
                     // SubmitPendingEventCompleted checks this.
-                    SubmitPendingEventCompleted(id_Obj1);
+                    SubmitPendingEventCompleted(id_RequestObj);
                 }
                 else
                 {
@@ -1444,13 +1444,13 @@ public class GenericPopUp : Bravatec.Xamarin.Forms.Menu.MenuContainerPage
                                                                  Email          = mu_LineManager?.Email,
                                                                  EmailAddress   = false
                                                              };
-                                               var (resultx, bool_Result) = Task.Run(async () =>
+                                               var (result, bool_Result) = Task.Run(async () =>
                                                                               await DataManager.api
                                                                                  .CallApiAsync<bool>
                                                                                   ("v1/events/MessageAndMail",
                                                                                    RequestMethod.POST, mc_Send))
                                                                        .Result;
-                                               if (resultx)
+                                               if (result)
                                                {
                                                    Device.BeginInvokeOnMainThread(async () =>
                                                                                   {
