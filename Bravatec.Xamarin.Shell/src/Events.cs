@@ -49,7 +49,7 @@ namespace Bravatec.Xamarin.Shell
         /// <summary>
         /// Month shown in the month bar. The back and forward arrows move it one month at a time.
         /// </summary>
-        DateTime dt_CalanedarMonth = DateTime.Now;
+        DateTime dt_CalendarMonth = DateTime.Now;
 
         TapGestureRecognizer tap_Month = new TapGestureRecognizer(), tap_MoreOptions = new TapGestureRecognizer();
 
@@ -720,14 +720,14 @@ namespace Bravatec.Xamarin.Shell
 
             if (g_Sender.ClassId == "FWD")
             {
-                dt_CalanedarMonth = dt_CalanedarMonth.AddMonths(1);
+                dt_CalendarMonth = dt_CalendarMonth.AddMonths(1);
             }
             else
             {
-                dt_CalanedarMonth = dt_CalanedarMonth.AddMonths(-1);
+                dt_CalendarMonth = dt_CalendarMonth.AddMonths(-1);
             }
 
-            lbl_MonthBar.Text = dt_CalanedarMonth.ToString("MMMM yyyy");
+            lbl_MonthBar.Text = dt_CalendarMonth.ToString("MMMM yyyy");
 
             ShowEventsWithDate = true;
             LoopThroughGetEventsPaged(5);
@@ -770,7 +770,7 @@ namespace Bravatec.Xamarin.Shell
                     {
                         // The dated window runs from the first day of the shown month to the same
                         // day one month later. Undated fetches send no bounds.
-                        dt_Start = new DateTime(dt_CalanedarMonth.Year, dt_CalanedarMonth.Month, 1);
+                        dt_Start = new DateTime(dt_CalendarMonth.Year, dt_CalendarMonth.Month, 1);
                     }
                     else
                     {
@@ -1423,7 +1423,7 @@ namespace Bravatec.Xamarin.Shell
                 // Keeps only events whose first date has a start and falls in the shown month and
                 // year.
                 l_ItemsToCheck = l_AllEvent.Where(w => w.Dates.FirstOrDefault().Start.HasValue).ToList();
-                l_ItemsToCheck = l_ItemsToCheck.Where(w => w.Dates.FirstOrDefault().Start.Value.Year == dt_CalanedarMonth.Year && w.Dates.FirstOrDefault().Start.Value.Month == dt_CalanedarMonth.Month).ToList();
+                l_ItemsToCheck = l_ItemsToCheck.Where(w => w.Dates.FirstOrDefault().Start.Value.Year == dt_CalendarMonth.Year && w.Dates.FirstOrDefault().Start.Value.Month == dt_CalendarMonth.Month).ToList();
             }
             else
             {
@@ -1549,9 +1549,9 @@ namespace Bravatec.Xamarin.Shell
             {
                 // Only for the current month: scrolls to the first row dated exactly at today's
                 // midnight, which is usually a header, and otherwise to the first later row.
-                if (dt_CalanedarMonth.Year == DateTime.Now.Year)
+                if (dt_CalendarMonth.Year == DateTime.Now.Year)
                 {
-                    if (dt_CalanedarMonth.Month == DateTime.Now.Month)
+                    if (dt_CalendarMonth.Month == DateTime.Now.Month)
                     {
                         var todays_Item = l_ItemstoDraw.FirstOrDefault(f => f.EventDate == DateTime.Now.Date);
 
