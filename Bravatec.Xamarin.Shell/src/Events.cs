@@ -1106,7 +1106,7 @@ namespace Bravatec.Xamarin.Shell
 
             g_Filter.Children.Add(sl_Filters, 0, 1);
 
-            var L_1 = new StackLayout();
+            var sl_FilterStates = new StackLayout();
 
             var l_DrawItems = new List<EventsListItem>();
 
@@ -1150,7 +1150,7 @@ namespace Bravatec.Xamarin.Shell
 
             g_Filter_All.Children.Add(sw_State, 1, 0);
 
-            L_1.Children.Add(g_Filter_All);
+            sl_FilterStates.Children.Add(g_Filter_All);
 
             sw_State.OnCheckChanged += sw_AllState_IsChecked;
 
@@ -1184,7 +1184,7 @@ namespace Bravatec.Xamarin.Shell
 
                 g_Filter_State.Children.Add(sl_Labels);
 
-                var sw_State1 = new Checkbox
+                var sw_FilterState = new Checkbox
                 {
                     IsChecked = FilterStates == null || (FilterStates != null && FilterStates.Contains(li.CurrentFilter)) ? true : false,
                     ClassId = li.CurrentFilter,
@@ -1194,16 +1194,16 @@ namespace Bravatec.Xamarin.Shell
                     Margin = new Thickness(0, 0, 0, 0)
                 };
 
-                g_Filter_State.Children.Add(sw_State1, 1, 0);
-                sw_State1.OnCheckChanged += sw_AllState_IsChecked;
+                g_Filter_State.Children.Add(sw_FilterState, 1, 0);
+                sw_FilterState.OnCheckChanged += sw_AllState_IsChecked;
 
-                L_1.Children.Add(g_Filter_State);
+                sl_FilterStates.Children.Add(g_Filter_State);
             }
 
-            var sv_1a = new ScrollView();
-            sv_1a.Content = L_1;
+            var sv_FilterStates = new ScrollView();
+            sv_FilterStates.Content = sl_FilterStates;
 
-            g_Filter.Children.Add(sv_1a, 0, 2);
+            g_Filter.Children.Add(sv_FilterStates, 0, 2);
 
             btn_ApplyFilters = new BackgroundButton
             {
