@@ -584,9 +584,9 @@ namespace Bravatec.Xamarin.Shell
                     b_DirectBookOverride = requestResult.Exists(t => t.Object_Id == DataManager.MultiUser.PositionId);
                 }
 
-                var (isSuccess1, Event_Setup) = await DataManager.api.CallApiAsync<EventsSetup>("/v1/events/Setup/Bookings");
+                var (isSetupSuccess, Event_Setup) = await DataManager.api.CallApiAsync<EventsSetup>("/v1/events/Setup/Bookings");
 
-                if (isSuccess1 && Event_Setup != null)
+                if (isSetupSuccess && Event_Setup != null)
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -1931,9 +1931,9 @@ namespace Bravatec.Xamarin.Shell
 
                 // The approval is saved first. The booking itself is created only after the save
                 // reports true.
-                var (isSuccess2, Query_Result2) = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/events/EventBookingPending?Id={e_Update.Id}", RequestMethod.PUT, epb)).Result;
+                var (isSaveSuccess, Save_Result) = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/events/EventBookingPending?Id={e_Update.Id}", RequestMethod.PUT, epb)).Result;
 
-                if (isSuccess2 && Query_Result2)
+                if (isSaveSuccess && Save_Result)
                 {
                     SubmitPendingEventCompleted();
                     HideLoaderAndReDraw();
