@@ -1494,14 +1494,14 @@ namespace Bravatec.Xamarin.Shell
                 }
 
                 //Retrieve industry resources that are set in backend
-                var j1 = GetResourcesJson(DataManagerShell);
+                var s_ResourcesJson = GetResourcesJson(DataManagerShell);
                 // An empty string means the fetch failed or returned nothing, and the resources
                 // loading indicator is left in place.
-                if (j1.Length > 0)
+                if (s_ResourcesJson.Length > 0)
                 {
                     // TypeNameHandling.None keeps the JSON from choosing which .NET types get
                     // created.
-                    this.l_IndustryResources = JsonConvert.DeserializeObject<List<ResourcesJson>>(j1, new JsonSerializerSettings() { TypeNameHandling = TypeNameHandling.None });
+                    this.l_IndustryResources = JsonConvert.DeserializeObject<List<ResourcesJson>>(s_ResourcesJson, new JsonSerializerSettings() { TypeNameHandling = TypeNameHandling.None });
 
                     DrawIndustryResourcesList(l_IndustryResources);
                 }
