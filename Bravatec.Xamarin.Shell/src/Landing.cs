@@ -1365,14 +1365,14 @@ namespace Bravatec.Xamarin.Shell
                 }
             });
 
-            var i_currentDate = DateTime.Now;
+            var dt_CurrentDate = DateTime.Now;
             // News window covers the last 365 days up to today, first page of 5 items, with dates
             // formatted yyyy-MM-dd.
-            var yourDate = i_currentDate - TimeSpan.FromDays(365);
+            var dt_FromDate = dt_CurrentDate - TimeSpan.FromDays(365);
 
             try
             {
-                var result = await api.CallApiAsync<List<RSSNewsFeed>>($"/v1/applanding/industrynews?ApplicationId={o_options.ApplicationId}&From={yourDate.ToString("yyyy-MM-dd")}&To={i_currentDate.ToString("yyyy-MM-dd")}&Page=1&PageSize=5");
+                var result = await api.CallApiAsync<List<RSSNewsFeed>>($"/v1/applanding/industrynews?ApplicationId={o_options.ApplicationId}&From={dt_FromDate.ToString("yyyy-MM-dd")}&To={dt_CurrentDate.ToString("yyyy-MM-dd")}&Page=1&PageSize=5");
 
                 var isSuccess = result.Item1;
                 var list_response = result.Item2;
