@@ -303,7 +303,7 @@ namespace Bravatec.Xamarin.Shell
             if (n.NewsType == "Text" || n.NewsType == "Image" || n.NewsType == "RSS")
             {
 
-                var poscStack = new StackLayout
+                var likesStack = new StackLayout
                 {
                     Orientation = StackOrientation.Horizontal,
                     HeightRequest = 50,
@@ -387,9 +387,9 @@ namespace Bravatec.Xamarin.Shell
                     }
                 };
 
-                poscStack.Children.Add(lbl_Liked);
-                poscStack.Children.Add(img_like);
-                poscStack.Children.Add(lbl_Likes);
+                likesStack.Children.Add(lbl_Liked);
+                likesStack.Children.Add(img_like);
+                likesStack.Children.Add(lbl_Likes);
 
                 var grid1 = new Grid
                 {
@@ -546,7 +546,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     if (showNewsFeed.Text != "Go To Article")
                     {
-                        grid1.Children.Add(poscStack, 0, 2);
+                        grid1.Children.Add(likesStack, 0, 2);
                     }
                     grid1.Children.Add(showNewsFeed, 0, 3);
                     showNewsFeed.Clicked += (sender, e2) =>
