@@ -22,7 +22,7 @@ namespace Bravatec.Xamarin.Shell
             ev = parentpage;
             s_reason = "";
             if (DataManager.Options.BackgroundImage != null)
-                this.BackgroundImageSource = (ImageSource)DataManager.Options.BackgroundImage;
+                this.BackgroundImageSource = DataManager.Options.BackgroundImage;
             NavigationPage.SetHasBackButton(this, DataManager.Options.ShowNavbarButtons);
             NavigationPage.SetHasNavigationBar(this, DataManager.Options.ShowNavBarMenu);
 

@@ -2217,7 +2217,7 @@ namespace Bravatec.Xamarin.Shell
                     {
                         // Acts only when the tab is not already highlighted, so tapping the
                         // current tab does nothing.
-                        if (lbl_MyEvents.TextColor != (Color)(DataManager.Options.AltPrimary == DataManager.Options.Primary ? DataManager.Options.Primary : DataManager.Options.AltPrimary))
+                        if (lbl_MyEvents.TextColor != (DataManager.Options.AltPrimary == DataManager.Options.Primary ? DataManager.Options.Primary : DataManager.Options.AltPrimary))
                         {
                             ShowEventsWithDate = true;
 
@@ -2243,7 +2243,7 @@ namespace Bravatec.Xamarin.Shell
                     }
                 case Tab.Requests:
                     {
-                        if (lbl_Requests.TextColor != (Color)(DataManager.Options.AltPrimary == DataManager.Options.Primary ? DataManager.Options.Primary : DataManager.Options.AltPrimary))
+                        if (lbl_Requests.TextColor != (DataManager.Options.AltPrimary == DataManager.Options.Primary ? DataManager.Options.Primary : DataManager.Options.AltPrimary))
                         {
                             ShowEventsWithDate = false;
 
@@ -2271,7 +2271,7 @@ namespace Bravatec.Xamarin.Shell
                     }
                 case Tab.RegisterInterest:
                     {
-                        if (lbl_RegisterInterest.TextColor != (Color)(DataManager.Options.AltPrimary == DataManager.Options.Primary ? DataManager.Options.Primary : DataManager.Options.AltPrimary))
+                        if (lbl_RegisterInterest.TextColor != (DataManager.Options.AltPrimary == DataManager.Options.Primary ? DataManager.Options.Primary : DataManager.Options.AltPrimary))
                         {
                             ShowEventsWithDate = false;
                             lbl_RegisterInterest.TextColor = DataManager.Options.AltPrimary == DataManager.Options.Primary ? DataManager.Options.Primary : DataManager.Options.AltPrimary;

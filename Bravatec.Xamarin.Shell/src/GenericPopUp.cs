@@ -1253,7 +1253,7 @@ public class GenericPopUp : Bravatec.Xamarin.Forms.Menu.MenuContainerPage
                             var (result, l_Users) = Task.Run(async () => await
                                                                        DataManager.api
                                                                           .CallApiAsync<List<MultiUserSummary>>
-                                                                           ($@"v1/events/SearchMultiUsersDescendants?SearchTerm={Uri.EscapeDataString(e_Search.Text)}&HasDescendants={(ed_Parent.p_parentpage.b_PendingMultiBookingForm == true ? 0 : 1)}&MultiUserId={(ed_Parent.p_parentpage.b_PendingMultiAscendantSelect == false ? (int?)null : DataManager.MultiUser.MultiUserId)}&DescendantsMode={(ed_Parent.p_parentpage.b_PendingMultiAscendantSelect == false ? (int?)null : (int?)3)}",
+                                                                           ($@"v1/events/SearchMultiUsersDescendants?SearchTerm={Uri.EscapeDataString(e_Search.Text)}&HasDescendants={(ed_Parent.p_parentpage.b_PendingMultiBookingForm == true ? 0 : 1)}&MultiUserId={(ed_Parent.p_parentpage.b_PendingMultiAscendantSelect == false ? (int?)null : DataManager.MultiUser.MultiUserId)}&DescendantsMode={(ed_Parent.p_parentpage.b_PendingMultiAscendantSelect == false ? (int?)null : 3)}",
                                                                             RequestMethod.GET)).Result;
 
                             if (result) DrawListViewUsers(l_Users);

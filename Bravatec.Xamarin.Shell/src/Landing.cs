@@ -1110,7 +1110,7 @@ namespace Bravatec.Xamarin.Shell
 
         public void OnAppLinkRequestReceived(Uri uri)
         {
-            if (settingsManager == null || (string)settingsManager.InternetConnectionStatus() == "no connection")
+            if (settingsManager == null || settingsManager.InternetConnectionStatus() == "no connection")
             {
                 DisplayAlert("Notice", "You must have internet connection to login.", "Close");
                 return;
