@@ -484,7 +484,6 @@ namespace Bravatec.Xamarin.Shell
                     // link.
                     if (HelperMethods.GetUrlFromString(lbl_agenda.Text) != null && HelperMethods.GetUrlFromString(lbl_agenda.Text) != "")
                     {
-                        var uri = (HelperMethods.GetUrlFromString(lbl_agenda.Text));
                         lbl_agenda.GestureRecognizers.Add(tapGestureRecognizerToAgenda);
                     }
                 }

@@ -26,8 +26,7 @@ namespace Bravatec.Xamarin.Shell
         {
             try
             {
-                var result = (DataManager)Bravatec.Xamarin.Forms.Menu.Menu.DataManager;
-                return result;
+                return (DataManager)Bravatec.Xamarin.Forms.Menu.Menu.DataManager;
             }
             catch
             {
