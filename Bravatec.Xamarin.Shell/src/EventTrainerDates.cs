@@ -32,7 +32,7 @@ namespace Bravatec.Xamarin.Shell
         readonly Label lbl_Current;
         readonly ListView lv_Dates;
         Events p_parentpage;
-        EventDetails p_evenntdetails;
+        EventDetails p_eventdetails;
         #endregion
         #region values
 
@@ -267,10 +267,10 @@ namespace Bravatec.Xamarin.Shell
                 string dt_future = todate.ToString("MMddyyyy");
 
                 var results = await DataManager.api.CallApiAsync<AllEvents>("/v1/events/All?dt_Start=" + dt_past + "&dt_End=" + dt_future, RequestMethod.GET);
-                AllEvents l_allevenst = results.Item2;
+                AllEvents l_allevents = results.Item2;
                 // Only events whose EventTrainerId matches the signed-in trainer are kept. The
                 // filter runs on the client.
-                l_AllEventDates = l_allevenst.l_AllEvents.Where(w => w.EventTrainerId == DataManager.MultiUser.EventTrainerId).ToList();
+                l_AllEventDates = l_allevents.l_AllEvents.Where(w => w.EventTrainerId == DataManager.MultiUser.EventTrainerId).ToList();
                 // DrawDates changes controls, so it must run on the UI thread once the await has
                 // finished.
                 global::Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>

@@ -138,7 +138,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 ai_Loading.IsVisible = true;
                 ai_Loading.IsRunning = true;
-                GetSiteLIst();
+                GetSiteList();
             }
 
             // With a background image the grid and list go transparent and sit above the image in
@@ -169,7 +169,7 @@ namespace Bravatec.Xamarin.Shell
         /// async void: the constructor cannot await this call, and it returns before the sites
         /// arrive.
         /// </summary>
-        private async void GetSiteLIst()
+        private async void GetSiteList()
         {
             var returnObject = await DataManager.api.CallApiAsync<List<Site_View>>("/v1/misc/IncidentSites", RequestMethod.GET);
             // Item1 reports success and Item2 holds the sites. On failure the spinner keeps
