@@ -15,11 +15,11 @@ namespace Bravatec.Xamarin.Shell
         Bravatec.Xamarin.Forms.EditorAutoHeight e_reason;
         Course ev;
 
-        public EventCancel(DataManager dataManager, Course parentpage, int i_CancelType)
+        public EventCancel(DataManager dataManager, Course course, int i_CancelType)
             : base(false)
         {
             DataManager = dataManager;
-            ev = parentpage;
+            ev = course;
             s_reason = "";
             if (DataManager.Options.BackgroundImage != null)
                 this.BackgroundImageSource = DataManager.Options.BackgroundImage;

@@ -72,7 +72,7 @@ namespace Bravatec.Xamarin.Shell
         };
         private string s_Title = "", s_TitleDetails = "";
         private bool PastEvent;
-        public EventDetails(DataManager dataManager, object mainparentpage, Bravatec.Core.Models.Api.Event.Course parentpage) : base(false)
+        public EventDetails(DataManager dataManager, object mainparentpage, Bravatec.Core.Models.Api.Event.Course course) : base(false)
         {
             DataManager = dataManager;
 
@@ -85,7 +85,7 @@ namespace Bravatec.Xamarin.Shell
                 p_AlternativeParent = (PathwayAction)mainparentpage;
             }
 
-            ev = parentpage;
+            ev = course;
             if (DataManager.Options.BackgroundImage != null)
                 BackgroundImageSource = DataManager.Options.BackgroundImage;
 
