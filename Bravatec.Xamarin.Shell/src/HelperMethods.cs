@@ -785,11 +785,11 @@ namespace Bravatec.Xamarin.Shell
                                                     TextDecorations = TextDecorations.None;
                                                     fontWeight = FontAttributes.None;
                                                     textColor = Color.Black;
-                                                    var i2 = 1;
+                                                    var itemNumber = 1;
                                                     foreach (var item in TextNode[i].ChildNodes[j].ChildNodes[k].ChildNodes)
                                                     {
-                                                        r = r + i2.ToString() + ". " + item.InnerText + "\n";
-                                                        i2++;
+                                                        r = r + itemNumber.ToString() + ". " + item.InnerText + "\n";
+                                                        itemNumber++;
                                                     }
                                                     text_ = text_ + "\n";
                                                     break;
