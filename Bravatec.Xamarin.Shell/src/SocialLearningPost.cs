@@ -415,7 +415,7 @@ namespace Bravatec.Xamarin.Shell
                     // its dot removed, so a text-only post sends "text".
                     UploadFileApi(new UserUploads
                     {
-                        MultiUserId = ((Bravatec.Xamarin.Forms.MultiUser)dataManager.MultiUser).MultiUserId,
+                        MultiUserId = dataManager.MultiUser.MultiUserId,
                         Title = e_Title.Text,
                         Category = l_Categories[p_Category.SelectedIndex - 1],
                         Tags = !string.IsNullOrWhiteSpace(e_Tags.Text) ? e_Tags.Text : "",

@@ -1423,7 +1423,7 @@ namespace Bravatec.Xamarin.Shell
         {
             // Comment frames are found by their "Comment" ClassId, so other frames on the page are
             // never removed.
-            foreach (View v in this.sl.Children.Where(w => w is Frame && ((Element)w).ClassId == "Comment").ToList())
+            foreach (View v in this.sl.Children.Where(w => w is Frame && w.ClassId == "Comment").ToList())
             {
                 this.sl.Children.Remove(v);
             }

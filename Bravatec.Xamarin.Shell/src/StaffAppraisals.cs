@@ -451,11 +451,11 @@ namespace Bravatec.Xamarin.Shell
                 // (type 2).
                 if (acv.Exists(e => e.ConfigTypeId == 3) && changeLineManager)//is line manager but is trying to change line manager
                 {
-                    await Application.Current.MainPage.Navigation.PushAsync(new AppraisalSelection(dm_DataManager, new List<long> { EmployeeMultiUserId }, (long?)LineManagerMultiUserId, aapr, 3, AppraisalsTerm, false, false, ButtonText, AssignId, HasLineManager));//if it has the line manager type show the line manager options
+                    await Application.Current.MainPage.Navigation.PushAsync(new AppraisalSelection(dm_DataManager, new List<long> { EmployeeMultiUserId }, LineManagerMultiUserId, aapr, 3, AppraisalsTerm, false, false, ButtonText, AssignId, HasLineManager));//if it has the line manager type show the line manager options
                 }
                 else
                 {
-                    await Application.Current.MainPage.Navigation.PushAsync(new AppraisalSelection(dm_DataManager, new List<long> { EmployeeMultiUserId }, (long?)ManagerMultiUserId, aapr, 2, AppraisalsTerm, false, false, ButtonText, AssignId, HasLineManager));//else if its a manager show the manager alone
+                    await Application.Current.MainPage.Navigation.PushAsync(new AppraisalSelection(dm_DataManager, new List<long> { EmployeeMultiUserId }, ManagerMultiUserId, aapr, 2, AppraisalsTerm, false, false, ButtonText, AssignId, HasLineManager));//else if its a manager show the manager alone
                 }
             }
         }

@@ -197,12 +197,12 @@ namespace Bravatec.Xamarin.Shell
 
             // The cast assumes MultiUser is set. Some MultiIds replace the empty-list message with
             // their own text.
-            if (((Bravatec.Xamarin.Forms.MultiUser)DataManager.MultiUser).MultiId == 93227)
+            if (DataManager.MultiUser.MultiId == 93227)
             {
                 lbl_NoStaffAppraisalsMsg.Text = "No Staff Data";
             }
 
-            if (((Bravatec.Xamarin.Forms.MultiUser)DataManager.MultiUser).MultiId == 89672)
+            if (DataManager.MultiUser.MultiId == 89672)
             {
                 lbl_NoStaffAppraisalsMsg.Text = "No Team Found";
             }

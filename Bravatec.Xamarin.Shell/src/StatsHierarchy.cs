@@ -162,7 +162,7 @@ namespace Bravatec.Xamarin.Shell
             // trail, so Back from here returns to DrawRoot.
             if(this.DataManager.MultiUser.HasDescendants != null && this.DataManager.MultiUser.HasDescendants == true)
             {
-                GetDescendants(((MultiUser) this.DataManager.MultiUser).MultiUserId, ((MultiUser) this.DataManager.MultiUser).Firstname + ' ' + ((MultiUser) this.DataManager.MultiUser).Surname);
+                GetDescendants(this.DataManager.MultiUser.MultiUserId, this.DataManager.MultiUser.Firstname + ' ' + this.DataManager.MultiUser.Surname);
             }
             else
             {
@@ -192,7 +192,7 @@ namespace Bravatec.Xamarin.Shell
             // appear together instead of popping in one by one.
             sl_Users.Opacity = 0;
             // The root view shows only the signed-in user as a single row.
-            AddUserToStack(((MultiUser)this.DataManager.MultiUser).MultiUserId, ((MultiUser)this.DataManager.MultiUser).Firstname + ' ' + ((MultiUser)this.DataManager.MultiUser).Surname, this.DataManager.MultiUser.Position, this.DataManager.MultiUser.HasDescendants, this.DataManager.MultiUser.HasDescendants == true);
+            AddUserToStack(this.DataManager.MultiUser.MultiUserId, this.DataManager.MultiUser.Firstname + ' ' + this.DataManager.MultiUser.Surname, this.DataManager.MultiUser.Position, this.DataManager.MultiUser.HasDescendants, this.DataManager.MultiUser.HasDescendants == true);
             sl_Users.FadeTo(1, 250);
         }
 
@@ -421,7 +421,7 @@ namespace Bravatec.Xamarin.Shell
 
                         // Viewing the signed-in user relabels every stats page as "MY STATS"
                         // instead of their name.
-                        if (i_ParentMultiUserId == ((MultiUser)this.DataManager.MultiUser).MultiUserId) { Name = "MY STATS"; }
+                        if (i_ParentMultiUserId == this.DataManager.MultiUser.MultiUserId) { Name = "MY STATS"; }
 
                        s_ParentPage.p_DescStatsV2.LoadDescLoggedInUserStats(i_ParentMultiUserId);
                        s_ParentPage.p_DescStatsV2.ChangeMyStatsLabel(Name);
@@ -490,7 +490,7 @@ namespace Bravatec.Xamarin.Shell
         {
             s_ParentPage.p_DescStatsV2.FailedCoursesFilter = false;
             // Viewing the signed-in user relabels the pages as "MY STATS" instead of their name.
-            if (i_MultiUserId == ((MultiUser)this.DataManager.MultiUser).MultiUserId) { Name = "MY STATS"; }
+            if (i_MultiUserId == this.DataManager.MultiUser.MultiUserId) { Name = "MY STATS"; }
 
             s_ParentPage.p_IndStats.LoadStats(0, i_MultiUserId, Name, Position);
             s_ParentPage.p_IndStats.ChangeMyStatsLabel(Name);

@@ -637,7 +637,7 @@ namespace Bravatec.Xamarin.Shell
                                     g_Content.Children.Add(CanvasView);
 
                                     // Percentage complete
-                                    float t_Percent_float = ((float)currentSummary.NoPassed * 100) / (float)t_Total;
+                                    float t_Percent_float = ((float)currentSummary.NoPassed * 100) / t_Total;
                                     int t_Percent_int = 0;
                                     if (t_Total > 0)
                                         t_Percent_int = Convert.ToInt32(t_Percent_float);

@@ -114,7 +114,7 @@ namespace Bravatec.Xamarin.Shell
                     {
                         (bool reassignSucessful, IdObj iObj) = await System.Threading.Tasks.Task.Run<(bool, IdObj)>(async () =>
                         {
-                            return await DataManager.api.CallApiAsync<IdObj>($"/v1/survey/NewAssign?MultiUserId={((MultiUser)DataManager.MultiUser).MultiUserId}&SurveyId={i_SurveyId}",RequestMethod.POST);
+                            return await DataManager.api.CallApiAsync<IdObj>($"/v1/survey/NewAssign?MultiUserId={DataManager.MultiUser.MultiUserId}&SurveyId={i_SurveyId}",RequestMethod.POST);
                         });
 
                         if (reassignSucessful)

@@ -450,7 +450,7 @@ namespace Bravatec.Xamarin.Shell
                         {
                             // The user list is limited to the site of the signed-in MultiUser.
                             // This cast assumes DataManager.MultiUser is a MultiUser and not null.
-                            return await DataManager.api.CallApiAsync<List<MultiUser>>("/v1/misc/Users?DescendantsBased=false&SiteId=" + ((MultiUser)this.DataManager.MultiUser).SiteId);
+                            return await DataManager.api.CallApiAsync<List<MultiUser>>("/v1/misc/Users?DescendantsBased=false&SiteId=" + this.DataManager.MultiUser.SiteId);
                         }).Result;
                         bool b_MultiUserSuccessful = t2.Item1;
                         List<MultiUser> l_MultiUsers = t2.Item2;
@@ -1205,7 +1205,7 @@ namespace Bravatec.Xamarin.Shell
         {
             // The signed-in MultiUser's id is used when one is set; otherwise the guest id is
             // used.
-            var i_UserId = DataManager.MultiUser != null ? ((MultiUser)DataManager.MultiUser).MultiUserId : i_GuestUser;
+            var i_UserId = DataManager.MultiUser != null ? DataManager.MultiUser.MultiUserId : i_GuestUser;
             Generic_SurveyAnswer gsaAnswerInput = new Generic_SurveyAnswer { SurveyAssignId = sl_survey.SurveyAssignId, SurveyQuestionId = sq.Id, Answer = SubmittedAnswer, Active = true, AmendId = i_UserId};
             var t1 = await DataManager.api.CallApiAsync<IdObj>("/v1/survey/answers/submit", RequestMethod.POST, gsaAnswerInput);
             bool b = t1.Item1;

@@ -23,11 +23,11 @@ namespace Bravatec.Xamarin.Shell
             SurveyAssign = sa_SurveyAssign;
 
             Title = "Summary";
-            global::Xamarin.Forms.NavigationPage.SetHasBackButton((global::Xamarin.Forms.Page)this, true);
-            global::Xamarin.Forms.NavigationPage.SetHasNavigationBar((global::Xamarin.Forms.BindableObject)this, this.DataManager.Options.ShowNavBarMenu);
+            global::Xamarin.Forms.NavigationPage.SetHasBackButton(this, true);
+            global::Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, this.DataManager.Options.ShowNavBarMenu);
 
             if (this.DataManager.Options.BackgroundImage != null)
-                this.BackgroundImageSource = (global::Xamarin.Forms.ImageSource)this.DataManager.Options.BackgroundImage;
+                this.BackgroundImageSource = this.DataManager.Options.BackgroundImage;
 
             this.ai_Loader = new global::Xamarin.Forms.ActivityIndicator()
             {

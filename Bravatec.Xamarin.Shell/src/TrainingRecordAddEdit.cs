@@ -679,12 +679,12 @@ namespace Bravatec.Xamarin.Shell
                     Department = e_Department.Text,
                     Location = e_Location.Text,
                     Active = 1,
-                    CreateId = trecId.HasValue ? (int?)tr_TrainingRecordId.CreateId : (int?)DataManager.MultiUser.MultiUserId,
-                    CreateDate = trecId.HasValue ? (DateTime?)tr_TrainingRecordId.CreateDate.Value : (DateTime?)DateTime.Now,
-                    AmendId = (int?)DataManager.MultiUser.MultiUserId,
+                    CreateId = trecId.HasValue ? tr_TrainingRecordId.CreateId : DataManager.MultiUser.MultiUserId,
+                    CreateDate = trecId.HasValue ? tr_TrainingRecordId.CreateDate.Value : DateTime.Now,
+                    AmendId = DataManager.MultiUser.MultiUserId,
                     AmendDate = (DateTime?)DateTime.Now,
                     Comments = e_Comments.Text,
-                    TrainingRecordId = tr_TrainingRecordId != null ? (decimal)tr_TrainingRecordId.TrainingRecordId : 0
+                    TrainingRecordId = tr_TrainingRecordId != null ? tr_TrainingRecordId.TrainingRecordId : 0
                 };
                 var performPostCall = await DataManager.api.CallApiAsync<IdObj>("/v1/misc/TrainingRecord", RequestMethod.post, trObj);
                 var hadError = performPostCall.Item1;
@@ -863,10 +863,10 @@ namespace Bravatec.Xamarin.Shell
                     Department = e_Department.Text,
                     Location = e_Location.Text,
                     Comments = e_Comments.Text,
-                    CreateDate = tr_TrainingRecordId != null ? tr_TrainingRecordId.CreateDate : (DateTime?)DateTime.Now,
-                    CreateId = tr_TrainingRecordId != null ? tr_TrainingRecordId.CreateId : (int?)DataManager.MultiUser.MultiUserId,
+                    CreateDate = tr_TrainingRecordId != null ? tr_TrainingRecordId.CreateDate : DateTime.Now,
+                    CreateId = tr_TrainingRecordId != null ? tr_TrainingRecordId.CreateId : DataManager.MultiUser.MultiUserId,
                     AmendDate = (DateTime?)DateTime.Now,
-                    AmendId = (int?)DataManager.MultiUser.MultiUserId,
+                    AmendId = DataManager.MultiUser.MultiUserId,
                     EndDate = dp_EndDate.Date,
                     MultiUserId = i_CurrentMultiUserId,
                     Outcome = e_Outcome.Text,

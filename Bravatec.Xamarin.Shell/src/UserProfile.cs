@@ -843,7 +843,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     // This is the share of earned badges as a percentage. For example, 3 earned
                     // out of 12 gives 25, which later becomes star widths of 25 and 75.
-                    persent = (double)l_SourceData.Where(c => c.EarntBadge).Count() / (double)l_SourceData.Count();
+                    persent = (double)l_SourceData.Where(c => c.EarntBadge).Count() / l_SourceData.Count();
                     if (persent > 0)
                         persent = persent * 100;
                 }

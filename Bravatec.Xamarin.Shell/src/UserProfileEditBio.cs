@@ -171,14 +171,14 @@ namespace Bravatec.Xamarin.Shell
         private void UpdateBio()
         {
             // parentId, keyId, tableId, value, createId
-            string s_Query = string.Format("parentId={0}&keyId={1}&tableId=2&", ((Xamarin.Forms.MultiUser)DataManager.MultiUser).MultiUserId, 221);
+            string s_Query = string.Format("parentId={0}&keyId={1}&tableId=2&", DataManager.MultiUser.MultiUserId, 221);
             // Blank or whitespace-only text is saved as the translated "Not set" in place of an
             // empty value. The text is escaped so that &, = and non-ASCII characters cannot break
             // the query string.
             s_Query += "value=" + Uri.EscapeDataString(!string.IsNullOrWhiteSpace(ed_Bio.Text) ? ed_Bio.Text.EncodeNonAsciiCharacters() : HelperMethods.GetTranslationText("Not set", DataManager));
             // createId is the parent profile's MultiUser when one is present, otherwise the
             // signed-in DataManager user.
-            s_Query += String.Format("&createId={0}", ((UserProfile)_parentPage)?.MultiUser != null ?  ((UserProfile)_parentPage).MultiUser.MultiUserId : ((Xamarin.Forms.MultiUser)DataManager.MultiUser).MultiUserId);
+            s_Query += String.Format("&createId={0}", ((UserProfile)_parentPage)?.MultiUser != null ?  ((UserProfile)_parentPage).MultiUser.MultiUserId : DataManager.MultiUser.MultiUserId);
 
             if (config == null || config.Count == 0)
             {

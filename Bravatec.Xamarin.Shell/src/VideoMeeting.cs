@@ -233,8 +233,8 @@ namespace Bravatec.Xamarin.Shell
 
             dp_VideoStartTime = new DatePickerExtended
             {
-                BackgroundColor = (Color)(Device.RuntimePlatform.Equals("iOS") ? (AppInfo.RequestedTheme == AppTheme.Dark ? Color.FromHex("686868") : Color.White) : Color.FromHex("F2F2F2")),
-                TextColor = (Color)(Device.RuntimePlatform.Equals("iOS") && AppInfo.RequestedTheme == AppTheme.Dark ? Color.White : Color.Black),
+                BackgroundColor = (Device.RuntimePlatform.Equals("iOS") ? (AppInfo.RequestedTheme == AppTheme.Dark ? Color.FromHex("686868") : Color.White) : Color.FromHex("F2F2F2")),
+                TextColor = (Device.RuntimePlatform.Equals("iOS") && AppInfo.RequestedTheme == AppTheme.Dark ? Color.White : Color.Black),
                 HeightRequest = 40,
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -265,7 +265,7 @@ namespace Bravatec.Xamarin.Shell
             tp_VideoStartTime = new TimePickerExtended()
             {
                 HeightRequest = 40,
-                BackgroundColor = (Color)(Device.RuntimePlatform.Equals("iOS") ? (AppInfo.RequestedTheme == AppTheme.Dark ? Color.FromHex("686868") : Color.White) : Color.FromHex("F2F2F2")),
+                BackgroundColor = (Device.RuntimePlatform.Equals("iOS") ? (AppInfo.RequestedTheme == AppTheme.Dark ? Color.FromHex("686868") : Color.White) : Color.FromHex("F2F2F2")),
                 TextColor = Color.Black,
                 PlaceholderTextColor = Color.Black,
                 Time = ex_VideoCall?.Start_Date == null ? DateTime.Now.TimeOfDay : ex_VideoCall.Start_Date.TimeOfDay,
@@ -314,8 +314,8 @@ namespace Bravatec.Xamarin.Shell
 
             dp_VideoEndTime = new DatePickerExtended
             {
-                BackgroundColor = (Color)(Device.RuntimePlatform.Equals("iOS") ? (AppInfo.RequestedTheme == AppTheme.Dark ? Color.FromHex("686868") : Color.White) : Color.FromHex("F2F2F2")),
-                TextColor = (Color)(Device.RuntimePlatform.Equals("iOS") && AppInfo.RequestedTheme == AppTheme.Dark ? Color.White : Color.Black),
+                BackgroundColor = (Device.RuntimePlatform.Equals("iOS") ? (AppInfo.RequestedTheme == AppTheme.Dark ? Color.FromHex("686868") : Color.White) : Color.FromHex("F2F2F2")),
+                TextColor = (Device.RuntimePlatform.Equals("iOS") && AppInfo.RequestedTheme == AppTheme.Dark ? Color.White : Color.Black),
                 HeightRequest = 40,
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -346,7 +346,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 HeightRequest = 40,
                 Time = ex_VideoCall?.End_Date == null ? DateTime.Now.TimeOfDay : ex_VideoCall.End_Date.TimeOfDay,
-                BackgroundColor = (Color)(Device.RuntimePlatform.Equals("iOS") ? (AppInfo.RequestedTheme == AppTheme.Dark ? Color.FromHex("686868") : Color.White) : Color.FromHex("F2F2F2")),
+                BackgroundColor = (Device.RuntimePlatform.Equals("iOS") ? (AppInfo.RequestedTheme == AppTheme.Dark ? Color.FromHex("686868") : Color.White) : Color.FromHex("F2F2F2")),
                 TextColor = dm.Options.DarkText,
                 Margin = new Thickness(0, 0),
                 FontSize = 15,
@@ -643,7 +643,7 @@ namespace Bravatec.Xamarin.Shell
                                                                      {
                                                                          try
                                                                          {
-                                                                             VideoCallMeeting JustVideoCallMeeting = new VideoCallMeeting { Start_Date = start, End_Date = end, Title = e_VideoCallName.Text, l_Attendees = l_Attendees.Select(t => t.Id).ToList(), Id = NewCall ? (int?)null : Id};
+                                                                             VideoCallMeeting JustVideoCallMeeting = new VideoCallMeeting { Start_Date = start, End_Date = end, Title = e_VideoCallName.Text, l_Attendees = l_Attendees.Select(t => t.Id).ToList(), Id = NewCall ? null : Id};
                                                                              (bool Success, bool CreatedOk) = await dm.api.CallApiAsync<bool>("/v1/events/VideoMeeting", RequestMethod.Put, JustVideoCallMeeting);
                                                                              // The call only succeeds when the request went
                                                                              // through and the server returned true. Both are

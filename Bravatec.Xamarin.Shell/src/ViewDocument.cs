@@ -302,7 +302,7 @@ namespace Bravatec.Xamarin.Shell
             DataManager.DataAccess.CallProcedure(DataManager.SessionId, "Set_MultiUsers_Notification_Email_Address",
                     new List<Param>
                     {
-                        new Param("MultiUserId", ((MultiUser)DataManager.MultiUser).MultiUserId),
+                        new Param("MultiUserId", DataManager.MultiUser.MultiUserId),
                         new Param("Email_Address", _emailEntry.Entry.Text.AsEmail())
                     },
                     (ar) =>
@@ -475,7 +475,7 @@ namespace Bravatec.Xamarin.Shell
         {
             // Blocks the calling thread until the API returns; calling this from the UI thread can
             // freeze the page while the call runs.
-            var t_result = Task.Run(async () => { return await DataManager.api.CallApiAsync<List<Generic_Configuration>>(String.Format("/v1/misc/GenericConfig?TableId={0}&parentIds={1}&keys={2}", 1, ((MultiUser)DataManager.MultiUser).MultiId, 218)); }).Result;
+            var t_result = Task.Run(async () => { return await DataManager.api.CallApiAsync<List<Generic_Configuration>>(String.Format("/v1/misc/GenericConfig?TableId={0}&parentIds={1}&keys={2}", 1, DataManager.MultiUser.MultiId, 218)); }).Result;
             var success = t_result.Item1;
             var result = t_result.Item2;
             // When the call fails, no event is raised, so listeners get no answer at all.
@@ -496,7 +496,7 @@ namespace Bravatec.Xamarin.Shell
                 // The last entry with key id 218 counts as the latest terms; if there is none,
                 // _latestTerms is null and the steps that follow go to the catch block.
                 _latestTerms = _terms.LastOrDefault(term => term.Generic_Configuration_Key_Id == 218);
-                var t_result = Task.Run(async () => { return await DataManager.api.CallApiAsync<List<Generic_Configuration>>(String.Format("/v1/misc/GenericConfig?TableId={0}&parentIds={1}&keys={2}", 17, ((MultiUser)DataManager.MultiUser).MultiUserId, 219)); }).Result;
+                var t_result = Task.Run(async () => { return await DataManager.api.CallApiAsync<List<Generic_Configuration>>(String.Format("/v1/misc/GenericConfig?TableId={0}&parentIds={1}&keys={2}", 17, DataManager.MultiUser.MultiUserId, 219)); }).Result;
                 var success = t_result.Item1;
                 var result = t_result.Item2;
                 if (success)
