@@ -287,7 +287,7 @@ namespace Bravatec.Xamarin.Shell
             // Display_Type 20 with the "Edit Survey" label puts the page in review mode.
             // NextUnansweredQuestion then always restarts from the first question and the first
             // section.
-            if (surveylist.Display_Type == 20)
+            if (surveylist.Display_Type == (int)Statics.SurveyDisplayType.Ask_A_Question)
             {
                 if (surveyAction?.Text == "Edit Survey")
                 {
@@ -624,7 +624,7 @@ namespace Bravatec.Xamarin.Shell
                 if (surveylist.Status == "Submitted")
                 {
 
-                    if (surveylist.Display_Type == 20)
+                    if (surveylist.Display_Type == (int)Statics.SurveyDisplayType.Ask_A_Question)
                     {
                         surveyAction.Text = "Edit Survey";
                     }

@@ -506,13 +506,13 @@ namespace Bravatec.Xamarin.Shell
             // Complete surveys, and Submitted ones whose Display_Type is not 20, open the summary.
             // Submitted surveys with Display_Type 20 get a Review/Edit choice. Everything else
             // goes on to SurveyInfo below.
-            if (sl.Status == "Complete" || (sl.Status == "Submitted" && sl.Display_Type != 20))
+            if (sl.Status == "Complete" || (sl.Status == "Submitted" && sl.Display_Type != (int)Statics.SurveyDisplayType.Ask_A_Question))
             {
                 await Navigation.PushAsync(new SurveySummary(DataManager, sl));
                 return;
             }
 
-            if (sl.Display_Type == 20 && sl.Status == "Submitted")
+            if (sl.Display_Type == (int)Statics.SurveyDisplayType.Ask_A_Question && sl.Status == "Submitted")
             {
                 var action = await DisplayActionSheet(sl.Title, "Cancel", null, "Review", "Edit");
                 switch (action)
