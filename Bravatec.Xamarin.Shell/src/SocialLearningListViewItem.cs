@@ -365,8 +365,8 @@ namespace Bravatec.Xamarin.Shell
                 {
                     //Send API call
                     //Using Task.Run to be sure no stack corruption
-                    var test = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/LikeUserUpload?UserUploadId={Id}&Like=1", Bravatec.Xamarin.Forms.RequestMethod.PUT, null, null, false)).Result;
-                    if (test.Item1 && test.Item2)
+                    var result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/LikeUserUpload?UserUploadId={Id}&Like=1", Bravatec.Xamarin.Forms.RequestMethod.PUT, null, null, false)).Result;
+                    if (result.Item1 && result.Item2)
                     {
                         Navigating = false;
                     }
@@ -399,8 +399,8 @@ namespace Bravatec.Xamarin.Shell
                 {
                     //Send API call
                     //Using Task.Run to be sure no stack corruption
-                    var test = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/LikeUserUpload?UserUploadId={Id}&Like=0&Dislike=0", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false)).Result;
-                    if (test.Item1 && test.Item2)
+                    var result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/LikeUserUpload?UserUploadId={Id}&Like=0&Dislike=0", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false)).Result;
+                    if (result.Item1 && result.Item2)
                     {
                         Navigating = false;
                     }
@@ -453,8 +453,8 @@ namespace Bravatec.Xamarin.Shell
                 {
                     //Send API call
                     //Using Task.Run to be sure no stack corruption
-                    var test = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/LikeUserUpload?UserUploadId={Id}&Like=0", Bravatec.Xamarin.Forms.RequestMethod.PUT, null, null, false)).Result;
-                    if (test.Item1 && test.Item2)
+                    var result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/LikeUserUpload?UserUploadId={Id}&Like=0", Bravatec.Xamarin.Forms.RequestMethod.PUT, null, null, false)).Result;
+                    if (result.Item1 && result.Item2)
                     {
                         Navigating = false;
                     }
@@ -489,8 +489,8 @@ namespace Bravatec.Xamarin.Shell
                 {
                     //Send API call
                     //Using Task.Run to be sure no stack corruption
-                    var test = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/LikeUserUpload?UserUploadId={Id}&Like=0&Dislike=0", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false)).Result;
-                    if (test.Item1 && test.Item2)
+                    var result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/LikeUserUpload?UserUploadId={Id}&Like=0&Dislike=0", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false)).Result;
+                    if (result.Item1 && result.Item2)
                     {
                         Navigating = false;
                     }
@@ -577,8 +577,8 @@ namespace Bravatec.Xamarin.Shell
                 Navigating = true;
                 try
                 {
-                    var test = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/AmendUserUpload?Action=Archive&UserUploadId={Id}", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false)).Result;
-                    if (test.Item1 && test.Item2)
+                    var result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/AmendUserUpload?Action=Archive&UserUploadId={Id}", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false)).Result;
+                    if (result.Item1 && result.Item2)
                     {
                         // The lists and alerts are touched only on the main thread, because the
                         // collections may be bound to the UI.
@@ -639,10 +639,10 @@ namespace Bravatec.Xamarin.Shell
             Navigating = true;
             try
             {
-                var test = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/AmendUserUpload?Action=Approve&UserUploadId={Id}", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false)).Result;
+                var result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/AmendUserUpload?Action=Approve&UserUploadId={Id}", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false)).Result;
                 // Approve and reject check only Item1, the call's own success. Like, dislike and
                 // archive also require the returned bool, Item2.
-                if (test.Item1)
+                if (result.Item1)
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -678,8 +678,8 @@ namespace Bravatec.Xamarin.Shell
             Navigating = true;
             try
             {
-                var test = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/AmendUserUpload?Action=Reject&UserUploadId={Id}", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false)).Result;
-                if (test.Item1)
+                var result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/AmendUserUpload?Action=Reject&UserUploadId={Id}", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false)).Result;
+                if (result.Item1)
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
