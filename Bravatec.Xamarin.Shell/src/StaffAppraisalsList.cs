@@ -396,9 +396,9 @@ namespace Bravatec.Xamarin.Shell
                                 _muids.Add(new Bravatec.Core.Models.Api.User.Multiuser { Id = multiId });
                             }
 
-                            (bool success2, List<Appraisal_Config_Visibility> l_Config) = await DataManager.api.CallApiAsync<List<Appraisal_Config_Visibility>>("/v2/appraisals/Visible/Team", RequestMethod.POST, _muids, null, false);
+                            (bool success, List<Appraisal_Config_Visibility> l_Config) = await DataManager.api.CallApiAsync<List<Appraisal_Config_Visibility>>("/v2/appraisals/Visible/Team", RequestMethod.POST, _muids, null, false);
 
-                            if (success2 && l_Config != null)
+                            if (success && l_Config != null)
                             {
                                 ShowAppraisalsActionSheet(l_Config);
                             }
