@@ -862,7 +862,7 @@ namespace Bravatec.Xamarin.Shell
             this.DataManager.DataAccess.CallMIRIVO(this.DataManager.SessionId,
                                                             "nextgendescendantstatssummary",
                                                             new List<Param> { new Param("MultiUserId", MultiUserId) },
-                                                            (AsyncCallback)(res =>
+                                                            res =>
                                                             {
                                                                 try
                                                                 {
@@ -1010,7 +1010,7 @@ namespace Bravatec.Xamarin.Shell
                                                                 catch
                                                                 {
                                                                 }
-                                                            }));
+                                                            });
         }
 
         /// <summary>
