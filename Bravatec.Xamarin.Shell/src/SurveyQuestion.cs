@@ -363,10 +363,9 @@ namespace Bravatec.Xamarin.Shell
             };
             // Only a Mandatory value of exactly "false" starts as "Next" and enabled. Any other
             // value, including null, starts as "Submit" and disabled until an answer is given.
-            global::Xamarin.Forms.Button tap_Submit = new global::Xamarin.Forms.Button { CornerRadius = 0, BorderWidth = 2, FontFamily = DataManager.Options.TextFamily, FontSize = DataManager.Options.SecondaryTextSize, Text = sq.Mandatory == "false" ? "Next" : "Submit", BackgroundColor = DataManager.Options.ButtonBackground, TextColor = DataManager.Options.ButtonText, HeightRequest = 45, BorderColor = Color.Transparent, AutomationId = "srvys_SurveyQuestion_SubmitBtn" };
+            btn_Submit = new global::Xamarin.Forms.Button { CornerRadius = 0, BorderWidth = 2, FontFamily = DataManager.Options.TextFamily, FontSize = DataManager.Options.SecondaryTextSize, Text = sq.Mandatory == "false" ? "Next" : "Submit", BackgroundColor = DataManager.Options.ButtonBackground, TextColor = DataManager.Options.ButtonText, HeightRequest = 45, BorderColor = Color.Transparent, AutomationId = "srvys_SurveyQuestion_SubmitBtn" };
             // Later code compares button Text against "Next", "Submit" and "Save and Quit" to
             // decide what to do, so these strings act as state.
-            btn_Submit = tap_Submit;
             btn_Submit.Clicked += Btn_Submit_Clicked;
             if (btn_Submit.Text != "Next")
             {
@@ -375,8 +374,7 @@ namespace Bravatec.Xamarin.Shell
             Grid grid_Footer = new Grid { Margin = new Thickness(10, 0) };
             grid_Footer.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
             grid_Footer.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-            global::Xamarin.Forms.Button tap_BackTestster = new global::Xamarin.Forms.Button { CornerRadius = 0, BorderWidth = 2, FontFamily = DataManager.Options.TextFamily, FontSize = DataManager.Options.SecondaryTextSize, Text = "Back", BackgroundColor = DataManager.Options.ButtonBackground, TextColor = DataManager.Options.ButtonText, HeightRequest = 45, BorderColor = Color.Transparent, AutomationId = "srvys_SurveyQuestion_BackBtn" };
-            btn_Back = tap_BackTestster;
+            btn_Back = new global::Xamarin.Forms.Button { CornerRadius = 0, BorderWidth = 2, FontFamily = DataManager.Options.TextFamily, FontSize = DataManager.Options.SecondaryTextSize, Text = "Back", BackgroundColor = DataManager.Options.ButtonBackground, TextColor = DataManager.Options.ButtonText, HeightRequest = 45, BorderColor = Color.Transparent, AutomationId = "srvys_SurveyQuestion_BackBtn" };
             btn_Back.Clicked += Btn_Back_Clicked;
             grid_Footer.Children.Add(btn_Back, 0, 0);
             grid_Footer.Children.Add(btn_Submit, 1, 0);
@@ -387,8 +385,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 grid_Main.Children.Add(scrollView_Content, 0, 3);
             }
-            global::Xamarin.Forms.Button tap_SaveQuit = new global::Xamarin.Forms.Button { CornerRadius = 0, BorderWidth = 2, FontFamily = DataManager.Options.TextFamily, FontSize = DataManager.Options.SecondaryTextSize, Text = "Save and Quit", BackgroundColor = DataManager.Options.ButtonBackground, TextColor = DataManager.Options.ButtonText, HeightRequest = 45, BorderColor = Color.Transparent, Margin = new Thickness(10, 0), AutomationId = "srvys_SurveyQuestion_SaveQuitBtn" };
-            btn_SaveQuit = tap_SaveQuit;
+            btn_SaveQuit = new global::Xamarin.Forms.Button { CornerRadius = 0, BorderWidth = 2, FontFamily = DataManager.Options.TextFamily, FontSize = DataManager.Options.SecondaryTextSize, Text = "Save and Quit", BackgroundColor = DataManager.Options.ButtonBackground, TextColor = DataManager.Options.ButtonText, HeightRequest = 45, BorderColor = Color.Transparent, Margin = new Thickness(10, 0), AutomationId = "srvys_SurveyQuestion_SaveQuitBtn" };
             grid_Main.Children.Add(btn_SaveQuit, 0, 6);
             // Save and Quit runs the same submit path, passing this button as sender. Its text
             // "Save and Quit" is what turns on the save-and-quit branches in Btn_Submit_Clicked.
