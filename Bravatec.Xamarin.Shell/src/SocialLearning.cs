@@ -24,7 +24,7 @@ namespace Bravatec.Xamarin.Shell
         SocialLearningListViewItem LastSeenItem;
         int? TimeFrame;
         public bool ChildContextChanged;
-        SocialLearningListViewItem d_lastInList;
+        SocialLearningListViewItem lastAppearedItem;
         internal List<SocialWithReadFlag> l_Social = new List<SocialWithReadFlag>();
         public ObservableCollection<UserUploads> l_SocialLearningItems = new ObservableCollection<UserUploads>();
         int i_CurrentPage = 1;
@@ -155,13 +155,13 @@ namespace Bravatec.Xamarin.Shell
                 lv_Live = new ListView(ListViewCachingStrategy.RetainElement) { HasUnevenRows = true, BackgroundColor = Color.White, SeparatorVisibility = SeparatorVisibility.None };
                 lv_Live.ItemAppearing += (sender, e) =>
                 {
-                    d_lastInList = e.Item as SocialLearningListViewItem;
+                    lastAppearedItem = e.Item as SocialLearningListViewItem;
                     // Paging trigger: when the row that just appeared is the last row bound to the
                     // list, the next page is requested. A visible ai_Loading means a request is
                     // already running, so it stops a second request for the same page while the
                     // user sits at the bottom.
                     SocialLearningListViewItem lastInList = lv_Live.ItemsSource.Cast<SocialLearningListViewItem>().Last();
-                    if (lastInList == d_lastInList && !ai_Loading.IsVisible)
+                    if (lastInList == lastAppearedItem && !ai_Loading.IsVisible)
                     {
                         LastSeenItem = lastInList;
                         DisableListViewWhileLoading();
