@@ -558,9 +558,9 @@ namespace Bravatec.Xamarin.Shell
                 if (DataManager.l_VideoItems.Count(c => c.ResourceType != "Thumbnail") > 0)
                 {
                     g_Vids.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(150) });
-                    Label lbl_NoOTwateritems = new Label() { Text = "No videos", TextColor = Options.DarkText, HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center, FontSize = this.Options.SecondaryTextSize, FontFamily = this.Options.TextFamily };
-                    Grid.SetColumnSpan(lbl_NoOTwateritems, 2);
-                    g_Vids.Children.Add(lbl_NoOTwateritems);
+                    Label lbl_NoVideos = new Label() { Text = "No videos", TextColor = Options.DarkText, HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center, FontSize = this.Options.SecondaryTextSize, FontFamily = this.Options.TextFamily };
+                    Grid.SetColumnSpan(lbl_NoVideos, 2);
+                    g_Vids.Children.Add(lbl_NoVideos);
 
                     return;
                 }
