@@ -76,8 +76,8 @@ namespace Bravatec.Xamarin.Shell
         {
             try
             {
-                var (added, info) = await _dataManager.api.CallApiAsync<List<UserUploadReactionInfo>>($"/v1/misc/UserUploadLikes?UploadId={_upload.Id}&Dislike={d_Dislike}");
-                if (added)
+                var (success, info) = await _dataManager.api.CallApiAsync<List<UserUploadReactionInfo>>($"/v1/misc/UserUploadLikes?UploadId={_upload.Id}&Dislike={d_Dislike}");
+                if (success)
                 {
                     GetInfoCompleted(info);
                 }
@@ -107,14 +107,14 @@ namespace Bravatec.Xamarin.Shell
 
                 if (_dislikesOnly == 0)
                 {
-                    var (added, dislikesData) = Task.Run(async () =>
+                    var (success, dislikesData) = Task.Run(async () =>
                      {
                          // The pre-increment sets _dislikesOnly to 1 in the same step, so the
                          // recursive call takes the else branch and draws instead of fetching
                          // again.
                          return await _dataManager.api.CallApiAsync<List<UserUploadReactionInfo>>($"/v1/misc/UserUploadLikes?UploadId={_upload.Id}&Dislike={++_dislikesOnly}");
                      }).Result;
-                    if (added)
+                    if (success)
                     {
                         GetInfoCompleted(dislikesData);
                     }
@@ -209,7 +209,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     return await _dataManager.api.CallApiAsync<Dictionary<string, string>>($"/v1/news/AzureUrl?ContainerName=userprofilepics&Filename={info.ResourceId}.jpg");
                 }).Result;
-                var (added, url) = data;
+                var (success, url) = data;
                 // The first dictionary value is used as the URL; an empty result leaves the
                 // placeholder.
                 var d = url.Count > 0 ? url.First().Value : "";

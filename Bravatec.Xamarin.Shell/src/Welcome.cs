@@ -97,11 +97,11 @@ namespace Bravatec.Xamarin.Shell
                             return await dataManager.api.CallApiAsync<Resources>($"/v1/bookshelf/ResourceId?Id={terms.ResourceId}&GetAzureUrl=true");
                         });
 
-                        var (added, resource) = await result;
+                        var (success, resource) = await result;
                         // Continue is enabled only when the call reports success and returns a
                         // non-blank AzureUrl; any exception is swallowed, leaving the button
                         // disabled.
-                        if (added && !string.IsNullOrWhiteSpace(resource.AzureUrl))
+                        if (success && !string.IsNullOrWhiteSpace(resource.AzureUrl))
                         {
                             // Opening the link and enabling the button touch the UI, so they are
                             // marshalled back to the main thread.
