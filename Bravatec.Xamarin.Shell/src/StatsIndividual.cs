@@ -536,7 +536,7 @@ namespace Bravatec.Xamarin.Shell
                     t_Brand = "";
                 }
 
-                var (t_Summary, t_SummaryStats) = await DataManager.api.CallApiAsync<List<MIRIVONextGenStatsSummary>>(string.Format("/v1/stats/IndividualStatsSummary?CurrentMultiUserId={0}", i_CurrentMultiUserId) + t_Brand, RequestMethod.GET);
+                var (t_Success, t_SummaryStats) = await DataManager.api.CallApiAsync<List<MIRIVONextGenStatsSummary>>(string.Format("/v1/stats/IndividualStatsSummary?CurrentMultiUserId={0}", i_CurrentMultiUserId) + t_Brand, RequestMethod.GET);
                 
                 if (t_SummaryStats != null && t_SummaryStats.Count > 0)
                 {
