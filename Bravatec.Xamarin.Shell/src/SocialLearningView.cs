@@ -586,12 +586,12 @@ namespace Bravatec.Xamarin.Shell
                     TextColor = this.DataManager.Options.DarkText,
                     HorizontalOptions = LayoutOptions.Center
                 };
-                var TapGestureRecognizer = new TapGestureRecognizer();
-                TapGestureRecognizer.Tapped += (sender, e) =>
+                var tap_LikeCount = new TapGestureRecognizer();
+                tap_LikeCount.Tapped += (sender, e) =>
                 {
                     Navigation.PushAsync(new SocialLearningViewInfo(this.DataManager, u_ItemInfo, ReactionType.Like));
                 };
-                lbl_LikeCount.GestureRecognizers.Add(TapGestureRecognizer);
+                lbl_LikeCount.GestureRecognizers.Add(tap_LikeCount);
                 g_LikeDislike.Children.Add(lbl_LikeCount, 0, 1);
 
                 lbl_DislikeCount = new Label
@@ -601,12 +601,12 @@ namespace Bravatec.Xamarin.Shell
                     TextColor = this.DataManager.Options.DarkText,
                     HorizontalOptions = LayoutOptions.Center
                 };
-                var TapGestureRecognizer2 = new TapGestureRecognizer();
-                TapGestureRecognizer2.Tapped += (sender, e) =>
+                var tap_DislikeCount = new TapGestureRecognizer();
+                tap_DislikeCount.Tapped += (sender, e) =>
                 {
                     Navigation.PushAsync(new SocialLearningViewInfo(this.DataManager, u_ItemInfo, ReactionType.Dislike));
                 };
-                lbl_DislikeCount.GestureRecognizers.Add(TapGestureRecognizer2);
+                lbl_DislikeCount.GestureRecognizers.Add(tap_DislikeCount);
 
                 // When dislikes are hidden the dislike button and count are created but never
                 // added; the like controls span both columns instead.
