@@ -548,7 +548,7 @@ namespace Bravatec.Xamarin.Shell.Controls
 
                 try
                 {
-                    if ((await _api.CallApiAsync<bool>(string.Format("/v1/news/Like?NewsId={0}&MultiUserId={1}", NewsItemId, ((MultiUser)DataManager.MultiUser).MultiUserId), RequestMethod.Post)).Item1)
+                    if ((await _api.CallApiAsync<bool>(string.Format("/v1/news/Like?NewsId={0}&MultiUserId={1}", NewsItemId, DataManager.MultiUser.MultiUserId), RequestMethod.Post)).Item1)
                     {
                         Navigating = false;
                     }
@@ -576,7 +576,7 @@ namespace Bravatec.Xamarin.Shell.Controls
 
                 try
                 {
-                    if ((await _api.CallApiAsync<bool>(string.Format("/v1/news/Like?NewsId={0}&MultiUserId={1}", NewsItemId, ((MultiUser)DataManager.MultiUser).MultiUserId), RequestMethod.Unlike)).Item1)
+                    if ((await _api.CallApiAsync<bool>(string.Format("/v1/news/Like?NewsId={0}&MultiUserId={1}", NewsItemId, DataManager.MultiUser.MultiUserId), RequestMethod.Unlike)).Item1)
                     {
                         Navigating = false;
                     }
@@ -887,7 +887,7 @@ namespace Bravatec.Xamarin.Shell.Controls
                     {
                         var key = string.Format("{0};{1};newsmedia;{2}",
                             DataManager.SingleUser == null ? "0" : DataManager.SingleUser.SingleId.ToString(),
-                            DataManager.MultiUser == null ? "0" : ((MultiUser)DataManager.MultiUser).MultiUserId.ToString(),
+                            DataManager.MultiUser == null ? "0" : DataManager.MultiUser.MultiUserId.ToString(),
                             NewsId);
 
                         try

@@ -1087,7 +1087,7 @@ namespace Bravatec.Xamarin.Shell.Menu
                 // Unseen_Count comes from the summary that GetActivity stores; the red dot shows
                 // on the Activity tile only when that tile is not focused and the count is
                 // positive.
-                count = (int)DataManager.av_SummaryCount.Unseen_Count;
+                count = DataManager.av_SummaryCount.Unseen_Count;
                 //so adding the activity notification bubble
                 if (o_options.FooterFocus != kvp_Items[i].Value && kvp_Items[i].Key == "Activity" && count > 0)
                 {

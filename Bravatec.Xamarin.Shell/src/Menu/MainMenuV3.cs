@@ -115,7 +115,7 @@ namespace Bravatec.Xamarin.Shell.Menu
             {
 
                     //not the best way but fine for now. The string value in the options need to be the exact same as the parameter name
-                    foreach (var item in ((JObject)JObject.Parse(branding)).Properties())
+                    foreach (var item in JObject.Parse(branding).Properties())
                     {
                         try
                         {
@@ -838,12 +838,12 @@ namespace Bravatec.Xamarin.Shell.Menu
                 }
                 else
                 {
-                    channel = (Bravatec.Core.Models.Api.Campus.Channel)o_options.l_Channels.FirstOrDefault(t => { return t.Id == ChannelId; });
+                    channel = o_options.l_Channels.FirstOrDefault(t => { return t.Id == ChannelId; });
                 }
             }
             else
             {
-                channel = (Bravatec.Core.Models.Api.Campus.Channel)o_options.l_Channels.FirstOrDefault(t => { return Channel != "" ? t.Name.ToLower() == Channel.ToLower() : t.Name.ToLower() != "header"; });
+                channel = o_options.l_Channels.FirstOrDefault(t => { return Channel != "" ? t.Name.ToLower() == Channel.ToLower() : t.Name.ToLower() != "header"; });
             }
 
             if (channel == null)
@@ -1120,7 +1120,7 @@ namespace Bravatec.Xamarin.Shell.Menu
                             };
                             splashItem.Children.Add(viewResource, 0, 2);
 
-                            ((Grid)((Bravatec.Xamarin.Forms.Menu.MenuContainerPage)(Bravatec.Xamarin.Forms.Menu.Menu)Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault(l => { return l is Bravatec.Xamarin.Forms.Menu.Menu; })).BaseContent).Children.Add(
+                            ((Bravatec.Xamarin.Forms.Menu.Menu)Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault(l => { return l is Bravatec.Xamarin.Forms.Menu.Menu; })).BaseContent.Children.Add(
                                     splashItem
                                     );
                             DataManager.Options.AllowMenuNavigation = false;
@@ -1135,7 +1135,7 @@ namespace Bravatec.Xamarin.Shell.Menu
                                         await DataManager.api.CallApiAsync<JValue>($"/v1/campus/splash/item/{SplashItems[0].Id}/viewed", RequestMethod.GET))
                                         .Result;
 
-                                    ((Grid)((Bravatec.Xamarin.Forms.Menu.MenuContainerPage)(Bravatec.Xamarin.Forms.Menu.Menu)Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault(l => { return l is Bravatec.Xamarin.Forms.Menu.Menu; })).BaseContent).Children.Remove(
+                                    ((Bravatec.Xamarin.Forms.Menu.Menu)Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault(l => { return l is Bravatec.Xamarin.Forms.Menu.Menu; })).BaseContent.Children.Remove(
                                     splashItem
                                     );
 
@@ -1231,7 +1231,7 @@ namespace Bravatec.Xamarin.Shell.Menu
 
             var item = new MenuSidebarItem
             {
-                Title = ((string)tileName.Replace("Channel~", "")).Format(layout.Options.MenuTileTextType),
+                Title = tileName.Replace("Channel~", "").Format(layout.Options.MenuTileTextType),
                 ButtonClickEvents = tile.ButtonClickEvents,
                 Token = tile.Token,
                 DividerRow = new GridLength(0, GridUnitType.Absolute),
@@ -1443,7 +1443,7 @@ namespace Bravatec.Xamarin.Shell.Menu
                 int UnseenCount = 0;
 
                 // A null av_SummaryCount throws here and stops the footer from being built.
-                UnseenCount = (int)DataManager.av_SummaryCount.Unseen_Count;
+                UnseenCount = DataManager.av_SummaryCount.Unseen_Count;
 
                 // The red dot is shown only on an Activity item that is not focused and has unseen
                 // activity. ActivityBubbleShowing records whether it was shown while Home had

@@ -120,7 +120,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
             this.i_BaseCategoryId = this.i_RootCategoryId = RootCategoryId;
 
             // MultiUser must be a MultiUser instance, or this cast throws during construction.
-            PlaceholderMuId = ((MultiUser)DataManager.MultiUser).MultiUserId == 2090299;
+            PlaceholderMuId = DataManager.MultiUser.MultiUserId == 2090299;
 
             this.parentPage = parentPage;
 
@@ -1545,7 +1545,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                 // Runs synchronously before the item opens. A failed call only shows the fault
                 // message and opening continues.
                 var result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>
-                   ($"/v1/bookshelf/MarkResource?Id={ResourceId}&MultiuserId={((MultiUser)DataManager.MultiUser).MultiUserId}",
+                   ($"/v1/bookshelf/MarkResource?Id={ResourceId}&MultiuserId={DataManager.MultiUser.MultiUserId}",
                    RequestMethod.Put)).Result;
             }
             catch

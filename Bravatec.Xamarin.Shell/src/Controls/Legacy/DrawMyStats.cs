@@ -153,7 +153,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
             btnDocs.Clicked += (sender, e2) => { Navigation.PushAsync(new DocumentsList(DataManager, null, 0)); };
 
             // True only when the multi user has a PositionId equal to 100.
-            bool b_MultiUserPositionId = (dataManager.MultiUser != null) && (((Bravatec.Xamarin.Forms.MultiUser)dataManager.MultiUser).PositionId.HasValue && ((Bravatec.Xamarin.Forms.MultiUser)dataManager.MultiUser).PositionId.Value == 100);
+            bool b_MultiUserPositionId = (dataManager.MultiUser != null) && (dataManager.MultiUser.PositionId.HasValue && dataManager.MultiUser.PositionId.Value == 100);
 
             if (dataManager.MultiUser != null)
             {
@@ -162,7 +162,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                 // flags.
                 if (dataManager.MultiUser.GenericConfigMultiLevel.Where(t => t.Generic_Configuration_Key_Id == 435 && t.Value == "1").Count() > 0)
                 {
-                    if (dataManager.MultiUser.HasSiteDescendants || b_MultiUserPositionId || dataManager.MultiUser.ShowIncidentsButton || (((Bravatec.Xamarin.Forms.MultiUser)dataManager.MultiUser).IncidentAdmin.HasValue && ((Bravatec.Xamarin.Forms.MultiUser)dataManager.MultiUser).IncidentAdmin.Value == 1))
+                    if (dataManager.MultiUser.HasSiteDescendants || b_MultiUserPositionId || dataManager.MultiUser.ShowIncidentsButton || (dataManager.MultiUser.IncidentAdmin.HasValue && dataManager.MultiUser.IncidentAdmin.Value == 1))
                     {
                         btn_Incidents = new Button { Text = "Incidents", HeightRequest = 45, CornerRadius = 0, FontSize = dataManager.Options.PrimaryTextSize, TextColor = dataManager.Options.ButtonText, BackgroundColor = dataManager.Options.Primary, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Center, AutomationId = "sts_ind_IncidentsButton" };
 
@@ -175,7 +175,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                             // If not manager we ahve to find or get the site
                             if (!dataManager.MultiUser.HasSiteDescendants)
                             {
-                                if (((Bravatec.Xamarin.Forms.MultiUser)dataManager.MultiUser).SiteId.HasValue)
+                                if (dataManager.MultiUser.SiteId.HasValue)
                                 {
                                     // A cached site list is reused; otherwise the sites are
                                     // fetched once and stored on DataManager for later visits.
@@ -310,7 +310,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
         {
             // Matches the user's own site. When it is not in the list, the general site list page
             // opens instead.
-            var site = DataManager.l_Sites.FirstOrDefault(f => f.SiteId == ((Bravatec.Xamarin.Forms.MultiUser)DataManager.MultiUser).SiteId.Value);
+            var site = DataManager.l_Sites.FirstOrDefault(f => f.SiteId == DataManager.MultiUser.SiteId.Value);
 
             if (site != null)
             {
@@ -343,9 +343,9 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
         {
             // Get the stats of the currently logged in user. 
             int SingleId = DataManager.SingleUser != null ? DataManager.SingleUser.SingleId : 0;
-            int MultiUserId = DataManager.MultiUser != null ? ((Bravatec.Xamarin.Forms.MultiUser)DataManager.MultiUser).MultiUserId : 0;
+            int MultiUserId = DataManager.MultiUser != null ? DataManager.MultiUser.MultiUserId : 0;
             
-            string Name = DataManager.SingleUser != null ? DataManager.SingleUser.Firstname + " " + DataManager.SingleUser.Surname : ((Bravatec.Xamarin.Forms.MultiUser)DataManager.MultiUser).Firstname + " " + ((Bravatec.Xamarin.Forms.MultiUser)DataManager.MultiUser).Surname;
+            string Name = DataManager.SingleUser != null ? DataManager.SingleUser.Firstname + " " + DataManager.SingleUser.Surname : DataManager.MultiUser.Firstname + " " + DataManager.MultiUser.Surname;
             string Position = DataManager.MultiUser != null && !String.IsNullOrWhiteSpace(DataManager.MultiUser.Position) ? DataManager.MultiUser.Position : "";
             LoadStats(SingleId, MultiUserId, Name, Position);
         }
@@ -421,7 +421,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                 // The summary is requested for the logged-in multi user's id, not for the
                 // MultiUserId passed in. A null MultiUser makes the cast fail, and the catch then
                 // goes on to the course list.
-                var result = await DataManager.api.CallApiAsync<List<MIRIVONextGenStatsSummary>>($"/v1/stats/IndividualStatsSummary?CurrentMultiUserId={((Bravatec.Xamarin.Forms.MultiUser)DataManager.MultiUser).MultiUserId}" + Branding, RequestMethod.GET);
+                var result = await DataManager.api.CallApiAsync<List<MIRIVONextGenStatsSummary>>($"/v1/stats/IndividualStatsSummary?CurrentMultiUserId={DataManager.MultiUser.MultiUserId}" + Branding, RequestMethod.GET);
                 var l = result.Item2;
 
                 if (l?.Count > 0)
@@ -831,20 +831,20 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
         {
             try
             {
-                ((Bravatec.Xamarin.Forms.MultiUser)DataManager.MultiUser).RewardCardImage = DataManager.DataAccess.GetList<byte>(result, false, null).ToArray();
+                DataManager.MultiUser.RewardCardImage = DataManager.DataAccess.GetList<byte>(result, false, null).ToArray();
 
                 // Test if there was no image    
-                if (((Bravatec.Xamarin.Forms.MultiUser)DataManager.MultiUser).RewardCardImage.Length == 0)
+                if (DataManager.MultiUser.RewardCardImage.Length == 0)
                 {
-                    ((Bravatec.Xamarin.Forms.MultiUser)DataManager.MultiUser).RewardCardImage = null;
+                    DataManager.MultiUser.RewardCardImage = null;
 
                 }
 
-                if (((Bravatec.Xamarin.Forms.MultiUser)DataManager.MultiUser).RewardCardImage != null)
+                if (DataManager.MultiUser.RewardCardImage != null)
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        img.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(((Bravatec.Xamarin.Forms.MultiUser)DataManager.MultiUser).RewardCardImage));
+                        img.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(DataManager.MultiUser.RewardCardImage));
                         b_ImageLoaded = true;
                     });
                 }
@@ -936,7 +936,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                         // Reset replaces the percentage only when a multi user is viewing someone
                         // else's course with a failed status in either status field.
                         if (this.DataManager.MultiUser != null &&
-                            cs.MultiUserId != ((Bravatec.Xamarin.Forms.MultiUser)this.DataManager.MultiUser).MultiUserId &&
+                            cs.MultiUserId != this.DataManager.MultiUser.MultiUserId &&
                             (new string[] { "Fail", "Failed" }.Contains(cs.CurrentStatus) || new string[] { "Fail", "Failed" }.Contains(cs.CourseStatus)))
                         {
                             g_Stat.Children.Add(btnReset, 2, 0);

@@ -797,7 +797,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                 IsClippedToBounds = true,
                 Margin = new Thickness(10, 10, 10, 10),
                 Padding = new Thickness(0, 0),
-                CornerRadius = (float)(Device.RuntimePlatform == Device.iOS ? 10 : 30),
+                CornerRadius = Device.RuntimePlatform == Device.iOS ? 10 : 30,
                 BackgroundColor = Color.Transparent,
                 HasShadow = false,
                 BorderColor = Color.Transparent

@@ -431,7 +431,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
             if (_contentItem.Properties?.Find(f => f.Ref.ToLower() == "active" && f.Value.ToString().ToLower() == "true") != null )
             {
 
-                new ItemExtended((Item)_contentItem, _ConfigExt.Progress);
+                new ItemExtended(_contentItem, _ConfigExt.Progress);
 
                 try
                 {

@@ -783,7 +783,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
         {
             ShowOverlay("Refreshing Journey");
 
-            var response = await dataManager.api.CallApiAsync<Bravatec.Core.Models.Api.LearningJourney.UserJourney>(string.Format("/v1/Journey/user/{0}", (object)_userjourneys.Id), Bravatec.Xamarin.Forms.RequestMethod.Get);
+            var response = await dataManager.api.CallApiAsync<Bravatec.Core.Models.Api.LearningJourney.UserJourney>(string.Format("/v1/Journey/user/{0}", _userjourneys.Id), Bravatec.Xamarin.Forms.RequestMethod.Get);
             var data = response.Item2;
 
             try

@@ -359,7 +359,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 
             using (SKPaint paint = new SKPaint())
             {
-                var gradientColours = new SKColor[] { new SKColor(0, 0, 0, ((Element)canvasView).ClassId == "ShadowTop" ? (byte)255 : (byte)0), new SKColor(0, 0, 0, ((Element)canvasView).ClassId == "ShadowBottom" ? (byte)255 : (byte)0) };
+                var gradientColours = new SKColor[] { new SKColor(0, 0, 0, canvasView.ClassId == "ShadowTop" ? (byte)255 : (byte)0), new SKColor(0, 0, 0, canvasView.ClassId == "ShadowBottom" ? (byte)255 : (byte)0) };
                 SKShader shader = SKShader.CreateLinearGradient(new SKPoint(info.Width / 2, 0), new SKPoint(info.Width / 2, info.Height), gradientColours, new float[] { 0, 1 }, SKShaderTileMode.Clamp);
                 paint.Shader = shader;
                 canvas.DrawPaint(paint);
@@ -1348,7 +1348,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
             {
                 var (success, result) = Task.Run(async () =>
                 {
-                    return await dataManager.api.CallApiAsync<List<ProductTiles>>("/v1/courses/ProductTiles?MultiId="+((Bravatec.Xamarin.Forms.MultiUser)dataManager.MultiUser).MultiId+"&ProductId="+ProductId, RequestMethod.GET);
+                    return await dataManager.api.CallApiAsync<List<ProductTiles>>("/v1/courses/ProductTiles?MultiId="+dataManager.MultiUser.MultiId+"&ProductId="+ProductId, RequestMethod.GET);
                 }).Result;
 
                 if (success && result.Count > 0)
