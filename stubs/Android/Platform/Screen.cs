@@ -231,11 +231,11 @@ namespace Bravatec.Stubs
             if (WatchedLists.TryGetValue(list, out _))
                 return;
             WatchedLists.Add(list, null);
-            ((System.Collections.Specialized.INotifyCollectionChanged)((ITemplatedItemsView<Cell>)list).TemplatedItems).CollectionChanged += (s, e) => Ui.Post(_ =>
+            ((ITemplatedItemsView<Cell>)list).TemplatedItems.CollectionChanged += (s, e) => Ui.Post(_ =>
             {
                 if (!list.IsVisible)
                     return;
-                foreach (var cell in ((IEnumerable<Cell>)((ITemplatedItemsView<Cell>)list).TemplatedItems).ToList().Where(c => !AppearedCells.TryGetValue(c, out _)))
+                foreach (var cell in ((ITemplatedItemsView<Cell>)list).TemplatedItems.ToList().Where(c => !AppearedCells.TryGetValue(c, out _)))
                 {
                     AppearedCells.Add(cell, null);
                     ((IListViewController)list).SendCellAppearing(cell);
@@ -396,7 +396,7 @@ namespace Bravatec.Stubs
                             {
                                 AppearedCells.Add(cell, null);
                                 // A cell is only shown while it still belongs to the list (its items may have been replaced since).
-                                Ui.Post(_ => { if (((IEnumerable<Cell>)((ITemplatedItemsView<Cell>)list).TemplatedItems).Contains(cell)) ((IListViewController)list).SendCellAppearing(cell); }, null);
+                                Ui.Post(_ => { if (((ITemplatedItemsView<Cell>)list).TemplatedItems.Contains(cell)) ((IListViewController)list).SendCellAppearing(cell); }, null);
                                 Changed = true;
                             }
                         }
