@@ -15,7 +15,7 @@ namespace Bravatec.Xamarin.Shell.Controls
 	public class DrawNews : ScrollView
 	{
 		private DataManager DataManager;
-		internal StackLayout lv_News;
+		internal StackLayout sl_News;
 		public List<NewsListViewItem> l_ItemsToDraw = new List<NewsListViewItem>();
 		private Grid g_Content;
 		private StackLayout sl_FilterList;
@@ -298,16 +298,16 @@ namespace Bravatec.Xamarin.Shell.Controls
 			}
 
 			//Create News List
-			lv_News = new StackLayout
+			sl_News = new StackLayout
 			{
 				BackgroundColor = DataManager.Options.PageBackground
 			};
 			if (dataManager.Options.PageBackgroundImageSource != null)
 			{
-				lv_News.BackgroundColor = Color.Transparent;
+				sl_News.BackgroundColor = Color.Transparent;
 			}
 
-			g_Content.Children.Add(lv_News, 0, 3);
+			g_Content.Children.Add(sl_News, 0, 3);
 			// GetNews is started before the activity indicator, overlay and "no news" label exist;
 			// any code moved into its synchronous part must not touch them.
 			GetNews();
@@ -353,7 +353,7 @@ namespace Bravatec.Xamarin.Shell.Controls
 		{
 			if (increment != 0)
 			{
-				lv_News.Children.Clear();
+				sl_News.Children.Clear();
 			}
 
 			if (OverlayController != null && !OverlayController.IsOverlayVisible())
@@ -634,7 +634,7 @@ namespace Bravatec.Xamarin.Shell.Controls
 			// from a blocking call chain.
 			Device.BeginInvokeOnMainThread(() =>
 			{
-				lv_News.Children.Clear();
+				sl_News.Children.Clear();
 
 				if (l_ItemsToDraw.Count > 0)
 				{
@@ -645,7 +645,7 @@ namespace Bravatec.Xamarin.Shell.Controls
 						TapGestureRecognizer tgr = new TapGestureRecognizer();
 						tgr.Tapped += NewsItemClicked;
 						g_Item.GestureRecognizers.Add(tgr);
-						lv_News.Children.Add(g_Item);
+						sl_News.Children.Add(g_Item);
 					}
 				}
 				else
@@ -1230,10 +1230,10 @@ namespace Bravatec.Xamarin.Shell.Controls
 
 		private void Tap_More_Tapped(object sender, EventArgs e)
 		{
-			Frame img_Liked = (Frame)sender;
+			Frame f_More = (Frame)sender;
 			// The Frame's ClassId holds the NewsId; if no item matches, nlvi is null and a Report
 			// selection throws inside the async lambda.
-			NewsListViewItem nlvi = l_ItemsToDraw.FirstOrDefault(t => t.NewsId.ToString() == img_Liked.ClassId);
+			NewsListViewItem nlvi = l_ItemsToDraw.FirstOrDefault(t => t.NewsId.ToString() == f_More.ClassId);
 			Device.BeginInvokeOnMainThread(async () =>
 			{
 				string selected = await Application.Current.MainPage.DisplayActionSheet("More Options", "Cancel", null, "Report");
