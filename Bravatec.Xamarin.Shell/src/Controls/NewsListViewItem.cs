@@ -1119,7 +1119,7 @@ namespace Bravatec.Xamarin.Shell.Controls
                         return new ContentView()
                         {
                             Content = grid2,
-                            HeightRequest = 300
+                            HeightRequest = NEWS_ITEM_HEIGHT
                         };
                     case "audio":
                         var videoGrid = new Grid() { IsClippedToBounds = true };
@@ -1150,7 +1150,7 @@ namespace Bravatec.Xamarin.Shell.Controls
                         return new ContentView()
                         {
                             Content = videoGrid,
-                            HeightRequest = 300
+                            HeightRequest = NEWS_ITEM_HEIGHT
                         };
 
                     case "text":
