@@ -92,16 +92,16 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
             // First bottom line
             g.Children.Add(new BoxView { Color = Color.FromHex("E9E8F1"), HeightRequest = 1, VerticalOptions = LayoutOptions.End }, 0, 3, 0, 1);
 
-            var g1 = new Grid()
+            var g_User = new Grid()
             {
                 Margin = new Thickness(0, 0)
             };
-            g1.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(140, GridUnitType.Absolute) });
-            g1.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            g_User.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(140, GridUnitType.Absolute) });
+            g_User.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
 
             // This placeholder sits in the same cell under img_ProfilePic and shows through while
             // the remote photo loads or when none is set.
-            g1.Children.Add(new Bravatec.Xamarin.Forms.ImageCircle
+            g_User.Children.Add(new Bravatec.Xamarin.Forms.ImageCircle
             {
                 Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.PersonPlaceholder.png"),
                 VerticalOptions = LayoutOptions.Center,
@@ -142,7 +142,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                 })
             });
 
-            g1.Children.Add(img_ProfilePic, 0, 0);
+            g_User.Children.Add(img_ProfilePic, 0, 0);
 
             // Filled with a loading label here, then repopulated by FinishDrawFrame.
             sl_UserDetails = new StackLayout { VerticalOptions = LayoutOptions.Center };
@@ -153,20 +153,20 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                 TextColor = Color.Black,
                 FontSize = dataManager.Options.SecondaryTextSize
             });
-            g1.Children.Add(sl_UserDetails, 1, 0);
+            g_User.Children.Add(sl_UserDetails, 1, 0);
 
-            g1.Children.Add(new BoxView { Color = Color.FromHex("E9E8F1"), HeightRequest = 1, VerticalOptions = LayoutOptions.End }, 0, 2, 0, 1);
-            g.Children.Add(g1, 0, 3, 1, 2);
+            g_User.Children.Add(new BoxView { Color = Color.FromHex("E9E8F1"), HeightRequest = 1, VerticalOptions = LayoutOptions.End }, 0, 2, 0, 1);
+            g.Children.Add(g_User, 0, 3, 1, 2);
 
-            var g2 = new Grid()
+            var g_ManageAccount = new Grid()
             {
                 Margin = new Thickness(0, 0),
                 AutomationId = "Campus Profile Widget Account"
             };
-            g2.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-            g2.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(40, GridUnitType.Absolute) });
-            g2.Children.Add(new BoxView { Color = Color.FromHex("E9E8F1"), HeightRequest = 1, VerticalOptions = LayoutOptions.Start }, 0, 2, 0, 1);
-            g2.Children.Add(new Label
+            g_ManageAccount.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            g_ManageAccount.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(40, GridUnitType.Absolute) });
+            g_ManageAccount.Children.Add(new BoxView { Color = Color.FromHex("E9E8F1"), HeightRequest = 1, VerticalOptions = LayoutOptions.Start }, 0, 2, 0, 1);
+            g_ManageAccount.Children.Add(new Label
             {
                 Text = "Manage account",
                 FontSize = dataManager.Options.SecondaryTextSize,
@@ -175,8 +175,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                 VerticalTextAlignment = global::Xamarin.Forms.TextAlignment.Center,
                 Margin = new Thickness(10, 5)
             });
-            g2.Children.Add(new BoxView { Color = Color.FromHex("E9E8F1") }, 1, 0);
-            g2.Children.Add(new FFImageLoading.Forms.CachedImage
+            g_ManageAccount.Children.Add(new BoxView { Color = Color.FromHex("E9E8F1") }, 1, 0);
+            g_ManageAccount.Children.Add(new FFImageLoading.Forms.CachedImage
             {
                 Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.navigation_arrow_black.png"),
                 Rotation = 180,
@@ -185,7 +185,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                 HorizontalOptions = LayoutOptions.Center,
                 VerticalOptions = LayoutOptions.Center
             }, 1, 0);
-            g2.GestureRecognizers.Add(new TapGestureRecognizer()
+            g_ManageAccount.GestureRecognizers.Add(new TapGestureRecognizer()
             {
                 Command = new Command(() =>
                 {
@@ -204,7 +204,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                     GC.Collect();
                 })
             });
-            g.Children.Add(g2, 0, 3, 3, 4);
+            g.Children.Add(g_ManageAccount, 0, 3, 3, 4);
 
             FinishDrawFrame();
         }
@@ -273,15 +273,15 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 
             // Stats Column (Start)
 
-            var g7 = new Grid()
+            var g_Stats = new Grid()
             {
                 Margin = new Thickness(0, 0)
             };
             // The ring column is 140 wide on iOS and 130 elsewhere, which fits the larger iOS
             // inset used when painting.
-            g7.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(Device.RuntimePlatform == "iOS" ? 140 : 130, GridUnitType.Absolute) });
-            g7.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-            var s1 = new StackLayout { VerticalOptions = LayoutOptions.Center };
+            g_Stats.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(Device.RuntimePlatform == "iOS" ? 140 : 130, GridUnitType.Absolute) });
+            g_Stats.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            var sl_Legend = new StackLayout { VerticalOptions = LayoutOptions.Center };
 
             // The order here sets both the legend order and the clockwise segment order in the
             // ring.
@@ -297,7 +297,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 
             foreach (var i in list)
             {
-                s1.Children.Add(new StackLayout
+                sl_Legend.Children.Add(new StackLayout
                 {
                     Margin = new Thickness(0, 0, 0, 0),
                     Orientation = StackOrientation.Horizontal,
@@ -351,7 +351,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                 status.Value = itm != null ? (float)itm.Percentage : 0;
                 l_currentSummaryStatus.Add(status);
             }
-            g7.Children.Add(s1, 1, 0);
+            g_Stats.Children.Add(sl_Legend, 1, 0);
             var c = new SkiaSharp.Views.Forms.SKCanvasView()
             {
                 Margin = new Thickness(0, 10)
@@ -360,7 +360,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
             c.IgnorePixelScaling = false;
             // Added without a position, so the canvas sits in column 0, the fixed-width column,
             // and shares it with the percentage label centred over the ring.
-            g7.Children.Add(c);
+            g_Stats.Children.Add(c);
             var ViewStatistics = new BoxView()
             {
                 Color = Color.Transparent,
@@ -384,7 +384,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
             {
                 value1 = Convert.ToInt32(progressSection);
             }
-            g7.Children.Add(new FontLabel
+            g_Stats.Children.Add(new FontLabel
             {
                 FormattedText = new FormattedString
                 {
@@ -413,8 +413,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
             });
             // Added last, so this transparent box lies over the ring, label and legend and takes
             // taps anywhere in the stats row.
-            g7.Children.Add(ViewStatistics);
-            g.Children.Add(g7, 0, 3, 2, 3);
+            g_Stats.Children.Add(ViewStatistics);
+            g.Children.Add(g_Stats, 0, 3, 2, 3);
             // Stats Column (End)
             ai_Loading.IsRunning = false;
             ai_Loading.IsVisible = false;
