@@ -262,12 +262,12 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                
                 // After a fresh product fetch, GetProductsUsedCompleted loads stats for the given
                 // multi user id, or for the logged-in user when none was given.
-                var result3 = await DataManager.api.CallApiAsync<List<ProductsUsed>>("/v1/courses/AllProducts", RequestMethod.GET);
-                var success = result3.Item1;
-                var achievements = result3.Item2;
+                var result = await DataManager.api.CallApiAsync<List<ProductsUsed>>("/v1/courses/AllProducts", RequestMethod.GET);
+                var success = result.Item1;
+                var productsUsed = result.Item2;
                 if (success)
                 {
-                    GetProductsUsedCompleted(achievements);
+                    GetProductsUsedCompleted(productsUsed);
                 }
 
                  
@@ -510,14 +510,14 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                                     grid.Children.Add(canvasView);
                                     // The percent shown is passed courses only, not passed plus in
                                     // progress. For example, 3 passed of 8 gives 37.5.
-                                    var total2 = (float)(l[0].NoPassed * 100) / total;
+                                    var passedPercent = (float)(l[0].NoPassed * 100) / total;
                                     var stat = 0;
                                     // The percent is only converted when there are courses;
                                     // otherwise it stays 0. Convert.ToInt32 rounds halves to even,
                                     // so 37.5 becomes 38 and 36.5 becomes 36.
                                     if (total > 0)
                                     {
-                                        stat = System.Convert.ToInt32(total2);
+                                        stat = System.Convert.ToInt32(passedPercent);
                                     }
 
 
