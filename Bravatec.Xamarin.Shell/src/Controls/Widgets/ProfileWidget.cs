@@ -379,10 +379,10 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
             // The centre percentage comes from the overall figure in the response, not from the
             // sum of the segments.
             var progressSection = ProfileStatus.Percentage;
-            int value1 = 0;
+            int centrePercent = 0;
             if (total > 0)
             {
-                value1 = Convert.ToInt32(progressSection);
+                centrePercent = Convert.ToInt32(progressSection);
             }
             g_Stats.Children.Add(new FontLabel
             {
@@ -392,7 +392,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                         {
                             new Span
                             {
-                                Text = $"{value1}%\n",
+                                Text = $"{centrePercent}%\n",
                                 FontSize = 16
                             },
                             new Span
@@ -436,12 +436,12 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
             canvas.Clear();
 
             SKRect rectangle;
-            var p1 = Device.RuntimePlatform == "iOS" ? 20 : 20;
-            var p2 = Device.RuntimePlatform == "iOS" ? 50 : 45;
+            var verticalInset = Device.RuntimePlatform == "iOS" ? 20 : 20;
+            var leftInset = Device.RuntimePlatform == "iOS" ? 50 : 45;
             // The arc box is inset 50 (iOS) or 45 pixels on the left, 10 fewer on the right and 20
             // top and bottom. The 30-pixel stroke is centred on the arc, so 15 pixels of it fall
             // outside this box.
-            rectangle = new SKRect(p2, p1, e.Info.Width - (p2 - 10), e.Info.Height - p1);
+            rectangle = new SKRect(leftInset, verticalInset, e.Info.Width - (leftInset - 10), e.Info.Height - verticalInset);
             // -90 degrees is 12 o'clock in Skia's clockwise angle system.
             var startAngle = -90f;
             foreach (var status in l_currentSummaryStatus)
