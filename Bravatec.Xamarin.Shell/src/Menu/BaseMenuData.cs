@@ -603,16 +603,16 @@ namespace Bravatec.Xamarin.Shell.Menu
                                         break;
                                     }
 
-                                    string uri = vacanciesConfig.Value;
+                                    string vacanciesUrl = vacanciesConfig.Value;
 
-                                    var wv2 = new WebView()
+                                    var vacanciesWebView = new WebView()
                                     {
-                                        Source = uri
+                                        Source = vacanciesUrl
                                     };
 
                                     page = new ContentPage()
                                     {
-                                        Content = wv2
+                                        Content = vacanciesWebView
                                     };
                                     break;
 
@@ -625,16 +625,16 @@ namespace Bravatec.Xamarin.Shell.Menu
                                         break;
                                     }
 
-                                    string uri1 = apprenticeshipConfig.Value;
+                                    string apprenticeshipsUrl = apprenticeshipConfig.Value;
 
-                                    var wv3 = new WebView()
+                                    var apprenticeshipsWebView = new WebView()
                                     {
-                                        Source = uri1
+                                        Source = apprenticeshipsUrl
                                     };
 
                                     page = new ContentPage()
                                     {
-                                        Content = wv3
+                                        Content = apprenticeshipsWebView
                                     };
                                     break;
                                 case "GenericUri":
@@ -646,16 +646,16 @@ namespace Bravatec.Xamarin.Shell.Menu
                                         break;
                                     }
 
-                                    string uri2 = genericUri.Value;
+                                    string genericUrl = genericUri.Value;
 
-                                    var wv4 = new WebView()
+                                    var genericWebView = new WebView()
                                     {
-                                        Source = uri2
+                                        Source = genericUrl
                                     };
 
                                     page = new ContentPage()
                                     {
-                                        Content = wv4
+                                        Content = genericWebView
                                     };
                                     break;
 
@@ -702,12 +702,12 @@ namespace Bravatec.Xamarin.Shell.Menu
                                     string preppedUrl = "https://prepped.learnhub.example/Pathway.aspx";
 
                                     var preppedSSO = Task.Run(async () => await layout.DataManager.api.CallApiAsync<LookupResult>($"/v1/account/user/sso?url={preppedUrl}", RequestMethod.GetNoList)).Result;
-                                    bool success1 = preppedSSO.Item1;
-                                    LookupResult Data1 = preppedSSO.Item2;
+                                    bool preppedSuccess = preppedSSO.Item1;
+                                    LookupResult preppedData = preppedSSO.Item2;
 
                                     // If single sign-on fails, the plain Prepped page is opened in
                                     // the external browser so the user can still sign in by hand.
-                                    if (!success1 || Data1 == null)
+                                    if (!preppedSuccess || preppedData == null)
                                     {
                                         Device.BeginInvokeOnMainThread(() =>
                                         {
@@ -719,7 +719,7 @@ namespace Bravatec.Xamarin.Shell.Menu
                                     Device.BeginInvokeOnMainThread(() =>
                                     {
                                         Launcher.TryOpenAsync(new Uri(
-                                            $"https://prepped.learnhub.example/Login.aspx?ReturnUrl=cplapps{layout.DataManager.Options.ApplicationId}://{DependencyService.Get<IDeviceInfo>().GetBundleIdentifier().ToLower()}&SSO={Data1.Description}"
+                                            $"https://prepped.learnhub.example/Login.aspx?ReturnUrl=cplapps{layout.DataManager.Options.ApplicationId}://{DependencyService.Get<IDeviceInfo>().GetBundleIdentifier().ToLower()}&SSO={preppedData.Description}"
                                         ));
                                     });
                                     break;
@@ -824,12 +824,12 @@ namespace Bravatec.Xamarin.Shell.Menu
                                 var items = await DataManager.api.CallApiAsync<List<PathwayItem>>($"/v1/pathway/Items?pathwayId={Pathway.Id}", RequestMethod.GetNoList);
 
                                     bool itemsSuccess = items.Item1;
-                                    var Data1 = items.Item2;
+                                    var pathwayItems = items.Item2;
 
                                     if (itemsSuccess)
                                     {
                                         DataManager.l_PathwayItems.Clear();
-                                        DataManager.l_PathwayItems = Data1;
+                                        DataManager.l_PathwayItems = pathwayItems;
                                     }
 
                                     //Name each item to match what we search for on the server side
@@ -1063,12 +1063,12 @@ namespace Bravatec.Xamarin.Shell.Menu
                                 var items = await Task.Run(async () => await DataManager.api.CallApiAsync<List<PathwayItem>>($"/v1/pathway/Items?pathwayId={Pathway.Id}", RequestMethod.GetNoList));
 
                                 bool itemsSuccess = items.Item1;
-                                var Data1 = items.Item2;
+                                var pathwayItems = items.Item2;
 
                                 if (itemsSuccess)
                                 {
                                     DataManager.l_PathwayItems.Clear();
-                                    DataManager.l_PathwayItems = Data1;
+                                    DataManager.l_PathwayItems = pathwayItems;
 
                                     l_ActionTypes = DataManager.l_PathwayItems
                                         .GroupBy(g => g.Action)
