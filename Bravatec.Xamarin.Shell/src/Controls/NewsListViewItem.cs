@@ -1087,8 +1087,8 @@ namespace Bravatec.Xamarin.Shell.Controls
                         }
 
                     case "video":
-                        var grid2 = new Grid() { IsClippedToBounds = true };
-                        grid2.Children.Add(new SvgCachedImage
+                        var videoGrid = new Grid() { IsClippedToBounds = true };
+                        videoGrid.Children.Add(new SvgCachedImage
                         {
                             DownsampleToViewSize = true,
                             HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -1102,11 +1102,11 @@ namespace Bravatec.Xamarin.Shell.Controls
 
                         var image = new Image() { Aspect = Aspect.AspectFit };
 
-                        var playButton2 = new Image() { Aspect = Aspect.AspectFit, Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.play.png") };
-                        var wrapperGrid2 = new Grid() { Padding = 20 };
-                        wrapperGrid2.Children.Add(playButton2, 0, 0);
-                        grid2.Children.Add(image, 0, 0);
-                        grid2.Children.Add(wrapperGrid2, 0, 0);
+                        var videoPlayButton = new Image() { Aspect = Aspect.AspectFit, Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.play.png") };
+                        var videoWrapperGrid = new Grid() { Padding = 20 };
+                        videoWrapperGrid.Children.Add(videoPlayButton, 0, 0);
+                        videoGrid.Children.Add(image, 0, 0);
+                        videoGrid.Children.Add(videoWrapperGrid, 0, 0);
 
                         if (!string.IsNullOrWhiteSpace(ThumbnailUrl))
                         {
@@ -1118,13 +1118,13 @@ namespace Bravatec.Xamarin.Shell.Controls
                             image.Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.video.png");
                         return new ContentView()
                         {
-                            Content = grid2,
+                            Content = videoGrid,
                             HeightRequest = NEWS_ITEM_HEIGHT
                         };
                     case "audio":
-                        var videoGrid = new Grid() { IsClippedToBounds = true };
+                        var audioGrid = new Grid() { IsClippedToBounds = true };
 
-                        videoGrid.Children.Add(new SvgCachedImage
+                        audioGrid.Children.Add(new SvgCachedImage
 
                         {
                             DownsampleToViewSize = true,
@@ -1138,18 +1138,18 @@ namespace Bravatec.Xamarin.Shell.Controls
                         }, 0, 0);
 
                         var audioImage = new Image { Aspect = Aspect.AspectFit };
-                        var audioplayButton2 = new Image() { Aspect = Aspect.AspectFit, Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.play.png") };
-                        var audiowrapperGrid2 = new Grid() { Padding = 20 };
+                        var audioPlayButton = new Image() { Aspect = Aspect.AspectFit, Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.play.png") };
+                        var audioWrapperGrid = new Grid() { Padding = 20 };
 
-                        audiowrapperGrid2.Children.Add(audioplayButton2, 0, 0);
+                        audioWrapperGrid.Children.Add(audioPlayButton, 0, 0);
 
-                        videoGrid.Children.Add(audiowrapperGrid2, 0, 0);
+                        audioGrid.Children.Add(audioWrapperGrid, 0, 0);
 
                         audioImage.Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.video.png");
 
                         return new ContentView()
                         {
-                            Content = videoGrid,
+                            Content = audioGrid,
                             HeightRequest = NEWS_ITEM_HEIGHT
                         };
 
