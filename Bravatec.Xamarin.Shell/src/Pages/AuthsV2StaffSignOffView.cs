@@ -1382,8 +1382,8 @@ namespace Bravatec.Xamarin.Shell.Pages
                     {
                         // The lookup returns a dictionary, and its first value is used as the URL
                         // to open.
-                        var (success, Docbol) = Task.Run(async () => await dm.api.CallApiAsync<Dictionary<string, string>>($"/v1/news/AzureUrl?ContainerName=documents&Filename=" + assignmentV2.EvidenceUploaded[index].Filename, RequestMethod.Get)).Result;
-                        OpenItem((int)assignmentV2.EvidenceUploaded[index].Id, Docbol.FirstOrDefault().Value, assignmentV2.EvidenceUploaded[index].Filename);
+                        var (success, urlMap) = Task.Run(async () => await dm.api.CallApiAsync<Dictionary<string, string>>($"/v1/news/AzureUrl?ContainerName=documents&Filename=" + assignmentV2.EvidenceUploaded[index].Filename, RequestMethod.Get)).Result;
+                        OpenItem((int)assignmentV2.EvidenceUploaded[index].Id, urlMap.FirstOrDefault().Value, assignmentV2.EvidenceUploaded[index].Filename);
                     }
                     else if (openOrDelete == "Delete")
                     {
@@ -1421,8 +1421,8 @@ namespace Bravatec.Xamarin.Shell.Pages
                     var open = await DisplayActionSheet("Choose an action for this evidence", "Back", null, "Open");
                     if (open == "Open")
                     {
-                        var (success, Docbol) = Task.Run(async () => await dm.api.CallApiAsync<Dictionary<string, string>>($"/v1/news/AzureUrl?ContainerName=documents&Filename=" + assignmentV2.EvidenceUploaded[index].Filename, RequestMethod.Get)).Result;
-                        OpenItem((int)assignmentV2.EvidenceUploaded[index].Id, Docbol.FirstOrDefault().Value, assignmentV2.EvidenceUploaded[index].Filename);
+                        var (success, urlMap) = Task.Run(async () => await dm.api.CallApiAsync<Dictionary<string, string>>($"/v1/news/AzureUrl?ContainerName=documents&Filename=" + assignmentV2.EvidenceUploaded[index].Filename, RequestMethod.Get)).Result;
+                        OpenItem((int)assignmentV2.EvidenceUploaded[index].Id, urlMap.FirstOrDefault().Value, assignmentV2.EvidenceUploaded[index].Filename);
                     }
 
                 }

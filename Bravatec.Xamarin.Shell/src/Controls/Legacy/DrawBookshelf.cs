@@ -1405,8 +1405,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
 
                         // Blocks until the URL call returns. Only the dictionary's values are
                         // used, and the first of them is taken as the URL.
-                        var listStrLineElements = Task.Run(async () => await DataManager.api.CallApiAsync<Dictionary<string, string>>("/v1/news/AzureUrl?ContainerName=resources&Filename=" + Convert.ToInt32(r.ResourceId).ToString() + "_" + s_File, RequestMethod.Get)).Result.Item2;
-                        GetAzureStorageUrlVideoCompleted(listStrLineElements.Values.ToList());
+                        var urlMap = Task.Run(async () => await DataManager.api.CallApiAsync<Dictionary<string, string>>("/v1/news/AzureUrl?ContainerName=resources&Filename=" + Convert.ToInt32(r.ResourceId).ToString() + "_" + s_File, RequestMethod.Get)).Result.Item2;
+                        GetAzureStorageUrlVideoCompleted(urlMap.Values.ToList());
                     }
                     catch
                     {
@@ -1457,8 +1457,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                         {
                             string s_File = r.FileName.Replace("&", "%26");
 
-                            var listStrLineElements = Task.Run(async () => await DataManager.api.CallApiAsync<Dictionary<string, string>>("/v1/news/AzureUrl?ContainerName=resources&Filename=" + Convert.ToInt32(r.ResourceId).ToString() + "_" + s_File, RequestMethod.Get)).Result.Item2;
-                            GetAzureStorageUrlCompleted(listStrLineElements.Values.ToList());
+                            var urlMap = Task.Run(async () => await DataManager.api.CallApiAsync<Dictionary<string, string>>("/v1/news/AzureUrl?ContainerName=resources&Filename=" + Convert.ToInt32(r.ResourceId).ToString() + "_" + s_File, RequestMethod.Get)).Result.Item2;
+                            GetAzureStorageUrlCompleted(urlMap.Values.ToList());
                         }
                         catch
                         {
