@@ -222,8 +222,8 @@ namespace Bravatec.Xamarin.Shell.Menu
                     // Blocks on .Result until the server answers. Local sessions are removed only
                     // when the server confirms with a true first item, and any exception leaves
                     // them stored.
-                    var parent = Task.Run(async () => await dm.api.CallApiAsync<bool>("/v1/AppLogin/UnauthenticateUserSession", RequestMethod.Post, sessionsToDelete.Select(s => s.Session).ToList())).Result;
-                    if (parent.Item1)
+                    var result = Task.Run(async () => await dm.api.CallApiAsync<bool>("/v1/AppLogin/UnauthenticateUserSession", RequestMethod.Post, sessionsToDelete.Select(s => s.Session).ToList())).Result;
+                    if (result.Item1)
                     {
                         foreach (var loginSession in sessionsToDelete)
                         {
