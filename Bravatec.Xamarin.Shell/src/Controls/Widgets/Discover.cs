@@ -1444,7 +1444,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 
             if (item.Action.Count > 0)
             {
-                var who = Task.Run(async () =>
+                var viewed = Task.Run(async () =>
                 {
                     return await dataManager.api.CallApiAsync<JValue>(string.Format("/v1/campus/discover/feed/item/{0}/viewed", item.Id));
                 }).Result;
