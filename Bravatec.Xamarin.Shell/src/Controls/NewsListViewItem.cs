@@ -1201,10 +1201,10 @@ namespace Bravatec.Xamarin.Shell.Controls
                 {
                     try
                     {
-                        string yyy = newsItem.NewsContent.Substring(newsItem.NewsContent.IndexOf("_") + 1);
-                        yyy = yyy.Substring(0, yyy.IndexOf("?"));
+                        string fileName = newsItem.NewsContent.Substring(newsItem.NewsContent.IndexOf("_") + 1);
+                        fileName = fileName.Substring(0, fileName.IndexOf("?"));
 
-                        newsItem.NewsContent = yyy;
+                        newsItem.NewsContent = fileName;
                     }
                     catch { }
                 }
