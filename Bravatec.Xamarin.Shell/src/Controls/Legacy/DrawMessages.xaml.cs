@@ -45,7 +45,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
         private string s_SearchText = "";
         private bool GarbageCollected;
         private bool NoMoreInboxToLoad, NoMoreSentBoxToLoad;
-        ObservableCollection<MessageListViewItem> l = new ObservableCollection<MessageListViewItem>();
+        ObservableCollection<MessageListViewItem> l_MessageItems = new ObservableCollection<MessageListViewItem>();
         public int PendingMessageId;
         public string PendingHTMLContent = "";
 
@@ -253,7 +253,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                           }
                           else
                           {// Revert "searching" to normal loaded messages
-                              l.Clear();
+                              l_MessageItems.Clear();
                               DrawLoadedMessages(false);
                           }
                       }
@@ -274,7 +274,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
             try
             {
                 ResetCalls();
-                l = new ObservableCollection<MessageListViewItem>();
+                l_MessageItems = new ObservableCollection<MessageListViewItem>();
                 l_InboxMessages.Clear();
                 l_SentMessages.Clear();
                 clearText();
@@ -385,7 +385,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
             {
                 e_Search.TextChanged -= E_Search_TextChanged;
                 e_Search.Text = "";
-                l.Clear();
+                l_MessageItems.Clear();
                 e_Search.TextChanged += E_Search_TextChanged;
             }
         }
@@ -539,7 +539,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                 if (Search)
                 {
                     l_CurrentSet = l_SearchMessages.ToList();
-                    l.Clear();
+                    l_MessageItems.Clear();
                 }
                 else if(InboxMessages)
                 {
@@ -576,8 +576,8 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                             var others = m.Recipients.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
                             s_Recipients += others[0].Substring(0, 1) + " ";
                             s_Recipients += others[0].Substring(others[0].IndexOf(" ") + 1);
-                            var z = others.Count - 1;
-                            s_Recipients += " + " + z.ToString() + " " + (z == 1 ? HelperMethods.GetTranslationText("other", this.DataManager) : HelperMethods.GetTranslationText("others", this.DataManager));
+                            var otherCount = others.Count - 1;
+                            s_Recipients += " + " + otherCount.ToString() + " " + (otherCount == 1 ? HelperMethods.GetTranslationText("other", this.DataManager) : HelperMethods.GetTranslationText("others", this.DataManager));
                         }
                         else
                         {
@@ -587,14 +587,14 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                         string s_Date = (DateTime.Now.Date == m.CreateDate.Date ? "Today" : m.CreateDate.ToString("dd MMM")) + "\n";
                         s_Date += m.CreateDate.ToString("HH:mm");
                         mlvi.DateTimeText = s_Date;
-                        if (l.Count(c => c.MessageId == mlvi.MessageId) == 0)
+                        if (l_MessageItems.Count(c => c.MessageId == mlvi.MessageId) == 0)
                         {
-                            l.Add(mlvi);
+                            l_MessageItems.Add(mlvi);
                         }
                     }
                 }
-                lv_Inbox.ItemsSource = new ObservableCollection<MessageListViewItem>(l.Where(w => w.CreateId != this.DataManager.MultiUser.MultiUserId));
-                lv_Sent.ItemsSource = new ObservableCollection<MessageListViewItem>(l.Where(w => w.CreateId == this.DataManager.MultiUser.MultiUserId));
+                lv_Inbox.ItemsSource = new ObservableCollection<MessageListViewItem>(l_MessageItems.Where(w => w.CreateId != this.DataManager.MultiUser.MultiUserId));
+                lv_Sent.ItemsSource = new ObservableCollection<MessageListViewItem>(l_MessageItems.Where(w => w.CreateId == this.DataManager.MultiUser.MultiUserId));
                 SetNoMessagesLabelVisibility(InboxMessages);
                 ai_Loading.IsRunning = false;
                 ai_Loading.IsVisible = false;
