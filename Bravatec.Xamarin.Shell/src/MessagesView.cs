@@ -58,7 +58,7 @@ namespace Bravatec.Xamarin.Shell
             BackgroundColor = DataManager.Options.PageBackground;
             if (DataManager.Options.MenuBackgroundImage != null)
             {
-                BackgroundImageSource = (ImageSource)DataManager.Options.BackgroundImage;
+                BackgroundImageSource = DataManager.Options.BackgroundImage;
             }
 
             // Only unread messages (HasRead == 0) trigger the read call, so reopening a read
@@ -70,7 +70,7 @@ namespace Bravatec.Xamarin.Shell
                     // This blocks until the read call finishes, so the parent list reloads with
                     // the message already marked read. Any exception is reported as a fault on the
                     // read call and does not stop the page from building.
-                    var Result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/messages/Read?MultiuserId={((MultiUser)DataManager.MultiUser).MultiUserId}&MessageId={m_Message.MessageId}", RequestMethod.Post)).Result;
+                    var Result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/messages/Read?MultiuserId={DataManager.MultiUser.MultiUserId}&MessageId={m_Message.MessageId}", RequestMethod.Post)).Result;
                     if (Result.Item1)
                     {
                         MarkMessageReadCompleted(); 
@@ -142,7 +142,7 @@ namespace Bravatec.Xamarin.Shell
             //but this is not always visible to web users so fix it here
             if (m_Message != null && m_Message.Recipients != null && m_Message.Creator != null && m_Message.Recipients.Contains(",") == false && m_Message.Recipients == m_Message.Creator)
             {
-                m_Message.Recipients = ((MultiUser)DataManager.MultiUser).Firstname + " " + ((MultiUser)DataManager.MultiUser).Surname;
+                m_Message.Recipients = DataManager.MultiUser.Firstname + " " + DataManager.MultiUser.Surname;
             }
 
             // Android renders without target="_blank", so links stay in the same view. The width
@@ -194,7 +194,7 @@ namespace Bravatec.Xamarin.Shell
 
             // The current user's own messages get no Reply frame, no Reply button and no reply-all
             // lookup.
-            var myMessage = MessageInfo.CreateId == ((MultiUser)DataManager.MultiUser).MultiUserId;
+            var myMessage = MessageInfo.CreateId == DataManager.MultiUser.MultiUserId;
 
             var s_init = "";
             // Initials are the first letter of the first two space-separated words. "Ab Cd Ef"
@@ -601,7 +601,7 @@ namespace Bravatec.Xamarin.Shell
         async void CallAllRecipients()
         {
             // Reply-all recipients are fetched only for messages sent by someone else.
-            if (m_Message.CreateId != ((MultiUser)DataManager.MultiUser).MultiUserId)
+            if (m_Message.CreateId != DataManager.MultiUser.MultiUserId)
             {
                 try
                 {
@@ -641,7 +641,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 // Drop the current user so reply-all never addresses the sender's own account.
                 // This filtered list is the one the button handler captures.
-                l_ReplyAllRecipients = l_ReplyAllRecipients.Where(w => w.MultiUserId != ((MultiUser)DataManager.MultiUser).MultiUserId).ToList(); //Remove myself
+                l_ReplyAllRecipients = l_ReplyAllRecipients.Where(w => w.MultiUserId != DataManager.MultiUser.MultiUserId).ToList(); //Remove myself
 
                 // Reply all appears only when at least two recipients other than the current user
                 // remain. One would be the same as Reply.
@@ -801,7 +801,7 @@ namespace Bravatec.Xamarin.Shell
                     _MainMessage.RowDefinitions.Add(new RowDefinition { Height = new GridLength(150) });
                     _MainMessage.Children.Add(new ScrollView { Content = _images, Orientation = ScrollOrientation.Horizontal, HeightRequest = 150 }, 0, 1);
 
-                    if (m_Message.CreateId != ((MultiUser)DataManager.MultiUser).MultiUserId && _messageButtonsGrid != null)
+                    if (m_Message.CreateId != DataManager.MultiUser.MultiUserId && _messageButtonsGrid != null)
                     {
                         _mainGrid.Children.Add(_messageButtonsGrid, 0, _mainGrid.RowDefinitions.Count() - 1);
                     }

@@ -322,7 +322,7 @@ namespace Bravatec.Xamarin.Shell
 
             sl_Primary.Children.Add(btn_RemoveMedia);
 
-            acp_toTagUsers = new AutoCompletePickerAmended((Options)DataManager.Options, true, null, "tag your colleagues")
+            acp_toTagUsers = new AutoCompletePickerAmended(DataManager.Options, true, null, "tag your colleagues")
             {
                 IsVisible = false,
             };
@@ -950,7 +950,7 @@ namespace Bravatec.Xamarin.Shell
         /// </summary>
         private void Acp_toTagUsers_TextChanged(object sender, AutoCompleteTextChangedEventArgs e)
         {
-            if(((string)e.NewTextValue) == " ")
+            if(e.NewTextValue == " ")
             {
                 acp_toTagUsers.IsVisible = false;
                 lbl_noResults.IsVisible = false;
@@ -982,11 +982,11 @@ namespace Bravatec.Xamarin.Shell
             position = 0; //this is used to find the deleted character by iterating over the two params
             if (e.OldTextValue != null && e.OldTextValue.Length < e.NewTextValue.Length)
             {
-                var chars = ((string)e.OldTextValue).ToString();
+                var chars = e.OldTextValue.ToString();
                 for (int c = 0; c < chars.Length; c++)
                 {
                     char letter = chars[c];
-                    if (e.NewTextValue.Length > 0 && letter == ((string)e.NewTextValue).ToString()[position])
+                    if (e.NewTextValue.Length > 0 && letter == e.NewTextValue.ToString()[position])
                     {
                         position++;
                     }
@@ -998,11 +998,11 @@ namespace Bravatec.Xamarin.Shell
             }
             if (e.OldTextValue != null && e.OldTextValue.Length > e.NewTextValue.Length)
             {
-                var chars = ((string)e.NewTextValue).ToString();
+                var chars = e.NewTextValue.ToString();
                 for (int c = 0; c < chars.Length; c++)
                 {
                     char letter = chars[c];
-                    if (e.OldTextValue.Length > 0 && letter == ((string)e.OldTextValue).ToString()[position])
+                    if (e.OldTextValue.Length > 0 && letter == e.OldTextValue.ToString()[position])
                     {
                         position++;
                     }
@@ -1032,9 +1032,9 @@ namespace Bravatec.Xamarin.Shell
             {
                 if (e.OldTextValue != null && e.OldTextValue.Length > e.NewTextValue.Length)
                 {
-                    removeTag(((string)e.OldTextValue).ToString(), ((string)e.NewTextValue).ToString(), false);
+                    removeTag(e.OldTextValue.ToString(), e.NewTextValue.ToString(), false);
 
-                    if (lastDeletedChar(((string)e.OldTextValue).ToString(), ((string)e.NewTextValue).ToString())=='@')
+                    if (lastDeletedChar(e.OldTextValue.ToString(), e.NewTextValue.ToString())=='@')
                     {
                         acp_toTagUsers.IsVisible = false;
                         lbl_noResults.IsVisible = false;

@@ -60,7 +60,7 @@ namespace Bravatec.Xamarin.Shell
 				// in the catch below.
 				var res = Task.Run(async () =>
 				{
-					return await DataManager.api.CallApiAsync<IdObj>("/v1/misc/GenericBit?ParentId=" + (dataManager.MultiUser as MultiUser).MultiUserId + "&TableId=2&KeyId=1129&Active=true", RequestMethod.POST);
+					return await DataManager.api.CallApiAsync<IdObj>("/v1/misc/GenericBit?ParentId=" + dataManager.MultiUser.MultiUserId + "&TableId=2&KeyId=1129&Active=true", RequestMethod.POST);
 				}).Result;
 
 				// The first tuple item is checked before the second is read. A successful call

@@ -731,7 +731,7 @@ namespace Bravatec.Xamarin.Shell
                     return l_CampusChannels;
                 }
 
-                ((JArray)JArray.Parse(l_CampusChannels_String.ToString())).ForEach((JToken t) =>
+                JArray.Parse(l_CampusChannels_String.ToString()).ForEach((JToken t) =>
                 {
                     try
                     {
@@ -933,7 +933,7 @@ namespace Bravatec.Xamarin.Shell
                                 l_PassIn.Add(new Bravatec.Core.Models.Api.Campus.Branding.Urls());
                                 l_PassIn[0].Filename = "Settings.json";
                                 l_PassIn[0].ReturnContentType = ContentType.Json;
-                                l_PassIn[0].Locations = new string[] { string.Format("brand/{0}/MultiId/{1}", DependencyService.Get<IDeviceInfo>().GetBundleIdentifier(), ((MultiUser)l_LoginPage.mu_MultiUser).MultiId) };
+                                l_PassIn[0].Locations = new string[] { string.Format("brand/{0}/MultiId/{1}", DependencyService.Get<IDeviceInfo>().GetBundleIdentifier(), l_LoginPage.mu_MultiUser.MultiId) };
 
                             }
                             else

@@ -53,7 +53,7 @@ namespace Bravatec.Xamarin.Shell
 
       // Two tiles per row, so the row count is half the folder count rounded up, e.g. 5 folders
       // give 3 rows and 4 give 2.
-      decimal d_Rows = Math.Round((decimal)l_PathwayFoldersToDraw.Count / (decimal)2, 0, MidpointRounding.AwayFromZero);
+      decimal d_Rows = Math.Round((decimal)l_PathwayFoldersToDraw.Count / 2, 0, MidpointRounding.AwayFromZero);
 
       //DEFINE Column
       Columns.Add(new ColumnDefinition

@@ -197,7 +197,7 @@ namespace Bravatec.Xamarin.Shell
 			};
 			Frame f_ActualFooter = new Frame () {
 				Margin = new Thickness (0, 1, 0, 0),
-				Padding = Device.RuntimePlatform == "Android" ? new Thickness (0, 1, 0, 0) : new Thickness ((double)0),
+				Padding = Device.RuntimePlatform == "Android" ? new Thickness (0, 1, 0, 0) : new Thickness (0),
 			    BackgroundColor = Color.White,
 			};
 			//Create footer grid

@@ -148,7 +148,7 @@ namespace Bravatec.Xamarin.Shell
             switch(HandlerType)
             {
                 case ResourceHandlerType.YouTube:
-                    _dataManager.PlayVideo(Resource.Description, Resource.FileName, (int)this.ResourceId);
+                    _dataManager.PlayVideo(Resource.Description, Resource.FileName, this.ResourceId);
                     OnResourceOpened(this, new EventArgs());
                     break;
                 case ResourceHandlerType.Video:
@@ -193,7 +193,7 @@ namespace Bravatec.Xamarin.Shell
                 // handler type continues to Open on the main thread.
                 if (HandlerType == ResourceHandlerType.Video)
                 {
-                    _dataManager.PlayVideo(Resource.Description, s_Url, (int)this.ResourceId);
+                    _dataManager.PlayVideo(Resource.Description, s_Url, this.ResourceId);
                     OnResourceOpened(this, new EventArgs());
                     return;
                 }
@@ -232,7 +232,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 if (Resource.FileName.ToLower().Contains("youtube.com/") || Resource.FileName.ToLower().Contains("youtu.be/"))
                 {
-                    _dataManager.PlayVideo(description, Resource.FileName, (int)this.ResourceId);
+                    _dataManager.PlayVideo(description, Resource.FileName, this.ResourceId);
                     OnResourceOpened(this, new EventArgs());
                     return;
                 }
