@@ -133,7 +133,7 @@ namespace Bravatec.Xamarin.Shell
             NavigationPage.SetHasNavigationBar(this, DataManager.Options.ShowNavBarMenu);
             // Only iOS shows a back button in the navigation bar.
             NavigationPage.SetHasBackButton(this, Device.RuntimePlatform == Device.iOS);
-            _mainGrid = new Grid() { Padding = (Thickness)0, ColumnSpacing = 0, RowSpacing = 0, BackgroundColor = DataManager.Options.PageBackground };
+            _mainGrid = new Grid() { Padding = 0, ColumnSpacing = 0, RowSpacing = 0, BackgroundColor = DataManager.Options.PageBackground };
             _MainMessage = new Grid();
             _MainMessage.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
 
@@ -311,13 +311,13 @@ namespace Bravatec.Xamarin.Shell
                 WidthRequest = 40,
                 IsClippedToBounds = true,
                 BackgroundColor = dataManager.Options.Primary,
-                Padding = (Thickness)0,
+                Padding = 0,
                 HorizontalOptions = LayoutOptions.Center,
                 Margin = new Thickness(0),
                 HasShadow = false
             };
 
-            var forwardGrid = new Grid { Padding = (Thickness)0, Margin = 0 };
+            var forwardGrid = new Grid { Padding = 0, Margin = 0 };
             forwardGrid.Children.Add(new SvgCachedImage
             {
                 Source = SvgImageSource.FromResource("Bravatec.Xamarin.Shell.Images.icon_forward.svg"),
@@ -325,7 +325,7 @@ namespace Bravatec.Xamarin.Shell
                 VerticalOptions = LayoutOptions.Fill,
                 DownsampleToViewSize = true,
                 HeightRequest = 30,
-                Margin = (Thickness)0
+                Margin = 0
             });
             forwardGrid.Children.Add(new BoxView
             {
@@ -348,14 +348,14 @@ namespace Bravatec.Xamarin.Shell
                     WidthRequest = 40,
                     IsClippedToBounds = true,
                     BackgroundColor = dataManager.Options.Primary,
-                    Padding = (Thickness)0,
+                    Padding = 0,
                     HorizontalOptions = LayoutOptions.Center,
                     Margin = new Thickness(0),
                     HasShadow = false
                 };
 
 
-                var replyGrid = new Grid { Padding = (Thickness)0, Margin = 0 };
+                var replyGrid = new Grid { Padding = 0, Margin = 0 };
                 replyGrid.Children.Add(new SvgCachedImage
                 {
                     Source = SvgImageSource.FromResource("Bravatec.Xamarin.Shell.Images.icon_reply.svg"),
@@ -363,7 +363,7 @@ namespace Bravatec.Xamarin.Shell
                     VerticalOptions = LayoutOptions.Fill,
                     DownsampleToViewSize = true,
                     HeightRequest = 30,
-                    Margin = (Thickness)0
+                    Margin = 0
                 });
                 replyGrid.Children.Add(new BoxView
                 {
@@ -386,12 +386,12 @@ namespace Bravatec.Xamarin.Shell
                 WidthRequest = 40,
                 IsClippedToBounds = true,
                 BackgroundColor = dataManager.Options.Primary,
-                Padding = (Thickness)0,
+                Padding = 0,
                 HorizontalOptions = LayoutOptions.Center,
                 Margin = new Thickness(0),
             };
 
-            var archiveGrid = new Grid { Padding = (Thickness)0, Margin = 0 };
+            var archiveGrid = new Grid { Padding = 0, Margin = 0 };
             archiveGrid.Children.Add(new SvgCachedImage
             {
                 Source = SvgImageSource.FromResource("Bravatec.Xamarin.Shell.Images.icon_archive.svg"),
@@ -399,7 +399,7 @@ namespace Bravatec.Xamarin.Shell
                 VerticalOptions = LayoutOptions.Fill,
                 DownsampleToViewSize = true,
                 HeightRequest = 30,
-                Margin = (Thickness)0
+                Margin = 0
             });
             archiveGrid.Children.Add(new BoxView
             {
@@ -421,12 +421,12 @@ namespace Bravatec.Xamarin.Shell
                 WidthRequest = 40,
                 IsClippedToBounds = true,
                 BackgroundColor = dataManager.Options.Primary,
-                Padding = (Thickness)0,
+                Padding = 0,
                 HorizontalOptions = LayoutOptions.Center,
                 Margin = new Thickness(0)
             };
 
-            var ParentLegacyGrid = new Grid { Padding = (Thickness)0, Margin = 0 };
+            var ParentLegacyGrid = new Grid { Padding = 0, Margin = 0 };
             ParentLegacyGrid.Children.Add(new CachedImage
             {
                 Source = ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.MoreIconWhite.png"),

@@ -144,7 +144,7 @@ namespace Bravatec.Xamarin.Shell
 					TextColor = dataManager.Options.PathwayBackNavColour,
 					FontSize = 15,
 					HeightRequest = 55,
-					Margin = (Thickness)0,
+					Margin = 0,
 					HorizontalOptions = LayoutOptions.FillAndExpand
 				};
 				btn_WelcomeVideo.Clicked += (object sender, EventArgs e) => {
