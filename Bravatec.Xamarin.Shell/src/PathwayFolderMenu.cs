@@ -508,7 +508,7 @@ namespace Bravatec.Xamarin.Shell
                 i_TotalResources--;
               }
               break;
-            //#1567 this no logger counted towards the total and number complete. Authorisation groups are still concidered in the viewed logic snippet
+            //this no logger counted towards the total and number complete. Authorisation groups are still concidered in the viewed logic snippet
             case "Resource":
               break;
           }
@@ -618,7 +618,7 @@ namespace Bravatec.Xamarin.Shell
         l_Items.Children.Add(l_InnerGrid);
         layout.Children.Add(l_Items, 0, 2);
 
-        //IF Progress is zero then we have no resurce viewed or elearning completed #1605
+        //IF Progress is zero then we have no resurce viewed or elearning completed
         if(d_Progress == 0 || i_TotalResources == 0)
         {
           l_InnerGrid.ColumnDefinitions[0].Width = new GridLength(0, GridUnitType.Absolute);
