@@ -508,12 +508,12 @@ namespace Bravatec.Xamarin.Shell
 						if (dm.l_PathwayValidProducts == null) {
 							dm.l_PathwayValidProducts = new List<ValidProduct> ();
 						}
-						var result2 = Task.Run (async () => {
+						var coursesResult = Task.Run (async () => {
 							return await dm.api.CallApiAsync<ParentMultiUsersCourses> ("/v1/courses/CoursesAndCustomCourseAssigned");
 						}).Result;
-						var success2 = result2.Item1;
-						var product_and_custom = result2.Item2;
-						if (success2) {
+						var coursesSuccess = coursesResult.Item1;
+						var product_and_custom = coursesResult.Item2;
+						if (coursesSuccess) {
 							//GOTCHA!!!
 							//Whilst retrieving courses from the server, it was observed that duplicates were present. 
 							//Have no idea why, but we will stop that abuse right now
@@ -554,20 +554,20 @@ namespace Bravatec.Xamarin.Shell
 				// The counter advances whether or not the event calls succeed, so the tile
 				// timer in CreateTiles can finish.
 				case "Event":
-					var result3 = Task.Run (async () => {
+					var eventConfigResult = Task.Run (async () => {
 						return await dm.api.CallApiAsync<List<EventConfig>> ("/v1/events/Config");
 					}).Result;
-					var success3 = result3.Item1;
-					var list3 = result3.Item2;
-					if (success3) {
-						l_CurrentEventConfig = list3;
-						var result4 = Task.Run (async () => {
+					var eventConfigSuccess = eventConfigResult.Item1;
+					var eventConfigs = eventConfigResult.Item2;
+					if (eventConfigSuccess) {
+						l_CurrentEventConfig = eventConfigs;
+						var passedEventsResult = Task.Run (async () => {
 							return await dm.api.CallApiAsync<List<CreateEventCoursesNamesResult>> ("/v1/events/EventsPassed");
 						}).Result;
-						var success4 = result4.Item1;
-						var list4 = result4.Item2;
-						if (success4) {
-							dm.l_EventCourseNamesPassed = list4;
+						var passedEventsSuccess = passedEventsResult.Item1;
+						var passedEvents = passedEventsResult.Item2;
+						if (passedEventsSuccess) {
+							dm.l_EventCourseNamesPassed = passedEvents;
 						}
 					}
 					i_TypesCalled++;
@@ -589,15 +589,15 @@ namespace Bravatec.Xamarin.Shell
 					#endregion
 					#region Appraisals
 				case "Appraisals":
-					var result5 = Task.Run (async () => {
+					var appraisalsResult = Task.Run (async () => {
 						return await dm.api.CallApiAsync<AppraisalAssignData> ("/v1/appraisals/assign");
 					}).Result;
-					var success5 = result5.Item1;
-					var list5 = result5.Item2;
-					if (success5) {
+					var appraisalsSuccess = appraisalsResult.Item1;
+					var appraisalAssignData = appraisalsResult.Item2;
+					if (appraisalsSuccess) {
 						// A null response clears the appraisal list rather than leaving the
 						// previous one.
-						dm.l_UserAppraisalAssigns = list5 == null ? null : list5.l_Assigns;
+						dm.l_UserAppraisalAssigns = appraisalAssignData == null ? null : appraisalAssignData.l_Assigns;
 					}
 					i_TypesCalled++;
 					continue;
@@ -609,14 +609,14 @@ namespace Bravatec.Xamarin.Shell
 					i_TypesCalled++;
 					continue;
 				case "Generic Survey":
-					var result6 = Task.Run (async () => {
+					var surveysResult = Task.Run (async () => {
 						return await dm.api.CallApiAsync<List<Generic_Survey>> ("/v1/survey/LatestStatusSurveys");
 					}).Result;
-					var success6 = result6.Item1;
-					var list6 = result6.Item2;
-					if (success6) {
+					var surveysSuccess = surveysResult.Item1;
+					var surveys = surveysResult.Item2;
+					if (surveysSuccess) {
 						//Check each survey and bring back the current status of that survey
-						dm.l_CurrentSurveys = list6;
+						dm.l_CurrentSurveys = surveys;
 					}
 					i_TypesCalled++;
 					continue;
@@ -671,11 +671,11 @@ namespace Bravatec.Xamarin.Shell
 					// Must run after the items are replaced so every new item gets its
 					// AlternativeAction.
 					AddAlterntivateActions ();
-					var result2 = await dm.api.CallApiAsync<List<PathwayCategory>> ($"/v1/pathway/Categories?pathwayId={gpr_Current.Id}");
-					var success2 = result2.Item1;
-					var items_list2 = result2.Item2;
-					if (success2) {
-						dm.l_PathwayCategories = items_list2;
+					var categoriesResult = await dm.api.CallApiAsync<List<PathwayCategory>> ($"/v1/pathway/Categories?pathwayId={gpr_Current.Id}");
+					var categoriesSuccess = categoriesResult.Item1;
+					var categories = categoriesResult.Item2;
+					if (categoriesSuccess) {
+						dm.l_PathwayCategories = categories;
 						GetActionsAndNavigate (tileName);
 					} else {
 						EnableCurrentPage ();
@@ -812,9 +812,9 @@ namespace Bravatec.Xamarin.Shell
 							if (dm.l_PathwayValidProducts == null) {
 								dm.l_PathwayValidProducts = new List<ValidProduct> ();
 							}
-							var result2 = await dm.api.CallApiAsync<ParentMultiUsersCourses> ("/v1/courses/CoursesAndCustomCourseAssigned");
-							success = result2.Item1;
-							var product_and_custom = result2.Item2;
+							var coursesResult = await dm.api.CallApiAsync<ParentMultiUsersCourses> ("/v1/courses/CoursesAndCustomCourseAssigned");
+							success = coursesResult.Item1;
+							var product_and_custom = coursesResult.Item2;
 							if (success) {
 								b_GettingProds = false;
 								foreach (var vp in product_and_custom.l_Products) {
@@ -847,16 +847,16 @@ namespace Bravatec.Xamarin.Shell
 						#endregion
 						#region Event
 					case "Event":
-						var result3 = await dm.api.CallApiAsync<List<EventConfig>> ("/v1/events/Config");
-						success = result3.Item1;
-						var list3 = result3.Item2;
+						var eventConfigResult = await dm.api.CallApiAsync<List<EventConfig>> ("/v1/events/Config");
+						success = eventConfigResult.Item1;
+						var eventConfigs = eventConfigResult.Item2;
 						if (success) {
-							l_CurrentEventConfig = list3;
-							var result4 = await dm.api.CallApiAsync<List<CreateEventCoursesNamesResult>> ("/v1/events/EventsPassed");
-							success = result4.Item1;
-							var list4 = result4.Item2;
+							l_CurrentEventConfig = eventConfigs;
+							var passedEventsResult = await dm.api.CallApiAsync<List<CreateEventCoursesNamesResult>> ("/v1/events/EventsPassed");
+							success = passedEventsResult.Item1;
+							var passedEvents = passedEventsResult.Item2;
 							if (success) {
-								dm.l_EventCourseNamesPassed = list4;
+								dm.l_EventCourseNamesPassed = passedEvents;
 							}
 						}
 						i_TypesCalled++;
@@ -865,9 +865,9 @@ namespace Bravatec.Xamarin.Shell
 						#region Authorisation
 					case "Authorisations":
 						if (dm.l_UserAssigns == null || dm.l_UserAssigns.Count == 0) {
-							var result6 = await dm.api.CallApiAsync<GroupsAuthsAndAssigns> ("/v1/authorisations/GroupsAuthsAndAssigns");
-							GroupsAuthsAndAssigns data = result6.Item2;
-							if (result6.Item1) {
+							var authorisationsResult = await dm.api.CallApiAsync<GroupsAuthsAndAssigns> ("/v1/authorisations/GroupsAuthsAndAssigns");
+							GroupsAuthsAndAssigns data = authorisationsResult.Item2;
+							if (authorisationsResult.Item1) {
 								dm.l_UserAssigns = data.l_AuthAssigns;
 							}
 						}
@@ -876,11 +876,11 @@ namespace Bravatec.Xamarin.Shell
 					#endregion
 						#region Appraisals
 					case "Appraisals":
-						var result7 = await dm.api.CallApiAsync<AppraisalAssignData> ("/v1/appraisals/assign");
-						success = result7.Item1;
-						var list8 = result7.Item2;
+						var appraisalsResult = await dm.api.CallApiAsync<AppraisalAssignData> ("/v1/appraisals/assign");
+						success = appraisalsResult.Item1;
+						var appraisalAssignData = appraisalsResult.Item2;
 						if (success) {
-							dm.l_UserAppraisalAssigns = list8 == null ? null : list8.l_Assigns;
+							dm.l_UserAppraisalAssigns = appraisalAssignData == null ? null : appraisalAssignData.l_Assigns;
 						}
 						i_TypesCalled++;
 						continue;
@@ -898,14 +898,14 @@ namespace Bravatec.Xamarin.Shell
 						i_TypesCalled++;
 						continue;
 					case "Generic Survey":
-						var result10 = Task.Run (async () => {
+						var surveysResult = Task.Run (async () => {
 							return await dm.api.CallApiAsync<List<Generic_Survey>> ("/v1/survey/LatestStatusSurveys");
 						}).Result;
-						var success10 = result10.Item1;
-						var list10 = result10.Item2;
-						if (success10) {
+						var surveysSuccess = surveysResult.Item1;
+						var surveys = surveysResult.Item2;
+						if (surveysSuccess) {
 							//Check each survey and bring back the current status of that survey
-							dm.l_CurrentSurveys = list10;
+							dm.l_CurrentSurveys = surveys;
 						}
 						i_TypesCalled++;
 						continue;
