@@ -6,6 +6,7 @@ using Xamarin.Forms;
 
 using Bravatec.Xamarin.Forms;
 using Bravatec.Xamarin.Forms.Menu;
+using Bravatec.Core.Enums.Sql;
 
 namespace Bravatec.Xamarin.Shell
 {
@@ -344,7 +345,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        foreach (var gc in dataManager.MultiUser.GenericConfigMultiLevel.Where(w => w.Generic_Configuration_Key_Id == 250))
+                        foreach (var gc in dataManager.MultiUser.GenericConfigMultiLevel.Where(w => w.Generic_Configuration_Key_Id == (int)ConfigurationKey.Points_OnTheSpot))
                         {
                             if (l_ReasonsByPosition.Where(c => c.Link_Id == gc.Id).Count() > 0)
                                 p_reason.Items.Add(gc.Value);
@@ -356,7 +357,7 @@ namespace Bravatec.Xamarin.Shell
                     UserManagedMiles = true;
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        foreach (var gc in dataManager.MultiUser.GenericConfigMultiLevel.Where(w => w.Generic_Configuration_Key_Id == 250))
+                        foreach (var gc in dataManager.MultiUser.GenericConfigMultiLevel.Where(w => w.Generic_Configuration_Key_Id == (int)ConfigurationKey.Points_OnTheSpot))
                         {
                             if (l_ReasonsByPosition.Where(c => c.Link_Id == gc.Id).Count() == 0)
                                 p_reason.Items.Add(gc.Value);
@@ -372,8 +373,8 @@ namespace Bravatec.Xamarin.Shell
                 {
                     // Key 251 holds the mile values and key 252 holds the descriptions. Both are
                     // matched to a reason through Parent_Id.
-                    l_OnTheSpotValues = apiResult2.Response.Where(w => w.Generic_Configuration_Key_Id == 251).ToList();
-                    l_OnTheSpotDescriptions = apiResult2.Response.Where(w => w.Generic_Configuration_Key_Id == 252).ToList();
+                    l_OnTheSpotValues = apiResult2.Response.Where(w => w.Generic_Configuration_Key_Id == (int)ConfigurationKey.Points_OnTheSpotValues).ToList();
+                    l_OnTheSpotDescriptions = apiResult2.Response.Where(w => w.Generic_Configuration_Key_Id == (int)ConfigurationKey.Points_OnTheSpotDescription).ToList();
 
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -639,7 +640,7 @@ namespace Bravatec.Xamarin.Shell
                 }
                 var s_reason = p_reason.Items[p_reason.SelectedIndex];
 
-                var gc_Parent = dataManager.MultiUser.GenericConfigMultiLevel.Where(w => w.Generic_Configuration_Key_Id == 250)?.FirstOrDefault(f => f.Value == s_reason);
+                var gc_Parent = dataManager.MultiUser.GenericConfigMultiLevel.Where(w => w.Generic_Configuration_Key_Id == (int)ConfigurationKey.Points_OnTheSpot)?.FirstOrDefault(f => f.Value == s_reason);
                 // A reason that is not in the key-250 settings leaves the description and miles
                 // unchanged.
                 if (gc_Parent == null)
