@@ -1198,7 +1198,7 @@ namespace Bravatec.Xamarin.Shell
             // The body is HTML-encoded first and only then has its newlines turned into breaks, so
             // the inserted tags are not themselves escaped. For example, "a<b\nc" becomes
             // "<p>a&lt;b</br>c</p>".
-            DataManager.RecordActivity(34, "Compose Message - Send Button");
+            DataManager.RecordActivity(EventHub.ButtonClickId, "Compose Message - Send Button");
 
             // Encode the message contents
             _messageBodyContent = "<p>" + EncodeHtml(e_Body.Text).Replace("\n", "</br>") + "</p>";

@@ -460,7 +460,7 @@ namespace Bravatec.Xamarin.Shell
                         // Existing "RE: " and "FW: " prefixes are removed before one new prefix is
                         // added, so the title never stacks prefixes.
                         s = "RE: " + m_Message.MessageTitle.Replace("RE: ", "").Replace("FW: ", "");
-                        DataManager.RecordActivity(34, "View Message - Reply Button");
+                        DataManager.RecordActivity(EventHub.ButtonClickId, "View Message - Reply Button");
                         await Navigation.PushAsync(new MessagesCompose(DataManager, MessageInfo, MessageType.Reply, StringExtentions.DecodeEncodedNonAsciiCharacters(s), new List<Recipient>() { new Recipient() { Id = m.MultiUserId, Type = "User", Description = m.Firstname + " " + m.Surname } }, m_ParentPage, null, false));
                         break;
                     case "Archive":
@@ -477,7 +477,7 @@ namespace Bravatec.Xamarin.Shell
                         break;
                     case "Forward":
                         s = "FW: " + m_Message.MessageTitle.Replace("RE: ", "").Replace("FW: ", "");
-                        DataManager.RecordActivity(34, "View Message - Reply Button");
+                        DataManager.RecordActivity(EventHub.ButtonClickId, "View Message - Reply Button");
                         await Navigation.PushAsync(new MessagesCompose(DataManager, MessageInfo, MessageType.Forward, StringExtentions.DecodeEncodedNonAsciiCharacters(s), null, m_ParentPage, null, false));
                         break;
                 }
@@ -567,7 +567,7 @@ namespace Bravatec.Xamarin.Shell
         {
             var UserInfo = new MultiUserSummary() { MultiUserId = m_Message.CreateId, Firstname = m_Message.Creator, Surname = "" };
             var s = "RE: " + m_Message.MessageTitle.Replace("RE: ", "").Replace("FW: ", "");
-            DataManager.RecordActivity(34, "View Message - Reply Button");
+            DataManager.RecordActivity(EventHub.ButtonClickId, "View Message - Reply Button");
             Navigation.PushAsync(new MessagesCompose(DataManager, m_Message, MessageType.Reply, StringExtentions.DecodeEncodedNonAsciiCharacters(s),
                 new List<Recipient>() { new Recipient() { Id = UserInfo.MultiUserId, Type = "User", Description = $"{UserInfo.Firstname} {UserInfo.Surname}" } }, m_ParentPage, null, false));
         }
@@ -679,7 +679,7 @@ namespace Bravatec.Xamarin.Shell
                                     Recipients.Add(new Recipient() { Id = m.MultiUserId, Type = "User", Description = m.FirstName + " " + m.Surname });
                                 }
                                 var s = "RE: " + m_Message.MessageTitle.Replace("RE: ", "").Replace("FW: ", "");
-                                DataManager.RecordActivity(34, "View Message - Reply All Button");
+                                DataManager.RecordActivity(EventHub.ButtonClickId, "View Message - Reply All Button");
                                 Navigation.PushAsync(new MessagesCompose(DataManager, m_Message, MessageType.Reply, StringExtentions.DecodeEncodedNonAsciiCharacters(s), Recipients, m_ParentPage, null, false));
                             }
                             else

@@ -107,7 +107,7 @@ namespace Bravatec.Xamarin.Shell
                         // The activity is logged before navigation, so a tap is recorded even if
                         // the push fails; the label uses the untranslated key, such as "Add News -
                         // Video Button".
-                        this.DataManager.RecordActivity(34, "Add News - " + kvp.Key + " Button");
+                        this.DataManager.RecordActivity(Bravatec.Xamarin.Forms.EventHub.ButtonClickId, "Add News - " + kvp.Key + " Button");
                         // The flag stays set through the push and a further 500 ms, so taps that
                         // land while the editor is opening or just after it appears are ignored;
                         // each tile shares this one flag, so a second tile cannot open a second

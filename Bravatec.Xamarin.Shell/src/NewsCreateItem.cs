@@ -722,7 +722,7 @@ namespace Bravatec.Xamarin.Shell
             };
             btn_Publish.Clicked += async delegate(object sender, EventArgs e)
             {
-                DataManager.RecordActivity(34, "News - Create Item - Publish Button");
+                DataManager.RecordActivity(EventHub.ButtonClickId, "News - Create Item - Publish Button");
                 if (!FormIsValid(true))
                 {
                     ToggleForm(true);

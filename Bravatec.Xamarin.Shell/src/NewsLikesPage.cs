@@ -83,7 +83,7 @@ namespace Bravatec.Xamarin.Shell
                 };
                 btn_Like.Clicked += (sender, e) =>
                 {
-                    DataManager.RecordActivity(34, $"News - Likes Page - Like Button");
+                    DataManager.RecordActivity(EventHub.ButtonClickId, $"News - Likes Page - Like Button");
                     // Hide rather than remove, so the index used by the Insert below stays valid.
                     btn_Like.IsVisible = false;
                     bv_Spacer.IsVisible = false;

@@ -350,7 +350,7 @@ namespace Bravatec.Xamarin.Shell
         (sender, e) =>
         {
           // Every tile tap is recorded as activity before navigating.
-          dm.RecordActivity(34, "Menu Button - " + tileName.Description);
+          dm.RecordActivity(EventHub.ButtonClickId, "Menu Button - " + tileName.Description);
           Device.BeginInvokeOnMainThread(() =>
           {
             CurrentPage.IsEnabled = true;

@@ -202,7 +202,7 @@ namespace Bravatec.Xamarin.Shell
                         // second tap from starting another load.
                         if (PathwayGroupMenu.CurrentPage.IsEnabled)
                         {
-                            dm.RecordActivity(34, "Menu Button - " + tileName.Description);
+                            dm.RecordActivity(EventHub.ButtonClickId, "Menu Button - " + tileName.Description);
                             // The page stays disabled and dimmed until one of the exit paths below
                             // restores IsEnabled and Opacity. Any new exit path must restore them
                             // as well.

@@ -342,7 +342,7 @@ namespace Bravatec.Xamarin.Shell
             // typing.
             e_Search.TextChanged += (sender, e) =>
             {
-                DataManager.RecordActivity(37, "Recipients - Search Text Changed - " + e_Search.Text);
+                DataManager.RecordActivity((int)LogActivityType.Search, "Recipients - Search Text Changed - " + e_Search.Text);
                 DrawList();
             };
 
