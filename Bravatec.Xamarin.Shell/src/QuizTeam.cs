@@ -440,7 +440,7 @@ namespace Bravatec.Xamarin.Shell
                         Object_Id = g_Team.Id,
                         Id = response.Item2[0].Id,
                         Object_Generic_Configuration_Table_Id = 17,
-                        Generic_Configuration_Key_Id = 1026,
+                        Generic_Configuration_Key_Id = (int)Bravatec.Core.Enums.Sql.ConfigurationKey.QuizTeamMembers,
                         Link_Id = tm.MultiUserId,
                         Link_Generic_Configuration_Table_Id = 2
                     });
