@@ -624,13 +624,13 @@ namespace Bravatec.Xamarin.Shell
                 var Response = Task.Run(async () => { return await dm.api.CallApiAsync<SiteDetails>(string.Format("/v1/Quiz/SiteDetails"), RequestMethod.GET); }).Result;
 
                 bool WasSuccessStatusCode = Response.Item1;
-                SiteDetails l_Points = Response.Item2;
+                SiteDetails siteDetails = Response.Item2;
 
                 if (WasSuccessStatusCode)
                 {
-                    dm.l_Sites = l_Points.l_Sites;
+                    dm.l_Sites = siteDetails.l_Sites;
 
-                    l_AllSiteDetails = l_Points.l_Multi;
+                    l_AllSiteDetails = siteDetails.l_Multi;
 
                     // s_Type chooses which leaderboard is drawn once the sites have loaded. An
                     // empty string means the team leaderboard.
@@ -804,11 +804,11 @@ namespace Bravatec.Xamarin.Shell
                 var Response = Task.Run(async () => { return await dm.api.CallApiAsync<List<MultiUser>>(string.Format("/v1/Quiz/TeamSiteInformation"), RequestMethod.GET); }).Result;
 
                 bool WasSuccessStatusCode = Response.Item1;
-                List<MultiUser> l_Points = Response.Item2;
+                List<MultiUser> l_TeamLeaders = Response.Item2;
 
                 if (WasSuccessStatusCode)
                 {
-                    l_TeamSiteLeaderInfo = l_Points;
+                    l_TeamSiteLeaderInfo = l_TeamLeaders;
 
                     GetAllSiteDetails(s_Type);
                 }

@@ -555,9 +555,9 @@ namespace Bravatec.Xamarin.Shell
                                     // member. For example, rows of 3 and 5 give "8", and a member
                                     // with no rows gets "0".
                                     List<GenericLeaguePointTable> points = l_PointsTallys.Where(f => f.Create_Id == multiusers.MultiUserId).ToList();
-                                    int g_Points = 0;
+                                    int i_Points = 0;
                                     if(points != null) {
-                                        g_Points = points.Sum(g => g.Value);
+                                        i_Points = points.Sum(g => g.Value);
                                     }
 
                                     string name = multiusers.Firstname + " " + multiusers.Surname;
@@ -567,7 +567,7 @@ namespace Bravatec.Xamarin.Shell
                                         UserPosition = position != null ? position.Description : "No Position",
                                         ProfilePic = !string.IsNullOrWhiteSpace(multiusers.ProfileUrl) ? (ImageSource)multiusers.ProfileUrl : ImageSource.FromResource("Bravatec.Xamarin.Shell.Images.PersonPlaceholder.png"),
                                         FullName = name,
-                                        UserPoints = g_Points.ToString(),
+                                        UserPoints = i_Points.ToString(),
                                         TeamMember = true,
                                         StaffList = false,
                                         NameSize = name.Length > 20 ? smallScreen ? 12 : 14 : smallScreen ? 13 : 15,
