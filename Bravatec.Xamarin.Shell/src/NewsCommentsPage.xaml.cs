@@ -58,7 +58,7 @@ namespace Bravatec.Xamarin.Shell
 		private BoxView bv_Spacer;
 		private StackLayout sl;
 		private Grid g_Layout;
-		private TaggedNewsComment clickedNews;
+		private TaggedNewsComment clickedComment;
 		private ScrollView sv;
 		private Dictionary<int, string> toTagDictionary = new Dictionary<int, string>();
 		private Grid g_Content;
@@ -627,25 +627,25 @@ namespace Bravatec.Xamarin.Shell
 				int? NewsID = null;
 				int MuId = this.DataManager.MultiUser.MultiUserId;
 				changed = false;
-				// An edit counts only while the button reads "Submit Amend". Otherwise clickedNews
+				// An edit counts only while the button reads "Submit Amend". Otherwise clickedComment
 				// is cleared, so a comment picked from the menu but not edited is never
 				// overwritten.
-				if (this.btn_Comment.Text == HelperMethods.GetTranslationText("Submit Amend", this.DataManager) && clickedNews != null)
+				if (this.btn_Comment.Text == HelperMethods.GetTranslationText("Submit Amend", this.DataManager) && clickedComment != null)
 				{
-					NewsID = clickedNews.NewsCommentsId;
-					MuId = clickedNews.MultiUserId;
+					NewsID = clickedComment.NewsCommentsId;
+					MuId = clickedComment.MultiUserId;
 
 				}
 				else
-					clickedNews = null;
+					clickedComment = null;
 
-				if (clickedNews != null)
+				if (clickedComment != null)
 				{
-					if (clickedNews.NewsCommentsId == 0)
+					if (clickedComment.NewsCommentsId == 0)
 					{
 						// add a comment
-						clickedNews.Comments = StringExtentions.ConvertUnicode(StringExtentions.EncodeNonAsciiCharacters(e_Comment.Text));
-						(bool b_Success, IdObj l_Id) = Task.Run(async () => await this.DataManager.api.CallApiAsync<IdObj>("/v1/news/Comment", RequestMethod.POST, clickedNews)).Result;
+						clickedComment.Comments = StringExtentions.ConvertUnicode(StringExtentions.EncodeNonAsciiCharacters(e_Comment.Text));
+						(bool b_Success, IdObj l_Id) = Task.Run(async () => await this.DataManager.api.CallApiAsync<IdObj>("/v1/news/Comment", RequestMethod.POST, clickedComment)).Result;
 						if (b_Success)
 							AddNewsCommentCompleted(l_Id);
 					}
@@ -661,11 +661,11 @@ namespace Bravatec.Xamarin.Shell
 							CommentDate = DateTime.Now,
 							NewsCommentsId = NewsID.HasValue ? NewsID.Value : 0  //id will be returned by api and used in Amend/Delete news
 						};
-						List<News_Tag> l_NewsTags = clickedNews.Tags;
+						List<News_Tag> l_NewsTags = clickedComment.Tags;
 						int s = 1;
 						try
 						{
-							(bool b_Success, int i_TagId) = Task.Run(async () => await this.DataManager.api.CallApiAsync<int>("/v2/news/" + n_NewsItem.NewsId.ToString() + "/comment/" + clickedNews.NewsCommentsId.ToString() + "/tag/id", RequestMethod.GET)).Result;
+							(bool b_Success, int i_TagId) = Task.Run(async () => await this.DataManager.api.CallApiAsync<int>("/v2/news/" + n_NewsItem.NewsId.ToString() + "/comment/" + clickedComment.NewsCommentsId.ToString() + "/tag/id", RequestMethod.GET)).Result;
 							if (b_Success)
 							{
 								s = i_TagId + 1;
@@ -674,7 +674,7 @@ namespace Bravatec.Xamarin.Shell
 						catch (Exception) { }
 						int Count = l_NewsTags.Count > 0 ? l_NewsTags[0].Tag_Id : 1;
 						bool newTags = false;
-						foreach (News_Tag nt in clickedNews.Tags)
+						foreach (News_Tag nt in clickedComment.Tags)
 						{
 							if (!l_actualTags.Exists(w => w.multiuserId == nt.Target_Id))
 							{
@@ -728,7 +728,7 @@ namespace Bravatec.Xamarin.Shell
 								Tags = l_NewsTags
 							};
 							(bool i_success, List<TaggedNewsComment> l_Comments) = Task.Run(async () =>
-								await this.DataManager.api.CallApiAsync<List<TaggedNewsComment>>("/v2/news/" + n_NewsItem.NewsId.ToString() + "/commentandtag/" + clickedNews.NewsCommentsId.ToString(), RequestMethod.PATCH, cp)).Result;
+								await this.DataManager.api.CallApiAsync<List<TaggedNewsComment>>("/v2/news/" + n_NewsItem.NewsId.ToString() + "/commentandtag/" + clickedComment.NewsCommentsId.ToString(), RequestMethod.PATCH, cp)).Result;
 
 							if (i_success)
 							{
@@ -868,12 +868,12 @@ namespace Bravatec.Xamarin.Shell
 				{
 					Device.BeginInvokeOnMainThread(() =>
 					{
-						if (clickedNews != null)
+						if (clickedComment != null)
 						{
-							l_NewsComments.Remove(clickedNews);
-							clickedNews.Comments = StringExtentions.ConvertUnicode(e_Comment.Text);
-							l_NewsComments.Add(clickedNews);
-							clickedNews = null;
+							l_NewsComments.Remove(clickedComment);
+							clickedComment.Comments = StringExtentions.ConvertUnicode(e_Comment.Text);
+							l_NewsComments.Add(clickedComment);
+							clickedComment = null;
 						}
 						else
 						{
@@ -1016,7 +1016,7 @@ namespace Bravatec.Xamarin.Shell
 					lbl_noResults.IsVisible = false;
 					btn_Comment.Text = HelperMethods.GetTranslationText("Post", this.DataManager);
 					BoxView bv = (BoxView)sender;
-					clickedNews = l_NewsComments.FirstOrDefault(f => f.NewsCommentsId.ToString() == bv.ClassId);
+					clickedComment = l_NewsComments.FirstOrDefault(f => f.NewsCommentsId.ToString() == bv.ClassId);
 					string[] s_Options = new List<string> { HelperMethods.GetTranslationText("View Personal Profile", this.DataManager), HelperMethods.GetTranslationText("Edit Comment", this.DataManager), HelperMethods.GetTranslationText("Delete Comment", this.DataManager) }.ToArray();
 					if (this.DataManager.HidePersonalProfile == true)
 					{
@@ -1024,7 +1024,7 @@ namespace Bravatec.Xamarin.Shell
 					}
 					// Only the author is offered Edit. Others with delete rights see Delete only,
 					// plus the profile option.
-					if (clickedNews != null && this.DataManager.MultiUser.MultiUserId != clickedNews.MultiUserId)
+					if (clickedComment != null && this.DataManager.MultiUser.MultiUserId != clickedComment.MultiUserId)
 					{
 						s_Options = new List<string> { HelperMethods.GetTranslationText("View Personal Profile", this.DataManager), HelperMethods.GetTranslationText("Delete Comment", this.DataManager) }.ToArray();
 						if (this.DataManager.HidePersonalProfile == true)
@@ -1037,22 +1037,22 @@ namespace Bravatec.Xamarin.Shell
 
 					if (s_action == HelperMethods.GetTranslationText("View Personal Profile", this.DataManager))
 					{
-						if (clickedNews != null)
+						if (clickedComment != null)
 						{
-							await this.Navigation.PushAsync(new UserProfile(this.DataManager, clickedNews.MultiUserId, this));
+							await this.Navigation.PushAsync(new UserProfile(this.DataManager, clickedComment.MultiUserId, this));
 						}
 						else
 							await this.DisplayAlert(HelperMethods.GetTranslationText("Notice", this.DataManager), HelperMethods.GetTranslationText("Saving comment in progress. Please try again", this.DataManager), "OK");
 					}
 					else if (s_action == HelperMethods.GetTranslationText("Edit Comment", this.DataManager))
 					{
-						if (clickedNews != null)
+						if (clickedComment != null)
 						{
 							editComment = true;
 							acp_toTagUsers.Clear();
 							acp_toTagUsers.IsVisible = false;
 							lbl_noResults.IsVisible = false;
-							e_Comment.Text = removeJson(clickedNews.Comments.ConvertUnicode(), clickedNews);
+							e_Comment.Text = removeJson(clickedComment.Comments.ConvertUnicode(), clickedComment);
 							e_Comment.Focus();
 							btn_Comment.Text = HelperMethods.GetTranslationText("Submit Amend", this.DataManager);
 						}
@@ -1062,19 +1062,19 @@ namespace Bravatec.Xamarin.Shell
 					}
 					else if (s_action == HelperMethods.GetTranslationText("Delete Comment", this.DataManager))
 					{
-						if (clickedNews != null)
+						if (clickedComment != null)
 						{
 							if (!await DisplayAlert(HelperMethods.GetTranslationText("Notice", this.DataManager), HelperMethods.GetTranslationText("Are you sure that you want to delete", this.DataManager) + "?", HelperMethods.GetTranslationText("Yes", this.DataManager), HelperMethods.GetTranslationText("Cancel", this.DataManager)))
 								return;
 							// Deletion is a soft delete: Active is set to false and sent as a
 							// PATCH.
-							clickedNews.Active = false;
-							(bool b_Success, IdObj l_Id) = Task.Run(async () => await this.DataManager.api.CallApiAsync<IdObj>("/v1/news/Comment?Active=0", RequestMethod.PATCH, clickedNews)).Result;
+							clickedComment.Active = false;
+							(bool b_Success, IdObj l_Id) = Task.Run(async () => await this.DataManager.api.CallApiAsync<IdObj>("/v1/news/Comment?Active=0", RequestMethod.PATCH, clickedComment)).Result;
 							if (b_Success)
 							{
 								if (l_Id is object)
 								{
-									l_NewsComments.Remove(clickedNews);
+									l_NewsComments.Remove(clickedComment);
 									// The count is clamped at zero so a stale total never shows a
 									// negative number.
 									n_NewsParentPage.l_ItemsToDraw.Single(s => s.NewsId == n_NewsItem.NewsId).CommentsNo--;
