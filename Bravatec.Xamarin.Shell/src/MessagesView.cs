@@ -808,7 +808,7 @@ namespace Bravatec.Xamarin.Shell
                 }
 
 
-                var image = (View)new CachedImageExtended
+                var image = new CachedImageExtended
                 {
                     // Images show as 90x90 thumbnails from their URL. Other types show a 120x120
                     // resource icon chosen by FileImage.
@@ -824,7 +824,7 @@ namespace Bravatec.Xamarin.Shell
                 var tap = new TapGestureRecognizer();
                 tap.Tapped += (sender, e) =>
                 { Navigation.PushAsync(new ViewDocument(DataManager, document)); };
-                ((CachedImageExtended)image).LongPress += (s, e) =>
+                image.LongPress += (s, e) =>
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
