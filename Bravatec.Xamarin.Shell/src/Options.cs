@@ -226,7 +226,7 @@ namespace Bravatec.Xamarin.Shell
         private int i_PathwayId = 0;
         private bool b_ExcludePathwayCourses = false;
 
-        private int? s_BrandingId = null;
+        private int? i_BrandingId = null;
         private bool _getUserBrandingId = false;
 
         public int MessagesPageLimit { get; set; } = 25;
@@ -267,11 +267,11 @@ namespace Bravatec.Xamarin.Shell
         private string s_LandingPageSupportNumber = "01632 960000";
 
         private Color _landingPageHeaderBackgroundColor = Color.White;
-        private Color s_LandingPageSupportNumberTextColor = Color.FromRgb(255, 160, 0);
+        private Color c_LandingPageSupportNumberTextColor = Color.FromRgb(255, 160, 0);
 
         private string s_LandingPageSupportEmail = "support@learning.example";
 
-        private Color s_LandingPageSupportEmailTextColor = Color.FromRgb(255, 160, 0);
+        private Color c_LandingPageSupportEmailTextColor = Color.FromRgb(255, 160, 0);
 
         private string s_LandingPageSupportTeamMessage = "Available between 8am-6pm, Mon-Fri";
 
@@ -2055,12 +2055,12 @@ namespace Bravatec.Xamarin.Shell
         {
             get
             {
-                return s_BrandingId;
+                return i_BrandingId;
 
             }
             set
             {
-                s_BrandingId = value;
+                i_BrandingId = value;
             }
         }
 
@@ -2285,11 +2285,11 @@ namespace Bravatec.Xamarin.Shell
         {
             get
             {
-                return s_LandingPageSupportNumberTextColor;
+                return c_LandingPageSupportNumberTextColor;
             }
             set
             {
-                s_LandingPageSupportNumberTextColor = value;
+                c_LandingPageSupportNumberTextColor = value;
             }
         }
 
@@ -2313,11 +2313,11 @@ namespace Bravatec.Xamarin.Shell
         {
             get
             {
-                return s_LandingPageSupportEmailTextColor;
+                return c_LandingPageSupportEmailTextColor;
             }
             set
             {
-                s_LandingPageSupportEmailTextColor = value;
+                c_LandingPageSupportEmailTextColor = value;
             }
         }
 
