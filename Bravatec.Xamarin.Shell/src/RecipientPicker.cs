@@ -554,10 +554,10 @@ namespace Bravatec.Xamarin.Shell
                     {
                         try
                         {
-                            var res2 = await DataManager.api.CallApiAsync<List<MultiUser>>($"/v1/misc/Users?DescendantsBased=true&MultiUserId={gradeAChildMan.MultiUserId}", RequestMethod.GET);
-                            if (res2.Item1)
+                            var descendantsRes = await DataManager.api.CallApiAsync<List<MultiUser>>($"/v1/misc/Users?DescendantsBased=true&MultiUserId={gradeAChildMan.MultiUserId}", RequestMethod.GET);
+                            if (descendantsRes.Item1)
                             {
-                                var ns = res2.Item2;
+                                var ns = descendantsRes.Item2;
                                 // Appended after the first result, so if an id appears in both
                                 // lists, the deduplication in FilterUsersAndGetSite keeps the
                                 // first list's entry.
@@ -1618,10 +1618,10 @@ namespace Bravatec.Xamarin.Shell
 
                     try
                     {
-                        var res2 = System.Threading.Tasks.Task.Run(async () => { return await DataManager.api.CallApiAsync<List<Division>>("/v1/misc/Divisions?DescendantsBased=true", RequestMethod.GET); }).Result;
-                        if (res2.Item1)
+                        var divisionsRes = System.Threading.Tasks.Task.Run(async () => { return await DataManager.api.CallApiAsync<List<Division>>("/v1/misc/Divisions?DescendantsBased=true", RequestMethod.GET); }).Result;
+                        if (divisionsRes.Item1)
                         {
-                            l_Divisions = res2.Item2;
+                            l_Divisions = divisionsRes.Item2;
 
                             if (l_Divisions.Count > 0)
                             {
@@ -1631,10 +1631,10 @@ namespace Bravatec.Xamarin.Shell
 
                         try
                         {
-                            var res3 = System.Threading.Tasks.Task.Run(async () => { return await DataManager.api.CallApiAsync<List<Roles>>("/v1/misc/Roles", RequestMethod.GET); }).Result;
-                            if (res3.Item1)
+                            var rolesRes = System.Threading.Tasks.Task.Run(async () => { return await DataManager.api.CallApiAsync<List<Roles>>("/v1/misc/Roles", RequestMethod.GET); }).Result;
+                            if (rolesRes.Item1)
                             {
-                                l_Roles = res3.Item2;
+                                l_Roles = rolesRes.Item2;
 
                                 // The roles tab, the spinner and the first DrawList are updated on
                                 // the main thread, because this runs after blocking calls inside
