@@ -285,13 +285,13 @@ namespace Bravatec.Xamarin.Shell
 				Content = sl,
 			};
 
-			var sv2 = new ScrollView
+			var sv_CommentEntry = new ScrollView
 			{
 				Content = g_ScrollView,
 			};			
 
 			g_Layout.Children.Add(this.sv);
-			g_Layout.Children.Add(sv2, 0, 1);
+			g_Layout.Children.Add(sv_CommentEntry, 0, 1);
 			g_Layout.Children.Add(aILoader, 0, 1, 0, 2);
 
 			g_Content = new Grid

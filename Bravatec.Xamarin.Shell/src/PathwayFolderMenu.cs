@@ -450,7 +450,7 @@ namespace Bravatec.Xamarin.Shell
             LineBreakMode = LineBreakMode.WordWrap
           }, 0, 1);
 
-      CachedImage cachedImage2 = new CachedImage
+      CachedImage cachedTickImage = new CachedImage
       {
         Source = "",
         HeightRequest = 35,
@@ -460,7 +460,7 @@ namespace Bravatec.Xamarin.Shell
         Margin = new Thickness(0, 10, 10, 0),
         Aspect = Aspect.AspectFit
       };
-      layout.Children.Add(cachedImage2);
+      layout.Children.Add(cachedTickImage);
 
       // Groups the user is not a member of are shown faded.
       if(pg_Current.IsUserMember == false)
@@ -637,7 +637,7 @@ namespace Bravatec.Xamarin.Shell
             l_InnerGrid.ColumnDefinitions[1].Width = new GridLength(0, GridUnitType.Absolute);
             if(dm.Options.BrandingName == "Novus")
             {
-              cachedImage2.Source = "https://cdn.vendor.example/apps/shell/tick.png";
+              cachedTickImage.Source = "https://cdn.vendor.example/apps/shell/tick.png";
             }
           }
           else

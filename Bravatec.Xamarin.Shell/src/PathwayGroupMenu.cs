@@ -506,14 +506,14 @@ namespace Bravatec.Xamarin.Shell
                                         // and otherwise null is passed.
                                         var pFolders = dm.l_PathwayFolders.Where(w => w.Pathway_Group_Id == tileName.Id && w.Parent_Id == null).ToList();
 
-                                        PathwayFolder pf2 = null;
+                                        PathwayFolder onlyRootFolder = null;
 
                                         if(pFolders.Count == 1)
                                         {
-                                            pf2 = pFolders[0];
+                                            onlyRootFolder = pFolders[0];
                                         }
 
-                                        Application.Current.MainPage.Navigation.PushAsync(new Bravatec.Xamarin.Forms.Menu.Menu(new PathwayFolderMenu(dm, l_ActionTypes, tileName, pf2), dm));
+                                        Application.Current.MainPage.Navigation.PushAsync(new Bravatec.Xamarin.Forms.Menu.Menu(new PathwayFolderMenu(dm, l_ActionTypes, tileName, onlyRootFolder), dm));
                                         dm.RecordActivity(Bravatec.Xamarin.Forms.EventHub.ButtonClickId, "Menu Button - Pathway Folder");
                                         });
                                     }

@@ -213,18 +213,18 @@ namespace Bravatec.Xamarin.Shell
             }
 
 
-            var grid2 = new Grid
+            var teamNameGrid = new Grid
             {
                 Padding = 0,
                 HeightRequest = 60,
             };
 
-            grid2.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            teamNameGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
             if (TeamLeader)
             {
                 // The extra 70-unit column holds the edit icon and the save button, which share
                 // that cell and take turns being visible.
-                grid2.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(70, GridUnitType.Absolute) });
+                teamNameGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(70, GridUnitType.Absolute) });
             }
 
             teamName = new Entry
@@ -245,7 +245,7 @@ namespace Bravatec.Xamarin.Shell
             };
 
 
-            grid2.Children.Add(teamName);
+            teamNameGrid.Children.Add(teamName);
 
             lbl_teamName = new Label
             {
@@ -261,7 +261,7 @@ namespace Bravatec.Xamarin.Shell
 
             };
 
-            grid2.Children.Add(lbl_teamName);
+            teamNameGrid.Children.Add(lbl_teamName);
 
             var clickEditandEvent = new TapGestureRecognizer();
             if (TeamLeader)
@@ -277,7 +277,7 @@ namespace Bravatec.Xamarin.Shell
                     Margin = new Thickness(0, 0, 0, 10)
                 };
 
-                grid2.Children.Add(img_EditSaveIcon, 1, 0);
+                teamNameGrid.Children.Add(img_EditSaveIcon, 1, 0);
           
                 img_EditSaveIcon.GestureRecognizers.Add(clickEditandEvent);
 
@@ -293,7 +293,7 @@ namespace Bravatec.Xamarin.Shell
                     IsVisible = false,
                     CornerRadius = 5,
                 };
-                grid2.Children.Add(btn_SaveName, 1, 0);
+                teamNameGrid.Children.Add(btn_SaveName, 1, 0);
             }
             // This handler is always attached. For non-leaders the button is the field
             // initialiser's, which is never added to the layout, so it cannot be tapped.
@@ -309,9 +309,9 @@ namespace Bravatec.Xamarin.Shell
             };
             // The underline spans both columns for a leader and only one column otherwise,
             // matching the column count set above.
-            grid2.Children.Add(bv_Underline, 0, TeamLeader ? 2 : 1, 0, 1);
+            teamNameGrid.Children.Add(bv_Underline, 0, TeamLeader ? 2 : 1, 0, 1);
 
-            TopHalf.Children.Add(grid2, 0, 2);
+            TopHalf.Children.Add(teamNameGrid, 0, 2);
             // Tapping the edit icon switches to edit mode, where the entry and save button are
             // shown and the label, underline and icon are hidden.
             clickEditandEvent.Tapped += (sender, e) =>
