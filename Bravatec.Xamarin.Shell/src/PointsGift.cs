@@ -364,17 +364,17 @@ namespace Bravatec.Xamarin.Shell
                         }
                     });
                 }
-                var apiResult2 = Task.Run(async () =>
+                var onTheSpotResult = Task.Run(async () =>
                 {
                     return await dataManager.api.CallApiAsync<List<Bravatec.Xamarin.Forms.Generic_Configuration>>("v1/points/OnTheSpotProperties", RequestMethod.GET);
                 }).Result;
 
-                if (apiResult2.Result)
+                if (onTheSpotResult.Result)
                 {
                     // Key 251 holds the mile values and key 252 holds the descriptions. Both are
                     // matched to a reason through Parent_Id.
-                    l_OnTheSpotValues = apiResult2.Response.Where(w => w.Generic_Configuration_Key_Id == (int)ConfigurationKey.Points_OnTheSpotValues).ToList();
-                    l_OnTheSpotDescriptions = apiResult2.Response.Where(w => w.Generic_Configuration_Key_Id == (int)ConfigurationKey.Points_OnTheSpotDescription).ToList();
+                    l_OnTheSpotValues = onTheSpotResult.Response.Where(w => w.Generic_Configuration_Key_Id == (int)ConfigurationKey.Points_OnTheSpotValues).ToList();
+                    l_OnTheSpotDescriptions = onTheSpotResult.Response.Where(w => w.Generic_Configuration_Key_Id == (int)ConfigurationKey.Points_OnTheSpotDescription).ToList();
 
                     Device.BeginInvokeOnMainThread(() =>
                     {
