@@ -36,7 +36,7 @@ namespace Bravatec.Xamarin.Shell
         double i_builtRows;
 
         ScrollView sv_MainBody = new ScrollView();
-        List<Prizes> l_config = new List<Prizes>();
+        List<Prizes> l_AllPrizes = new List<Prizes>();
 
         List<Bravatec.Xamarin.Forms.Documents> l_prizes;
         List<string> l_PrizeURLS = new List<string>();
@@ -182,7 +182,7 @@ namespace Bravatec.Xamarin.Shell
             // redemptions.
             l_PrizesRedeemed = PointData.l_MyPoints.Where(w => w.Total_Points < 0).ToList();
 
-            // The loading overlay is used only on iOS. It is hidden again in GetConfigCompleted.
+            // The loading overlay is used only on iOS. It is hidden again in GetPrizesCompleted.
             if (Device.RuntimePlatform == Device.iOS)
             {
                 if (OverlayController != null && OverlayController.IsOverlayVisible() == false)
@@ -221,13 +221,13 @@ namespace Bravatec.Xamarin.Shell
         private async void CallPrizes()
         {
             #region Pull data from API
-            // The request runs on a worker thread. GetConfigCompleted is called only when Item1
+            // The request runs on a worker thread. GetPrizesCompleted is called only when Item1
             // reports success, with the prize list in Item2; on failure a warning is shown and any
             // iOS overlay is hidden.
             await Task.Run(async () =>
             {
                 var res = Task.Run(async () => { return await dataManager.api.CallApiAsync<List<Prizes>>("v1/points/Prizes"); }).Result;
-                if (res.Item1) { GetConfigCompleted(res.Item2); }
+                if (res.Item1) { GetPrizesCompleted(res.Item2); }
                 else
                 {
                     Device.BeginInvokeOnMainThread(() =>
@@ -248,7 +248,7 @@ namespace Bravatec.Xamarin.Shell
         /// Get response from api
         /// </summary>
         /// <param name="r">Prizes returned by the api</param>
-        public void GetConfigCompleted(List<Prizes> r)
+        public void GetPrizesCompleted(List<Prizes> r)
         {
             try
             {
@@ -256,7 +256,7 @@ namespace Bravatec.Xamarin.Shell
                 // called from the worker thread in CallPrizes.
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    l_config = r;
+                    l_AllPrizes = r;
                     foreach (var prize in r)
                     {
                         kvp_Prizes.Add(new KeyValuePair<KeyValuePair<int, string>, string>(new KeyValuePair<int, string>(prize.Id, prize.Cost + ";" + prize.Name), prize.ImageUrl));
@@ -437,7 +437,7 @@ namespace Bravatec.Xamarin.Shell
                     Navigation.PushAsync(new PointProfile(dataManager, Options, PointData, null));
                     break;
                 case "Admin":
-                    Navigation.PushAsync(new PointManager(dataManager, Options, PointData, l_config));
+                    Navigation.PushAsync(new PointManager(dataManager, Options, PointData, l_AllPrizes));
                     break;
             }
         }
