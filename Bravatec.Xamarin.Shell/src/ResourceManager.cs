@@ -81,8 +81,7 @@ namespace Bravatec.Xamarin.Shell
                 // Blocks the calling thread until the API call completes. If the call is not
                 // successful the method falls through with State unchanged and without raising
                 // ResourceOpened.
-                var result = Task.Run(async () => await _dataManager.api.CallApiAsync<Resources>("/v1/bookshelf/ResourceId?Id=" + _resourceId)).Result;
-                var (success, data) = result;
+                var (success, data) = Task.Run(async () => await _dataManager.api.CallApiAsync<Resources>("/v1/bookshelf/ResourceId?Id=" + _resourceId)).Result;
                 if(success)
                 {
                     if(data == null)
@@ -155,8 +154,7 @@ namespace Bravatec.Xamarin.Shell
                 case ResourceHandlerType.Regular:
                     // The storage object name is built as "<ResourceId>_<FileName>". For example,
                     // id 42 with "intro.pdf" gives "42_intro.pdf".
-                    var result = Task.Run(async () => await _dataManager.api.CallApiAsync<Dictionary<string, string>>("/v1/news/AzureUrl?ContainerName=resources&Filename=" + ResourceId + "_" + Resource.FileName)).Result;
-                    var (_, data) = result;
+                    var (_, data) = Task.Run(async () => await _dataManager.api.CallApiAsync<Dictionary<string, string>>("/v1/news/AzureUrl?ContainerName=resources&Filename=" + ResourceId + "_" + Resource.FileName)).Result;
                     // Only the first value of the returned dictionary is used. An empty dictionary
                     // yields an empty URL, which GetAzureStorageUrlCompleted reports as an error.
                     string s_Url = data != null && data.Count > 0 ? data.First().Value : "";
