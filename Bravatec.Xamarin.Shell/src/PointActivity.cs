@@ -250,7 +250,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     // One request carries all the user ids in l_Names, and the response is a flat
                     // list of site activity.
-                    return await dataManager.api.CallApiAsync<List<SiteActivity>>("/v1/points/SiteActivity", default(Forms.RequestMethod), l_Names.Select(s => s.MultiUserId).ToList());
+                    return await dataManager.api.CallApiAsync<List<SiteActivity>>("/v1/points/SiteActivity", Forms.RequestMethod.POST, l_Names.Select(s => s.MultiUserId).ToList());
                 }).Result;
 
                 if (b_Result)

@@ -13,7 +13,7 @@ namespace Bravatec.Xamarin.Forms
 {
     /// <summary>
     /// HTTP verb of an API call. Several spellings name the same verb, as the callers write them.
-    /// POST comes first, so default(RequestMethod), which one caller passes with a body, posts.
+    /// POST comes first, so default(RequestMethod) posts.
     /// </summary>
     public enum RequestMethod
     {
