@@ -399,15 +399,15 @@ namespace Bravatec.Xamarin.Shell
         private void Tap_Prize_Tapped(object sender, EventArgs e)
         {
             var btn = sender as Grid;
-            var l_Prizes = kvp_Prizes.FirstOrDefault(w => w.Key.Key.ToString() == btn.ClassId);
+            var kvp_Prize = kvp_Prizes.FirstOrDefault(w => w.Key.Key.ToString() == btn.ClassId);
             var s_Prize = "";
 
             // Breakdown rows with configuration id 17 are the user's prize claims. A prize counts
             // as already claimed when a claim's Notes equal the prize name, which is the text
             // after the first ';'.
-            if (l_Prizes.Key.Value != null && PointsHub.l_MyBreakdown.Count(c => c.Generic_Configuration_Table_Id == 17) > 0)
+            if (kvp_Prize.Key.Value != null && PointsHub.l_MyBreakdown.Count(c => c.Generic_Configuration_Table_Id == 17) > 0)
             {
-                s_Prize = l_Prizes.Key.Value.Substring(l_Prizes.Key.Value.IndexOf(";") + 1);
+                s_Prize = kvp_Prize.Key.Value.Substring(kvp_Prize.Key.Value.IndexOf(";") + 1);
                 //They have prizes! Check whether this one is already claimed
                 if (PointsHub.l_MyBreakdown.FirstOrDefault(f => f.Notes == s_Prize) != null)
                 {
@@ -426,7 +426,7 @@ namespace Bravatec.Xamarin.Shell
                 return;
             }
 
-            Navigation.PushAsync(new PointPrizes(dataManager, Options, PointData, l_Prizes));
+            Navigation.PushAsync(new PointPrizes(dataManager, Options, PointData, kvp_Prize));
         }
 
         private void Tapped_Tapped(object sender, EventArgs e)
