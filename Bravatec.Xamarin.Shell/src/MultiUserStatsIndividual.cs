@@ -8,10 +8,10 @@ namespace Bravatec.Xamarin.Shell
         public string Title { get; set; }
         public float Value { get; set; }
         /// <summary>
-        /// Despite the name, this holds a Xamarin.Forms Color, not a hex string; global:: is needed
-        /// because Xamarin would otherwise resolve to Bravatec.Xamarin here.
+        /// The colour the status is drawn in; global:: is needed because Xamarin would otherwise
+        /// resolve to Bravatec.Xamarin here.
         /// </summary>
-        public global::Xamarin.Forms.Color Hex { get; set; }
+        public global::Xamarin.Forms.Color Colour { get; set; }
         public float Total { get; set; }
     }
 

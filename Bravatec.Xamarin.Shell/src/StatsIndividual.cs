@@ -602,7 +602,7 @@ namespace Bravatec.Xamarin.Shell
                                         var t_Status = new Status()
                                         {
                                             Title = colour.Key,
-                                            Hex = colour.Value,
+                                            Colour = colour.Value,
                                             Total = t_Total
                                         };
 
@@ -810,7 +810,7 @@ namespace Bravatec.Xamarin.Shell
 
                 startAngle = startAngle + t_SweepAngle_Value;
 
-                SKPaint t_Fill = new SKPaint() { Style = SKPaintStyle.Stroke, Color = status.Hex.ToSKColor(), StrokeWidth = 30 };
+                SKPaint t_Fill = new SKPaint() { Style = SKPaintStyle.Stroke, Color = status.Colour.ToSKColor(), StrokeWidth = 30 };
 
                 using (SKPath path = new SKPath())
                 {

@@ -1274,7 +1274,7 @@ namespace Bravatec.Xamarin.Shell
                                 Status lStatus = new Status
                                 {
                                     Title = key.Key,
-                                    Hex = key.Value,
+                                    Colour = key.Value,
                                     Total = total,
                                 };
 
@@ -1816,7 +1816,7 @@ namespace Bravatec.Xamarin.Shell
                 SKPaint progressPaint = new SKPaint
                 {
                     Style = SKPaintStyle.Stroke,
-                    Color = stat.Hex.ToSKColor(),
+                    Color = stat.Colour.ToSKColor(),
                     StrokeWidth = 30
                 };
 

@@ -473,7 +473,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                                         var colourbox = new Button { HeightRequest = 10, WidthRequest = 10, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.Center, BackgroundColor = colour.Value };
                                         var labelStat = new FontLabel { Text = colour.Key, TextColor = this.DataManager.Options.StatsSummaryText, FontFamily = this.DataManager.Options.TextFamilyLight, FontSize = this.DataManager.Options.PrimaryTextSize };
                                         statsCollection.Children.Add(new StackLayout { Margin = new Thickness(10, 0, 0, 0), Orientation = StackOrientation.Horizontal, Children = { colourbox, labelStat } });
-                                        var statStatus = new Status { Title = colour.Key, Hex = colour.Value, Total = total };
+                                        var statStatus = new Status { Title = colour.Key, Colour = colour.Value, Total = total };
 
                                         switch (colour.Key)
                                         {
@@ -645,7 +645,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                 var paint = new SKPaint
                 {
                     Style = SKPaintStyle.Stroke,
-                    Color = point.Hex.ToSKColor(),
+                    Color = point.Colour.ToSKColor(),
                     StrokeWidth = 30
                 };
                 using (SKPath path = new SKPath())

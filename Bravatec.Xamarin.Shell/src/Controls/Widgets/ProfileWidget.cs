@@ -325,7 +325,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                 var status = new Status()
                 {
                     Title = i.Key,
-                    Hex = i.Value,
+                    Colour = i.Value,
                     Total = total
                 };
 
@@ -454,7 +454,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                 var paint = new SKPaint
                 {
                     Style = SKPaintStyle.Stroke,
-                    Color = status.Hex.ToSKColor(),
+                    Color = status.Colour.ToSKColor(),
                     StrokeWidth = 30,
                 };
                 using (var path = new SKPath())
