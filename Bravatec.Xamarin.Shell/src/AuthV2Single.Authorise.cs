@@ -402,7 +402,7 @@ namespace Bravatec.Xamarin.Shell
             AuthorisationAssignV2 aa_Existing = l_DrawnAuthorisationsList.FirstOrDefault(f => f.AuthorisationAssignId == aa_Toggled.AuthorisationAssignId);
             if (aa_Existing != null)
             {
-                MultiUserAuthsSummary mu_AuthSummary = ParentPage.l_Descendants.FirstOrDefault(t => (decimal)t.MultiUserId == aa_Existing.MultiUserId);
+                MultiUserAuthsSummary mu_AuthSummary = ParentPage.l_Descendants.FirstOrDefault(t => t.MultiUserId == aa_Existing.MultiUserId);
 
                 if (sw.IsChecked)
                 {

@@ -190,7 +190,7 @@ namespace Bravatec.Xamarin.Shell
                 }, 0, 1, 0, 2);
 
                 //FOLDER TITLE
-                int i_Assigns = l_AuthorisationsList.Where(c => c.MultiUserId == (decimal)i_StaffMuid && c.AuthorisationGroupID == ag.AuthorisationGroupId).Count();
+                int i_Assigns = l_AuthorisationsList.Where(c => c.MultiUserId == i_StaffMuid && c.AuthorisationGroupID == ag.AuthorisationGroupId).Count();
                 // Group ids above zero count their direct subfolders; otherwise the root folder
                 // count is used.
                 int i_Folders = ag.AuthorisationGroupId > 0 ? DataManager.l_MultiAuthGroups.Where(c => c.ParentGroupId == ag.AuthorisationGroupId).Select(t => t.AuthorisationGroupId).Distinct().Count() : i_FoldersInRoot;

@@ -462,7 +462,7 @@ namespace Bravatec.Xamarin.Shell
                     // Site ids are sent in batches of at most 100. For example, 250 sites give
                     // Ceiling(250 / 100) = 3 calls, covering ranges starting at 0, 100 and 200
                     // with lengths 100, 100 and 50.
-                    int i_TotalLoops = (int)Math.Ceiling((decimal)l_Sites.Count / (decimal)i_Split);
+                    int i_TotalLoops = (int)Math.Ceiling((decimal)l_Sites.Count / i_Split);
                     int i_Start = 0;
                     int i_End = 0;
 
@@ -539,7 +539,7 @@ namespace Bravatec.Xamarin.Shell
                     int i_Split = 100;
                     // The outstanding counts use the same batching of 100 as the sites. For
                     // example, 230 users give 3 requests of 100, 100 and 30.
-                    int i_TotalLoops = (int)Math.Ceiling((decimal)l_Descendants.Count / (decimal)i_Split);
+                    int i_TotalLoops = (int)Math.Ceiling((decimal)l_Descendants.Count / i_Split);
                     int i_Start = 0;
                     int i_End = 0;
 
