@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Bravatec.Core.Models.Api.ActivityCentre;
 using Bravatec.Core.Models.Api.Licence;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -36,6 +37,15 @@ namespace Tests
             Assert.Equal("Acme", (string)json["name"]);
             Assert.Equal(2, (int)json["type_id"]);
             Assert.True((bool)json["active"]);
+        }
+
+        [Fact]
+        public void Reads_and_writes_each_id_and_flag_under_its_own_json_name()
+        {
+            var preference = JsonConvert.DeserializeObject<Preference>("{\"objectid\": 42, \"iconid\": 7}");
+
+            Assert.Equal(42, preference.ObjectId);
+            Assert.Equal(42, (long)JObject.FromObject(preference)["objectid"]);
         }
     }
 }

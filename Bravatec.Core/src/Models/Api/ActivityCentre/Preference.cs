@@ -31,14 +31,13 @@ namespace Bravatec.Core.Models.Api.ActivityCentre
         }
 
         /// <summary>
-        /// The JSON key for this property is "iconid", not "objectid". Payloads must use that key
-        /// for ObjectId to bind.
+        /// The JSON key for this property is "objectid"; "iconid" is a channel's icon, not this id.
         /// </summary>
         private long _objectid;
         /// <summary>
         /// The id of the object this preference controls
         /// </summary>
-        [JsonProperty("iconid")]
+        [JsonProperty("objectid")]
         public long ObjectId
         {
             get { return _objectid; }
