@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Bravatec.Core.Models.Api.ActivityCentre;
 using Bravatec.Core.Models.Api.Licence;
+using Bravatec.Core.Models.Sql.Procedures.Journey;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -43,9 +44,12 @@ namespace Tests
         public void Reads_and_writes_each_id_and_flag_under_its_own_json_name()
         {
             var preference = JsonConvert.DeserializeObject<Preference>("{\"objectid\": 42, \"iconid\": 7}");
+            var allocation = JsonConvert.DeserializeObject<Get_AutomatedAllocation>("{\"journey_id\": 12, \"user_id\": 2002}");
 
             Assert.Equal(42, preference.ObjectId);
             Assert.Equal(42, (long)JObject.FromObject(preference)["objectid"]);
+            Assert.Equal(12, allocation.Journey_Id);
+            Assert.Equal(12, (long)JObject.FromObject(allocation)["journey_id"]);
         }
     }
 }

@@ -21,10 +21,10 @@ namespace Bravatec.Core.Models.Sql.Procedures.Journey
         private long _journey_id;
 
         /// <summary>
-        /// This property reads and writes the JSON key "user_id", not "journey_id"; changing the
-        /// key changes which field fills it.
+        /// This property reads and writes the JSON key "journey_id", as Get_Automated_Allocation_Journeys
+        /// does; changing the key changes which field fills it.
         /// </summary>
-        [JsonProperty(PropertyName = "user_id")]
+        [JsonProperty(PropertyName = "journey_id")]
         public long Journey_Id
         {
             get { return _journey_id; }
