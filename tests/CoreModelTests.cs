@@ -3,6 +3,7 @@ using System.Linq;
 using Bravatec.Core.Models.Api.ActivityCentre;
 using Bravatec.Core.Models.Api.Licence;
 using Bravatec.Core.Models.Sql.Procedures.Journey;
+using Bravatec.Core.Models.Sql.Tables;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -45,11 +46,13 @@ namespace Tests
         {
             var preference = JsonConvert.DeserializeObject<Preference>("{\"objectid\": 42, \"iconid\": 7}");
             var allocation = JsonConvert.DeserializeObject<Get_AutomatedAllocation>("{\"journey_id\": 12, \"user_id\": 2002}");
+            var question = JObject.FromObject(JsonConvert.DeserializeObject<GenericSurveyQuestion>("{\"active\": true, \"mandatory\": \"true\"}"));
 
             Assert.Equal(42, preference.ObjectId);
             Assert.Equal(42, (long)JObject.FromObject(preference)["objectid"]);
             Assert.Equal(12, allocation.Journey_Id);
             Assert.Equal(12, (long)JObject.FromObject(allocation)["journey_id"]);
+            Assert.True((bool)question["active"] && (bool)question["mandatory"]);
         }
     }
 }

@@ -125,14 +125,14 @@ namespace Bravatec.Core.Models.Sql.Tables
         }
 
         /// <summary>
-        /// Typed as DateTime, so a JSON true or false will not deserialise into it.
+        /// A bool, so a JSON true or false (or the text "true" or "false") binds here.
         /// </summary>
-        private DateTime _active;
+        private bool _active;
         /// <summary>
         /// Set to false when this question is not active anymore if someone sets this questions as false
         /// </summary>
         [JsonProperty("active")]
-        public DateTime Active
+        public bool Active
         {
             get { return _active; }
             set
@@ -218,14 +218,14 @@ namespace Bravatec.Core.Models.Sql.Tables
         }
 
         /// <summary>
-        /// Also a DateTime, so a boolean JSON value does not bind here either.
+        /// Also a bool, so a boolean JSON value binds here too.
         /// </summary>
-        private DateTime _mandatory;
+        private bool _mandatory;
         /// <summary>
         /// Denotes whether an answer is mandatory
         /// </summary>
         [JsonProperty("mandatory")]
-        public DateTime Mandatory
+        public bool Mandatory
         {
             get { return _mandatory; }
             set
