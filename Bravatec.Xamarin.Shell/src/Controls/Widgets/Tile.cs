@@ -1229,7 +1229,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                                 string DeviceId = CrossDeviceInfo.Current.Id;
                                 string deviceType = Device.RuntimePlatform;
 
-                                var parameters = $"Token={Token}&DeviceId={DeviceId}&DeviceType={deviceType}";
+                                var parameters = $"Token={Uri.EscapeDataString(Token)}&DeviceId={Uri.EscapeDataString(DeviceId)}&DeviceType={Uri.EscapeDataString(deviceType)}";
 
                                 var Url = TileActions.First(f => f.Ref.ToLower() == "absoluteurl").Value.ToString();
 
