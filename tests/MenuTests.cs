@@ -4,7 +4,9 @@ using System.Linq;
 using Bravatec.Xamarin.Forms.Menu;
 using Xamarin.Forms;
 using Menu = Bravatec.Xamarin.Forms.Menu.Menu;
+using Newtonsoft.Json.Linq;
 using Xunit;
+using static Tests.ScreenText;
 
 namespace Tests
 {
@@ -36,6 +38,31 @@ namespace Tests
             Assert.Equal(new[] { "pre-render", "render-complete" }, raised);
             var drawn = menu.tileGridInner.Children.OfType<Grid>().Single(g => g.ClassId == "Tiles").Children.OfType<MenuTile>().Select(t => ((Label)t.Content).Text);
             Assert.Equal(new[] { "Shown" }, drawn);
+        }
+
+        [Fact]
+        public void A_campus_tile_to_an_account_page_the_app_does_not_have_is_coming_soon()
+        {
+            // An administrator adds a tile to ObdeVo's Learning channel that goes to an account page other than coffee chats and insights.
+            var tile = JObject.Parse(@"{ ""ChannelId"": 8090, ""$type"": ""Bravatec.Core.Models.Api.Campus.Widget.Tile, Bravatec.Core"",
+                ""platforms"": [{ ""$type"": ""Bravatec.Core.Models.Api.Campus.Widget.Platform.Mobile, Bravatec.Core"" }], ""id"": 18399, ""name"": ""Account tile"",
+                ""columnIndex"": 0, ""colspan"": 5, ""rowIndex"": 7, ""rowspan"": 2, ""content"": [{ ""ref"": ""title"", ""name"": ""Text"", ""value"": ""My Account"" }],
+                ""media"": [], ""action"": [{ ""ref"": ""navigate"", ""value"": ""account/settings"" }] }");
+            lock (AppHost.Store)
+                AppHost.Store.Table("campusTiles").Add(tile);
+            try
+            {
+                var screen = Tap(SignInTests.SignIn("alice", "alice-pass", () => new ObdeVo.App()), "label \"Learning\"");
+                screen = Tap(screen, "label \"My Account\"");
+
+                Assert.DoesNotContain("* crash", screen);
+                Assert.Contains("-- alert \"Coming Soon\" \"This item is coming soon\"", screen);
+            }
+            finally
+            {
+                lock (AppHost.Store)
+                    tile.Remove();
+            }
         }
     }
 }

@@ -1128,7 +1128,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
                                         else
                                         {
                                             Device.BeginInvokeOnMainThread(() => {
-                                                Launcher.OpenAsync(new System.Uri(s_url));
+                                                Application.Current.MainPage.DisplayAlert("Coming Soon", "This item is coming soon", "OK");
                                             });
                                         }
                                     }
