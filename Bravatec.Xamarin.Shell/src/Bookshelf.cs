@@ -1367,7 +1367,7 @@ namespace Bravatec.Xamarin.Shell
                         // An empty or non-numeric StyleId parses to 0, which means "no category",
                         // so no disclaimer check is made.
                         int.TryParse(g_Header.StyleId, out i_CatId);
-                        OpenResourceItemOrCat(g_Header.ClassId, g_Header.AutomationId, i_CatId);
+                        await OpenResourceItemOrCat(g_Header.ClassId, g_Header.AutomationId, i_CatId);
                     }
                     catch (Exception ex)
                     {
@@ -1377,7 +1377,7 @@ namespace Bravatec.Xamarin.Shell
                 }
             }
         }
-        async void OpenResourceItemOrCat(string resourcetype, string id, int? CatId)
+        async Task OpenResourceItemOrCat(string resourcetype, string id, int? CatId)
         {
             if (resourcetype == "Category")
             {
