@@ -1739,8 +1739,8 @@ namespace Bravatec.Xamarin.Shell
             }
             else if (!b_SearchQueryRunning)
             {
-                // Cleared only at the end of a successful SearchBookshelfCompleted. A failed
-                // request or an exception leaves it set.
+                // Cleared at the end of a successful SearchBookshelfCompleted, or below when the
+                // search fails.
                 b_SearchQueryRunning = true;
                 ShowHideActivityLoaders(true);
                 lbl_NoOfFolders.Text = HelperMethods.GetTranslationText("Searching", this.DataManager);
@@ -1763,6 +1763,13 @@ namespace Bravatec.Xamarin.Shell
                 {
                     DataManager.APIFaultMessage("Bookshelf/SearchBookshelf");
                 };
+                if (b_SearchQueryRunning)
+                {
+                    b_SearchQueryRunning = false;
+                    ShowHideActivityLoaders(false);
+                    OverlayController?.HideOverlay();
+                    Interlocked.Exchange(ref _isNavigating, 0);
+                }
             }
 
         }
