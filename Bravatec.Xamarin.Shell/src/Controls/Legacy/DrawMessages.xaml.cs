@@ -305,6 +305,12 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                 {
                     GetSearchMessagesCompleted(l_SearchResult);
                 }
+                else
+                {
+                    b_Searching = false;
+                    ai_Loading.IsRunning = false;
+                    ai_Loading.IsVisible = false;
+                }
             }
             catch
             {
