@@ -738,9 +738,9 @@ namespace Bravatec.Xamarin.Shell.Controls
 			};
 
 			// d_userUrls is only set when the profile call succeeds, so it is null if that call
-			// failed or no authors were collected, and this line then throws. A missing CreateId
-			// yields a default pair whose Value is null, which falls back to the initials button.
-			string url = d_userUrls.Where(w => w.Key == newsItem.CreateId).FirstOrDefault().Value;
+			// failed or no authors were collected, and the url is then null. A missing CreateId
+			// yields a default pair whose Value is null. Either falls back to the initials button.
+			string url = d_userUrls?.Where(w => w.Key == newsItem.CreateId).FirstOrDefault().Value;
 			if (!string.IsNullOrEmpty(url))
 			{
 				Bravatec.Xamarin.Forms.ImageCircle Author_Image = new Bravatec.Xamarin.Forms.ImageCircle
