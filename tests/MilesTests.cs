@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using Bravatec.Stubs;
 using Xunit;
@@ -32,6 +33,35 @@ namespace Tests
             Screen.Do("answer OK");
 
             Assert.Equal(before + 50, Balance(Miles("carol", "carol-pass")));
+        }
+
+        [Fact]
+        public void A_user_with_no_site_picks_one_on_the_gift_page_opened_again()
+        {
+            // Bob works at no one site, and gifts go by position: he picks a site, then a name.
+            var bob = AppHost.Store.User(2003);
+            var scheme = AppHost.Store.Rows("pointSchemes").First();
+            lock (AppHost.Store)
+            {
+                bob["SiteId"] = 0;
+                scheme["GiftByPosition"] = true;
+            }
+            try
+            {
+                var screen = Tap(Miles("bob", "bob-pass"), "button \"SEND GIFT\"");
+                screen = Tap(Screen.Do("back"), "button \"SEND GIFT\"");
+                screen = Screen.Do($"pick {Number(screen, "picker \"Pick Site\"")} Leeds Store");
+
+                Assert.Contains("picker \"Pick User\" = \"\" [Alice Archer | Carol Cooper | Chloe Chandler | Dana Doyle]", screen);
+            }
+            finally
+            {
+                lock (AppHost.Store)
+                {
+                    bob["SiteId"] = 3003;
+                    scheme["GiftByPosition"] = false;
+                }
+            }
         }
 
         [Fact]

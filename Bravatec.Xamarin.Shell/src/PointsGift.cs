@@ -287,13 +287,19 @@ namespace Bravatec.Xamarin.Shell
             this.Content = sv_main;
 
             // The site list is cached on the data manager and is fetched only when it is still
-            // empty.
+            // empty. Either way the site picker is filled from it.
             if (dataManager.l_Sites.Count == 0)
             {
                 GetSites();
             }
             else
             {
+                foreach (var site in dataManager.l_Sites)
+                {
+                    p_site.Items.Add(site.SiteName);
+                    SiteLink.Add(new KeyValuePair<int?, string>(site.SiteId, site.SiteName));
+                }
+
                 PopulateFields();
             }
         }
