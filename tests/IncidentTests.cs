@@ -26,6 +26,9 @@ namespace Tests
             screen = Type(screen, "entry", "Sam Cook");
             screen = Tap(screen, "button \"Follow-Up\"");
             screen = Screen.Do($"pick {Number(Section(screen, "captured on CCTV", "photographs"), "picker")} Yes");
+            screen = Tap(screen, "button \"Guest\"");
+            screen = Screen.Do($"pick {Number(Section(screen, "wish to be contacted", "fallen ill"), "picker")} Yes");
+            screen = Screen.Do($"pick {Number(Section(screen, "related, or work", "in the party"), "picker")} No");
             screen = Tap(screen, "button \"Save\"");
             Assert.Contains("-- alert \"Success\" \"Incident saved successfully\"", screen);
             Screen.Do("answer OK");
@@ -43,6 +46,8 @@ namespace Tests
             Assert.Contains("entry \"Sam Cook\"", screen);
             screen = Tap(screen, "button \"Follow-Up\"");
             Assert.Contains("= \"Yes\"", Section(screen, "captured on CCTV", "photographs"));
+            screen = Tap(screen, "button \"Guest\"");
+            Assert.Contains("= \"Yes\"", Section(screen, "wish to be contacted", "fallen ill"));
         }
     }
 }

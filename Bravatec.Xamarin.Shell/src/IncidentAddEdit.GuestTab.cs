@@ -247,9 +247,6 @@ namespace Bravatec.Xamarin.Shell
                     FontSize = this.DataManager.Options.PrimaryTextSize,
                     TextColor = DataManager.Options.DarkText
                 });
-            // This picker gets its items here but is only added to sl_Guest and given
-            // SelectedIndex 0 further down. Until then it is not on screen, and its SelectedIndex
-            // stays -1.
             rb_GuestContacted = new Forms.PickerExtended ()
                 {
                     HeightRequest = 45,
@@ -264,7 +261,10 @@ namespace Bravatec.Xamarin.Shell
             rb_GuestContacted.Items.Add ("-- Please Select --");
             rb_GuestContacted.Items.Add ("Yes");
             rb_GuestContacted.Items.Add ("No");
+            sl_Guest.Children.Add (rb_GuestContacted);
+            rb_GuestContacted.SelectedIndex = 0;
 
+            AddSpacer (sl_Guest);
 
             // This heading is followed by two numeric entries, adults and children. They are kept
             // as separate counts, and no total is worked out here.
@@ -319,9 +319,6 @@ namespace Bravatec.Xamarin.Shell
                     FontSize = this.DataManager.Options.PrimaryTextSize,
                     TextColor = DataManager.Options.DarkText
                 });
-            // This picker is built here but only the placeholder item is added now. Yes and No are
-            // added further down, just before it is put on screen. The placeholder must stay the
-            // first item added so that index 0 keeps meaning "not answered".
             rb_Related = new Forms.PickerExtended ()
                 {
                     HeightRequest = 45,
@@ -334,10 +331,10 @@ namespace Bravatec.Xamarin.Shell
                     FontSize = this.DataManager.Options.PrimaryTextSize
                 };
             rb_Related.Items.Add ("-- Please Select --");
-            // rb_GuestContacted is added to the layout at this point. Its SelectedIndex is set to
-            // 0 only now, after its three items were added above.
-            sl_Guest.Children.Add (rb_GuestContacted);
-            rb_GuestContacted.SelectedIndex = 0;
+            rb_Related.Items.Add ("Yes");
+            rb_Related.Items.Add ("No");
+            sl_Guest.Children.Add (rb_Related);
+            rb_Related.SelectedIndex = 0;
 
             AddSpacer (sl_Guest);
 
@@ -384,15 +381,6 @@ namespace Bravatec.Xamarin.Shell
                 FontFamily = this.DataManager.Options.TextFamily,
             };
             sl_Guest.Children.Add (txt_GuestPartyChild);
-
-            AddSpacer (sl_Guest);
-
-            // Here rb_Related gets Yes at index 1 and No at index 2, after the placeholder added
-            // earlier. It is then added to the layout and set to the placeholder.
-            rb_Related.Items.Add ("Yes");
-            rb_Related.Items.Add ("No");
-            sl_Guest.Children.Add (rb_Related);
-            rb_Related.SelectedIndex = 0;
 
             AddSpacer (sl_Guest);
 
