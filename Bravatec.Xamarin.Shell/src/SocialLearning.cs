@@ -441,9 +441,9 @@ namespace Bravatec.Xamarin.Shell
         }
 
         /// <summary>
-        /// Builds rows for the live list from the current page's items, filtered by the search text
-        /// and newest UploadEndDate first. An empty search term matches every item, because
-        /// Contains("") is always true.
+        /// Builds rows for the live list from the current page's items, newest UploadEndDate first,
+        /// and shows the rows drawn so far that match the search text. An empty search term matches
+        /// every row, because Contains("") is always true.
         /// </summary>
         public void DrawLiveList()
         {
@@ -452,7 +452,7 @@ namespace Bravatec.Xamarin.Shell
                 // The search is case-insensitive: the term and every field tested are lower-cased.
                 string s_SearchTerm = !String.IsNullOrWhiteSpace(e_Search.Text) ? e_Search.Text.ToLower() : "";
 
-                foreach (SocialWithReadFlag item in l_SocialLearningItems.Where(w => w.Title.ToLower().Contains(s_SearchTerm) || w.Category.ToLower().Contains(s_SearchTerm) || w.Tags.ToLower().Contains(s_SearchTerm) || w.Author.ToLower().Contains(s_SearchTerm)).OrderByDescending(o => o.UploadEndDate))
+                foreach (SocialWithReadFlag item in l_SocialLearningItems.OrderByDescending(o => o.UploadEndDate))
                 {
                     var sllvi = new SocialLearningListViewItem(DataManager.Options)
                     {
@@ -534,7 +534,7 @@ namespace Bravatec.Xamarin.Shell
                 // ItemsSource is cleared before being set again. Assigning the same collection
                 // instance alone would not make the ListView rebind.
                 lv_Live.ItemsSource = null;
-                lv_Live.ItemsSource = l_LiveItemsToDraw;
+                lv_Live.ItemsSource = new ObservableCollection<SocialLearningListViewItem>(l_LiveItemsToDraw.Where(w => w.Title.ToLower().Contains(s_SearchTerm) || w.Category.ToLower().Contains(s_SearchTerm) || w.Tags.ToLower().Contains(s_SearchTerm) || w.Author.ToLower().Contains(s_SearchTerm)));
                 lv_Live.ScrollTo(l_LiveItemsToDraw, ScrollToPosition.End, false);
 
                 EnableListViewWhileLoading();
@@ -580,7 +580,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 string s_SearchTerm = !String.IsNullOrWhiteSpace(e_Search.Text) ? e_Search.Text.ToLower() : "";
 
-                foreach (var item in l_PendingItems.Where(w => w.Title.ToLower().Contains(s_SearchTerm) || w.Category.ToLower().Contains(s_SearchTerm) || w.Tags.ToLower().Contains(s_SearchTerm) || w.Author.ToLower().Contains(s_SearchTerm)).OrderByDescending(o => o.UploadEndDate))
+                foreach (var item in l_PendingItems.OrderByDescending(o => o.UploadEndDate))
                 {
 
                     var sllvi = new SocialLearningListViewItem(DataManager.Options)
@@ -653,7 +653,7 @@ namespace Bravatec.Xamarin.Shell
                 }
 
                 lv_Pending.ItemsSource = null;
-                lv_Pending.ItemsSource = l_PendingItemsToDraw;
+                lv_Pending.ItemsSource = new ObservableCollection<SocialLearningListViewItem>(l_PendingItemsToDraw.Where(w => w.Title.ToLower().Contains(s_SearchTerm) || w.Category.ToLower().Contains(s_SearchTerm) || w.Tags.ToLower().Contains(s_SearchTerm) || w.Author.ToLower().Contains(s_SearchTerm)));
                 if (Removed)
                 {
                     lv_Pending.ScrollTo(l_PendingItemsToDraw, ScrollToPosition.Start, false);
