@@ -38,7 +38,7 @@ namespace Bravatec.Xamarin.Shell
                 Color = dataManager.Options.ActivityIndicatorColor
             };
 
-            // Row 0 (star) holds the title header and row 1 (auto) holds the scrolling summary
+            // Row 0 (auto) holds the title header and row 1 (star) holds the scrolling summary
             // with the loader stacked over it in the same cell.
             var grid = new global::Xamarin.Forms.Grid()
             {
@@ -46,8 +46,8 @@ namespace Bravatec.Xamarin.Shell
                 BackgroundColor = global::Xamarin.Forms.Color.White
             };
 
-            grid.RowDefinitions.Add(new global::Xamarin.Forms.RowDefinition() { Height = new global::Xamarin.Forms.GridLength(1, global::Xamarin.Forms.GridUnitType.Star) });
             grid.RowDefinitions.Add(new global::Xamarin.Forms.RowDefinition() { Height = new global::Xamarin.Forms.GridLength(1, global::Xamarin.Forms.GridUnitType.Auto) });
+            grid.RowDefinitions.Add(new global::Xamarin.Forms.RowDefinition() { Height = new global::Xamarin.Forms.GridLength(1, global::Xamarin.Forms.GridUnitType.Star) });
 
             var headergrid = new global::Xamarin.Forms.Grid()
             {
