@@ -557,7 +557,7 @@ namespace Bravatec.Xamarin.Shell
                         var SearchGroupIds = l_Descendants.GetRange(i_Start, i_End);
 
                         if (Task.Run(async () => {
-                            (bool success, Resultset results) = await DataManager.api.CallApiAsync<Resultset>("/v2/authorisations/assigns/site/9r" + siteIdLocal + "/hierarchy-counts/multiusers", RequestMethod.Post, SearchGroupIds);
+                            (bool success, Resultset results) = await DataManager.api.CallApiAsync<Resultset>("/v2/authorisations/assigns/site/" + siteIdLocal + "/hierarchy-counts/multiusers", RequestMethod.Post, SearchGroupIds);
                             if (success)
                             {
                                 foreach (var count in results.Items)

@@ -48,7 +48,7 @@ namespace Bravatec.Stubs.Server
             ("POST", "/v2/site/users", false, c => ResultsetOf(c.Body?.Values<int>().Distinct().Select(id => c.Store.Row("sites", "SiteId", id)).Where(s => s != null && s["MultiId"].ToString() == c.MultiId)
                 .Select(s => TypedItem(new JObject { ["MultiId"] = s["MultiId"], ["SiteId"] = s["SiteId"], ["SiteName"] = s["Description"], ["Name"] = s["Description"] }, "Bravatec.Xamarin.Forms.Site_View, Bravatec.Xamarin.Forms"))
                 ?? Enumerable.Empty<JObject>())),
-            ("POST", "/v2/authorisations/assigns/site/9r{siteId}/hierarchy-counts/multiusers", false, c => ResultsetOf(c.Body?.Children<JObject>().Select(h => (int?)h["MultiUserId"] ?? 0)
+            ("POST", "/v2/authorisations/assigns/site/{siteId}/hierarchy-counts/multiusers", false, c => ResultsetOf(c.Body?.Children<JObject>().Select(h => (int?)h["MultiUserId"] ?? 0)
                 .Where(m => IsStaffOf(c, m)).Select(m => TypedItem(new JObject { ["Id"] = m, ["Number_of_outstanding_authorisation_assigns"] = c.Store.Rows("authAssigns").Count(a => (int)a["MultiUserId"] == m && AwaitsManager(a)) },
                     "Bravatec.Xamarin.Forms.AuthorisationAssignToolCount, Bravatec.Xamarin.Forms")) ?? Enumerable.Empty<JObject>())),
             ("GET", "/v2/authorisations/assigns/{muid:int}", false, StaffOpenAssignments),
