@@ -177,10 +177,10 @@ namespace Bravatec.Xamarin.Shell
 
                 cb_Check.OnCheckChanged += this.ManagerAuthToggled;
 
-                g_App.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50) });
                 // The resource column collapses to zero width when resources are hidden, so the
                 // comment count keeps its position in column 4.
                 g_App.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(this.s_ParentPage.b_MultiViewResource ? 50: 0) });
+                g_App.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50) });
 
                 g_App.Children.Add(cb_Check, 0, 1, 0, 2);
 

@@ -222,9 +222,10 @@ namespace Bravatec.Xamarin.Shell
                     Grid g_Header = new Grid { BackgroundColor = Color.White };
                     g_Header.RowDefinitions.Add(new RowDefinition { Height = new GridLength(60, GridUnitType.Absolute) });
                     g_Header.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-                    g_Header.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50, GridUnitType.Absolute) });
-                    // The third column collapses to zero width when b_MultiViewResource is false.
+                    // The second column, for the attachment icon, collapses to zero width when
+                    // b_MultiViewResource is false.
                     g_Header.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(s_ParentPage.b_MultiViewResource ? 50 : 0, GridUnitType.Absolute) });
+                    g_Header.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50, GridUnitType.Absolute) });
                     g_Header.Children.Add(new FontLabel
                     {
                         Text = "Description",
@@ -237,8 +238,7 @@ namespace Bravatec.Xamarin.Shell
                     if (s_ParentPage.b_MultiViewResource)
                     {
                         // The attachment icon is placed only when b_MultiViewResource is true. The
-                        // comment icon is always placed in column 2, so with that column at width
-                        // 0 it is laid out in zero width.
+                        // comment icon is always placed in column 2, which keeps its width.
                         g_Header.Children.Add(new SvgCachedImage
                     {
                         Source =
