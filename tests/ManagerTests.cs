@@ -35,6 +35,20 @@ namespace Tests
         }
 
         [Fact]
+        public void A_folder_of_a_team_member_opened_from_all_team_members_lists_its_items()
+        {
+            var screen = Tap(SignInTests.SignIn("manager", "manager-pass"), "label \"Authorisations\"", after: "Track your performance");
+            screen = Tap(Tap(screen, "label \"Staff Authorisations\""), "label \"Filters\"");
+            // The box beside "All Team Members", then the panel's close button.
+            screen = Screen.Do("toggle " + (int.Parse(Number(screen, "label \"All Team Members\"")) - 1));
+            screen = Tap(screen, "image StreamImageSource", after: "label \"Filters\"");
+            screen = Tap(Tap(screen, "label \"Bob Baker\""), "label \"Customer Service\"");
+
+            Assert.DoesNotContain("crash", screen);
+            Assert.Contains("label \"Handling a refund\"", screen);
+        }
+
+        [Fact]
         public void Evidence_the_manager_uploads_twice_is_listed_in_one_block()
         {
             var screen = OpenBobsSignOff();

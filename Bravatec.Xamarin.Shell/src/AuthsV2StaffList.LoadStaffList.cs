@@ -13,12 +13,13 @@ namespace Bravatec.Xamarin.Shell
         /// <summary>
         /// Rebuilds the list view for the current folder level: "Root" shows top-level groups, any
         /// other value is parsed as a parent group id and shows its child groups plus the items
-        /// assigned directly to it. l_Filteredlist is appended to, not cleared here, so its
-        /// contents carry over from earlier calls.
+        /// assigned directly to it. l_Filteredlist is emptied first, so it holds only this
+        /// level's entries.
         /// </summary>
         private void LoadStaffList(List<AuthorisationAssignV2> l_AuthorisationsList)
         {
             b_StaffList = false;
+            l_Filteredlist.Clear();
             var b_HasItems = false;
             var b_HasChecklists = false;
             sl_Authorisations.Children.Clear();
