@@ -1,3 +1,4 @@
+using System.Linq;
 using Bravatec.Stubs;
 using Xunit;
 using static Tests.ScreenText;
@@ -46,6 +47,21 @@ namespace Tests
 
             Assert.DoesNotContain("crash", screen);
             Assert.Contains("label \"Handling a refund\"", screen);
+        }
+
+        [Fact]
+        public void A_session_that_ends_as_the_manager_opens_a_team_member_leads_back_to_sign_in()
+        {
+            var screen = Tap(SignInTests.SignIn("manager", "manager-pass"), "label \"Authorisations\"", after: "Track your performance");
+            screen = Tap(screen, "label \"Staff Authorisations\"");
+            lock (AppHost.Store)
+                foreach (var token in AppHost.Store.Tokens.Where(t => (int)t.Value.User["MultiUserId"] == 2001).Select(t => t.Key).ToList())
+                    AppHost.Store.Tokens.Remove(token);
+
+            screen = Tap(screen, "label \"Bob Baker\"");
+
+            Assert.DoesNotContain("crash", screen);
+            Assert.Contains("(Landing)", screen);
         }
 
         [Fact]

@@ -171,13 +171,11 @@ namespace Bravatec.Xamarin.Shell.Pages
                     bool authCountMet = false;
                     int page = 1;
                     // Keeps requesting pages until the collected count reaches the server's
-                    // Total_Count. For example, with 25 items at 10 per page, pages 1, 2 and 3 are
-                    // fetched, giving 10, 20 and then 25 items.
+                    // Total_Count, or a page comes back empty. For example, with 25 items at 10
+                    // per page, pages 1, 2 and 3 are fetched, giving 10, 20 and then 25 items.
                     while (!authCountMet)
                     {
                         var (success, result) = await dm.api.CallApiAsync<Resultset>($"/v2/authorisations/assigns/{i_MultiUserId}/?Page={page}", RequestMethod.Get);
-                        // The page number advances whether or not the call succeeded, so a failed
-                        // page is not requested again.
                         page++;
                         if (success)
                         {
@@ -186,14 +184,19 @@ namespace Bravatec.Xamarin.Shell.Pages
                                 Assignment assignmentV2 = (Assignment)item;
                                 l_AuthsToShow.Add(assignmentV2);
                             }
-                            if (l_AuthsToShow.Count >= result.Summary.Total_Count)
+                            if (l_AuthsToShow.Count >= result.Summary.Total_Count || result.Items.Count == 0)
                             {
                                 authCountMet = true;
                             }
                         }
+                        else
+                        {
+                            // A failed page ends the fetch, leaving b_UpToDate false.
+                            return;
+                        }
                     }
-                    // Set only once every page has arrived. If an exception ends the fetch early,
-                    // the catch below leaves this false, and the header then shows the Hide
+                    // Set only once every page has arrived. If a failed page or an exception ends
+                    // the fetch early, this stays false, and the header then shows the Hide
                     // Comments row instead of the "Up to date!" state.
                     b_UpToDate = true;
                 }
