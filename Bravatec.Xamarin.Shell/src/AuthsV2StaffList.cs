@@ -609,9 +609,10 @@ namespace Bravatec.Xamarin.Shell
 
             do
             {
-                // Waits until the group list is null or has items. If the list is empty and stays
-                // empty, this loop never ends.
-                if (DataManager.l_MultiAuthGroups == null || DataManager.l_MultiAuthGroups.Count != 0)
+                // Waits until the group list is null or has items, or loading the groups has
+                // failed. A load that answers with no groups leaves the list empty, which this
+                // wait cannot tell from a load still under way.
+                if (DataManager.l_MultiAuthGroups == null || DataManager.l_MultiAuthGroups.Count != 0 || DataManager.bApiFault)
                 {
                     break;
                 }
