@@ -55,7 +55,7 @@ namespace Tests
             var screen = Tap(SignInTests.SignIn("manager", "manager-pass"), "label \"Authorisations\"", after: "Track your performance");
             screen = Tap(screen, "label \"Staff Authorisations\"");
             lock (AppHost.Store)
-                foreach (var token in AppHost.Store.Tokens.Where(t => (int)t.Value.User["MultiUserId"] == 2001).Select(t => t.Key).ToList())
+                foreach (var token in AppHost.Store.Tokens.Where(t => (int?)t.Value.User["MultiUserId"] == 2001).Select(t => t.Key).ToList())
                     AppHost.Store.Tokens.Remove(token);
 
             screen = Tap(screen, "label \"Bob Baker\"");
