@@ -513,13 +513,14 @@ namespace Bravatec.Xamarin.Shell.Pages
                                                 assignment.EvidenceUploaded.Add(evidence);
                                                 await global::Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Success", "Evidence has been uploaded", "OK");
                                                 // The old stack, where this row shows one, is
-                                                // removed while g_evidenceItems still points at it
-                                                // (null until a row draws evidence); DrawEvidence
-                                                // then replaces the field with a new stack, placed
-                                                // in row 1.
-                                                if (g_evidenceItems != null && g_Evidence.Children.Contains(g_evidenceItems))
+                                                // removed (found in this row's grid, as
+                                                // g_evidenceItems holds the stack drawn last);
+                                                // DrawEvidence then replaces the field with a new
+                                                // stack, placed in row 1.
+                                                StackLayout sl_RowEvidence = g_Evidence.Children.OfType<StackLayout>().FirstOrDefault();
+                                                if (sl_RowEvidence != null)
                                                 {
-                                                    g_Evidence.Children.Remove(g_evidenceItems);
+                                                    g_Evidence.Children.Remove(sl_RowEvidence);
                                                 }
                                                 DrawEvidence(d_aav2);
                                                 g_Evidence.Children.Add(g_evidenceItems, 1, 1);
@@ -645,10 +646,12 @@ namespace Bravatec.Xamarin.Shell.Pages
                                             e_Comment.Text = "";
                                             try
                                             {
-                                                // The old stack may already be detached or missing,
-                                                // so failures here are ignored before the redraw.
-                                                sl_comments.Children.Clear();
-                                                g_Comments.Children.Remove(sl_comments);
+                                                // The row's own old stack, not sl_comments (the stack
+                                                // drawn last), may be missing, so failures here are
+                                                // ignored before the redraw.
+                                                StackLayout sl_RowComments = g_Comments.Children.OfType<StackLayout>().FirstOrDefault();
+                                                sl_RowComments.Children.Clear();
+                                                g_Comments.Children.Remove(sl_RowComments);
                                             }
                                             catch
                                             {
@@ -1401,6 +1404,8 @@ namespace Bravatec.Xamarin.Shell.Pages
                                     // remaining labels.
                                     l_AuthsToShow.Where(w => w.Id == assignmentV2.Id).FirstOrDefault().EvidenceUploaded.RemoveAt(index);
 
+                                // The tapped label's own stack, kept on its tap, is the one refilled.
+                                g_evidenceItems = (StackLayout)((TapGestureRecognizer)a.GestureRecognizers[0]).CommandParameter;
                                 DrawEvidence(assignmentV2, true);
                             }
                             else
