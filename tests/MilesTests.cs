@@ -25,6 +25,11 @@ namespace Tests
 
             var screen = Tap(Miles("alice", "alice-pass"), "button \"SEND GIFT\"");
             Assert.Contains("(PointsGift)", screen);
+            // A reason, chosen or typed, before a name sends nothing yet.
+            screen = Screen.Do($"pick {Number(screen, "picker \"Pick Reason\"")} Team Player");
+            Assert.Contains("is disabled", Tap(screen, "button \"SEND GIFT\""));
+            screen = Type(Screen.Do($"pick {Number(screen, "picker \"Pick Reason\"")} User to User Gift"), "entry", "Thanks");
+            Assert.Contains("is disabled", Tap(screen, "button \"SEND GIFT\""));
             screen = Screen.Do($"pick {Number(screen, "picker \"Pick User\"")} Carol Cooper");
             screen = Screen.Do($"pick {Number(screen, "picker \"Pick Reason\"")} Great Customer Service");
             screen = Tap(screen, "button \"SEND GIFT\"");

@@ -269,8 +269,8 @@ namespace Bravatec.Xamarin.Shell
 
             e_ReviewReason.TextChanged += (sender, e) =>
             {
-                // Typing any text into the free-text reason enables sending.
-                btn_send.IsEnabled = true;
+                // Typing any text into the free-text reason enables sending once a name is chosen.
+                btn_send.IsEnabled = b_NameSelected;
             };
 
             btn_send.Clicked += Btn_Send_Clicked;
@@ -684,8 +684,9 @@ namespace Bravatec.Xamarin.Shell
 
                     e_ReviewReason.IsVisible = (s_reason == "User to User Gift");
 
-                    // For the other reasons, sending is enabled as soon as a mile value is found.
-                    btn_send.IsEnabled = (s_reason != "User to User Gift");
+                    // For the other reasons, sending is enabled as soon as a mile value is found
+                    // and a name is chosen.
+                    btn_send.IsEnabled = b_NameSelected && (s_reason != "User to User Gift");
                 }
             }
         }
