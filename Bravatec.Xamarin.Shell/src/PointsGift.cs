@@ -173,6 +173,7 @@ namespace Bravatec.Xamarin.Shell
                     // gift cannot go to someone from the previous site.
                     p_name.Items.Clear();
                     p_reason.SelectedItem = null;
+                    b_NameSelected = b_ReasonSelected = false;
                     lbl_points.Text = "";
                     btn_send.IsEnabled = false;
                     GetSiteMultiUsers(i_site);
