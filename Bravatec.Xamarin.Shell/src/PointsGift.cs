@@ -498,9 +498,15 @@ namespace Bravatec.Xamarin.Shell
                     Period = apiResult.Response;
 
                     GetMonthlyPointAllocationCompleted(apiResult.Response);
+                    return;
                 }
             }
             catch { }
+
+            // The button was disabled before the confirmation, so it is enabled again here to
+            // let the user retry after a failed check.
+            btn_send.IsEnabled = true;
+            DisplayAlert("Oops!", "Something went wrong, please try again", "OK");
         }
 
         /// <summary>
