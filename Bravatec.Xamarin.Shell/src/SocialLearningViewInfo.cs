@@ -210,9 +210,9 @@ namespace Bravatec.Xamarin.Shell
                     return await _dataManager.api.CallApiAsync<Dictionary<string, string>>($"/v1/news/AzureUrl?ContainerName=userprofilepics&Filename={info.ResourceId}.jpg");
                 }).Result;
                 var (success, url) = data;
-                // The first dictionary value is used as the URL; an empty result leaves the
-                // placeholder.
-                var d = url.Count > 0 ? url.First().Value : "";
+                // The first dictionary value is used as the URL; a failed or empty result leaves
+                // the placeholder.
+                var d = success && url.Count > 0 ? url.First().Value : "";
 
                 if (!string.IsNullOrWhiteSpace(d))
                 {
