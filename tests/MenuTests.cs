@@ -64,5 +64,29 @@ namespace Tests
                     tile.Remove();
             }
         }
+
+        [Fact]
+        public void A_campus_link_tile_with_no_address_yet_warns_instead_of_crashing()
+        {
+            // An administrator adds a link tile to ObdeVo's Learning channel before giving it its address.
+            var tile = JObject.Parse(@"{ ""ChannelId"": 8090, ""$type"": ""Bravatec.Core.Models.Api.Campus.Widget.Tile, Bravatec.Core"",
+                ""platforms"": [{ ""$type"": ""Bravatec.Core.Models.Api.Campus.Widget.Platform.Mobile, Bravatec.Core"" }], ""id"": 18398, ""name"": ""Link tile"",
+                ""columnIndex"": 0, ""colspan"": 5, ""rowIndex"": 7, ""rowspan"": 2, ""content"": [{ ""ref"": ""title"", ""name"": ""Text"", ""value"": ""Help Link"" }],
+                ""media"": [], ""action"": [{ ""ref"": ""absoluteurl"", ""value"": null }] }");
+            lock (AppHost.Store)
+                AppHost.Store.Table("campusTiles").Add(tile);
+            try
+            {
+                var screen = Tap(Tap(SignInTests.SignIn("alice", "alice-pass", () => new ObdeVo.App()), "label \"Learning\""), "label \"Help Link\"");
+
+                Assert.DoesNotContain("* crash", screen);
+                Assert.Contains("-- alert \"Warning\" \"Error Loading Tile action\"", screen);
+            }
+            finally
+            {
+                lock (AppHost.Store)
+                    tile.Remove();
+            }
+        }
     }
 }

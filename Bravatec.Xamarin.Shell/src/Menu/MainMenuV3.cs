@@ -648,7 +648,7 @@ namespace Bravatec.Xamarin.Shell.Menu
                                 {
                                     existingItem.ButtonClickEvents = new List<EventHandler>
                                     {
-                                        (sender, e) =>
+                                        async (sender, e) =>
                                         {
                                             //Clear the navigation stack just before you navigate to the next page
                                             foreach (var l in CurrentPage.Navigation.NavigationStack.Reverse())
@@ -674,7 +674,7 @@ namespace Bravatec.Xamarin.Shell.Menu
                                            
                                                 try
                                                 {
-                                                    Bravatec.Xamarin.Shell.Controls.Widgets.Tile.TileAction(
+                                                    await Bravatec.Xamarin.Shell.Controls.Widgets.Tile.TileAction(
                                                         item.Content.FirstOrDefault(t => t.Name == "Text")?.Value.ToString(),
                                                         item.Action,
                                                         this.DataManager,

@@ -149,13 +149,13 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 
             GestureRecognizers.Add(new TapGestureRecognizer()
             {
-                Command = new Command(() =>
+                Command = new Command(async () =>
                 {
                     if (tile.Action != null && tile.Action.Count > 0)
                     {
                         try
                         {
-                            TileAction(title != null ? title.Value.ToString() : "", tile.Action, dataManager, tile.Id);
+                            await TileAction(title != null ? title.Value.ToString() : "", tile.Action, dataManager, tile.Id);
                         }
                         catch (Exception ex)
                         {
@@ -366,7 +366,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
             }
         }
 
-        internal static async void TileAction(string TileName, List<List.Action> TileActions, DataManager dataManager, long TileId = 0)
+        internal static async Task TileAction(string TileName, List<List.Action> TileActions, DataManager dataManager, long TileId = 0)
         {
             ISettingsManager settings = DependencyService.Get<ISettingsManager>();
 
