@@ -1233,8 +1233,7 @@ namespace Bravatec.Xamarin.Shell.Menu
                 }
                 else
                 {
-                    // If the server returns an empty list, Data[0] is read in the else branch, so
-                    // the prompt path expects at least one Details entry.
+                    // An empty list asks for the email as a missing one does, with empty details.
                     if (Data.Count > 0 && !String.IsNullOrWhiteSpace(Data[0].Email))
                     {
                         data.DataManager.MultiUser.NotificationEmail = Data[0].Email;
@@ -1244,7 +1243,7 @@ namespace Bravatec.Xamarin.Shell.Menu
                     {
                         // The menu is held back until the PersonalDetails page calls back. That
                         // callback renders it and returns true.
-                        RequestAccountInfo(data, Data[0]);
+                        RequestAccountInfo(data, Data.FirstOrDefault());
                     }
                 }
             }
