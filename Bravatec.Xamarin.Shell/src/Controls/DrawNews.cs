@@ -500,7 +500,7 @@ namespace Bravatec.Xamarin.Shell.Controls
 				l_ItemsToDraw.Clear();
 
 				//Sort messages by priority
-				foreach (var news in l_News.Where(w => w.Active == 1 && w.NewsTitle.ToLower().Contains(s_SearchText.ToLower()) || w.NewsContent.ToLower().Contains(s_SearchText.ToLower()) || w.Caption.ToLower().Contains(s_SearchText.ToLower())).OrderBy(o => {
+				foreach (var news in l_News.Where(w => w.Active == 1 && (w.NewsTitle.ToLower().Contains(s_SearchText.ToLower()) || w.NewsContent.ToLower().Contains(s_SearchText.ToLower()) || w.Caption.ToLower().Contains(s_SearchText.ToLower()))).OrderBy(o => {
 					if (o.Priority == null)
 					{
 						return int.MaxValue;
