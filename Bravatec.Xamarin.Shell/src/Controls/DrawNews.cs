@@ -1358,9 +1358,9 @@ namespace Bravatec.Xamarin.Shell.Controls
 			// PageSize must match the 10 used for the Next-link check in DrawNewsList. The API
 			// page is 1-based while i_PageNo is 0-based, so page index 0 requests Page=1.
 			string qstring = $"PageSize=10&Page={i_PageNo + 1}&StripCaptionHtml=false";
-			// "HH" is the 24-hour clock; "%20" is written literally to stand for the space in the URL.
-			qstring += $"&From=" + from.ToString("yyyy-MM-dd%20HH-mm-ss");
-			qstring += $"&To=" + to.ToString("yyyy-MM-dd%20HH-mm-ss");
+			// "HH" is the 24-hour clock; the quoted "%20" is written as it is, for the space in the URL.
+			qstring += $"&From=" + from.ToString("yyyy-MM-dd'%20'HH-mm-ss");
+			qstring += $"&To=" + to.ToString("yyyy-MM-dd'%20'HH-mm-ss");
 
 			try
 			{
