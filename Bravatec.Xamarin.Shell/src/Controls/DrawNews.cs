@@ -1288,9 +1288,8 @@ namespace Bravatec.Xamarin.Shell.Controls
 				Filenames.Add(news.ThumbnailResourceId + "_" + news.ThumbnailFileName);
 			}
 
-			// Interpolating a List<string> writes its type name rather than the file names, so the
-			// Filenames parameter carries no item names.
-			var t = Task.Run(async () => await DataManager.api.CallApiAsync<List<KeyValueDatabaseObject>>($"/v1/news/AzureUrls?ContainerName=resources&Filenames={Filenames.ToList()}", Bravatec.Xamarin.Forms.RequestMethod.GET));
+			// Each file name is sent as its own Filenames key, e.g. "Filenames=5_a.jpg&Filenames=9_b.jpg".
+			var t = Task.Run(async () => await DataManager.api.CallApiAsync<List<KeyValueDatabaseObject>>($"/v1/news/AzureUrls?ContainerName=resources&Filenames={string.Join("&Filenames=", Filenames)}", Bravatec.Xamarin.Forms.RequestMethod.GET));
 			if (t.Result.Result)
 			{
 				List<KeyValueDatabaseObject> l_Kvdos = t.Result.Response;
