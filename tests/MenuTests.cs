@@ -88,5 +88,26 @@ namespace Tests
                     tile.Remove();
             }
         }
+
+        [Fact]
+        public void A_branding_header_image_leaves_the_no_events_text_as_it_is()
+        {
+            // Alice's company's branding sets the menu container's header image.
+            var file = JObject.Parse(@"{ ""Location"": ""brand/obdevo/MultiId/1001"", ""Filename"": ""Settings.json"", ""Value"": { ""CDN_MenuContainerHeaderImage"": ""https://cdn.example/header.png"" } }");
+            lock (AppHost.Store)
+                AppHost.Store.Table("files").Add(file);
+            try
+            {
+                var screen = Tap(Tap(SignInTests.SignIn("alice", "alice-pass", () => new ObdeVo.App()), "label \"Learning\""), "label \"Events\"");
+                screen = Type(screen, "entry (Search)", "zzz");
+
+                Assert.Contains("label \"No Course Booking\"", screen);
+            }
+            finally
+            {
+                lock (AppHost.Store)
+                    file.Remove();
+            }
+        }
     }
 }

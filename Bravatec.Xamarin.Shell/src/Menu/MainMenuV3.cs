@@ -220,9 +220,7 @@ namespace Bravatec.Xamarin.Shell.Menu
 
                 options.SocialMediaHeaderText = !string.IsNullOrWhiteSpace(options._SocialMediaHeaderText) ? options._SocialMediaHeaderText : options.SocialMediaHeaderText;
 
-                // NoEventsLabelText is taken from CDN_MenuContainerHeaderImage, not from a field
-                // of its own.
-                options.NoEventsLabelText = !string.IsNullOrWhiteSpace(options.CDN_MenuContainerHeaderImage) ? options.CDN_MenuContainerHeaderImage : options.NoEventsLabelText;
+                options.NoEventsLabelText = !string.IsNullOrWhiteSpace(options._NoEventsLabelText) ? options._NoEventsLabelText : options.NoEventsLabelText;
 
 
                 // A per-platform font is used only when both the iOS and the Android names are
