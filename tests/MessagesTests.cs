@@ -62,5 +62,28 @@ namespace Tests
             Assert.Contains("Message sent", screen);
             Screen.Do("answer OK");
         }
+
+        [Fact]
+        public void A_deleted_message_stays_gone_when_the_inbox_is_drawn_again()
+        {
+            // Deleted from its row's context actions.
+            var screen = SignInTests.SignIn("manager", "manager-pass");
+            screen = Tap(screen, "label \"Messages\"", after: "Interact with the team");
+            Hold(screen, "label \"Stock count\"");
+            Screen.Do("answer Delete");
+            screen = Tap(Screen.Do("answer Close"), "label \"Sent\"");
+            Assert.DoesNotContain("Stock count", Tap(screen, "label \"Inbox\""));
+
+            // Deleted as a selection.
+            screen = SignInTests.SignIn("alice", "alice-pass");
+            screen = Tap(screen, "label \"Messages\"", after: "Interact with the team");
+            screen = Tap(screen, "checkbox off", after: "label \"Welcome to the team!\"");
+            Tap(screen, "button \"Delete Selected\"");
+            Screen.Do("answer Yes");
+            screen = Tap(Screen.Do("answer Close"), "label \"Sent\"");
+            screen = Tap(screen, "label \"Inbox\"");
+            Assert.Contains("Welcome to the team!", screen);
+            Assert.DoesNotContain("Stock count", screen);
+        }
     }
 }

@@ -645,6 +645,9 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                             lv_Inbox.ItemsSource = ((System.Collections.Generic.IEnumerable<MessageListViewItem>)lv_Inbox.ItemsSource).Cast<MessageListViewItem>().Where(m => !archivedMessages.Contains(m.MessageId));
                         }
                         MessagesToArchive.Remove(message);
+                        l_MessageItems.Remove(message);
+                        l_InboxMessages.RemoveAll(w => w.MessageId == message.MessageId);
+                        l_SentMessages.RemoveAll(w => w.MessageId == message.MessageId);
 
                     });
                     
@@ -691,7 +694,10 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                                 foreach (MessageListViewItem m in MessagesToArchive)
                                 {
                                    ((ObservableCollection<MessageListViewItem>)messageList.ItemsSource).Remove(m);
+                                   l_MessageItems.Remove(m);
                                 }
+                                l_InboxMessages.RemoveAll(w => archivedMessages.Contains(w.MessageId));
+                                l_SentMessages.RemoveAll(w => archivedMessages.Contains(w.MessageId));
                                 MessagesToArchive.Clear();
                                 btn_DeleteSelected.IsVisible = false;
                                 if (NavigateBack)
