@@ -18,7 +18,11 @@ namespace Tests
             screen = Type(screen, "editor (Your message)", "Can you cover the till training on Saturday?");
             screen = Tap(screen, "button \"Send\"");
             Assert.Contains("Message sent", screen);
-            Screen.Do("answer OK");
+            screen = Tap(Screen.Do("answer OK"), "label \"Sent\"");
+            // The server keeps a sent message (it deletes received ones), so deleting it is not reported as done.
+            Hold(screen, "label \"Till training\"");
+            Assert.Contains("Could not delete message", Screen.Do("answer Delete"));
+            Screen.Do("answer Close");
 
             screen = SignInTests.SignIn("bob", "bob-pass");
             screen = Tap(screen, "label \"Messages\"", after: "Interact with the team");

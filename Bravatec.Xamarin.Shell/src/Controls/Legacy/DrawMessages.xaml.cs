@@ -628,7 +628,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                 {
                     return await DataManager.api.CallApiAsync<bool>($"/v1/messages/archive?MessageId={message.MessageId}&MultiUserId={this.DataManager.MultiUser.MultiUserId}", RequestMethod.DELETE, null, null, false);
                 }).Result;
-                bool l_bArchiveWasSuccess = c.Result;
+                bool l_bArchiveWasSuccess = c.Result && c.Response;
                 if (l_bArchiveWasSuccess)
                 {
                     Device.BeginInvokeOnMainThread(() =>
