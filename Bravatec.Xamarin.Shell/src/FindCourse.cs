@@ -178,12 +178,13 @@ namespace Bravatec.Xamarin.Shell
 							var l_ProductTiles = getProductTiles.Response;
 
 
-							// If fetching the tiles fails, no search is started at all.
+							// If fetching the tiles fails, the search still runs, so the page
+							// leaves its loading state; with no tiles to match it shows no results.
 							if (productTilessuccess)
 							{
 								l_ProductsByMulti = l_ProductTiles;
-								GetProducts(searchedProducts);
 							}
+							GetProducts(searchedProducts);
 						}
 						else
 						{
