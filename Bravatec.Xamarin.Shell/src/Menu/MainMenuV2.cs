@@ -280,8 +280,8 @@ namespace Bravatec.Xamarin.Shell.Menu
             DateTime date_Minus365 = date_Now - TimeSpan.FromDays(365);
             string result = string.Format(
                 "PageSize={0}&Page={1}", 5, 1);
-            result += "&From=" + date_Minus365.ToString("yyyy-MM-dd%20HH-mm-ss");
-            result += "&To=" + date_Now.ToString("yyyy-MM-dd%20HH-mm-ss");
+            result += "&From=" + date_Minus365.ToString("yyyy-MM-dd'%20'HH-mm-ss");
+            result += "&To=" + date_Now.ToString("yyyy-MM-dd'%20'HH-mm-ss");
             try
             {
                 var res = await DataManager.api.CallApiAsync<List<NewsWithReadFlag>>($"/v1/News/All?{result}", RequestMethod.Get);
