@@ -2,6 +2,7 @@ using System;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using Bravatec.Stubs;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using static Tests.ScreenText;
 
@@ -53,6 +54,38 @@ namespace Tests
 
             Assert.Contains("web " + AppHost.Url + "/storage/resources/411_fire-evacuation.pdf", screen);
             Assert.Contains("text \"On hearing the alarm, stop work and leave by the nearest fire exit.\"", screen);
+        }
+
+        [Fact]
+        public void A_library_folder_of_subfolders_shows_when_only_its_last_subfolder_is_empty()
+        {
+            var rows = new (string Table, JObject Row)[]
+            {
+                ("resourceCategories", JObject.Parse("{resourcecategoryid:39001,multiid:1001,description:'Store Operations',parentcategoryid:0,active:1}")),
+                ("resourceCategories", JObject.Parse("{resourcecategoryid:39002,multiid:1001,description:'Opening',parentcategoryid:39001,active:1}")),
+                ("resourceCategories", JObject.Parse("{resourcecategoryid:39003,multiid:1001,description:'Closing',parentcategoryid:39001,active:1}")),
+                ("resources", JObject.Parse("{resourceid:39011,multiid:1001,resourcetype:'Category',description:'Store Operations',resourcecategoryid:0,active:1}")),
+                ("resources", JObject.Parse("{resourceid:39012,multiid:1001,resourcetype:'Category',description:'Opening',resourcecategoryid:39001,active:1}")),
+                ("resources", JObject.Parse("{resourceid:39013,multiid:1001,resourcetype:'Category',description:'Closing',resourcecategoryid:39001,active:1}")),
+                ("resources", JObject.Parse("{resourceid:39021,multiid:1001,resourcetype:'pdf',filename:'opening.pdf',description:'Opening checklist',resourcecategoryid:39002,active:1}")),
+            };
+            lock (AppHost.Store)
+                foreach (var (table, row) in rows)
+                    AppHost.Store.Table(table).Add(row);
+            try
+            {
+                var screen = Tap(SignInTests.SignIn("bob", "bob-pass"), "label \"Bookshelf\"");
+                screen = Tap(screen, "label \"Store Operations\"");
+
+                Assert.Contains("label \"Opening\"", screen);
+                Assert.DoesNotContain("label \"Closing\"", screen);
+            }
+            finally
+            {
+                lock (AppHost.Store)
+                    foreach (var (_, row) in rows)
+                        row.Remove();
+            }
         }
     }
 }

@@ -977,6 +977,7 @@ namespace Bravatec.Xamarin.Shell
                                             if (DataManager.l_ResourcesAssigned.Where(w => w.ResourceCategoryId == r_Designated.ResourceCategoryId && w.Description != "").ToList().Count > 0)
                                             {
                                                 i_CatId = null;
+                                                break;
                                             }
                                         }
                                         else
@@ -1127,6 +1128,7 @@ namespace Bravatec.Xamarin.Shell
                                             if (DataManager.l_ResourcesAssigned.Where(w => w.ResourceCategoryId == r_Designated.ResourceCategoryId && w.Description != "").ToList().Count > 0)
                                             {
                                                 i_CatId = null;
+                                                break;
                                             }
                                         }
                                         else
