@@ -735,6 +735,18 @@ namespace Bravatec.Xamarin.Shell
                 {
                     GetResourcesByCategoryCompleted(result.Response);
                 }
+                else
+                {
+                    // A failed load draws the folder from what is cached, which takes the spinners
+                    // away, and frees the page, so Back and the next tap are taken.
+                    DataManager.APIFaultMessage("Bookshelf/ResourcesByCategory");
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        DrawBookshelfFolders();
+                        DrawBookshelfItems();
+                    });
+                    Interlocked.Exchange(ref _isNavigating, 0);
+                }
             }
             catch (Exception ex)
             {
