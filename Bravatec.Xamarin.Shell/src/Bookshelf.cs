@@ -1855,7 +1855,7 @@ namespace Bravatec.Xamarin.Shell
                     DrawBookshelfFolders();
                     DrawBookshelfItems(drawRes);
                     ShowHideActivityLoaders(false);
-                    OverlayController.HideOverlay();
+                    OverlayController?.HideOverlay();
                     Interlocked.Exchange(ref _isNavigating, 0);
                 });
                 b_SearchQueryRunning = false;
