@@ -711,12 +711,18 @@ namespace Bravatec.Xamarin.Shell.Controllers
 
 
                 //upload file
-                await dataManager.api.UploadFile($"/v1/misc/UploadFile?Container={Container}", RequestMethod.POST, fileUpload.BytesToUpload.ToArray(), docid_result.Id.ToString(), $"{docid_result.Id}_{fileUpload.FileName}.{fileUpload.FileExtention.Replace(".", "")}");
+                if (!(await dataManager.api.UploadFile($"/v1/misc/UploadFile?Container={Container}", RequestMethod.POST, fileUpload.BytesToUpload.ToArray(), docid_result.Id.ToString(), $"{docid_result.Id}_{fileUpload.FileName}.{fileUpload.FileExtention.Replace(".", "")}")).Result)
+                {
+                    return null;
+                }
 
 
                 // FileName and FileExtension are escaped for the query string, so a name
                 // containing '&', '=' or '#' stays part of its parameter value.
-                await dataManager.api.CallApiAsync<string>($"/v1/misc/EndDocumentUpload?Id={docid_result.Id}&FileName={Uri.EscapeDataString(fileUpload.FileName)}&FileExtension={Uri.EscapeDataString(fileUpload.FileExtention.Replace(".", ""))}", RequestMethod.DELETE);
+                if (!(await dataManager.api.CallApiAsync<string>($"/v1/misc/EndDocumentUpload?Id={docid_result.Id}&FileName={Uri.EscapeDataString(fileUpload.FileName)}&FileExtension={Uri.EscapeDataString(fileUpload.FileExtention.Replace(".", ""))}", RequestMethod.DELETE)).Result)
+                {
+                    return null;
+                }
 
 
                 return docid_result;
@@ -724,9 +730,9 @@ namespace Bravatec.Xamarin.Shell.Controllers
             }
             catch (Exception x)
             {
-                // Any failure in the three calls is swallowed and the method returns null, so a
-                // caller cannot tell a cancelled upload from a failed one; a record inserted
-                // before the failure is left in place.
+                // A failure in the three calls returns null, as a failed upload or end call does
+                // above, so a caller cannot tell a cancelled upload from a failed one; a record
+                // inserted before the failure is left in place, inactive.
                 x.ToString();
             }
             return null;
