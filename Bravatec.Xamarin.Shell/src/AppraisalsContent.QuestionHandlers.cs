@@ -19,13 +19,15 @@ namespace Bravatec.Xamarin.Shell
                 if (comments.answers.aa_Manager == null)
                 {
                     // Count == 1 is required, so when two or more queued answers match, a new
-                    // answer is created instead of reusing one of them.
-                    if (comments.answers.questionRef.pageRef.page.l_UpdatedAppraisalAnswers.Count((Bravatec.Core.Models.Sql.Tables.AppraisalAnswers c) => c.AppraisalQuestionId == comments.answers.questionRef.aq.AppraisalQuestionId && c.MultiUserId == comments.answers.questionRef.pageRef.page.aav_Assign.ManagerAnswerMuid) == 1)
+                    // answer is created instead of reusing one of them. An answer saved since the
+                    // page was drawn (a rating, say) is reused too, so the comment keeps its value.
+                    if (comments.answers.questionRef.pageRef.page.l_UpdatedAppraisalAnswers.Count((Bravatec.Core.Models.Sql.Tables.AppraisalAnswers c) => c.AppraisalQuestionId == comments.answers.questionRef.aq.AppraisalQuestionId && c.MultiUserId == comments.answers.questionRef.pageRef.page.aav_Assign.ManagerAnswerMuid) == 1
+                        || comments.answers.questionRef.pageRef.page.l_AppraisalAnswers.Exists((Bravatec.Core.Models.Sql.Tables.AppraisalAnswers c) => c.AppraisalQuestionId == comments.answers.questionRef.aq.AppraisalQuestionId && c.MultiUserId == comments.answers.questionRef.pageRef.page.aav_Assign.ManagerAnswerMuid))
                     {
-                        comments.answers.aa_Manager = comments.answers.questionRef.pageRef.page.l_UpdatedAppraisalAnswers.First((Bravatec.Core.Models.Sql.Tables.AppraisalAnswers f) => f.AppraisalQuestionId == comments.answers.questionRef.aq.AppraisalQuestionId && f.MultiUserId == comments.answers.questionRef.pageRef.page.aav_Assign.ManagerAnswerMuid);
-                        // An answer already queued for this question and manager is reused, and
-                        // its Comments are overwritten with only the current dated entry. The
-                        // existing-comments prefix is not added on this path.
+                        comments.answers.aa_Manager = comments.answers.questionRef.pageRef.page.FindAnswer(comments.answers.questionRef.aq, comments.answers.questionRef.pageRef.page.aav_Assign.ManagerAnswerMuid);
+                        // An answer already queued or saved for this question and manager is
+                        // reused, and its Comments are overwritten with only the current dated
+                        // entry. The existing-comments prefix is not added on this path.
                         comments.answers.aa_Manager.Comments = System.DateTime.Now.ToString("dd/MM/yyyy") + " - " + this.ed.Text + "~";
                     }
                     else
