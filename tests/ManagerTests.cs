@@ -84,26 +84,38 @@ namespace Tests
         [Fact]
         public void A_note_added_or_evidence_deleted_on_one_item_leaves_the_other_items_as_they_were()
         {
+            var added = new System.Collections.Generic.List<JObject>();
             lock (AppHost.Store)
                 foreach (var (assign, file) in new[] { (703, "fire-door.png"), (704, "lifting.png") })
                 {
                     int doc = AppHost.Store.NextId("documents", "DocumentId");
-                    AppHost.Store.Table("documents").Add(new JObject { ["DocumentId"] = doc, ["FileName"] = file, ["CreateId"] = 2001, ["Active"] = 1 });
-                    AppHost.Store.Table("genericLinks").Add(new JObject { ["Id"] = AppHost.Store.NextId("genericLinks", "Id"), ["Object_Id"] = assign, ["Object_Generic_Configuration_Table_Id"] = 76, ["Generic_Configuration_Key_Id"] = 0,
+                    added.Add(new JObject { ["DocumentId"] = doc, ["FileName"] = file, ["CreateId"] = 2001, ["Active"] = 1 });
+                    AppHost.Store.Table("documents").Add(added.Last());
+                    added.Add(new JObject { ["Id"] = AppHost.Store.NextId("genericLinks", "Id"), ["Object_Id"] = assign, ["Object_Generic_Configuration_Table_Id"] = 76, ["Generic_Configuration_Key_Id"] = 0,
                         ["Link_Id"] = doc, ["Link_Generic_Configuration_Table_Id"] = 74, ["Link_Description"] = file, ["Create_Id"] = 2001 });
+                    AppHost.Store.Table("genericLinks").Add(added.Last());
                 }
-            var screen = Tap(SignInTests.SignIn("manager", "manager-pass"), "label \"Authorisations\"", after: "Track your performance");
-            screen = Tap(Tap(screen, "label \"Staff Authorisations\""), "label \"Alice Archer\"");
-            Screen.Do($"type {Number(screen.Substring(screen.IndexOf("Fire safety briefing")), "entry (Type Here")} Shown the fire doors");
-            screen = Tap(screen, "button \"Submit\"", after: "Fire safety briefing");
-            Assert.Contains("label \"Done with Bob on the Saturday shift.\"", screen);
-            Assert.Single(System.Text.RegularExpressions.Regex.Matches(screen, "label \"Shown the fire doors\""));
+            try
+            {
+                var screen = Tap(SignInTests.SignIn("manager", "manager-pass"), "label \"Authorisations\"", after: "Track your performance");
+                screen = Tap(Tap(screen, "label \"Staff Authorisations\""), "label \"Alice Archer\"");
+                Screen.Do($"type {Number(screen.Substring(screen.IndexOf("Fire safety briefing")), "entry (Type Here")} Shown the fire doors");
+                screen = Tap(screen, "button \"Submit\"", after: "Fire safety briefing");
+                Assert.Contains("label \"Done with Bob on the Saturday shift.\"", screen);
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(screen, "label \"Shown the fire doors\""));
 
-            Tap(screen, "_fire-door.png");
-            Screen.Do("answer Delete");
-            screen = Screen.Do("answer Delete");
-            Assert.DoesNotContain("_fire-door.png", screen);
-            Assert.Contains("_lifting.png", screen);
+                Tap(screen, "_fire-door.png");
+                Screen.Do("answer Delete");
+                screen = Screen.Do("answer Delete");
+                Assert.DoesNotContain("_fire-door.png", screen);
+                Assert.Contains("_lifting.png", screen);
+            }
+            finally
+            {
+                lock (AppHost.Store)
+                    foreach (var row in added.Where(r => r.Parent != null))
+                        row.Remove();
+            }
         }
 
         [Fact]
