@@ -19,12 +19,29 @@ namespace Tests
             screen = Screen.Do("answer Photos");
             screen = Screen.Do("answer Gallery");
             Assert.Contains("-- alert \"Success\" \"Document uploaded\"", screen);
-            Screen.Do("answer Close");
+            screen = Screen.Do("answer Close");
+
+            // One larger than the server takes in one request (30,000,000 bytes) is reported as failed.
+            string video = "walkthrough-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string file = System.IO.Path.Combine(Device.GalleryFolder, video + ".png");
+            System.IO.File.WriteAllBytes(file, new byte[31_000_000]);
+            try
+            {
+                Tap(screen, "button \"Add Document\"");
+                Screen.Do("answer Photos");
+                Screen.Do("answer Gallery");
+                Assert.Contains("-- alert \"Failed\" \"Document Failed to upload\"", Screen.Do("answer OK"));
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
 
             screen = Screen.Do("back");
             screen = Tap(screen, "button \"Documents\"");
 
             Assert.Contains($"label \"{photo}.png\"", screen);
+            Assert.DoesNotContain($"label \"{video}.png\"", screen);
         }
 
         [Fact]
@@ -51,32 +68,6 @@ namespace Tests
             screen = Tap(screen, $"label \"{photo}.png\"");
             Assert.Contains("* opened ", screen);
             Assert.DoesNotContain("Unable to open document", screen);
-        }
-
-        [Fact]
-        public void A_document_the_server_refuses_as_too_large_is_reported_as_failed()
-        {
-            string video = "walkthrough-" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            // Larger than the server takes in one request (30,000,000 bytes).
-            string file = System.IO.Path.Combine(Device.GalleryFolder, video + ".png");
-            System.IO.File.WriteAllBytes(file, new byte[31_000_000]);
-            try
-            {
-                var screen = SignInTests.SignIn("alice", "alice-pass", () => new PrireLin.App());
-                screen = Tap(screen, "label \"Stats\"", after: "Monitor your individual progress");
-                screen = Tap(screen, "button \"Documents\"");
-                screen = Tap(screen, "button \"Add Document\"");
-                screen = Screen.Do("answer Photos");
-                screen = Screen.Do("answer Gallery");
-                screen = Screen.Do("answer OK");
-
-                Assert.Contains("-- alert \"Failed\" \"Document Failed to upload\"", screen);
-                Assert.DoesNotContain($"label \"{video}.png\"", screen);
-            }
-            finally
-            {
-                System.IO.File.Delete(file);
-            }
         }
     }
 }

@@ -41,51 +41,32 @@ namespace Tests
         }
 
         [Fact]
-        public void A_campus_tile_to_an_account_page_the_app_does_not_have_is_coming_soon()
+        public void A_campus_tile_the_app_cannot_follow_says_so_instead_of_crashing()
         {
-            // An administrator adds a tile to ObdeVo's Learning channel that goes to an account page other than coffee chats and insights.
-            var tile = JObject.Parse(@"{ ""ChannelId"": 8090, ""$type"": ""Bravatec.Core.Models.Api.Campus.Widget.Tile, Bravatec.Core"",
-                ""platforms"": [{ ""$type"": ""Bravatec.Core.Models.Api.Campus.Widget.Platform.Mobile, Bravatec.Core"" }], ""id"": 18399, ""name"": ""Account tile"",
-                ""columnIndex"": 0, ""colspan"": 5, ""rowIndex"": 7, ""rowspan"": 2, ""content"": [{ ""ref"": ""title"", ""name"": ""Text"", ""value"": ""My Account"" }],
-                ""media"": [], ""action"": [{ ""ref"": ""navigate"", ""value"": ""account/settings"" }] }");
+            // An administrator adds two tiles to ObdeVo's Learning channel: one to an account page other than coffee chats and
+            // insights, and a link tile not yet given its address.
+            JObject Tile(int id, int row, string title, string action, string value) => JObject.Parse(@"{ ""ChannelId"": 8090,
+                ""$type"": ""Bravatec.Core.Models.Api.Campus.Widget.Tile, Bravatec.Core"", ""platforms"": [{ ""$type"": ""Bravatec.Core.Models.Api.Campus.Widget.Platform.Mobile, Bravatec.Core"" }],
+                ""id"": " + id + @", ""name"": ""Tile"", ""columnIndex"": 0, ""colspan"": 5, ""rowIndex"": " + row + @", ""rowspan"": 2, ""content"": [{ ""ref"": ""title"", ""name"": ""Text"", ""value"": """ + title + @""" }],
+                ""media"": [], ""action"": [{ ""ref"": """ + action + @""", ""value"": " + value + " }] }");
+            var tiles = new[] { Tile(18399, 7, "My Account", "navigate", "\"account/settings\""), Tile(18398, 9, "Help Link", "absoluteurl", "null") };
             lock (AppHost.Store)
-                AppHost.Store.Table("campusTiles").Add(tile);
+                AppHost.Store.Table("campusTiles").Add(tiles);
             try
             {
-                var screen = Tap(SignInTests.SignIn("alice", "alice-pass", () => new ObdeVo.App()), "label \"Learning\"");
-                screen = Tap(screen, "label \"My Account\"");
-
-                Assert.DoesNotContain("* crash", screen);
+                var learning = Tap(SignInTests.SignIn("alice", "alice-pass", () => new ObdeVo.App()), "label \"Learning\"");
+                var screen = Tap(learning, "label \"My Account\"");
                 Assert.Contains("-- alert \"Coming Soon\" \"This item is coming soon\"", screen);
-            }
-            finally
-            {
-                lock (AppHost.Store)
-                    tile.Remove();
-            }
-        }
 
-        [Fact]
-        public void A_campus_link_tile_with_no_address_yet_warns_instead_of_crashing()
-        {
-            // An administrator adds a link tile to ObdeVo's Learning channel before giving it its address.
-            var tile = JObject.Parse(@"{ ""ChannelId"": 8090, ""$type"": ""Bravatec.Core.Models.Api.Campus.Widget.Tile, Bravatec.Core"",
-                ""platforms"": [{ ""$type"": ""Bravatec.Core.Models.Api.Campus.Widget.Platform.Mobile, Bravatec.Core"" }], ""id"": 18398, ""name"": ""Link tile"",
-                ""columnIndex"": 0, ""colspan"": 5, ""rowIndex"": 7, ""rowspan"": 2, ""content"": [{ ""ref"": ""title"", ""name"": ""Text"", ""value"": ""Help Link"" }],
-                ""media"": [], ""action"": [{ ""ref"": ""absoluteurl"", ""value"": null }] }");
-            lock (AppHost.Store)
-                AppHost.Store.Table("campusTiles").Add(tile);
-            try
-            {
-                var screen = Tap(Tap(SignInTests.SignIn("alice", "alice-pass", () => new ObdeVo.App()), "label \"Learning\""), "label \"Help Link\"");
-
+                screen = Tap(Bravatec.Stubs.Screen.Do("answer OK"), "label \"Help Link\"");
                 Assert.DoesNotContain("* crash", screen);
                 Assert.Contains("-- alert \"Warning\" \"Error Loading Tile action\"", screen);
             }
             finally
             {
                 lock (AppHost.Store)
-                    tile.Remove();
+                    foreach (var tile in tiles)
+                        tile.Remove();
             }
         }
 
