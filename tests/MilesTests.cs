@@ -41,6 +41,27 @@ namespace Tests
         }
 
         [Fact]
+        public void A_reason_set_as_a_weekly_count_with_a_capital_x_gives_its_miles()
+        {
+            var value = AppHost.Store.Row("genericConfiguration", "Id", 24013);
+            lock (AppHost.Store)
+                value["Value"] = "3X20";
+            try
+            {
+                var screen = Tap(Miles("alice", "alice-pass"), "button \"SEND GIFT\"");
+                screen = Screen.Do($"pick {Number(screen, "picker \"Pick User\"")} Carol Cooper");
+                screen = Screen.Do($"pick {Number(screen, "picker \"Pick Reason\"")} Team Player");
+                Assert.Contains("You are about to award Carol Cooper with 20 Miles", Tap(screen, "button \"SEND GIFT\""));
+                Screen.Do("answer CANCEL");
+            }
+            finally
+            {
+                lock (AppHost.Store)
+                    value["Value"] = "3x20";
+            }
+        }
+
+        [Fact]
         public void A_user_with_no_site_picks_one_on_the_gift_page_opened_again()
         {
             // Bob works at no one site, and gifts go by position: he picks a site, then a name.

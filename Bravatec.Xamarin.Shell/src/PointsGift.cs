@@ -674,8 +674,8 @@ namespace Bravatec.Xamarin.Shell
                         // after it becomes the miles shown. For example, "3x50" gives
                         // PointsPerWeek 3 and 50 miles. If N does not parse, PointsPerWeek stays 0
                         // and no weekly check is made.
-                        int.TryParse(gc_Value.Value.Substring(0, gc_Value.Value.IndexOf("x")), out PointsPerWeek);
-                        lbl_points.Text = gc_Value.Value.Substring(gc_Value.Value.IndexOf("x") + 1);
+                        int.TryParse(gc_Value.Value.Substring(0, gc_Value.Value.ToLower().IndexOf("x")), out PointsPerWeek);
+                        lbl_points.Text = gc_Value.Value.Substring(gc_Value.Value.ToLower().IndexOf("x") + 1);
                     }
                     else
                     {
