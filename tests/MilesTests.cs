@@ -30,7 +30,11 @@ namespace Tests
             Assert.Contains("is disabled", Tap(screen, "button \"SEND GIFT\""));
             screen = Type(Screen.Do($"pick {Number(screen, "picker \"Pick Reason\"")} User to User Gift"), "entry", "Thanks");
             Assert.Contains("is disabled", Tap(screen, "button \"SEND GIFT\""));
-            screen = Screen.Do($"pick {Number(screen, "picker \"Pick User\"")} Carol Cooper");
+            // Nor does a name with the typed reason left empty, or emptied again.
+            screen = Screen.Do($"pick {Number(Type(screen, "entry", ""), "picker \"Pick User\"")} Carol Cooper");
+            Assert.Contains("is disabled", Tap(screen, "button \"SEND GIFT\""));
+            screen = Type(Type(screen, "entry", "Thanks"), "entry", "");
+            Assert.Contains("is disabled", Tap(screen, "button \"SEND GIFT\""));
             screen = Screen.Do($"pick {Number(screen, "picker \"Pick Reason\"")} Great Customer Service");
             screen = Tap(screen, "button \"SEND GIFT\"");
             Assert.Contains("You are about to award Carol Cooper with 50 Miles", screen);

@@ -196,8 +196,9 @@ namespace Bravatec.Xamarin.Shell
                 if (p_name.SelectedIndex > -1)
                 {
                     b_NameSelected = true;
-                    // The send button needs both a name and a reason to have been chosen.
-                    if (b_ReasonSelected && b_NameSelected)
+                    // The send button needs both a name and a reason to have been chosen, and the
+                    // free-text reason typed when it is shown.
+                    if (b_ReasonSelected && b_NameSelected && !(e_ReviewReason.IsVisible && string.IsNullOrWhiteSpace(e_ReviewReason.Text)))
                     {
                         btn_send.IsEnabled = true;
                     }
@@ -270,8 +271,9 @@ namespace Bravatec.Xamarin.Shell
 
             e_ReviewReason.TextChanged += (sender, e) =>
             {
-                // Typing any text into the free-text reason enables sending once a name is chosen.
-                btn_send.IsEnabled = b_NameSelected;
+                // Typing any text into the free-text reason enables sending once a name is chosen;
+                // emptying it disables sending again.
+                btn_send.IsEnabled = b_NameSelected && !string.IsNullOrWhiteSpace(e_ReviewReason.Text);
             };
 
             btn_send.Clicked += Btn_Send_Clicked;
