@@ -398,9 +398,10 @@ namespace Bravatec.Xamarin.Shell
                         g_main.Children.Add(g_info, 0, 1);
                         if (mu_AddToPicker != null)
                         {
-                            // This preselects the user passed in. If the name is not in the list,
-                            // IndexOf gives -1 and nothing is selected.
-                            p_name.SelectedIndex = p_name.Items.IndexOf(mu_AddToPicker.Firstname + " " + mu_AddToPicker.Surname);
+                            // This preselects the user passed in, once the callback below has filled
+                            // the names. If the name is not in the list, IndexOf gives -1 and nothing
+                            // is selected.
+                            Device.BeginInvokeOnMainThread(() => p_name.SelectedIndex = p_name.Items.IndexOf(mu_AddToPicker.Firstname + " " + mu_AddToPicker.Surname));
                         }
                     });
                 }
