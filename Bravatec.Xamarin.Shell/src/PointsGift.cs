@@ -585,7 +585,7 @@ namespace Bravatec.Xamarin.Shell
                         dt = DateTime.Now.AddDays(daysToGoBackToStartOfWeek);
                     }
                     //filter all the awards by the current reason
-                    foreach (var returnData in li_CurrentAllocations.Where(w=>w.Create_Date.Date > DateTime.Now.Date.AddDays(daysToGoBackToStartOfWeek)))
+                    foreach (var returnData in li_CurrentAllocations.Where(w=>w.Create_Date.Date >= DateTime.Now.Date.AddDays(daysToGoBackToStartOfWeek)))
                     {
                         // An earlier award counts towards this reason's weekly total when either
                         // its notes or its parent information equals the current review text.
