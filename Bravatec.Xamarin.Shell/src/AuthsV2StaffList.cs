@@ -453,9 +453,9 @@ namespace Bravatec.Xamarin.Shell
 
                 #region Outstanding Counts
                 //if site is used -- need filtering
-                if (l_StaffDescendants.Exists(w=>w.Assignee.Site != null))
+                if (l_StaffDescendants.Exists(w=>w.Assignee?.Site != null))
                 {
-                    var Groups = l_StaffDescendants.Select(s => s.Assignee.Site).Distinct().ToList();
+                    var Groups = l_StaffDescendants.Where(w => w.Assignee != null).Select(s => s.Assignee.Site).Distinct().ToList();
                     l_Sites.AddRange(Groups);
 
                     int i_Split = 100;
