@@ -453,7 +453,7 @@ namespace Bravatec.Xamarin.Shell
             {
                 g_Main.Children.Remove(fr_Filters);
             }
-            DrawAuthsList(dm, l_DrawnAuthorisationsList, s_ClickedGroup);
+            DrawAuthsList(dm, l_DrawnAuthorisationsList, s_Parent);
         }
 
         /// <summary>
