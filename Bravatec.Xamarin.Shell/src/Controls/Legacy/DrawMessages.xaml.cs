@@ -291,14 +291,11 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
             }
             catch { }
         }
-        public void SearchMessages(string SearchTerm, bool Inbox)
+        public async void SearchMessages(string SearchTerm, bool Inbox)
         {
             try
             {
-                var c = Task.Run(async () =>
-                {
-                    return await DataManager.api.CallApiAsync<List<GetMultiUserMessagesResult>>($"/v1/messages/all?Inbox={Inbox}&SearchTerm={Uri.EscapeDataString(SearchTerm ?? "")}", RequestMethod.GET, null, null, false);
-                }).Result;
+                var c = await DataManager.api.CallApiAsync<List<GetMultiUserMessagesResult>>($"/v1/messages/all?Inbox={Inbox}&SearchTerm={Uri.EscapeDataString(SearchTerm ?? "")}", RequestMethod.GET, null, null, false);
                 bool l_bSearchWasSuccess = c.Result;
                 List<GetMultiUserMessagesResult> l_SearchResult = c.Response;
                 if (l_bSearchWasSuccess)
@@ -620,14 +617,11 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
             }
             btn_DeleteSelected.IsVisible = MessagesToArchive.Count > 0;
         }
-        private void ArchiveMessage(MessageListViewItem message, ListView messageList)
+        private async void ArchiveMessage(MessageListViewItem message, ListView messageList)
         {
             try
             {
-                var c = Task.Run(async () =>
-                {
-                    return await DataManager.api.CallApiAsync<bool>($"/v1/messages/archive?MessageId={message.MessageId}&MultiUserId={this.DataManager.MultiUser.MultiUserId}", RequestMethod.DELETE, null, null, false);
-                }).Result;
+                var c = await DataManager.api.CallApiAsync<bool>($"/v1/messages/archive?MessageId={message.MessageId}&MultiUserId={this.DataManager.MultiUser.MultiUserId}", RequestMethod.DELETE, null, null, false);
                 bool l_bArchiveWasSuccess = c.Result && c.Response;
                 if (l_bArchiveWasSuccess)
                 {
