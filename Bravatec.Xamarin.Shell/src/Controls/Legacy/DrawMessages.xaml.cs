@@ -673,10 +673,7 @@ namespace Bravatec.Xamarin.Shell.Controls.Legacy
                     }
                     try // Communicate with API
                     {
-                        var c = Task.Run(async () =>
-                        {
-                            return await DataManager.api.CallApiAsync<bool>($"/v1/messages/archivemessages?MultiUserId={this.DataManager.MultiUser.MultiUserId}{s_MessageIdList}", RequestMethod.DELETE, null, null, false);
-                        }).Result;
+                        var c = await DataManager.api.CallApiAsync<bool>($"/v1/messages/archivemessages?MultiUserId={this.DataManager.MultiUser.MultiUserId}{s_MessageIdList}", RequestMethod.DELETE, null, null, false);
                         bool l_bArchiveWasSuccess = c.Result;
                         bool l_bArchivingReturnedSuccess = c.Response;
                         if (l_bArchiveWasSuccess && l_bArchivingReturnedSuccess)
