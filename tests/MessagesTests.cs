@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using Bravatec.Stubs;
 using Xunit;
 using static Tests.ScreenText;
@@ -29,6 +31,42 @@ namespace Tests
 
             // The inbox row: the sender, then the subject.
             Assert.Matches("label \"Alice Archer\"\n\\d+ +label \"Till training\"", screen);
+        }
+
+        [Fact]
+        public void An_attachment_the_server_refuses_is_reported_as_failed_not_as_sent()
+        {
+            string subject = "Rota file " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var screen = SignInTests.SignIn("alice", "alice-pass");
+            // Larger than the server takes in one request (30,000,000 bytes).
+            string file = System.IO.Path.Combine(Device.GalleryFolder, "rota-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".png");
+            System.IO.File.WriteAllBytes(file, new byte[31_000_000]);
+            try
+            {
+                screen = Tap(screen, "label \"Messages\"", after: "Interact with the team");
+                screen = Tap(screen, "button \"Create new\"");
+                screen = Type(screen, "entry (To...)", "Bob");
+                screen = Tap(screen, "row \"Bob Baker");
+                screen = Type(screen, "entry (Subject)", subject);
+                screen = Type(screen, "editor (Your message)", "The rota is attached.");
+                Tap(screen, "button \"Attachments\"");
+                Screen.Do("answer Photos");
+                Tap(Screen.Do("answer Gallery"), "button \"Send\"");
+                // The large file warning, then the upload.
+                screen = Screen.Do("answer OK");
+                Assert.Contains("-- alert \"Upload Failed\"", screen);
+                Assert.DoesNotContain("Message sent", Screen.Do("answer OK"));
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+                foreach (var message in AppHost.Store.Rows("messages").Where(m => (string)m["MessageTitle"] == subject).ToList())
+                {
+                    AppHost.Store.Rows("messageAssigns").Where(a => a["MessageId"].ToString() == message["MessageId"].ToString()).ToList().ForEach(a => a.Remove());
+                    AppHost.Store.Rows("documents").Where(d => d["ItemId"].ToString() == message["MessageId"].ToString() && (string)d["DocumentType"] == "Attachment").ToList().ForEach(d => d.Remove());
+                    message.Remove();
+                }
+            }
         }
 
         [Fact]

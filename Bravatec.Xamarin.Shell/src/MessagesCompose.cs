@@ -761,8 +761,9 @@ namespace Bravatec.Xamarin.Shell
         /// Inserts the documents v2.
         /// </summary>
         /// <returns>The documents v2.</returns>
-        private void InsertDocumentsV2()
+        private async Task InsertDocumentsV2()
         {
+            string failed = "";
             foreach (var doc in fileUploads)
             {
                 var newDoc = new Documents
@@ -775,12 +776,23 @@ namespace Bravatec.Xamarin.Shell
                     CreateId = DataManager.MultiUser.MultiUserId
                 };
 
-                // Each upload blocks until it finishes, so the files go up one at a time, in the
-                // order they were added.
-                var uploaded = Task.Run(async () => await MediaController.UploadFileDocApi(DataManager, doc, "documents", newDoc)).Result;
+                // Each upload is awaited before the next starts, so the files go up one at a time, in
+                // the order they were added.
+                var uploaded = await MediaController.UploadFileDocApi(DataManager, doc, "documents", newDoc);
+                if (uploaded == null)
+                {
+                    failed += doc.FileName + "\n";
+                }
 
                 // Clear up memory
                 doc.BytesToUpload = null;
+            }
+
+            // The message itself has been sent; a file that did not upload is reported instead of success.
+            if (failed != "")
+            {
+                await DisplayAlert(HelperMethods.GetTranslationText("Upload Failed", DataManager), failed.TrimEnd(), "OK");
+                return;
             }
 
             // CompleteMessageSend is called with no result here, so it goes straight to the
@@ -1334,9 +1346,9 @@ namespace Bravatec.Xamarin.Shell
                         // Now handle any extra images
                         if (fileUploads != null && fileUploads.Any())
                         {
-                            // InsertDocumentsV2 runs on the main thread here and blocks it while
-                            // each file uploads.
-                            InsertDocumentsV2();
+                            // InsertDocumentsV2 is awaited here, so the main thread is not blocked
+                            // while each file uploads.
+                            await InsertDocumentsV2();
                         }
                         else
                         {
