@@ -1368,6 +1368,14 @@ namespace Bravatec.Xamarin.Shell.Controls
 				{
 					GetNewsCompleted(t.Response);
 				}
+				else
+				{
+					DataManager.APIFaultMessage($"News/All");
+					if (OverlayController != null && OverlayController.IsOverlayVisible())
+					{
+						OverlayController.HideOverlay();
+					}
+				}
 			}
 			catch
 			{
