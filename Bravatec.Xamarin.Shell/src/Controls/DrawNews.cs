@@ -623,7 +623,11 @@ namespace Bravatec.Xamarin.Shell.Controls
 			}
 			catch(Exception error)
 			{
-				error.ToString();
+				DataManager.GenericFaultHandling(error);
+				if (OverlayController != null && OverlayController.IsOverlayVisible())
+				{
+					OverlayController.HideOverlay();
+				}
 			}
 		}
 
