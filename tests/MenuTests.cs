@@ -43,13 +43,14 @@ namespace Tests
         [Fact]
         public void A_campus_tile_the_app_cannot_follow_says_so_instead_of_crashing()
         {
-            // An administrator adds two tiles to ObdeVo's Learning channel: one to an account page other than coffee chats and
-            // insights, and a link tile not yet given its address.
+            // An administrator adds three tiles to ObdeVo's Learning channel: one to an account page other than coffee chats and
+            // insights, a link tile not yet given its address, and a benefits tile not yet given its destination.
             JObject Tile(int id, int row, string title, string action, string value) => JObject.Parse(@"{ ""ChannelId"": 8090,
                 ""$type"": ""Bravatec.Core.Models.Api.Campus.Widget.Tile, Bravatec.Core"", ""platforms"": [{ ""$type"": ""Bravatec.Core.Models.Api.Campus.Widget.Platform.Mobile, Bravatec.Core"" }],
                 ""id"": " + id + @", ""name"": ""Tile"", ""columnIndex"": 0, ""colspan"": 5, ""rowIndex"": " + row + @", ""rowspan"": 2, ""content"": [{ ""ref"": ""title"", ""name"": ""Text"", ""value"": """ + title + @""" }],
                 ""media"": [], ""action"": [{ ""ref"": """ + action + @""", ""value"": " + value + " }] }");
-            var tiles = new[] { Tile(18399, 7, "My Account", "navigate", "\"account/settings\""), Tile(18398, 9, "Help Link", "absoluteurl", "null") };
+            var tiles = new[] { Tile(18399, 7, "My Account", "navigate", "\"account/settings\""), Tile(18398, 9, "Help Link", "absoluteurl", "null"),
+                Tile(18397, 11, "Staff Perks", "navigate", "\"benefits\"") };
             lock (AppHost.Store)
                 AppHost.Store.Table("campusTiles").Add(tiles);
             try
@@ -59,6 +60,10 @@ namespace Tests
                 Assert.Contains("-- alert \"Coming Soon\" \"This item is coming soon\"", screen);
 
                 screen = Tap(Bravatec.Stubs.Screen.Do("answer OK"), "label \"Help Link\"");
+                Assert.DoesNotContain("* crash", screen);
+                Assert.Contains("-- alert \"Warning\" \"Error Loading Tile action\"", screen);
+
+                screen = Tap(Bravatec.Stubs.Screen.Do("answer OK"), "label \"Staff Perks\"");
                 Assert.DoesNotContain("* crash", screen);
                 Assert.Contains("-- alert \"Warning\" \"Error Loading Tile action\"", screen);
             }

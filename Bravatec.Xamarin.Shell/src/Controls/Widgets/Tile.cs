@@ -805,8 +805,9 @@ namespace Bravatec.Xamarin.Shell.Controls.Widgets
 
                                 if (!isBenefitsSSO || benefitData == null)
                                 {
+                                    var benefitsUri = new System.Uri(s_BenefitsUrl);
                                     Device.BeginInvokeOnMainThread(() => {
-                                        Launcher.OpenAsync(new System.Uri(s_BenefitsUrl));
+                                        Launcher.OpenAsync(benefitsUri);
                                     });
 
                                     break;
