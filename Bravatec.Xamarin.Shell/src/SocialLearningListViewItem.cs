@@ -320,7 +320,7 @@ namespace Bravatec.Xamarin.Shell
 
         public Command RejectItem => _RejectItem ?? (_RejectItem = new Command(ExecuteRejectItem, () => !Navigating));
 
-        void ExecuteLikeItem()
+        async void ExecuteLikeItem()
         {
             if (Navigating) return;
             // Liked not being true is the "not yet liked" path. Liking also clears an existing dislike,
@@ -365,7 +365,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     //Send API call
                     //Using Task.Run to be sure no stack corruption
-                    var result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/LikeUserUpload?UserUploadId={Id}&Like=1", Bravatec.Xamarin.Forms.RequestMethod.PUT, null, null, false)).Result;
+                    var result = await Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/LikeUserUpload?UserUploadId={Id}&Like=1", Bravatec.Xamarin.Forms.RequestMethod.PUT, null, null, false));
                     if (result.Item1 && result.Item2)
                     {
                         Navigating = false;
@@ -399,7 +399,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     //Send API call
                     //Using Task.Run to be sure no stack corruption
-                    var result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/LikeUserUpload?UserUploadId={Id}&Like=0&Dislike=0", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false)).Result;
+                    var result = await Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/LikeUserUpload?UserUploadId={Id}&Like=0&Dislike=0", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false));
                     if (result.Item1 && result.Item2)
                     {
                         Navigating = false;
@@ -413,7 +413,7 @@ namespace Bravatec.Xamarin.Shell
             Navigating = false;
         }
 
-        void ExecuteDislikeItem()
+        async void ExecuteDislikeItem()
         {
             if (Navigating) return;
             // Disliked not being true is the "not yet disliked" path. Disliking also clears an existing
@@ -453,7 +453,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     //Send API call
                     //Using Task.Run to be sure no stack corruption
-                    var result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/LikeUserUpload?UserUploadId={Id}&Like=0", Bravatec.Xamarin.Forms.RequestMethod.PUT, null, null, false)).Result;
+                    var result = await Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/LikeUserUpload?UserUploadId={Id}&Like=0", Bravatec.Xamarin.Forms.RequestMethod.PUT, null, null, false));
                     if (result.Item1 && result.Item2)
                     {
                         Navigating = false;
@@ -489,7 +489,7 @@ namespace Bravatec.Xamarin.Shell
                 {
                     //Send API call
                     //Using Task.Run to be sure no stack corruption
-                    var result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/LikeUserUpload?UserUploadId={Id}&Like=0&Dislike=0", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false)).Result;
+                    var result = await Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/LikeUserUpload?UserUploadId={Id}&Like=0&Dislike=0", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false));
                     if (result.Item1 && result.Item2)
                     {
                         Navigating = false;
@@ -577,7 +577,7 @@ namespace Bravatec.Xamarin.Shell
                 Navigating = true;
                 try
                 {
-                    var result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/AmendUserUpload?Action=Archive&UserUploadId={Id}", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false)).Result;
+                    var result = await Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/AmendUserUpload?Action=Archive&UserUploadId={Id}", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false));
                     if (result.Item1 && result.Item2)
                     {
                         // The lists and alerts are touched only on the main thread, because the
@@ -633,13 +633,13 @@ namespace Bravatec.Xamarin.Shell
             }
         }
 
-        void ExecuteApproveItem()
+        async void ExecuteApproveItem()
         {
             if (Navigating) return;
             Navigating = true;
             try
             {
-                var result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/AmendUserUpload?Action=Approve&UserUploadId={Id}", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false)).Result;
+                var result = await Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/AmendUserUpload?Action=Approve&UserUploadId={Id}", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false));
                 // Approve and reject check only Item1, the call's own success. Like, dislike and
                 // archive also require the returned bool, Item2.
                 if (result.Item1)
@@ -672,13 +672,13 @@ namespace Bravatec.Xamarin.Shell
             Navigating = false;
         }
 
-        void ExecuteRejectItem()
+        async void ExecuteRejectItem()
         {
             if (Navigating) return;
             Navigating = true;
             try
             {
-                var result = Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/AmendUserUpload?Action=Reject&UserUploadId={Id}", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false)).Result;
+                var result = await Task.Run(async () => await DataManager.api.CallApiAsync<bool>($"/v1/misc/AmendUserUpload?Action=Reject&UserUploadId={Id}", Bravatec.Xamarin.Forms.RequestMethod.DELETE, null, null, false));
                 if (result.Item1)
                 {
                     Device.BeginInvokeOnMainThread(() =>
