@@ -535,7 +535,7 @@ namespace Bravatec.Xamarin.Shell
                 // instance alone would not make the ListView rebind.
                 lv_Live.ItemsSource = null;
                 lv_Live.ItemsSource = new ObservableCollection<SocialLearningListViewItem>(l_LiveItemsToDraw.Where(w => w.Title.ToLower().Contains(s_SearchTerm) || w.Category.ToLower().Contains(s_SearchTerm) || w.Tags.ToLower().Contains(s_SearchTerm) || w.Author.ToLower().Contains(s_SearchTerm)));
-                lv_Live.ScrollTo(l_LiveItemsToDraw, ScrollToPosition.End, false);
+                lv_Live.ScrollTo(LastSeenItem, ScrollToPosition.End, false);
 
                 EnableListViewWhileLoading();
                 SetNoItemsLabelVisibility();
