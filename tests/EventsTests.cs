@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Bravatec.Stubs;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using static Tests.ScreenText;
 
@@ -52,6 +55,37 @@ namespace Tests
             // Bob now holds a place on it.
             screen = OpenEvents("bob", "bob-pass", 9);
             Assert.Contains("label \"Event Booked\"", Section(screen, "Leadership Essentials", "row"));
+        }
+
+        [Fact]
+        public void Approving_a_request_for_an_event_with_no_trainer_says_the_booking_failed()
+        {
+            // Bob asks for a place on a Fire Marshal Training not yet given a trainer.
+            string[] tables = { "events", "eventBookingPending", "eventBookings" };
+            List<JObject> before;
+            lock (AppHost.Store)
+            {
+                before = tables.SelectMany(AppHost.Store.Rows).ToList();
+                int id = AppHost.Store.NextId("events", "Id");
+                AppHost.Store.Table("events").Add(new JObject { ["Id"] = id, ["MultiId"] = 1001, ["TypeId"] = 20103, ["VenueId"] = 20201, ["Date"] = DateTime.Today.AddDays(3),
+                    ["StartTime"] = "10:00", ["EndTime"] = "11:00", ["OrganiserMultiUserId"] = 2001, ["MaxAttendees"] = 10, ["Active"] = true });
+                AppHost.Store.Table("eventBookingPending").Add(new JObject { ["Id"] = AppHost.Store.NextId("eventBookingPending", "Id"), ["EventCourseId"] = id, ["MultiUserId"] = 2003,
+                    ["ManagerMultiUserId"] = 2001, ["CreateDate"] = DateTime.Today, ["ManagerApprovedDate"] = null, ["ManagerRejectedDate"] = null, ["BookingId"] = null });
+            }
+            try
+            {
+                var screen = Tap(OpenEvents("manager", "manager-pass", 0), "label \"Requests\"");
+                Hold(screen, "label \"Fire Marshal Training\"");
+                screen = Screen.Do("answer Approve");
+
+                Assert.Contains("-- alert \"Oops...\" \"Something went wrong... events/EventBooking\"", screen);
+            }
+            finally
+            {
+                lock (AppHost.Store)
+                    foreach (var row in tables.SelectMany(AppHost.Store.Rows).Except(before).ToList())
+                        row.Remove();
+            }
         }
 
         [Fact]

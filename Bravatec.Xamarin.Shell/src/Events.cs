@@ -2025,8 +2025,7 @@ namespace Bravatec.Xamarin.Shell
                 try
                 {
                     // Needs the event to be in l_AllEvent and to have a trainer, venue, type and
-                    // organiser. A null throws and is swallowed, and the loader is then left
-                    // showing.
+                    // organiser. A null throws, and the user is told that the booking failed.
                     Course ecn = l_AllEvent.FirstOrDefault(f => f.Id == l_PendingsToSave[0].EventCourseId);
 
                     //create booking
@@ -2115,6 +2114,7 @@ namespace Bravatec.Xamarin.Shell
                 catch (Exception ex)
                 {
                     ex.ToString();
+                    DataManager.APIFaultMessage("events/EventBooking");
                 }
             }
             else
