@@ -89,6 +89,38 @@ namespace Tests
         }
 
         [Fact]
+        public void A_place_requested_through_the_booking_form_carries_the_additional_needs_typed()
+        {
+            // The company takes requests for places through the booking form.
+            string[] tables = { "eventSetup", "eventBookingPending", "messages", "messageAssigns" };
+            List<JObject> before;
+            lock (AppHost.Store)
+            {
+                before = tables.SelectMany(AppHost.Store.Rows).ToList();
+                AppHost.Store.Table("eventSetup").Add(new JObject { ["MultiId"] = 1001, ["BookingType"] = "Pending System Booking Form" });
+            }
+            try
+            {
+                var screen = Tap(OpenEvents("alice", "alice-pass", 4), "label \"Visual Merchandising Webinar\"");
+                Type(Tap(screen, "button \"Request a Place\""), "entry (Search Manager)", "Mar");
+                screen = Tap(Screen.Do("wait 1"), "row (tap)", after: "entry \"Mar\"");
+                Assert.Contains("label \"* Line Manager: Maria Manning\"", screen);
+                screen = Tap(Type(screen, "editor ", "Step-free access please"), "button \"Submit\"");
+                Assert.Contains("-- alert \"Request sent\"", screen);
+                Screen.Do("answer OK");
+
+                lock (AppHost.Store)
+                    Assert.Equal("Step-free access please", (string)AppHost.Store.Rows("eventBookingPending").Last(p => (int)p["MultiUserId"] == 2002)["AdditionalNeeds"]);
+            }
+            finally
+            {
+                lock (AppHost.Store)
+                    foreach (var row in tables.SelectMany(AppHost.Store.Rows).Except(before).ToList())
+                        row.Remove();
+            }
+        }
+
+        [Fact]
         public void The_manager_makes_a_video_meeting_from_the_events_page_and_each_invitee_opens_it()
         {
             var day = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd");

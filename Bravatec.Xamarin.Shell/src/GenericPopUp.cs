@@ -772,7 +772,6 @@ public class GenericPopUp : Bravatec.Xamarin.Forms.Menu.MenuContainerPage
 
                 //manager selector
                 var requestAdditionalNotes = string.IsNullOrEmpty(e_AdditionalNeeds?.Text) ||
-                                       currentNoteFor == null ||
                                        e_AdditionalNeeds?.Text == ADDITIONAL_NOTES_GENERIC_TEXT
                                            ? ""
                                            : "&AdditionalNeeds=" + Uri.EscapeDataString(e_AdditionalNeeds?.Text);
