@@ -667,7 +667,8 @@ namespace Bravatec.Xamarin.Shell
             {
                 // A TrainingRecordId of 0 creates a new record. An existing id updates that
                 // record, keeping its original creator and create date, while the amend fields
-                // always take the current user and time.
+                // always take the current user and time. A new record already saved here, whose
+                // document upload failed, is updated by saving again (returnId).
                 var trObj = new TrainingRecord
                 {
                     MultiUserId = i_CurrentMultiUserId,
@@ -684,7 +685,7 @@ namespace Bravatec.Xamarin.Shell
                     AmendId = DataManager.MultiUser.MultiUserId,
                     AmendDate = (DateTime?)DateTime.Now,
                     Comments = e_Comments.Text,
-                    TrainingRecordId = tr_TrainingRecordId != null ? tr_TrainingRecordId.TrainingRecordId : 0
+                    TrainingRecordId = tr_TrainingRecordId != null ? tr_TrainingRecordId.TrainingRecordId : returnId
                 };
                 var performPostCall = await DataManager.api.CallApiAsync<IdObj>("/v1/misc/TrainingRecord", RequestMethod.post, trObj);
                 var hadError = performPostCall.Item1;
@@ -705,7 +706,7 @@ namespace Bravatec.Xamarin.Shell
                                 {
                                     OverlayController.ChangeOverlayText("Linking attached document(s)");
                                 });
-                                InsertDocumentsV2();
+                                await InsertDocumentsV2();
                             }
                             else
                             {
@@ -882,12 +883,13 @@ namespace Bravatec.Xamarin.Shell
         }
         /// <summary>
         /// Uploads each attached file in turn, linking it to the saved record through returnId,
-        /// which must be set first. Each upload blocks until it finishes, and its bytes are dropped
-        /// afterwards. The page navigates back after the last one.
+        /// which must be set first. Each upload is awaited before the next, and its bytes are
+        /// dropped afterwards. The page navigates back after the last one; a failed upload stops
+        /// there with the error instead, and Save again uploads the files not yet sent.
         /// </summary>
-        private void InsertDocumentsV2()
+        private async Task InsertDocumentsV2()
         {
-            foreach (var doc in fileUploads)
+            foreach (var doc in fileUploads.Where(w => w.BytesToUpload != null))
             {
                 var newDoc = new Documents
                 {
@@ -898,7 +900,12 @@ namespace Bravatec.Xamarin.Shell
                     DocumentType = "TrainingRecord",
                     CreateId = DataManager.MultiUser.MultiUserId
                 };
-                var saveDocumentResult = Task.Run(async () => await MediaController.UploadFileDocApi(DataManager, doc, "documents", newDoc)).Result;
+                var saveDocumentResult = await MediaController.UploadFileDocApi(DataManager, doc, "documents", newDoc);
+                if (saveDocumentResult == null)
+                {
+                    FailedRecord();
+                    return;
+                }
                 doc.BytesToUpload = null;
             }
             SuccessAndNavigateBack();
