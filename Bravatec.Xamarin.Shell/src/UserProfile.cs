@@ -902,16 +902,16 @@ namespace Bravatec.Xamarin.Shell
             }
         }
 
-        void DrawPage()
+        async void DrawPage()
         {
             List<AuditTrailSummary> l_PositionData;
             try
             {
-                var result = Task.Run(async () =>
+                var result = await Task.Run(async () =>
                 {
                     return await DataManager.api.CallApiAsync<List<AuditTrailSummary>>($"/v1/profile/AuditTrail");
 
-                }).Result;
+                });
 
                 if (result.Item1)
                 {
@@ -924,10 +924,10 @@ namespace Bravatec.Xamarin.Shell
 
             try
             {
-                var Imageresult = Task.Run(async () =>
+                var Imageresult = await Task.Run(async () =>
                 {
                     return await DataManager.api.CallApiAsync<Dictionary<int, string>>($"/v1/profile/Profile?Id={ProfileId}");
-                }).Result;
+                });
 
                 if (Imageresult.Item1)
                 {
@@ -1027,12 +1027,12 @@ namespace Bravatec.Xamarin.Shell
             });
         }
 
-        void DrawAdditionalElements(List<AuditTrailSummary> l_PositionData)
+        async void DrawAdditionalElements(List<AuditTrailSummary> l_PositionData)
         {
             if (ShowPathwayProgress)
             {
                 //Lets first show the "pathway" / Progress section ABOVE the promotions ste [for now anyway]
-                var l_PathwayProgress = GetPathwayProgress();
+                var l_PathwayProgress = await GetPathwayProgress();
 
                 var progressHolderGrid = new Grid()
                 {
@@ -1205,10 +1205,10 @@ namespace Bravatec.Xamarin.Shell
                     //Lets now import the course completion
                     try
                     {
-                        var results = Task.Run(async () =>
+                        var results = await Task.Run(async () =>
                         {
                             return await DataManager.api.CallApiAsync<List<MIRIVONextGenStatsSummary>>($"/v1/stats/IndividualStatsSummary?CurrentMultiUserId={DataManager.MultiUser.MultiUserId}");
-                        }).Result;
+                        });
 
                         bool success = results.Item1;
                         var l_CourseData = results.Item2;
@@ -1738,28 +1738,28 @@ namespace Bravatec.Xamarin.Shell
             }
         }
 
-        PathwayProgressInfo GetPathwayProgress()
+        async Task<PathwayProgressInfo> GetPathwayProgress()
         {
             PathwayProgressInfo returnObj = new PathwayProgressInfo();
             try
             {
-                var pwResult = Task.Run(async () =>
+                var pwResult = await Task.Run(async () =>
                 {
                     return await DataManager.api.CallApiAsync<PathwayCollection>(string.Format("/v1/pathway/pathways?multiId={0}", DataManager.MultiUser.MultiId));
 
-                }).Result;
+                });
 
                 bool success = pwResult.Item1;
                 var l_Pathways = pwResult.Item2;
 
                 if (success && l_Pathways != null)
                 {
-                    var csResult = Task.Run(async () =>
+                    var csResult = await Task.Run(async () =>
                     {
                         // Only the first pathway returned for this site is used for the progress
                         // widget.
                         return await DataManager.api.CallApiAsync<Bravatec.Core.Models.Api.Campus.Status>($"/v1/campus/widget/user/status/pathway/{l_Pathways.pathways[0].Id}", Bravatec.Xamarin.Forms.RequestMethod.GET);
-                    }).Result;
+                    });
 
                     bool status = csResult.Item1;
                     var progress = csResult.Item2;
